@@ -1,0 +1,1514 @@
+using System;
+using Xamarin.Forms;
+using System.Threading.Tasks;
+using System.Text;
+using Android.Net.Wifi;
+using Java.Net;
+using Plugin.Connectivity;
+using Plugin.Geolocator;
+using Android.Telephony;
+using Android.Provider;
+using Android.OS;
+
+namespace Modbusbutton3
+{
+    public partial class UpdatePage : ContentPage
+    {
+        /// <summary>
+        /// Builds one data-block frame. Byte 0 is the slave address (thisid + 1), byte 1 is zero,
+        /// bytes 2-3 are 0xff 0xff, byte 4 is the length and byte 5 is command 0x20. Bytes 6-9 hold
+        /// addr1 and bytes 10-13 hold addr2, each low byte first, followed by len payload bytes and
+        /// the CRC16 of everything before it. Returns 0 when any reply arrives and 1 when none
+        /// does; BurningDataTCPRx checks the reply's content.
+        /// </summary>
+        private int BurningDataTCPTx(int thisid, int addr1, int addr2, byte[] buf, int len, ref byte[] ModbusData)
+        {
+            // The frame takes 16 + len bytes, so len must stay at or below 496 to fit this buffer,
+            // and buf must hold at least len bytes.
+            byte[] temp = new byte[512];
+            temp[0] = (byte)(thisid + 1);
+            temp[1] = 0;
+            temp[2] = 0xff;
+            temp[3] = 0xff;
+
+            // Counts the command byte, both 4-byte addresses and the payload: 1 + 4 + 4 + len, so
+            // len = 16 gives 25.
+            temp[4] = (byte)(9 + len);
+            temp[5] = 0x20;
+            temp[6] = (byte)((addr1 & 0x00ff) >> 0);
+            temp[7] = (byte)((addr1 & 0xff00) >> 8);
+            temp[8] = (byte)((addr1 & 0xff0000) >> 16);
+            temp[9] = (byte)((addr1 & 0xff000000) >> 24);
+
+            temp[10] = (byte)((addr2 & 0x00ff) >> 0);
+            temp[11] = (byte)((addr2 & 0xff00) >> 8);
+            temp[12] = (byte)((addr2 & 0xff0000) >> 16);
+            temp[13] = (byte)((addr2 & 0xff000000) >> 24);
+
+            for (int i = 0; i < len; i++)
+                temp[14 + i] = buf[i];
+
+            // The checksum covers bytes 0 to 13 + len and is stored low byte first right after the
+            // payload; with len = 16 it lands in bytes 30 and 31.
+            temp[14 + len] = (byte)(CRC.CRC16(temp, 14 + len) & 0x00FF);
+            temp[15 + len] = (byte)((CRC.CRC16(temp, 14 + len) & 0xFF00) >> 8);
+
+            ModbusData = new byte[128];
+
+            ModbusData = DependencyService.Get<InterfaceFunction>(DependencyFetchTarget.GlobalInstance).
+                SocketConnectCommand(hostip, port, temp);
+
+            if (ModbusData == null)
+                return 1;
+
+            return 0;
+        }
+        /// <summary>
+        /// Accepts a block reply only if it carries the marker, the slave address, length 5 and
+        /// command 0xa0 (0x20 with the top bit set), and echoes addr1. Returns 0 on a match and 1
+        /// otherwise.
+        /// </summary>
+        public int BurningDataTCPRx(int thisid, int addr1, ref byte[] ModbusData)
+        {
+            if (ModbusData.Length < 4)
+                return 1;
+
+            // Replies put the 0xff 0xff marker in bytes 0-1 and the slave address in byte 2, the
+            // reverse of the request layout.
+            if (ModbusData[0] == 0xff && ModbusData[1] == 0xff && ModbusData[2] == (thisid + 1)
+                && ModbusData[4] == 0x5 && ModbusData[5] == 0xa0)
+            {
+                int temp;
+
+                // Combines bytes 6 to 9 in base GetHex, with byte 6 as the lowest digit and byte 9
+                // as the highest.
+                temp = ModbusData[9] * GetHex * GetHex * GetHex + ModbusData[8] * GetHex * GetHex + ModbusData[7] * GetHex + ModbusData[6];
+
+                if (temp == addr1)
+                    return 0;
+            }
+
+            return 1;
+        }
+        /// <summary>
+        /// The method has no await, so the whole exchange runs on the caller's thread before the
+        /// Task is returned; the same holds for the other async frame senders here.
+        /// </summary>
+        public async Task<int> TCPGetPIDCmd(int thisid)
+        {
+            byte[] temp = new byte[256];
+
+            temp[0] = (byte)(thisid + 1);//Slave ID
+            temp[1] = 0;
+            temp[2] = 0xff;
+            temp[3] = 0xff;
+            temp[4] = 3;
+
+            temp[5] = 0x10;
+            temp[6] = 0x10;
+            temp[7] = 0x02;
+            temp[8] = (byte)(CRC.CRC16(temp, 8) & 0x00FF);
+            temp[9] = (byte)((CRC.CRC16(temp, 8) & 0xFF00) >> 8);
+
+            ModbusData = new byte[HexByte];
+
+            ModbusData = DependencyService.Get<InterfaceFunction>(DependencyFetchTarget.GlobalInstance).
+                SocketConnectCommand(hostip, port, temp);
+
+            // Only the marker, the length 3 and the slave address are checked; the reply's command
+            // byte is not.
+            if (ModbusData == null)
+                return 1;
+            else if (ModbusData[0] == 255 && ModbusData[1] == 255 && ModbusData[4] == 3 && ModbusData[2] == thisid + 1)
+                return 0;
+
+            return 1;
+        }
+        /// <summary>
+        /// Asks the board to enter its boot loader with command 0x19. Success is a reply of length
+        /// 2 and code 139 from the same slave.
+        /// </summary>
+        public async Task<int> ReqBoot1Tcp(int thisid)
+        {// Request Boot Loader, 
+            byte[] temp = new byte[512];
+
+            temp[0] = (byte)(thisid + 1);
+            temp[1] = 0;
+            temp[2] = 0xff;
+            temp[3] = 0xff;
+            temp[4] = 2;
+            temp[5] = 0x19;
+            temp[6] = 0x00;
+            temp[7] = (byte)(CRC.CRC16(temp, 7) & 0x00FF);
+            temp[8] = (byte)((CRC.CRC16(temp, 7) & 0xFF00) >> 8);
+
+            ModbusData = new byte[HexByte];
+
+            ModbusData = DependencyService.Get<InterfaceFunction>(DependencyFetchTarget.GlobalInstance).
+                SocketConnectCommend(hostip, port, temp);
+
+            if (ModbusData == null)
+            {
+                return 1;
+            }
+            else if (ModbusData[0] == 255 && ModbusData[1] == 255 && ModbusData[4] == 2 && ModbusData[5] == 139 && ModbusData[2] == thisid + 1)
+            {
+                return 0;// success
+            }
+            return 1;
+        }
+        /// <summary>
+        /// Sends the same frame as ReqBoot1Tcp. UpgradeProcedureTCP calls it only after the first
+        /// request fails, which gives the boot request one retry.
+        /// </summary>
+        public async Task<int> ReqBoot2Tcp(int thisid)
+        {
+            byte[] temp = new byte[512];
+
+            temp[0] = (byte)(thisid + 1);
+            temp[1] = 0;
+            temp[2] = 0xff;
+            temp[3] = 0xff;
+            temp[4] = 2;
+            temp[5] = 0x19;
+            temp[6] = 0x00;
+            temp[7] = (byte)(CRC.CRC16(temp, 7) & 0x00FF);
+            temp[8] = (byte)((CRC.CRC16(temp, 7) & 0xFF00) >> 8);
+
+            ModbusData = new byte[HexByte];
+
+            ModbusData = DependencyService.Get<InterfaceFunction>(DependencyFetchTarget.GlobalInstance).
+                SocketConnectCommend(hostip, port, temp);
+
+            if (ModbusData == null)
+            {
+                return 1;
+            }
+            else if (ModbusData[0] == 255 && ModbusData[1] == 255 && ModbusData[4] == 2 && ModbusData[5] == 139 && ModbusData[2] == thisid + 1)
+            {
+                return 0;// success
+            }
+
+            return 1;
+        }
+        /// <summary>
+        /// Sends command 0x12 with the first 8 bytes of myHexInfo.ModelName, so ModelName must hold
+        /// at least 8 bytes. Success is reply code 146.
+        /// </summary>
+        public async Task<int> ProcessorSelectTCP(int thisid)
+        {
+            byte[] temp = new byte[512];
+
+            temp[0] = (byte)(thisid + 1);//Slave ID
+            temp[1] = 0;
+            temp[2] = 0xff;
+            temp[3] = 0xff;
+            temp[4] = 11;
+
+            temp[5] = 0x12;
+            for (int i = 0; i < 8; i++)
+                temp[6 + i] = myHexInfo.ModelName[i];
+            temp[14] = (byte)(CRC.CRC16(temp, 14) & 0x00FF);
+            temp[15] = (byte)((CRC.CRC16(temp, 14) & 0xFF00) >> 8);
+
+            if (myHexInfo.ModelName[0] == 'L' && myHexInfo.ModelName[1] == 'b' && myHexInfo.ModelName[2] == '3')
+            {
+                temp[5] = 0x12;
+                for (int i = 0; i < 8; i++)
+                    temp[6 + i] = myHexInfo.ModelName[i];
+
+                temp[14] = (byte)(CRC.CRC16(temp, 14) & 0x00FF);
+                temp[15] = (byte)((CRC.CRC16(temp, 14) & 0xFF00) >> 8);
+            }
+
+            ModbusData = new byte[HexByte];
+
+            ModbusData = DependencyService.Get<InterfaceFunction>(DependencyFetchTarget.GlobalInstance).
+                SocketConnectCommend(hostip, port, temp);
+
+            if (ModbusData == null)
+                return 1;
+            if (ModbusData[0] == 255 && ModbusData[1] == 255 && ModbusData[4] == 2 && ModbusData[5] == 146 && ModbusData[2] == (thisid + 1))
+            {
+                return 0;// success
+            }
+            return 1;
+        }
+        /// <summary>
+        /// Selects the bank given by myHexInfo.BankSelect with command 0x13. Success is reply code
+        /// 147.
+        /// </summary>
+        public async Task<int> BankSelectTCP(int thisid)
+        {
+            byte[] temp = new byte[512];
+
+            temp[0] = (byte)(thisid + 1);//Slave ID
+            temp[1] = 0;
+            temp[2] = 0xff;
+            temp[3] = 0xff;
+            temp[4] = 3;
+
+            temp[5] = 0x13;
+            temp[6] = 0x00;
+            temp[7] = myHexInfo.BankSelect;
+
+            temp[8] = (byte)(CRC.CRC16(temp, 8) & 0x00FF);
+            temp[9] = (byte)((CRC.CRC16(temp, 8) & 0xFF00) >> 8);
+
+            ModbusData = new byte[80];
+
+            ModbusData = DependencyService.Get<InterfaceFunction>(DependencyFetchTarget.GlobalInstance).
+                SocketConnectCommend(hostip, port, temp);
+
+            if (ModbusData == null)
+                return 1;
+            else if (ModbusData[0] == 255 && ModbusData[1] == 255 && ModbusData[4] == 2 && ModbusData[5] == 147 && ModbusData[2] == thisid + 1)
+                return 0;// success
+
+            return 1;
+
+        }
+        /// <summary>
+        /// Polls the board with command 0x90 until byte 6 of the reply reads exactly 100, showing
+        /// the rate in Status. Returns 0 at 100, or 1 after more than 50 polls in a row without a
+        /// valid reply.
+        /// </summary>
+        public async Task<int> InteralProcTCP(int thisid, int b, int mod)
+        {// Internal processing, return 0 : Pass, return 1 : Fail
+            byte[] temp = new byte[512];
+
+            temp[0] = (byte)(thisid + 1);//Slave ID
+            temp[1] = 0;
+            temp[2] = 0xff;
+            temp[3] = 0xff;
+
+            temp[4] = 1;
+            temp[5] = 0x90;
+            temp[6] = 0x00;
+
+            temp[7] = ((byte)(CRC.CRC16(temp, 7) & 0x00FF));
+            temp[8] = ((byte)((CRC.CRC16(temp, 7) & 0xFF00) >> 8));
+
+            int cnt = 0;
+            // The rate is a field shared with InteralProcTCP_final. Resetting it keeps a 100 left
+            // over from an earlier run from ending the loop after a failed first poll.
+            InterProcessRate_final = 0;
+            do
+            {
+                ModbusData = new byte[HexByte];
+
+                ModbusData = DependencyService.Get<InterfaceFunction>(DependencyFetchTarget.GlobalInstance).
+                    SocketConnectCommend(hostip, port, temp);
+
+                if (ModbusData == null)
+                    cnt++;
+                else if (ModbusData[0] == 255 && ModbusData[1] == 255 && ModbusData[4] == 1 &&
+                    ModbusData[5] == 144 && ModbusData[2] == thisid + 1)
+                {
+                    InterProcessRate_final = ModbusData[6];
+                    Status.Text = Lang_Display[29] + InterProcessRate_final.ToString() + "%";
+                    // Any valid reply resets the miss counter, so polling goes on while the board
+                    // keeps answering below 100; only 51 misses in a row end it.
+                    cnt = 0;
+                }
+                else
+                    cnt++;
+
+                if (cnt > 50)
+                    return 1;
+            }
+            while (InterProcessRate_final != 100);
+
+            return 0;
+        }
+        /// <summary>
+        /// Does the same polling as InteralProcTCP but synchronously, and posts the Status update
+        /// to the main thread, so it can run off the UI thread.
+        /// </summary>
+        private int InteralProcTCP_final(int thisid, int b, int mod)
+        {// Internal processing, return 0 : Pass, return 1 : Fail
+            byte[] temp = new byte[9];
+
+            temp[0] = (byte)(thisid + 1);//Slave ID
+            temp[1] = 0;
+            temp[2] = 0xff;
+            temp[3] = 0xff;
+
+            temp[4] = 1;
+            temp[5] = 0x90;
+            temp[6] = 0x00;
+
+            temp[7] = (byte)(CRC.CRC16(temp, 7) & 0x00FF);
+            temp[8] = (byte)((CRC.CRC16(temp, 7) & 0xFF00) >> 8);
+
+            int cnt = 0;
+            InterProcessRate_final = 0;
+            do
+            {
+                ModbusData = new byte[HexByte];
+
+                ModbusData = DependencyService.Get<InterfaceFunction>(DependencyFetchTarget.GlobalInstance).
+                    SocketConnectCommand(hostip, port, temp);
+
+                if (ModbusData == null)
+                    cnt++;
+                else if (ModbusData[0] == 255 && ModbusData[1] == 255 && ModbusData[4] == 1 &&
+                    ModbusData[5] == 144 && ModbusData[2] == thisid + 1)
+                {
+                    InterProcessRate_final = ModbusData[6];
+                    // The lambda reads the field when it runs, so it can show a rate newer than
+                    // the one in this reply.
+                    Device.BeginInvokeOnMainThread(() =>
+                    {
+                        Status.Text = Lang_Display[29] + InterProcessRate_final.ToString() + "%";
+                    });
+                    cnt = 0;
+                }
+                else
+                    cnt++;
+
+                if (cnt > 50)
+                    return 1;
+            }
+            while (InterProcessRate_final != 100);
+
+            return 0;
+        }
+        /// <summary>
+        /// Closes the bank with command 0x13, the same command as BankSelectTCP, but carrying
+        /// myHexInfo.TotalLength20 as 4 bytes low first instead of a bank number. It compares the
+        /// board's 16-bit checksum with myHexInfo.CRCSUM20. It tries up to UpGradeRetry times, and
+        /// a missing reply and a checksum mismatch each cost one try.
+        /// </summary>
+        private int BankCloseProcTCP(int thisid)
+        {// Internal processing, return 0 : Pass, return 1 : Fail
+            byte[] temp = new byte[13];
+            int CRC_CS;
+
+            int x = myHexInfo.TotalLength20;
+
+            temp[0] = (byte)(thisid + 1);//Slave ID
+            temp[1] = 0;
+            temp[2] = 0xff;
+            temp[3] = 0xff;
+            temp[4] = 6;
+
+            temp[5] = 0x13;
+            temp[6] = 0x00;
+            // For x = 0x00012345, bytes 7 to 10 are 45 23 01 00.
+            temp[7] = (byte)((x & (0x000000ff)) >> 0);
+            temp[8] = (byte)((x & (0x0000ff00)) >> 8);
+            temp[9] = (byte)((x & (0x00ff0000)) >> 16);
+            temp[10] = (byte)((x & (0xff000000)) >> 24);
+
+            temp[11] = (byte)(CRC.CRC16(temp, 11) & 0x00FF);
+            temp[12] = (byte)((CRC.CRC16(temp, 11) & 0xFF00) >> 8);
+
+            for (int i = 0; i < UpGradeRetry; i++)
+            {
+                ModbusData = DependencyService.Get<InterfaceFunction>(DependencyFetchTarget.GlobalInstance).SocketConnectCommend(hostip, port, temp);
+
+                if (ModbusData == null)
+                    continue;
+
+                if (ModbusData[0] == 255 && ModbusData[1] == 255 && ModbusData[2] == thisid + 1 && ModbusData[4] == 4 && ModbusData[5] == 19)
+                {
+                    // The board's checksum is in bytes 7 and 8, low byte first, so 0x34 then 0x12
+                    // gives 0x1234.
+                    CRC_CS = (ModbusData[7] + (ModbusData[8] << 8));
+                    Exceptshow6.Text = Lang_Display[30] + x.ToString();
+
+                    if (myHexInfo.CRCSUM20 == CRC_CS)
+                    {
+                        return 0;//success
+                    }
+                }
+            }
+            return 1;
+        }
+        /// <summary>
+        /// Ends the burn with command 0x14, retrying up to UpGradeRetry times. Success is a reply
+        /// of length 2 and code 20.
+        /// </summary>
+        private int BurnDoneProcTCP(int thisid)
+        {
+            byte[] temp = new byte[9];
+
+            temp[0] = (byte)(thisid + 1);//Slave ID
+            temp[1] = 0;
+            temp[2] = 0xff;
+            temp[3] = 0xff;
+            temp[4] = 2;
+
+            temp[5] = 0x14;
+            temp[6] = 0x00;
+            temp[7] = (byte)(CRC.CRC16(temp, 7) & 0x00FF);
+            temp[8] = (byte)((CRC.CRC16(temp, 7) & 0xFF00) >> 8);
+
+            for (int i = 0; i < UpGradeRetry; i++)
+            {
+                ModbusData = DependencyService.Get<InterfaceFunction>(DependencyFetchTarget.GlobalInstance).SocketConnectCommend(hostip, port, temp);
+
+                if (ModbusData == null)
+                    continue;
+
+                if (ModbusData[0] == 255 && ModbusData[1] == 255 && ModbusData[2] == thisid + 1 && ModbusData[4] == 2 && ModbusData[5] == 20)
+                {
+                    return 0;
+                }
+            }
+            return 1;
+        }
+        /// <summary>
+        /// The button stays hidden during the upgrade and reappears only if it fails.
+        /// </summary>
+        public async void LoadHex_Clicked(object sender, EventArgs e)
+        {
+            Btn_Gotowifi.IsVisible = false;
+            var Error_Caught = await UpgradeProcedureTCP();
+            if (Error_Caught != 0)
+            {
+                Status.Text = Lang_Display[27];
+                Btn_Gotowifi.IsVisible = true;
+                return;
+            }
+        }
+        /// <summary>
+        /// Upgrades one board in order: boot request, processor select, internal processing, block
+        /// loop, bank close with checksum, internal processing again, then burn done. The first
+        /// failing step returns 1 and no later step runs; 0 means every step passed.
+        /// </summary>
+        public async Task<int> UpgradeProcedureTCP()
+        {
+            // Step 1
+            int ProcID = 0, StartIDs = 0;
+
+            // This model is always handled as row 27. For other models, the first visible row in 1
+            // to 29 whose serial label is red is used.
+            if (myHexInfo.ModelNameHackPage == "3PH9KTL")
+                StartIDs = 27;
+            else
+            {
+                for (int i = 1; i < 30; i++)// find php number
+                {
+                    if (Xamarin.Forms.NameScopeExtensions.FindByName<StackLayout>(StackStart, "Stack_" + (i).ToString()).IsVisible == true)
+                    {
+                        if (Xamarin.Forms.NameScopeExtensions.FindByName<Label>(StackStart, "Lb_SN_" + (i).ToString()).TextColor == Color.Red)
+                        {
+                            StartIDs = i;
+                            break;
+                        }
+                    }
+                }
+            }
+
+            Xamarin.Forms.NameScopeExtensions.FindByName<Label>(StackStart, "Status_" + StartIDs.ToString()).Text = Lang_Display[34];
+            Xamarin.Forms.NameScopeExtensions.FindByName<Label>(StackStart, "Status_" + StartIDs.ToString()).TextColor = Color.FromHex("#0086FF");
+
+            // Row numbers map straight to slave addresses: row 3 is passed as 2 and sent as
+            // address 3.
+            ProcID = await ReqBoot1Tcp(StartIDs - 1);
+            if (ProcID != 0)
+            {
+                ProcID = await ReqBoot2Tcp(StartIDs - 1);
+                if (ProcID != 0)
+                {
+                    return 1;
+                }
+            }
+
+            Xamarin.Forms.NameScopeExtensions.FindByName<Label>(StackStart, "Status_" + StartIDs.ToString()).Text = Lang_Display[35];
+            Xamarin.Forms.NameScopeExtensions.FindByName<Label>(StackStart, "Status_" + StartIDs.ToString()).TextColor = Color.FromHex("#0086FF");
+
+
+            // Step 2
+            Xamarin.Forms.NameScopeExtensions.FindByName<Label>(StackStart, "Status_" + StartIDs.ToString()).Text = Lang_Display[36];
+            Xamarin.Forms.NameScopeExtensions.FindByName<Label>(StackStart, "Status_" + StartIDs.ToString()).TextColor = Color.FromHex("#0086FF");
+
+            ProcID = await ProcessorSelectTCP(StartIDs - 1);
+            if (ProcID != 0)
+                return 1;
+
+            ProcID = await InteralProcTCP(StartIDs - 1, 120, 0);
+            if (ProcID != 0)
+                return 1;
+
+            // Step 3, burning procedure
+            Xamarin.Forms.NameScopeExtensions.FindByName<Label>(StackStart, "Status_" + StartIDs.ToString()).Text = Lang_Display[18];
+
+            byte[] txData = new byte[107 * 4];
+
+            for (int al = 0; al < myHexInfo.PackLen20; al++)
+            {
+                // Blocks are stored 109 * 4 = 436 bytes apart in myBuf20, but only the first 428
+                // bytes of each are copied, so block 2 starts at offset 872. myBuf20 must hold at
+                // least (PackLen20 - 1) * 436 + 428 bytes.
+                for (int i = 0; i < 107 * 4; i++)
+                    txData[i] = myHexInfo.myBuf20[al * 109 * 4 + i];
+
+                // For this model with 97 or more blocks, the loop pauses 15 s before block index
+                // 101, 202, 303 and so on.
+                if (myHexInfo.PackLen20 >= 97 && myHexInfo.ModelNameHackPage == "3PH9KTL")
+                {
+                    int temp;
+
+                    temp = al % 101;
+
+                    if (temp == 0 && al != 0)
+                    {
+                        Exceptshow6.Text = "Wait 15s...";
+
+                        await Task.Delay(15000);
+                    }
+                }
+
+                Exceptshow6.Text = al.ToString() + " / " + myHexInfo.TotalLength20.ToString();
+                // This is bytes done over TotalLength20, scaled to 0.98. With TotalLength20 = 4280
+                // and al = 4: 107 * 5 / 4280 * 4 * 0.98 = 0.49.
+                BurringProcessRate.Progress = ((double)((107.0 * ((double)al + 1.0)) / (double)myHexInfo.TotalLength20)) * 4.0 * 0.98;
+                // Dividing by 98 and multiplying by 10000 undoes the 0.98 and yields a percent, so
+                // 0.49 becomes 50%.
+                Status.Text = Lang_Display[31] + ((int)(BurringProcessRate.Progress / 98.0 * 10000.0)).ToString() + "%";
+            }
+            // Burning step4, 進度條怪怪的，交接再跳到100%，也填0%
+
+            BurringProcessRate.Progress = 19.0 * 4.0 * 0.98;
+
+            // Runs only after the whole block loop, so the board checks the length and checksum of
+            // the complete image.
+            ProcID = BankCloseProcTCP(StartIDs - 1);
+            if (ProcID != 0)
+                return 1;
+
+            // Internal Processing
+            Status.Text = Lang_Display[19];
+
+            ProcID = await InteralProcTCP(StartIDs - 1, 195, 0);
+            if (ProcID != 0)
+                return 1;
+
+            // Burning step5, 韌體轉102%
+            Status.Text = Lang_Display[20];
+            Exceptshow6.Text = "";
+
+            Status.Text = Lang_Display[21];
+            // A full green bar marks the burn as complete before the reset request is sent.
+            BurringProcessRate.Progress = 1;
+            BurringProcessRate.ProgressColor = Color.Green;
+            await Task.Delay(500);
+
+            // Burning step6, request reset
+            Exceptshow6.Text = "";
+
+            ProcID = BurnDoneProcTCP(StartIDs - 1);
+
+            if (ProcID != 0)
+                return 1;
+
+            return 0;
+        }
+        /// <summary>
+        /// Returns 1 when mobile data is on and no WiFi connection is listed, and 0 otherwise.
+        /// Android reads the mobile data setting through IsMobileDataEnabled; other platforms use
+        /// the listed connection types.
+        /// </summary>
+        public async Task<int> test_internet()
+        {
+            var checkifmobileisavailable = false;
+            var checkifwifiisavailable = false;
+
+            if (CrossConnectivity.Current.ConnectionTypes.Count > 0)
+            {
+                foreach (var item in CrossConnectivity.Current.ConnectionTypes)
+                {
+                    if (item == Plugin.Connectivity.Abstractions.ConnectionType.Cellular)
+                    {
+                        checkifmobileisavailable = true;
+                    }
+
+                    if (item == Plugin.Connectivity.Abstractions.ConnectionType.WiFi)
+                    {
+                        checkifwifiisavailable = true;
+                    }
+                }
+            }
+
+            if (Device.RuntimePlatform == Device.Android)
+            {
+                if (IsMobileDataEnabled() && !checkifwifiisavailable)
+                    return 1;
+                else
+                    return 0;
+            }
+            else
+            {
+                if (checkifmobileisavailable && !checkifwifiisavailable)
+                    return 1;
+                else
+                    return 0;
+            }
+        }
+        /// <summary>
+        /// Rejoins the inverter hotspot and rescans. It stops early when test_internet reports
+        /// mobile data without WiFi, or, off Android, when the join call returns 1.
+        /// </summary>
+        private async void Gotowifi_Clicked(object sender, EventArgs e)
+        {
+            Btn_Gotowifi.IsVisible = false;
+
+            var Error_Caught = await test_internet();
+            if (Error_Caught == 1)
+            {
+                Status.Text = Lang_Display[24];
+                return;
+            }
+
+            Status.Text = Lang_Display[25];
+
+            await Trigger_Scan();
+
+
+            // Android does not wait for the join result; the 1 s delay below is the only pause
+            // before rescanning.
+            if (Device.RuntimePlatform == Device.Android)
+                DependencyService.Get<IWIFIService>().Connect_To_SSID(Lang_Display[26], "88888888");
+            else
+            {
+                Error_Caught = await DependencyService.Get<IWIFIService>().Connect_To_SSID(Lang_Display[26], "88888888");
+                if (Error_Caught == 1)
+                {
+                    Status.Text = Lang_Display[25];
+                    Btn_Gotowifi.IsVisible = true;
+                    return;
+                }
+            }
+
+            Status.Text = Lang_Display[24];
+
+            await Task.Delay(1000);
+
+            await Trigger_Scan();
+
+            if (Error_Caught == 1)
+            {
+                Status.Text = Lang_Display[25];
+                Btn_Gotowifi.IsVisible = true;
+                return;
+            }
+
+            await Check_Inv_Connection();
+        }
+        /// <summary>
+        /// Returning true consumes the hardware back press, so the page stays open.
+        /// </summary>
+        protected override bool OnBackButtonPressed()
+        {
+            return true;
+        }
+        /// <summary>
+        /// Resets rows 1 to 30 to hidden, checked and empty. The catch wraps the whole loop, so one
+        /// failed lookup leaves the remaining rows unchanged.
+        /// </summary>
+        private void Clear_UI()
+        {
+            try
+            {
+                SL_Inv_Info.IsVisible = false;
+
+                for (int i = 1; i <= 30; i++)
+                {
+                    NameScopeExtensions.FindByName<StackLayout>(StackStart, "Stack_" + i.ToString()).IsVisible = false;
+                    NameScopeExtensions.FindByName<CheckBox>(StackStart, "Checkbox_" + i.ToString()).IsChecked = true;
+                    NameScopeExtensions.FindByName<Label>(StackStart, "Lb_SN_" + i.ToString()).Text = "";
+
+                    Label Stat = NameScopeExtensions.FindByName<Label>(StackStart, "Status_" + i.ToString());
+                    Stat.Text = "";
+                    Stat.TextColor = Color.FromHex("#0086FF");
+                }
+
+                Lb_Upgrading_SN.Text = "";
+                Status.Text = "";
+
+            }
+            catch
+            {
+
+            }
+
+        }
+        /// <summary>
+        /// Asks each board for its serial number and board count over port 8899 and fills one row
+        /// per reply. Any exception ends the scan without a message.
+        /// </summary>
+        private async Task Trigger_Scan()
+        {
+            int Only_Request_PN = 0;
+            string SendString;
+            byte[] Receive_Data;
+            string Strings_Remove_End;
+            int End_Device_PN;
+            int TXID_Can_Be = 2;
+
+            try
+            {
+                Clear_UI();
+                for (int i = 0; i < 30; i++)
+                {
+                    if (Only_Request_PN == 1)
+                    {
+                        SendString = new string((char)((30) / 10 + 0x30), 1) + new string((char)((30) % 10 + 0x30), 1);
+                    }
+                    else
+                    {
+                        //Send Before Received
+                        if (Device.RuntimePlatform == Device.Android)
+                        {
+                            //0x5AA5 4C 4F 47 49 4E 58
+
+                            SendString = new string((char)((30) / 10 + 0x30), 1) + new string((char)((30) % 10 + 0x30), 1)
+                                      + new string((char)(TXID_Can_Be / 10 + 0x30), 1) + new string((char)(TXID_Can_Be % 10 + 0x30), 1) + "SunSpecScannerXName"
+                                      + ((char)0x5A) + ((char)0xA5) + ((char)0x4C) + ((char)0x4F) + ((char)0x47) + ((char)0x49) + ((char)0x4E) + ((char)0x58);
+                        }
+                        else
+                        {
+                            SendString = new string((char)((30) / 10 + 0x30), 1) + new string((char)((30) % 10 + 0x30), 1)
+                                      + new string((char)(TXID_Can_Be / 10 + 0x30), 1) + new string((char)(TXID_Can_Be % 10 + 0x30), 1) + "SunSpecScannerXName";
+                        }
+                    }
+
+                    // The request is "30", then TXID_Can_Be as two digits, then a fixed name;
+                    // TXID_Can_Be = 2 gives "3002SunSpecScannerXName". Each digit is the number
+                    // plus 0x30, so TXID_Can_Be must stay below 100. UTF8 turns any char at or
+                    // above 0x80 into two bytes, so the Android suffix takes more bytes on the
+                    // wire than it has chars.
+                    byte[] SentBuf = Encoding.UTF8.GetBytes(SendString);
+
+                    // Task.Run keeps the socket call off the UI thread; the row updates below run
+                    // after the await resumes.
+                    Receive_Data = await Task.Run(() => DependencyService.Get<InterfaceFunction>().SocketConnectScan(hostip, 8899, SentBuf));
+
+                    // A null reply leaves TXID_Can_Be unchanged, so the next pass asks the same
+                    // address again; there are 30 passes in all.
+                    if (Receive_Data != null)
+                    {
+                        // The reply for address TXID_Can_Be fills row TXID_Can_Be - 1, so the
+                        // first board (address 2) shows in row 1. Once the row number passes 30,
+                        // the lookup finds no row and the scan ends through the catch.
+                        NameScopeExtensions.FindByName<StackLayout>(StackStart, "Stack_" + (TXID_Can_Be - 1).ToString()).IsVisible = true;
+
+                        if (Only_Request_PN == 1)
+                        {
+                            Strings_Remove_End = Encoding.ASCII.GetString(Receive_Data, 32, Receive_Data.Length - 32);
+                            End_Device_PN = int.Parse(Strings_Remove_End);
+                            NameScopeExtensions.FindByName<Label>(StackStart, "Lb_SN_" + (TXID_Can_Be - 1).ToString()).Text += "" + (char)Receive_Data[4] + (char)Receive_Data[5]
+                                                            + (char)Receive_Data[6] + (char)Receive_Data[7] + (char)Receive_Data[8] + (char)Receive_Data[9]
+                                                            + (char)Receive_Data[10] + (char)Receive_Data[11];
+
+                            NameScopeExtensions.FindByName<Label>(StackStart, "Status_" + (TXID_Can_Be - 1).ToString()).Text = Lang_Display[17] + ":XXX";
+
+                            NameScopeExtensions.FindByName<CheckBox>(StackStart, "Checkbox_" + TXID_Can_Be.ToString()).IsChecked = false;
+
+                            NameScopeExtensions.FindByName<Label>(StackStart, "Status_" + (TXID_Can_Be - 1).ToString()).Text = Lang_Display[17] + ":";
+
+                            return;
+                        }
+                        else
+                        {
+                            // Bytes 4 to 18 carry the 15-character serial number.
+                            NameScopeExtensions.FindByName<Label>(StackStart, "Lb_SN_" + (TXID_Can_Be - 1).ToString()).Text = "" + (char)Receive_Data[4] + (char)Receive_Data[5]
+                                                            + (char)Receive_Data[6] + (char)Receive_Data[7] + (char)Receive_Data[8] + (char)Receive_Data[9]
+                                                            + (char)Receive_Data[10] + (char)Receive_Data[11] + (char)Receive_Data[12] + (char)Receive_Data[13]
+                                                            + (char)Receive_Data[14] + (char)Receive_Data[15] + (char)Receive_Data[16] + (char)Receive_Data[17]
+                                                            + (char)Receive_Data[18];
+
+                            NameScopeExtensions.FindByName<CheckBox>(StackStart, "Checkbox_" + TXID_Can_Be.ToString()).IsChecked = false;
+
+                            NameScopeExtensions.FindByName<Label>(StackStart, "Status_" + (TXID_Can_Be - 1).ToString()).Text =
+                                Lang_Display[17] + ":XXX";
+
+
+                            // Everything from byte 21 to the end is the board count in ASCII
+                            // decimal. int.Parse throws on anything else, which ends the scan
+                            // through the catch.
+                            Strings_Remove_End = Encoding.ASCII.GetString(Receive_Data, 21, Receive_Data.Length - 21);
+                            End_Device_PN = int.Parse(Strings_Remove_End);
+                            NameScopeExtensions.FindByName<Label>(StackStart, "Status_" + (TXID_Can_Be - 1).ToString()).Text =
+                                Lang_Display[17] + ":" + (End_Device_PN).ToString();//FF->255
+
+                            NameScopeExtensions.FindByName<Label>(StackStart, "Lb_SN_" + (TXID_Can_Be - 1).ToString()).Text = "" + (char)Receive_Data[4] + (char)Receive_Data[5]
+                                                            + (char)Receive_Data[6] + (char)Receive_Data[7] + (char)Receive_Data[8] + (char)Receive_Data[9]
+                                                            + (char)Receive_Data[10] + (char)Receive_Data[11] + (char)Receive_Data[12] + (char)Receive_Data[13]
+                                                            + (char)Receive_Data[14] + (char)Receive_Data[15] + (char)Receive_Data[16] + (char)Receive_Data[17]
+                                                            + (char)Receive_Data[18];
+
+                            NameScopeExtensions.FindByName<Label>(StackStart, "Status_" + i.ToString()).Text = Lang_Display[17] + ":";
+
+
+                            // Skips past the addresses the board reported: address 2 with a count
+                            // of 3 sends the next request to address 5.
+                            TXID_Can_Be += End_Device_PN;
+                        }
+                    }
+                }
+
+            }
+            catch
+            {
+            }
+        }
+        /// <summary>
+        /// On a failed connection check, shows a popup and stops; otherwise rescans and shows the
+        /// inverter info.
+        /// </summary>
+        private async void Btn_Scan_Inverter_Clicked(object sender, System.EventArgs e)
+        {
+            Status.Text = Lang_Display[24];
+
+            var Error_Caught = await test_inv();
+            if (Error_Caught == false)
+            {
+                (new Page_Popup2()).Show();
+
+                Status.Text = Lang_Display[25];
+                return;
+            }
+            else
+            {
+
+                Status.Text = Lang_Display[24];
+                await Task.Delay(1000);
+
+                await Trigger_Scan();
+
+                SL_Inv_Info.IsVisible = true;
+            }
+        }
+        public async Task<bool> test_inv()
+        {
+            if (!(await Check_Inv_Connection()))
+            {
+                return false;
+            }
+
+            return true;
+        }
+        /// <summary>
+        /// Returns false when Check_Connection reports 2, 3 or 4. It returns true when
+        /// Check_Connection reports 0, after a 5 s pause on iOS.
+        /// </summary>
+        private async Task<bool> Check_Inv_Connection()
+        {
+            long Last_Wait_OK = 0;
+            int count_to_15s_twostep;
+
+
+            var Error_Caught = await Check_Connection(Lang_Display[26], "88888888");
+
+            if (Error_Caught != 0)
+            {
+                if (Error_Caught == 4 || Error_Caught == 3 || Error_Caught == 2)
+                {
+                    Status.Text = Lang_Display[25];
+                    return false;
+                }
+                else
+                {
+                    if (Error_Caught == 1)
+                    {
+                        if (DateTimeOffset.UtcNow.ToUnixTimeMilliseconds() - Last_Wait_OK > 10000)
+                        {
+                            switch (Device.RuntimePlatform)
+                            {
+                                case Device.Android:
+                                    do
+                                    {
+                                        count_to_15s_twostep = 0;
+                                        do
+                                        {
+                                            var Error_Caught_ = await Check_Connection("ZalbeRa_L", "88888888");
+                                            if (Error_Caught_ == 0)
+                                            {
+                                                return true;
+                                            }
+                                            else
+                                            {
+                                                count_to_15s_twostep++;
+
+                                                if (count_to_15s_twostep > 10)
+                                                    break;
+                                            }
+
+                                            await Task.Delay(100);
+                                        } while (DateTimeOffset.UtcNow.ToUnixTimeMilliseconds() - Last_Wait_OK <= 15000);
+
+                                        Status.Text = Lang_Display[25];
+                                        break;
+                                    }
+                                    while (DateTimeOffset.UtcNow.ToUnixTimeMilliseconds() - Last_Wait_OK <= 15000);
+
+                                    break;
+
+                                case Device.UWP:
+
+                                    if (DateTimeOffset.UtcNow.ToUnixTimeMilliseconds() - Last_Wait_OK > 12000)
+                                    {
+                                        return false;
+                                    }
+                                    else
+                                    {
+                                        await Task.Delay(1000);
+                                    }
+
+                                    break;
+
+                                case Device.iOS:
+                                    NetworkStatus NetWorkStatus_iOS;
+
+                                    do
+                                    {
+                                        NetWorkStatus_iOS = DependencyService.Get<IFunctionGolbalStatus>().Get_Lastest_NetworkStatus();
+
+                                        count_to_15s_twostep = 0;
+
+                                        do
+                                        {
+                                            var Error_Caught_ = await Check_Connection("ZalbeRa_L", "88888888");
+
+                                            if (Error_Caught_ == 0)
+                                            {
+                                                break;
+                                            }
+                                            else
+                                            {
+                                                count_to_15s_twostep++;
+                                                if (count_to_15s_twostep > 10)
+                                                    break;
+                                            }
+
+                                            await Task.Delay(100);
+
+                                        } while (DateTimeOffset.UtcNow.ToUnixTimeMilliseconds() - Last_Wait_OK <= 15000);
+                                        Status.Text = Lang_Display[25];
+
+                                        return true;
+
+                                    }
+                                    while (DateTimeOffset.UtcNow.ToUnixTimeMilliseconds() - Last_Wait_OK <= 15000);
+
+                                    break;
+
+                                default:
+                                    break;
+                            }
+                        }
+                        else
+                        {
+                            await Task.Delay(10000);
+                            return false;
+                        }
+                    }
+                }
+            }
+
+            switch (Device.RuntimePlatform)
+            {
+                case Device.Android:
+                    break;
+
+                case Device.UWP:
+                    break;
+
+                case Device.iOS:
+                    await Task.Delay(5000);
+                    break;
+
+                default:
+                    break;
+            }
+            return true;
+        }
+        /// <summary>
+        /// Joins SSID and waits, polling every 500 ms, until the phone reports it as the current
+        /// network. Returns 0 when joined. Returns 3 when location is off on Android, when
+        /// Connect_To_SSID returns 1, or when no WiFi info is available. Returns 2 when the retry
+        /// count runs out.
+        /// </summary>
+        public async Task<int> Check_Connection(string SSID, string PW)
+        {
+            int strength_count = 0, strength_count2 = 0;
+            byte[] UPGRADE_Was_Close = new byte[128];
+            Boolean isZalbeRaSurfix2 = false;
+            int ZalbeRaSurfix2Idx = 0;
+            string ssidName;
+
+            if (Device.RuntimePlatform == Device.Android)
+            {
+                try
+                {
+                    if (Device.RuntimePlatform == Device.Android)
+                    {
+
+                        // Android reports the connected SSID to apps only while location is on, so
+                        // the name check below could not succeed without it.
+                        string locationstatus = await Resources.CheckLocationService();
+
+                        if (locationstatus == "Location_Detection_Off") {
+                            await DisplayAlert(Resources.GetString("End_User_Error"), Resources.GetString("Location_Detection_Turn_Off"), Resources.GetString("Alert_OK"));
+                            return 3; 
+                        }
+                    }
+                }
+                catch
+                {
+                }
+            }
+
+            do
+            {
+                var Caught_Error = await DependencyService.Get<IWIFIService>().Connect_To_SSID(SSID, PW);
+
+                if (Caught_Error == 1)
+                {
+                    await popup_android_warning();
+                    return 3;
+                }
+                else if (Caught_Error == 0 && Device.RuntimePlatform != Device.iOS)
+                {
+                    // Off iOS, a 0 from Connect_To_SSID counts as joined without checking the
+                    // network name.
+                    break;
+                }
+                else
+                {
+                    switch (Device.RuntimePlatform)
+                    {
+                        case Device.Android:
+
+                            var WifiInfo = DependencyService.Get<IWIFIService>().Get_WiFI_SSID_Info();
+
+                            if (WifiInfo == null)
+                            {
+                                await popup_android_warning();
+                                return 3;
+                            }
+                            else
+                            {
+                                if (WifiInfo.SupplicantState != SupplicantState.Completed)
+                                {
+                                    // Post-increment compares the old value, so the 22nd pass
+                                    // without a completed association returns 2, after about 10.5
+                                    // s of delays plus the join calls.
+                                    if (strength_count2++ > 20)
+                                    {
+                                        await popup_android_warning();
+                                        return 2;
+                                    }
+                                }
+                                else
+                                {
+                                    ssidName = WifiInfo.GetSSID();
+
+                                    // Android may return the SSID wrapped in double quotes, so
+                                    // both forms are accepted.
+                                    if (ssidName != SSID && ssidName != ("\"" + SSID + "\""))
+                                    {
+                                        if (isZalbeRaSurfix2 == false)
+                                        {
+                                            ssidName = WifiInfo.GetSSID();
+
+                                            // Suppose the current name contains "ZalbeRa" and the
+                                            // target equals that name plus one digit from 0 to 9.
+                                            // The digit is then remembered once per call. Each
+                                            // later pass counts a miss unless the name still
+                                            // contains "ZalbeRa" and ends in that digit.
+                                            if (ssidName.IndexOf("ZalbeRa") > -1)
+                                            {
+                                                isZalbeRaSurfix2 = true;
+
+                                                for (var i = 0; i < 10; i++)
+                                                {
+                                                    if ((ssidName + new string((char)(0x30 + i), 1)) == SSID || (ssidName + new string((char)(0x30 + i), 1)) == ("\"" + SSID + "\""))
+                                                    {
+                                                        ZalbeRaSurfix2Idx = i;
+                                                        break;
+                                                    }
+                                                }
+                                            }
+                                        }
+
+                                        if (isZalbeRaSurfix2 == true)
+                                        {
+                                            if (ssidName.IndexOf("ZalbeRa") < 0 || ssidName[ssidName.Length - 1] != (ZalbeRaSurfix2Idx + 0x30))
+                                            {
+                                                if (strength_count++ > 20)
+                                                {
+                                                    await popup_android_warning();
+                                                    return 2;
+                                                }
+                                            }
+                                        }
+                                        if (isZalbeRaSurfix2 == false)
+                                        {
+                                            if (strength_count++ > 20)
+                                            {
+                                                await popup_android_warning();
+                                                return 2;
+                                            }
+                                        }
+                                    }
+                                    else
+                                        break;
+                                }
+                            }
+                            break;
+
+                        case Device.UWP:
+                            // Gives UWP up to 62 passes, about 30.5 s of delays.
+                            if (strength_count++ > 60)
+                            {
+                                return 2;
+                            }
+                            break;
+
+                        case Device.iOS:
+                            if (strength_count2++ > 20)
+                                return 2;
+                            break;
+
+                        default:
+                            break;
+                    }
+                }
+
+                await Task.Delay(500);
+            }
+            while (true);
+
+            return 0;
+        }
+        /// <summary>
+        /// In normal UI mode, drops the current network and adds and enables a configuration for
+        /// SSID; in other UI modes it only requests a position.
+        /// </summary>
+        public async Task Connect_To_SSID_Android10(string SSID, string PW)
+        {
+            Android.App.UiModeManager modeManager = (Android.App.UiModeManager)Android.App.Application.Context.GetSystemService(Android.Content.Context.UiModeService);
+
+            switch (modeManager.CurrentModeType)
+            {
+                case Android.Content.Res.UiMode.TypeNormal:
+                    WifiManager wifiManager = (WifiManager)Android.App.Application.Context.GetSystemService(Android.Content.Context.WifiService);
+                    wifiManager.Disconnect();
+                    wifiManager.DisableNetwork(wifiManager.ConnectionInfo.NetworkId);
+
+                    WifiConfiguration wifiConfiguration = new WifiConfiguration();
+
+                    // WifiConfiguration expects the SSID in double quotes, and a quoted
+                    // PreSharedKey is read as a passphrase rather than a hex key.
+                    wifiConfiguration.Ssid = "\"" + SSID + "\"";
+                    wifiConfiguration.PreSharedKey = "\"" + PW + "\"";
+
+                    int networkId = wifiManager.AddNetwork(wifiConfiguration);
+                    // Passing true disables every other configured network, so the phone does not
+                    // switch back to one of them.
+                    wifiManager.EnableNetwork(networkId, true);
+                    
+                    break;
+
+                default:
+
+                    var status = await CrossGeolocator.Current.GetPositionAsync();
+                    
+                    break;
+            }
+        }
+        /// <summary>
+        /// With mobile data off, asking for it on offers the wireless settings, and asking for it
+        /// off offers to turn WiFi on. With mobile data on, only Want_4G_On == false brings up a
+        /// prompt.
+        /// </summary>
+        public async Task Display_4G_Warning(bool Want_4G_On)
+        {
+            if (!IsMobileDataEnabled())
+            {
+                if (Want_4G_On == true)
+                {
+                    var resCall = await Page_Popup.Display_Waring_wCancel(Resources.GetString("Mobile_+_WiFI"),
+                    Resources.GetString("Open_Mobile"), Resources.GetString("Alert_YES"), "btn_LiftUp.png");
+
+                    if (resCall == SelectResultDefine.OK)
+                        Settings.GeneralSettings("android.settings.WIRELESS_SETTINGS");
+                }
+                else
+                {
+                    var resCall = await Page_Popup.Display_Waring_wCancel(Resources.GetString("Wifi_Only"),
+                    Resources.GetString("Open_WIFI"), Resources.GetString("Alert_YES"), "btn_LiftUp.png");
+
+                    if (resCall == SelectResultDefine.OK)
+                        Set_WiFI_Enable(true);
+                }
+            }
+            else
+            {
+                if (Want_4G_On == false)
+                {
+                    var resCall = await Page_Popup.Display_Waring_wCancel(Resources.GetString("Wifi_Only"),
+                    Resources.GetString("Close_4G"), Resources.GetString("Alert_YES"), "btn_LiftUp.png");
+
+                    if (resCall == SelectResultDefine.OK)
+                        Set_WiFI_Enable(true);
+                }
+            }
+        }
+        public static async Task Set_WiFI_Enable(bool enabled)
+        {
+            WifiManager MWifiManager = (WifiManager)Android.App.Application.Context.GetSystemService(Android.Content.Context.WifiService);
+
+            switch (enabled)
+            {
+                case true:
+                    MWifiManager.SetWifiEnabled(true);
+                    break;
+                case false:
+                    MWifiManager.SetWifiEnabled(false);
+                    break;
+                default:
+                    break;
+            }
+        }
+        /// <summary>
+        /// Returns false when neither SIM slot 0 nor slot 1 is ready, and on any exception. A
+        /// missing "mobile_data" setting counts as on.
+        /// </summary>
+        public static Boolean IsMobileDataEnabled()
+        {
+            bool mobileDataEnabled = false; // Assume disabled
+            Android.Content.Context context = Android.App.Application.Context;
+
+            try
+            {
+                TelephonyManager telephonyService = (TelephonyManager)Android.App.Application.Context.GetSystemService(Android.Content.Context.TelephonyService);
+
+                if (telephonyService.GetSimState(0) != Android.Telephony.SimState.Ready && telephonyService.GetSimState(1) != Android.Telephony.SimState.Ready)
+                {
+                    mobileDataEnabled = false;
+                }
+                else if ((int)Build.VERSION.SdkInt >= 17)
+                {
+                    mobileDataEnabled = Settings.Global.GetInt(context.ContentResolver, "mobile_data", 1) == 1;
+                }
+                else
+                {
+                    mobileDataEnabled = Settings.Secure.GetInt(context.ContentResolver, "mobile_data", 1) == 1;
+                }
+            }
+            catch (Exception)
+            {
+            }
+
+            return mobileDataEnabled;
+        }
+
+        /// <summary>
+        /// Android and UWP both show the WiFi-only prompt; iOS shows nothing.
+        /// </summary>
+        public async Task popup_android_warning()
+        {
+            switch (Device.RuntimePlatform)
+            {
+                case Device.Android:
+                    Boolean UWP_Device_Have_WiFi_4G = false;
+                    await Display_4G_Warning(UWP_Device_Have_WiFi_4G);
+
+                    break;
+
+                case Device.UWP:
+                    Boolean Mobile_Device_Is_4G_Enable = false;
+                    await Display_4G_Warning(Mobile_Device_Is_4G_Enable);
+
+                    break;
+
+                case Device.iOS:
+
+                    break;
+
+                default:
+                    break;
+            }
+        }
+        /// <summary>
+        /// The start control stays disabled for the run so a second tap cannot start another
+        /// upgrade. An exception from the SSID check is ignored and the upgrade goes ahead.
+        /// </summary>
+        private async void Btn_Start_Upgrade_Clicked(object sender, System.EventArgs e)
+        {
+            Access_Start_Upgrade.IsEnabled = false;
+
+            try
+            {
+                if (Get_SSIDName_ifExist() == false)
+                {
+                    Access_Start_Upgrade.IsEnabled = true;
+                    return;
+                }
+            }
+            catch
+            {
+            }
+
+            Btn_Gotowifi.IsVisible = true;
+
+            Clear_UI();
+
+            await Task.Delay(1000);
+
+            await Start_Multi_Upgrade(Get_SSIDName());
+
+            Access_Start_Upgrade.IsEnabled = true;
+        }
+        /// <summary>
+        /// Checks the hotspot, rescans and rejoins, then marks the visible rows and makes sure some
+        /// box is checked before running UpgradeProcedureTCP.
+        /// </summary>
+        public async Task Start_Multi_Upgrade(string SSID)
+        {
+            var Error_Caught = await test_inv();
+
+            if (Error_Caught == false)
+            {
+                (new Page_Popup2()).Show();
+
+                Status.Text = Lang_Display[25];
+                return;
+            }
+
+            Status.Text = Lang_Display[24];
+
+            await Task.Delay(1000);
+
+            await Trigger_Scan();
+
+            SL_Inv_Info.IsVisible = true;
+
+            int Connect_Error;
+
+            if (Device.RuntimePlatform == Device.Android)
+            {
+                // Android joins SSID first, then shows the WiFi prompt, then joins the hotspot
+                // named by Lang_Display[26]. A return of 1 from that last join ends the run.
+                await Connect_To_SSID_Android10(SSID, "88888888");
+
+                switch (Device.RuntimePlatform)
+                {
+                    case Device.Android:
+                        await popup_android_warning();
+                        break;
+
+                    case Device.UWP:
+                        await popup_android_warning();
+                        break;
+
+                    case Device.iOS:
+
+                        break;
+
+                    default:
+                        break;
+                }
+
+                Connect_Error = await DependencyService.Get<IWIFIService>().Connect_To_SSID(Lang_Display[26], "88888888");
+
+                if (Connect_Error == 1)
+                {
+                    Status.Text = Lang_Display[25];
+                    return;
+                }
+            }
+            else
+            {
+                // Retries Check_Connection every 500 ms. A 3 stops at once and other codes stop on
+                // the 14th failure; each call can itself wait several seconds.
+                int count_to_3s;
+                int Error_Caught2;
+                count_to_3s = 0;
+                do
+                {
+                    Error_Caught2 = await Check_Connection(Lang_Display[26], "88888888");
+                    if (Error_Caught2 != 0)
+                    {
+                        if (Error_Caught2 == 3)
+                        {
+                            Status.Text = Lang_Display[25];
+                            return;
+                        }
+                        else
+                        {
+                            if (count_to_3s++ > 12)
+                            {
+
+                                Status.Text = Lang_Display[25];
+                                return;
+                            }
+                        }
+                    }
+                    else
+                        break;
+
+                    await Task.Delay(500);
+
+                } while (true);
+            }
+
+            // Set Inverter board is within serial number
+            for (int i = 0; i < 30; i++)
+            {
+                // Hidden rows are skipped.
+                if (!NameScopeExtensions.FindByName<StackLayout>(StackStart, "Stack_" + (i + 1).ToString()).IsVisible == true)
+                    continue;
+
+                NameScopeExtensions.FindByName<Label>(StackStart, "Status_" + (i + 1).ToString()).TextColor = Color.FromHex("#0086FF");
+            }
+
+            Firmware_File.Text = myHexInfo.ModelNameHackPage;
+
+            //No Selected Inverter Board
+            bool noSelectObject = true;
+            // A visible row with its box unchecked clears noSelectObject. If no such row exists,
+            // every box is set to checked.
+            for (int i = 0; i < 30; i++)
+            {
+                if (NameScopeExtensions.FindByName<StackLayout>(StackStart, "Stack_" + (i + 1).ToString()).IsVisible == true)
+                {
+                    if (NameScopeExtensions.FindByName<CheckBox>(StackStart, "Checkbox_" + (i + 1).ToString()).IsChecked == false)
+                        noSelectObject = false;
+                }
+            }
+
+            if (noSelectObject == true)
+            {
+                for (int g = 0; g < 30; g++)
+                {
+                    try
+                    {
+                        NameScopeExtensions.FindByName<CheckBox>(StackStart, "Checkbox_" + (g + 1).ToString()).IsChecked = true;
+                    }
+                    catch (System.ArgumentOutOfRangeException)
+                    {
+
+                    }
+                }
+            }
+
+            int Upgrade_Error = await UpgradeProcedureTCP();
+            if (Upgrade_Error != 0)
+            {
+                Status.Text = Lang_Display[27];
+                Btn_Gotowifi.IsVisible = true;
+                return;
+            }
+        }
+        private void Checkbox_CheckedChanged(object sender, CheckedChangedEventArgs e)
+        {
+        }
+    }
+}

@@ -1,0 +1,68 @@
+using Android.App;
+using Android.Content;
+using Android.Net;
+using Android.Net.Wifi;
+using Android.OS;
+using Java.Lang;
+using Java.Util;
+using Modbusbutton3;
+using OxyPlot;
+using OxyPlot.Series;
+using Plugin.Connectivity.Abstractions;
+using Rg.Plugins.Popup.Extensions;
+using Rg.Plugins.Popup.Services;
+using System.Collections.Generic;
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+using static Modbusbutton3.MainPage;
+
+namespace Modbusbutton3
+{
+    [XamlCompilation(XamlCompilationOptions.Compile)]
+    public partial class WiFi_Control_Center : Rg.Plugins.Popup.Pages.PopupPage
+    {
+        /// <summary>
+        /// Static, so values outlive each popup instance and stay set after it closes. They start
+        /// as "", so reads before assignment get an empty string, not null.
+        /// </summary>
+        public static string Target_DC1_SSID = "";
+        public static string Target_Inv_SSID = "";
+        public static string Target_Router_SSID = "";
+        public static string Target_Router_PW = "";
+        public static string Target_Router_Capability = "";
+
+        public static string Update_Password = "";
+        public static string Temp_Password = "";
+        public static string Target_Update_SSID = "";
+
+
+        public static bool Check_SSID = true;
+        public static bool Is_Checking_Device_Password = false;
+
+        public static string DC1_PW = "";
+        public static string Inv_PW = "";
+        public static string Router_PW = "";
+
+        /// <summary>
+        /// Each list is created once and shared by every user of the class; clearing or editing it
+        /// changes it for all readers.
+        /// </summary>
+        public static List<string> WiFi_Inverter_SSID_List = new List<string>();
+        public static List<string> WiFi_Inverter_SN_List = new List<string>();
+        public static List<string> WiFi_Inverter_PW_List = new List<string>();
+
+        public static List<string> WiFi_Scan_SSID_List = new List<string>();
+        public static List<string> WiFi_Scan_SSID_List_Temp = new List<string>();
+
+        public static List<string> WiFi_Scan_Capability_List = new List<string>();
+        public static int WiFi_Inv_Index = 0;
+
+        public static int AutoProcess_Connection_Type = 0;
+        public static bool Is_Selecting_Device = false;
+        /// <summary>
+        /// Private, unlike the other flags, so only this class can change it.
+        /// </summary>
+        private static bool Is_Trying_Connect = false;
+
+    }
+}
