@@ -78,7 +78,7 @@ namespace Modbusbutton3
 			scatterSeries2.DataFieldX=xvalue;
 			scatterSeries2.DataFieldY = yvalue;
 			scatterSeries2.Color=OxyColors.LightBlue;
-			scatterSeries2.Smooth=true;
+			scatterSeries2.InterpolationAlgorithm = InterpolationAlgorithms.CanonicalSpline;
 			model.Series.Add (scatterSeries2);
 		}
 

@@ -5,7 +5,6 @@ namespace Modbusbutton3.Droid
 	/// <summary>
 	///  Resource  
 	/// </summary>
-	[System.CodeDom.Compiler.GeneratedCodeAttribute("Xamarin.Android.Build.Tasks", "1.0.0.0")]
 	public partial class Resource
 	{
 		static Resource()
