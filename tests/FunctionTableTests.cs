@@ -5,10 +5,53 @@ namespace Modbusbutton3.Tests
 {
     public class FunctionTableTests
     {
-        [Fact]
-        public void EventMessageNamesAFault()
+        static string InLanguage(int language, int eventid)
         {
-            Assert.StartsWith("F01", FunctionTable.EventMessage(1));
+            int saved = Global.LanguageSet;
+            Global.LanguageSet = language;
+            try
+            {
+                return FunctionTable.EventMessage(eventid);
+            }
+            finally
+            {
+                Global.LanguageSet = saved;
+            }
+        }
+
+        [Fact]
+        public void EventMessageNamesFaultsErrorsAndWarningsById()
+        {
+            Assert.Equal("F01 - DC Injection", InLanguage(0, 1));
+            Assert.Equal("F128 - Reserved", InLanguage(0, 128));
+            Assert.Equal("E09 - No Grid", InLanguage(0, 137));
+            Assert.Equal("W07 - Derating", InLanguage(0, 215));
+            Assert.Equal("W20 - SA Night Mode Shut Down", InLanguage(0, 228));
+        }
+
+        [Fact]
+        public void EventMessageFollowsTheDisplayLanguage()
+        {
+            Assert.Equal("F21 - 風扇故障", InLanguage(1, 21));
+            Assert.Equal("F01 - Phase L1: DC-Einspeisung", InLanguage(2, 1));
+            Assert.Equal("F21 - Panne de ventilateur", InLanguage(3, 21));
+            Assert.Equal("F21 - ファン異常", InLanguage(4, 21));
+        }
+
+        [Fact]
+        public void EventMessageOutsideTheTableNamesTheRawId()
+        {
+            Assert.Equal("F0 - Reserved", InLanguage(0, 0));
+            Assert.Equal("W229 - Reserved", InLanguage(0, 229));
+            Assert.Equal("W240 - Reserved", InLanguage(2, 240));
+            Assert.Equal("F-3 - 予約済み", InLanguage(4, -3));
+            Assert.Equal("W229 - 予約済み", InLanguage(4, 229));
+        }
+
+        [Fact]
+        public void EventMessageOfAnUnknownLanguageIsEmpty()
+        {
+            Assert.Equal("", InLanguage(5, 1));
         }
     }
 }
