@@ -1,39 +1,37 @@
-// Stand-in for the Android phone's application context (Mono.Android): the app folder.
+// Stand-in for Mono.Android's Android.App: the application context, the activity and its attribute,
+// and the UI mode manager of the stand-in phone (StandIn.Phone).
 using System;
-using System.IO;
+using Android.Content;
+using Android.OS;
 
 namespace Android.App
 {
-    public class Application
+    public class Application : Context
     {
-        public static Android.Content.Context Context { get; } = new Android.Content.Context();
+        /// <summary>The application context.</summary>
+        public static Context Context { get; } = new Application();
     }
-}
 
-namespace Android.Content
-{
-    public class Context
+    public class Activity : Context
     {
-        /// <summary>The app's private folder: PHONE_HOME, else a folder in the user's home.</summary>
-        public Java.IO.File FilesDir =>
-            new Java.IO.File(Environment.GetEnvironmentVariable("PHONE_HOME")
-                ?? Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), ".modbusbutton3-phone"));
+        protected virtual void OnCreate(Bundle savedInstanceState)
+        {
+        }
+
+        /// <summary>Plays the system creating the activity.</summary>
+        internal void Create(Bundle savedInstanceState) => OnCreate(savedInstanceState);
     }
-}
 
-namespace Java.IO
-{
-    public class File
+    [AttributeUsage(AttributeTargets.Class)]
+    public sealed class ActivityAttribute : Attribute
     {
-        public File(string path) { AbsolutePath = path; }
-
-        public string AbsolutePath { get; }
+        public string Label { get; set; }
+        public bool MainLauncher { get; set; }
     }
-}
 
-namespace Android.Net.Wifi
-{
-    public class WifiInfo
+    public class UiModeManager
     {
+        /// <summary>A phone in its ordinary mode.</summary>
+        public Android.Content.Res.UiMode CurrentModeType => Android.Content.Res.UiMode.TypeNormal;
     }
 }
