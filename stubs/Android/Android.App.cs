@@ -18,6 +18,13 @@ namespace Android.App
         {
         }
 
+        /// <summary>The activity leaves the screen: the phone shows its home screen and the app sleeps.</summary>
+        public virtual void OnBackPressed()
+        {
+            StandIn.Phone.Show("[screen] home: the app went to the background");
+            Xamarin.Forms.Application.Current?.SendSleep();
+        }
+
         /// <summary>Plays the system creating the activity.</summary>
         internal void Create(Bundle savedInstanceState) => OnCreate(savedInstanceState);
     }
