@@ -1,0 +1,101 @@
+// Stand-in for the Internet as the phone reaches it: an HTTP and HTTPS proxy on 127.0.0.1 with a CA
+// of its own. Plain requests come with an absolute URI; https comes as CONNECT host:443, answered
+// with a certificate for that host signed by the CA, then the requests inside the tunnel. Each
+// request goes by host to the Internet checks, the download server or the portal; any other host
+// gets 502.
+using System;
+using System.Collections.Concurrent;
+using System.IO;
+using System.Linq;
+using System.Net.Security;
+using System.Net.Sockets;
+using System.Security.Cryptography;
+using System.Security.Cryptography.X509Certificates;
+using System.Text;
+using System.Threading.Tasks;
+
+namespace Devices
+{
+    public sealed class Proxy : IDisposable
+    {
+        /// <summary>Hosts the app checks the Internet with: generate_204 answers 204, the rest a page.</summary>
+        public static readonly string[] InternetHosts =
+            { "clients3.google.com", "www.google.com", "google.com", "www.microsoft.com", "www.vendor.example", "connectivity-check.example" };
+
+        readonly Portal portal;
+        readonly Downloads downloads;
+        readonly X509Certificate2 ca;
+        readonly ConcurrentDictionary<string, X509Certificate2> certificates = new ConcurrentDictionary<string, X509Certificate2>();
+        readonly Listener listener;
+        public readonly string CaFile;
+        public string Url => "http://127.0.0.1:" + listener.EndPoint.Port;
+
+        public Proxy(string folder, Portal portal, Downloads downloads)
+        {
+            this.portal = portal;
+            this.downloads = downloads;
+            using (var key = RSA.Create(2048))
+            {
+                var request = new CertificateRequest("CN=Devices stand-in CA, O=Modbusbutton3 stand-ins", key, HashAlgorithmName.SHA256, RSASignaturePadding.Pkcs1);
+                request.CertificateExtensions.Add(new X509BasicConstraintsExtension(true, false, 0, true));
+                request.CertificateExtensions.Add(new X509KeyUsageExtension(X509KeyUsageFlags.KeyCertSign | X509KeyUsageFlags.CrlSign, true));
+                request.CertificateExtensions.Add(new X509SubjectKeyIdentifierExtension(request.PublicKey, false));
+                ca = request.CreateSelfSigned(DateTimeOffset.UtcNow.AddDays(-1), DateTimeOffset.UtcNow.AddYears(5));
+            }
+            CaFile = Path.Combine(folder, "stand-in-ca.pem");
+            File.WriteAllText(CaFile, ca.ExportCertificatePem() + "\n");
+            listener = new Listener("127.0.0.1", 0, ServeAsync);
+        }
+
+        X509Certificate2 CertificateFor(string host) => certificates.GetOrAdd(host, h =>
+        {
+            using (var key = RSA.Create(2048))
+            {
+                var request = new CertificateRequest("CN=" + h, key, HashAlgorithmName.SHA256, RSASignaturePadding.Pkcs1);
+                var names = new SubjectAlternativeNameBuilder();
+                names.AddDnsName(h);
+                request.CertificateExtensions.Add(names.Build());
+                request.CertificateExtensions.Add(new X509BasicConstraintsExtension(false, false, 0, false));
+                request.CertificateExtensions.Add(new X509KeyUsageExtension(X509KeyUsageFlags.DigitalSignature | X509KeyUsageFlags.KeyEncipherment, true));
+                request.CertificateExtensions.Add(new X509EnhancedKeyUsageExtension(new OidCollection { new Oid("1.3.6.1.5.5.7.3.1") }, false));
+                var serial = new byte[8];
+                RandomNumberGenerator.Fill(serial);
+                using (var signed = request.Create(ca, DateTimeOffset.UtcNow.AddDays(-1), DateTimeOffset.UtcNow.AddYears(1), serial))
+                    return X509CertificateLoader.LoadPkcs12(signed.CopyWithPrivateKey(key).Export(X509ContentType.Pkcs12), null);
+            }
+        });
+
+        async Task ServeAsync(NetworkStream stream)
+        {
+            var first = await HttpRequest.ReadAsync(stream);
+            if (first == null) return;
+            if (first.Method == "CONNECT")
+            {
+                string host = first.Target.Split(':')[0];
+                await stream.WriteAsync(Encoding.ASCII.GetBytes("HTTP/1.1 200 Connection established\r\n\r\n"));
+                using (var tls = new SslStream(stream))
+                {
+                    await tls.AuthenticateAsServerAsync(CertificateFor(host));
+                    await HttpResponse.ServeAsync(tls, r => { r.Host = host; return Route(r); });
+                }
+                return;
+            }
+            var response = Route(first);
+            await response.WriteAsync(stream, first.Method == "HEAD", true);
+            await HttpResponse.ServeAsync(stream, Route);
+        }
+
+        HttpResponse Route(HttpRequest request)
+        {
+            string host = request.Host.ToLowerInvariant();
+            if (InternetHosts.Contains(host))
+                return request.Path == "/generate_204" ? new HttpResponse { Status = 204 }
+                     : HttpResponse.Html("<html><head><title>" + host + "</title></head><body>" + host + "</body></html>");
+            if (Downloads.Hosts.Contains(host) && request.Path.StartsWith("/upgrade/")) return downloads.Handle(request);
+            if (Portal.Hosts.Contains(host)) return portal.Handle(request);
+            return HttpResponse.Text("stand-in Internet: no host " + host, 502);
+        }
+
+        public void Dispose() => listener.Dispose();
+    }
+}
