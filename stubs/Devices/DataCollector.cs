@@ -51,6 +51,8 @@ namespace Devices
         public readonly List<Inverter> Unlisted = new List<Inverter>();
 
         public string Serial = "O9C2135000123", Firmware = "2.74", WifiFirmware = "1.06";
+        /// <summary>The password of the collector's own Wi-Fi network, and of its Wi-Fi inverters' networks.</summary>
+        public string WifiPassword = "MITEDEX1", InverterWifiPassword = "Sun5000pw";
         public string TimeZone = "GMT+1";
         public List<string> TimeServers = new List<string> { "pool.ntp.org", "time.google.com" };
         public int TimePeriod = 168, TimeSyncEnable = 1;

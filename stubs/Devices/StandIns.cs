@@ -35,7 +35,7 @@ namespace Devices
             var dc = Join("DELTA-O9C2135000123", "02:00:00:00:32:64", -48, network =>
             {
                 DataCollector = new DataCollector(network, Air, Portal);
-                Air.SetPassword(network, "MITEDEX1");
+                network.Password = DataCollector.WifiPassword;
                 return new[]
                 {
                     new Listener(network.Address(100), 81, s => HttpResponse.ServeAsync(s, DataCollector.Handle)),
@@ -58,6 +58,23 @@ namespace Devices
         }
 
         public static StandIns Start(string folder) => new StandIns(folder);
+
+        /// <summary>
+        /// Sets the environment in this process for an in-process phone, before its first HTTP call:
+        /// for .NET (proxy) and in the C environment too, which is where TLS reads SSL_CERT_FILE
+        /// (Environment.SetEnvironmentVariable alone leaves the CA untrusted on Linux).
+        /// </summary>
+        public void SetProcessEnvironment()
+        {
+            foreach (var pair in Environment)
+            {
+                System.Environment.SetEnvironmentVariable(pair.Key, pair.Value);
+                setenv(pair.Key, pair.Value, 1);
+            }
+        }
+
+        [System.Runtime.InteropServices.DllImport("libc")]
+        static extern int setenv(string name, string value, int overwrite);
 
         void AddInverter(string serial, string model, int code, int watts, int phases, int comm, int country, string password, int level, string bssid)
         {
