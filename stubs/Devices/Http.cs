@@ -128,7 +128,9 @@ namespace Devices
             new HttpResponse { ContentType = "text/html; charset=utf-8", Body = Encoding.UTF8.GetBytes(html) };
 
         public static HttpResponse Json(object value) =>
-            new HttpResponse { ContentType = "application/json", Body = JsonSerializer.SerializeToUtf8Bytes(value) };
+            new HttpResponse { ContentType = "application/json", Body = JsonSerializer.SerializeToUtf8Bytes(value, JsonOptions) };
+
+        static readonly JsonSerializerOptions JsonOptions = new JsonSerializerOptions { Encoder = System.Text.Encodings.Web.JavaScriptEncoder.UnsafeRelaxedJsonEscaping };
 
         public static HttpResponse Bytes(byte[] body, string type) => new HttpResponse { ContentType = type, Body = body };
 
