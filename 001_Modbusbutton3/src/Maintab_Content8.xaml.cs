@@ -14,7 +14,6 @@ using Rg.Plugins.Popup.Extensions;
 
 namespace Modbusbutton3
 {
-    [XamlFilePath ( "UpdatePage.xaml" )]
     public partial class UpdatePage : ContentPage
     {
         private async void updateinv_Clicked(object sender, EventArgs e)
@@ -81,12 +80,12 @@ namespace Modbusbutton3
                             }
                         }
                         answer = false;
-                        if (await ProcessHex() == 0)
+                        if (await ProcessHexFileAsync() == 0)
                         {
                             Status.Text = Lang_Output[14];//合法水印
                             // Version is shown as SV[0].SV[1]; for example 2 and 5 give "2.5".
                             FV.Text = myHexInfo.SV[0] + "." + myHexInfo.SV[1];
-                            if (await CalcuHex() == 0)
+                            if (await SortHexInit() == 0)
                             {
                                 Lb_Download_Status.Text = Lang_Display[1];
                                 updateinv.IsEnabled = true;
@@ -142,112 +141,6 @@ namespace Modbusbutton3
             loadhex.IsEnabled = true;
             Btn_Scan_Inverter.IsVisible = true;
             updateinv.IsEnabled = true;
-        }
-        /// <summary>
-        /// Handshake, two boot requests, processor select, bank select, then flash, in that order.
-        /// The first step that fails throws, so later steps are not tried. Returns 0 on success and
-        /// 1 on any failure.
-        /// </summary>
-        public async Task<int> StartUpdate()
-        {
-            // Clears the per-step results left by an earlier run.
-            Exceptshow1.Text = "";
-            Exceptshow2.Text = "";
-            Exceptshow3.Text = "";
-            Exceptshow4.Text = "";
-            Exceptshow5.Text = "";
-            Exceptshow6.Text = "";
-            try
-            {
-                // The handshake also counts as passed whenever Upgradeing_N2 is set, whatever
-                // TCPGetPIDCmd returns.
-                if (await TCPGetPIDCmd(0) == 0 || Upgradeing_N2)
-                {
-                    Exceptshow1.Text = Lang_Display[33];
-                }
-                else
-                {
-                    Exceptshow1.Text = Lang_Display[34];
-                    throw updatefail;
-                }
-                if (await ReqBoot1Tcp(0) == 0)
-                {
-                    Exceptshow2.Text = Lang_Display[35];
-                }
-                else
-                {
-                    Exceptshow2.Text = Lang_Display[36];
-                    throw updatefail;
-                }
-                if (await ReqBoot2Tcp(0) == 0)
-                {
-                    Exceptshow3.Text = Lang_Display[37];
-                }
-                else
-                {
-                    Exceptshow3.Text = Lang_Display[38];
-                    throw updatefail;
-                }
-                Task.Delay(2000).Wait(); //使其产生阻塞
-                if (await ProcessorSelectTCP(0) == 0)
-                {
-                    Exceptshow4.Text = Lang_Display[39];
-                }
-                else
-                {
-                    Exceptshow4.Text = Lang_Display[40];
-                    throw updatefail;
-                }
-
-                if (await BankSelectTCP(0) == 0)
-                {
-                    Exceptshow5.Text = Lang_Display[41];
-                    Loading_Upgrading.IsRunning = true;
-                    Status.IsVisible = true;
-                    Status.Text = Lang_Output[18];
-                    Status.Text = Lang_Output[7];
-
-                }
-                else
-                {
-                    Exceptshow5.Text = Lang_Display[42];
-                    throw updatefail;
-                }
-
-                // UpdateFlash runs on a pool thread. A nonzero result throws there, and the await
-                // rethrows it into the catch below, so a flash failure is reported the same way as
-                // a failed step.
-                await Task.Run(async () => {
-                    int ret = await UpdateFlash();
-                    if (ret == 0)
-                    {
-                        Status.Text = lang.Lang_Output[9];
-                    }
-                    else
-                    {
-                        throw updatefail;
-                    }
-                });
-                Status.IsVisible = false;
-
-
-                return 0;     
-            }
-            catch (Exception ex)
-            {
-                Global.updating = false;
-                Model_picker.IsEnabled = true;
-                Type_picker.IsEnabled = true;
-                updateinv.IsVisible = true;
-                Exceptshow6.Text = ex.ToString();
-                await DisplayAlert(Lang_Display[16], Lang_Display[17], "OK");
-                Status.Text = Lang_Display[2];
-                Status.TextColor = Color.Red;       
-                Loading_Upgrading.IsRunning = false;
-                Status.IsVisible = false;
-                return 1;
-            }
-
         }
 
         /// <summary>

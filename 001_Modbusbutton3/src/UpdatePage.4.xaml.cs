@@ -75,13 +75,13 @@ namespace Modbusbutton3
 								// The stages run in a fixed order: close the bank, then mark the
 								// burn done, then start device processing. A stage runs only after
 								// the previous one returns 0.
-								if (BankCloseProcTCP(0).Result == 0){
+								if (BankCloseProcTCP(0) == 0){
 									Device.BeginInvokeOnMainThread(() =>{
 										Exceptshow2.Text = Lang_Display[20];
 									});
 									Task.Delay(3000).Wait();
 									try{
-										if (BurnDoneProcTCP(0).Result == 0){
+										if (BurnDoneProcTCP(0) == 0){
 											Device.BeginInvokeOnMainThread(() => {
 												Exceptshow3.Text = Lang_Display[21];
 											});
@@ -95,7 +95,7 @@ namespace Modbusbutton3
 											{
 												try{
 													Global.updating = true;
-													if (InteralProcTCP_final(0, 80, 5).Result == 0){
+													if (InteralProcTCP_final(0, 80, 5) == 0){
 														Device.BeginInvokeOnMainThread(() =>
 														{
 															Exceptshow4.Text = Lang_Display[22];
@@ -239,7 +239,7 @@ namespace Modbusbutton3
 			}
 		}
 
-		private async Task<int> BTConnectTCPProc(int thisid){
+		private async Task<int> TCPGetPIDCmd(int thisid){
 			try{
 				byte[] TxData = new byte[8];
 				TxData[0] = (byte)(thisid+1); TxData[1] = 0X00; TxData[2] = 0XFF; TxData[3] = 0XFF; TxData[4] = 0X01; TxData[5] = 0X00;
@@ -271,7 +271,7 @@ namespace Modbusbutton3
 			}
 		}
 
-		private async Task<int> BankCloseProcTCP(int thisid){
+		private async Task<int> ReqBoot1Tcp(int thisid){
 			try{
 				byte[] TxData = new byte[15];
 				TxData[0] = (byte)(thisid+1); TxData[1] = 0X00; TxData[2] = 0XFF; TxData[3] = 0XFF; TxData[4] = 0X08; TxData[5] = 0X05; TxData[6] = 0X4C;
@@ -300,7 +300,7 @@ namespace Modbusbutton3
 			}
 		}
 
-		private async Task<int> BurnDoneProcTCP(int thisid){
+		private async Task<int> ReqBoot2Tcp(int thisid){
 			try{
 				byte[] TxData = new byte[15];
 				TxData[0] = (byte)(thisid+1); TxData[1] = 0X00; TxData[2] = 0XFF; TxData[3] = 0XFF; TxData[4] = 0X08; TxData[5] = 0X06;
@@ -325,7 +325,7 @@ namespace Modbusbutton3
 			}
 		}
 
-		private async Task<int> InteralProcTCP_final(int thisid, int prog_size, int sleeptime){
+		private async Task<int> ProcessorSelectTCP(int thisid){
 			try{
 				byte[] TxData = new byte[9];
 				TxData[0] = (byte)(thisid+1); TxData[1] = 0X00; TxData[2] = 0XFF; TxData[3] = 0xFF; TxData[4] = 0X02; TxData[5] = 0x11;
@@ -350,7 +350,7 @@ namespace Modbusbutton3
 			}
 		}
 
-		private async Task<int> CheckStartAddrTCP(int thisid){
+		private async Task<int> BankSelectTCP(int thisid){
 			try{
 				int startaddr = HexToInt(myHexInfo.StartAddr, 0, 8);
 				byte[] TxData = new byte[13];

@@ -52,7 +52,7 @@ namespace Modbusbutton3
 			List<string> WifiInvNameList = new List<string>(); 
 
             //Androit WifiScan
-            WifiManager wifi = (WifiManager)Android.App.Application.Context.GetSystemService(Android.App.Application.WifiService);
+            Android.Net.Wifi.WifiManager wifi = (Android.Net.Wifi.WifiManager)Android.App.Application.Context.GetSystemService(Android.App.Application.WifiService);
             wifi.StartScan();
 
             await Task.Delay(TimeSpan.FromSeconds(5));
@@ -138,7 +138,7 @@ namespace Modbusbutton3
             List<int> WifiLevelList = new List<int>();
             List<string> WifiInvNameList = new List<string>();
           
-            WifiManager wifi = (WifiManager)Android.App.Application.Context.GetSystemService(Android.App.Application.WifiService);
+            Android.Net.Wifi.WifiManager wifi = (Android.Net.Wifi.WifiManager)Android.App.Application.Context.GetSystemService(Android.App.Application.WifiService);
             wifi.StartScan();
 
             await Task.Delay(TimeSpan.FromSeconds(5));

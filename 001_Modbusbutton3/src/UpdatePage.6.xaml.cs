@@ -4,7 +4,6 @@ using System.Threading.Tasks;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
-using Modbusbutton;
 using Android.Content;
 using Android.Net;
 using Android.Net.Wifi;
@@ -106,7 +105,7 @@ namespace Modbusbutton3
 		/// <summary>
 		/// Returns 0 when connected, 1 on any exception, and 2 when the user picks the try-another
 		/// option. Passwords are tried in order: the saved network, PW, the default, then user
-		/// input until Check_Inv_Connection succeeds.
+		/// input until test_inv succeeds.
 		/// </summary>
 		private async Task<int> Connect_To_SSID(string SSID, string PW)
 		{
@@ -140,7 +139,7 @@ namespace Modbusbutton3
 				{
 					wifiManager.EnableNetwork(Use_Networkid, true);
 					wifiManager.Reconnect();
-					if (await Check_Inv_Connection() == true)
+					if (await test_inv() == true)
 					{
 						return 0;
 					}
@@ -151,7 +150,7 @@ namespace Modbusbutton3
 					if (Build.VERSION.SdkInt >= BuildVersionCodes.Q)
 					{
 						await Connect_To_SSID_Android10(SSID, PW);
-						if (await Check_Inv_Connection() == true)
+						if (await test_inv() == true)
 						{
 							return 0;
 						}
@@ -167,7 +166,7 @@ namespace Modbusbutton3
 						wifiManager.SaveConfiguration();
 						wifiManager.EnableNetwork(Use_Networkid, true);
 						wifiManager.Reconnect();
-						if (await Check_Inv_Connection() == true)
+						if (await test_inv() == true)
 						{
 							return 0;
 						}
@@ -177,7 +176,7 @@ namespace Modbusbutton3
 				if (Build.VERSION.SdkInt >= BuildVersionCodes.Q)
 				{
 					await Connect_To_SSID_Android10(SSID, PW);
-					if (await Check_Inv_Connection() == true)
+					if (await test_inv() == true)
 					{
 						return 0;
 					}
@@ -192,7 +191,7 @@ namespace Modbusbutton3
 					wifiManager.SaveConfiguration();
 					wifiManager.EnableNetwork(Use_Networkid, true);
 					wifiManager.Reconnect();
-					if (await Check_Inv_Connection() == true)
+					if (await test_inv() == true)
 					{
 						return 0;
 					}
@@ -215,7 +214,7 @@ namespace Modbusbutton3
 						PW = WiFi_Password_Input.Input_Pwd;
 						await Connect_To_SSID_Android10(SSID, PW);
 					}
-					while (await Check_Inv_Connection() == false);
+					while (await test_inv() == false);
 				}
 				else
 				{
@@ -257,7 +256,7 @@ namespace Modbusbutton3
 						wifiManager.Disconnect();
 						wifiManager.EnableNetwork(Use_Networkid, true);
 					}
-					while (await Check_Inv_Connection() == false);
+					while (await test_inv() == false);
 				}
 			}
 			catch

@@ -58,7 +58,7 @@ namespace Modbusbutton3
             }
             
             // Outside engineer mode the steps run one by one with a label for each. Engineer mode
-            // runs UpgradeProcedureTCP directly, without the register read or the product check.
+            // runs BurnProcessTCP directly, without the register read or the product check.
             if (Global.engineer_mode == 0)
             {
                 try
@@ -146,7 +146,7 @@ namespace Modbusbutton3
                                     });
 
                                     Task.Delay(3000).Wait();
-                                    await BurnProcessTCP(0);
+                                    await BurningDataTCPProc(0);
                                     break;
                                 }
                                 tempper = tempper + 1;
@@ -174,7 +174,7 @@ namespace Modbusbutton3
                 {
                     // When the caught exception is the same object as ex, no retry is made and the
                     // page is flagged to jump to service. Every other exception, including
-                    // updatefail, starts one full retry through UpgradeProcedureTCP.
+                    // updatefail, starts one retry through BurnProcessTCP.
                     if (err == ex)
                     {
                         Loading_Upgrading.IsRunning = false;
@@ -187,13 +187,15 @@ namespace Modbusbutton3
                         {
                             if (await TCPGetPIDCmd(0) == 0)
                             {
-                                await UpgradeProcedureTCP();
+                                await BurnProcessTCP(0);
                             }
+                            else
+                                throw updatefail_PID;
                         }
                         catch (Exception er)
                         {
                             // Global.updating is cleared and the pickers are re-enabled only when
-                            // the retry also throws.
+                            // the retry also fails.
                             Global.updating = false;
 
                             Model_picker.IsEnabled = true;
@@ -220,7 +222,7 @@ namespace Modbusbutton3
                     Status.IsVisible = true;
                     Status.Text = Lang_Output[18];
 
-                    await UpgradeProcedureTCP();
+                    await BurnProcessTCP(0);
                 }
             }
             // Runs after every branch, so the status line always ends hidden.

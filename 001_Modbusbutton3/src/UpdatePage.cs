@@ -174,6 +174,12 @@ namespace Modbusbutton3
         }
 
 
+        protected override void OnAppearing()
+        {
+            base.OnAppearing();
+            test_out_File();
+        }
+
         //流程:
         //如果沒有連上設備: 跳出讓user選擇要連哪台, 選完後再測一次
         //有連上: 繼續取得 Model 資訊
@@ -221,7 +227,7 @@ namespace Modbusbutton3
                 }
                 else
                 {
-                    GetModelInfo();
+                    GetModelList();
                 }
             }
             catch (Exception ex){}

@@ -589,96 +589,22 @@ namespace Modbusbutton3
         
         bool first_open_update_page = true;
 
-        /// <summary>
-        /// If the local socket cannot be opened or the cloud call fails, this returns before
-        /// filling the pickers or calling GetModelInfo. first_open_update_page then stays true, so
-        /// the next appearance tries again.
-        /// </summary>
-        protected override async void OnAppearing()
-        {
-            if ( Global.Local_Comunication == true)
-            {
-                try
-                {
-                    await Global.UDP_TCP.TCP_SocketAsync(Global.update_ip_address , Global.auto_fw_update_port,  PortSocket.REMOTE);
-                }
-                catch
-                {
-                    return;
-                }
-            }
-            else
-            {
-                try
-                {
-                    Global.restfulCLLite_Update_fw_firmware = new RestfulCLLite_Update_fw_firmware();
-                    if (Global.debug_mode)
-                        Global.restfulCLLite_Update_fw_firmware.UrlDomain = Global.CL_Url_Service + Global.test_environment;
+        private string[] Lang_Output = null;
+        private string[] Lang_Display = null;
+        const int GetHex = 256;
+        const int HexByte = 512;
+        const int UpGradeRetry = 15;
+        int InterProcessRate = 0;
+        int InterProcessRate_final = 0;
+        int totalTxLen = 0;
+        HexInfo myHexInfo;
+        int SortHexLen;
+        int HexSortLen;
+        bool Upgradeing_N2 = false;
+        int Upgrade_Result = 0;
+        int Future_Flag = 0;
+        Label Current_Inv = new Label();
 
-                    // The mac sent is the first 8 characters of the Wi-Fi SSID, and a shorter SSID
-                    // throws here and takes the early return. PostData runs on a worker thread, so
-                    // the UI thread is not held while the reply is awaited.
-                    var json = new { mac = Global.WIFI_C.SSID.Substring(0, 8) };
-
-                    (Global.restfulCLLite_Update_fw_firmware.Inv_version, Global.restfulCLLite_Update_fw_firmware.Full_path_name) = 
-                                                                            await Task.Factory.StartNew(() => Global.restfulCLLite_Update_fw_firmware.PostData(json));
-
-                    Global.CL_init_active = true;
-
-                    Global.Local_Comunication = false;
-                }
-                catch (Exception ex)
-                {
-                    return;
-                }
-            }
-     
-            // Picker items are built once per page instance, and later appearances keep the list
-            // and its selection.
-            if (first_open_update_page == true)
-            {
-                Model_picker.Items.Clear();
-                Type_picker.Items.Clear();
-
-                int i;
-                int j = 0;
-                int count;
-
-                string model_str = "";
-
-                // model_cut 0 and 3 share the H3 list.
-                switch (Global.model_cut)
-                {
-                    case 0:
-                        model_str = model_list_H3;
-                        break;
-                    case 1:
-                        model_str = model_list_H12U;
-                        break;
-                    case 2:
-                        model_str = model_list_H5A;
-                        break;
-                    case 3:
-                        model_str = model_list_H3;
-                        break;
-                }
-
-                count = (model_str.Length + 1) / 9;
-
-                for (i = 0; i < (count - 1); i++)
-                {
-                    Model_picker.Items.Add(model_str.Substring(j, 8));
-
-                    j = j + 9;
-                }
-
-                Model_picker.Items.Add(model_str.Substring(j, 8));
-
-                first_open_update_page = false;
-            }
-
-            GetModelInfo();
-        }
 
         bool first_goin = true;
         /// <summary>
@@ -698,7 +624,7 @@ namespace Modbusbutton3
             loadhex.IsEnabled = false;
             updateinv.IsVisible = false;
             Type_picker_label.TextColor = Color.Black;
-            GetTypeInfo();
+            Model_picker_Selected(sender, e);
         }
 
         private void Type_pickerSelectedIndexChanged(object sender, EventArgs e)

@@ -21,6 +21,7 @@ namespace Modbusbutton3
     using Rg.Plugins.Popup.Extensions;
     using XLabs.Forms.Controls;
     using Plugin.Connectivity.Abstractions;
+    using CheckBox = Xamarin.Forms.CheckBox;
     /// <summary>
     /// Upgrade ui.
     /// </summary>
@@ -64,7 +65,7 @@ namespace Modbusbutton3
             return "";
         }
 
-        async void BurnMethodTCP()
+        async void BurnMethodTCP(object sender, EventArgs e)
         {
             try
             {
@@ -102,7 +103,7 @@ namespace Modbusbutton3
                         { get_lb = StackStart.FindByName<Label>("Status_" + i); Current_Inv = get_lb; get_lb.Text = Lang_Output[21]; break; }
                     }
                     UpdatePage.PW = WiFi_Control_Center.Get_Passowrd_From_History_Public(1, get_check_ssid[j]);
-                    int IS_Inv_Connected = await Check_Connection(get_check_ssid[j], UpdatePage.PW);
+                    int IS_Inv_Connected = await Connect_To_SSID(get_check_ssid[j], UpdatePage.PW);
                     if (IS_Inv_Connected == 0)
                     { get_lb.Text = Lang_Output[20]; }
                     else if (IS_Inv_Connected == 1)
@@ -152,7 +153,7 @@ namespace Modbusbutton3
                     await Task.Delay(System.TimeSpan.FromSeconds(5));
                     await PopupNavigation.PopAsync(false);
                     await Task.Delay(System.TimeSpan.FromSeconds(1));
-                    await Start_Multi_Upgrade(get_check_ssid[j]);
+                    await GoForToUpgrade(this, EventArgs.Empty);
 
                     // Polls once a second until Global.updating is cleared, with no upper bound on
                     // the wait.
@@ -165,7 +166,7 @@ namespace Modbusbutton3
                     if (Upgrade_Result == 2)
                     {
                         get_lb.Text = Lang_Output[23];
-                        await Start_Multi_Upgrade(get_check_ssid[j]);
+                        await GoForToUpgrade(this, EventArgs.Empty);
                         while (Global.updating)
                         {
                             await Task.Delay(System.TimeSpan.FromSeconds(1));
@@ -192,15 +193,15 @@ namespace Modbusbutton3
 
         public async Task BurnProcessTCP(int setting_part)
         {
-            // Future_Flag keeps the caller's part, and the nested call below sets it to 0.
+            // Future_Flag keeps the caller's part.
             Future_Flag = setting_part;
             int retried = 0;
             try
             {
                 for (int i = 0; i < UpGradeRetry; i++)
                 {
-                    // A return of 0 counts as done. It starts a nested BurnProcessTCP(0) and ends
-                    // this loop, and any other value is counted as a retry, 3 seconds apart.
+                    // A return of 0 counts as done. It starts the block burn and ends this loop,
+                    // and any other value is counted as a retry, 3 seconds apart.
                     int IS_Success = await InteralProcTCP(0, 2, 33);
                     if (IS_Success == 0)
                     {
@@ -211,7 +212,7 @@ namespace Modbusbutton3
                             Exceptshow6.Text = Lang_Display[43];
                         });
                         await Task.Delay(3000);
-                        await BurnProcessTCP(0);
+                        await BurningDataTCPProc(0);
                         break;
                     }
                     else
