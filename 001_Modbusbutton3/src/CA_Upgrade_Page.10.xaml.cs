@@ -11,13 +11,6 @@ namespace Modbusbutton3
 {
     public partial class CA_Upgrade_Page : ContentPage
     {
-        public struct BurnStruct
-        {
-            public int addr;
-            public int NextAddr;
-            public byte[] data;
-            public int dataLen;
-        }
         public struct HexInfo
         {
             public int[] Meta;
@@ -161,7 +154,7 @@ namespace Modbusbutton3
         /// Tries the link up to UpGradeRetry times, 3 seconds apart, and runs the burn once on the
         /// first success.
         /// </summary>
-        private async Task Burn_Retry()
+        private async Task UpgradeProcedureTCP()
         {
             int count = 0;
             for (int k2 = 0; k2 < UpGradeRetry; k2++)

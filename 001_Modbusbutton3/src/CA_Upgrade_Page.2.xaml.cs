@@ -26,13 +26,6 @@ namespace Modbusbutton3
 		public static string PW = "";
 		public static List<string> WiFi_Scan_SSID_List = new List<string> ();
 
-		public async Task<int> UpgradeProcedureTCP()
-		{
-
-
-
-			return 0;
-		}
 
 		protected override void OnAppearing()
 		{
@@ -68,18 +61,6 @@ namespace Modbusbutton3
 
 
 
-		async private Task Rescan_Reconnect_Target()
-		{
-			// This may run off the UI thread, so the label changes are posted to the main thread.
-			// The log write that follows does not wait for them.
-			Device.BeginInvokeOnMainThread(()=>
-				{ Update.Text=Lang_Display[UpGradeRetry];
-				Exceptshow6.Text = Lang_Display[43];
-				});
-
-			//Logging
-			await Log_Upgrade_File(DS_default.PCName + "  Upgarde OK, inv SN:" +Target_SN);
-		}
 
 		void Final_Wait_For_Connect()
 		{

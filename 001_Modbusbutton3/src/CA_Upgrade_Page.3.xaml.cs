@@ -12,33 +12,6 @@ namespace Modbusbutton3
 {
 	public partial class CA_Upgrade_Page : ContentPage
 	{
-		private async void Start_Upgrade_After_Location()
-		{
-			try
-			{
-				Btn_Select_Target.IsEnabled = false;
-				IGeolocator locator = CrossGeolocator.Current;
-				await Task.Delay(TimeSpan.FromSeconds(1));
-				Position position = await locator.GetPositionAsync(5000, null, false);
-				await Task.Delay(TimeSpan.FromSeconds(1));
-				// Retries until a position arrives, each try waiting up to 5000 ms plus a 1 s
-				// pause.
-				while (position == null)
-				{
-					locator = CrossGeolocator.Current;
-					position = await locator.GetPositionAsync(5000, null, false);
-					await Task.Delay(TimeSpan.FromSeconds(1));
-				}
-				await Start_Multi_Upgrade();
-			}
-			catch
-			{
-				// A location error does not stop the upgrade.
-				await Start_Multi_Upgrade();
-			}
-			Btn_Select_Target.IsEnabled = true;
-			Upgrade_Finished();
-		}
 
 		private async Task<bool> Check_Inv_Connection()
         {
@@ -54,21 +27,6 @@ namespace Modbusbutton3
             catch { return false; }
         }
 
-        private async Task<bool> Wait_Inv_Ready()
-        {
-            try
-            {
-                bool Is_Ready = false;
-                // At most five checks, one second apart.
-                for (int count = 0; !Is_Ready && count < 5; count++)
-                {
-                    await Task.Delay(TimeSpan.FromSeconds(1));
-                    Is_Ready = await test_inv();
-                }
-                return Is_Ready;
-            }
-            catch { return false; }
-        }
 
         public async Task<bool> Retry_Connect_WiFi(string SSID, string PW)
         {
@@ -134,7 +92,7 @@ namespace Modbusbutton3
                         // follows.
                         if (!wifiManager.RemoveNetwork(networkPriority))
                         {
-                            await popup_android_warning();
+                            await go_Method();
                         }
                         await Navigation.PushPopupAsync(new WiFi_Password_Input_CA(), true);
                         // Polls once a second until the popup sets PW_Input_Done.

@@ -112,7 +112,7 @@ namespace Modbusbutton3
         /// As an async void method, it cannot be awaited, and it returns to its caller at the first
         /// await.
         /// </summary>
-        async void Multiple_Upgrade()
+        async void Multiple_Upgrade(object sender, EventArgs e)
         {
             loading.IsRunning = true;
             Lb_Upgrading_SN.IsVisible = true;
@@ -154,10 +154,10 @@ namespace Modbusbutton3
                 }
                 PW = Check_Password(SSID[i]);
                 // A device that fails to connect is marked, and the loop moves on to the next one.
-                if (await Check_Connection(SSID[i], PW))
+                if (await Retry_Connect_WiFi(SSID[i], PW))
                 {
                     ref_Inverter_Status.Text = Lang_Output[23];
-                    await Start_Multi_Upgrade();
+                    Upgrade_flash();
                     // Polls Global.updating once a second so the next device starts only after
                     // this one finishes. There is no timeout: if the flag stays true, the loop
                     // never ends.

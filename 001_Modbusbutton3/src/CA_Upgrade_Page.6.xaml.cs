@@ -231,13 +231,15 @@ namespace Modbusbutton3
                             {
                                 await UpgradeProcedureTCP();
                             }
+                            else
+                                throw updatefail;
                         }
                         catch (Exception)
                         {
                             Global.updating = false;
                             Global.updating = false;
 
-                            // The user sees this only when the retry itself throws.
+                            // The user sees this only when the retry itself fails.
                             await DisplayAlert(Lang_Display[16], Lang_Display[17], "OK");
                             Update.Text = Lang_Display[2];
                             Update.TextColor = Color.Red;

@@ -15,7 +15,7 @@ namespace Modbusbutton3
         /// Reads the embedded Intel HEX image for Model, builds blocks in sortHex and flags
         /// all-0xFF erase blocks. Returns 0 on success and 1 on any failure.
         /// </summary>
-        async Task<int> BurnningRead(string input_H=null)
+        async Task<int> ProcessHex(string input_H=null)
         {
             Char[] temp=new char[HexByte];
             int InitAddr = 0;
@@ -162,7 +162,7 @@ namespace Modbusbutton3
                 stopaddr--;
             }
             byte fill = (byte)HexToInt(myHexInfo.FillVal.ToCharArray(), 0, 2);
-            // 32 bytes per block unless ProgSize is at least 64. CalcBurnCheckSum uses the same
+            // 32 bytes per block unless ProgSize is at least 64. CalcuHex uses the same
             // rule, so both count the same bytes per block.
             int burnsize = 32;
             if (myHexInfo.ProgSize >= 64)
@@ -225,7 +225,7 @@ namespace Modbusbutton3
             int waddr = 0;
             // sortHex has 10000 entries of 128 bytes, so the image must fit in 10000 blocks of at
             // most 128 bytes. addr 0 marks the end of the list for the scans below, in
-            // CalcBurnCheckSum and in Burning.
+            // CalcuHex and in BurnProcessTCP.
             for (int iIni = 0; iIni < 10000; iIni++)
             {
                 sortHex[iIni].addr = 0;
@@ -292,9 +292,9 @@ namespace Modbusbutton3
 
         /// <summary>
         /// Fills TotalLength10/CRCSUM10 over all blocks and TotalLength20/CRCSUM20 over non-erase
-        /// blocks. Must run after BurnningRead has built sortHex.
+        /// blocks. Must run after ProcessHex has built sortHex.
         /// </summary>
-        async Task<int> CalcBurnCheckSum()
+        async Task<int> CalcuHex()
         {
             int i = 0;
             int retcrc20 = 65535;
@@ -310,7 +310,7 @@ namespace Modbusbutton3
 
             // Two CRC16 chains start from 0xFFFF, passed as low and high bytes, and run over the
             // blocks in list order. The 10 pair covers every block; the 20 pair skips erase
-            // blocks, the same blocks Burning leaves unsent.
+            // blocks, the same blocks BurnProcessTCP leaves unsent.
             while (true)
             {
                 if(sortHex[i].addr <= 0)
@@ -349,7 +349,7 @@ namespace Modbusbutton3
         /// Sends the sortHex blocks one per timer tick, then runs the finish sequence. Returns 0 at
         /// once, so the outcome shows only in the UI and in Global.updating.
         /// </summary>
-        async Task<int> Burning(int id)
+        async Task<int> BurnProcessTCP(int id)
         {
             int ThisCol = 0;
             BurnStruct BurnSt = new BurnStruct();
@@ -625,7 +625,7 @@ namespace Modbusbutton3
             return 0;
         }
 
-        async Task<int> CheckProductIDProcTCP(int thisid)
+        async Task<int> TCPGetPIDCmd(int thisid)
         {
             // Frame is unit id + 1 and fixed bytes, with the CRC16 of the first six bytes appended
             // low byte first. Returns 0 only when a reply's product ID equals the image's, and 1
@@ -667,7 +667,7 @@ namespace Modbusbutton3
             return 1;
         }
 
-        async Task<int> BurnStartProcTCP(int thisid)
+        async Task<int> ReqBoot1Tcp(int thisid)
         {
             // Bytes 0 to 14 are written, so UpGradeRetry must be at least 15. The CRC16 of the
             // first 13 bytes goes in 13 and 14, low byte first, and UpGradeRetry is also sent as

@@ -13,7 +13,7 @@ namespace Modbusbutton3
         /// Returns 0 once the device echoes this command for this id, and 1 after UpGradeRetry
         /// attempts without a matching reply.
         /// </summary>
-        public async Task<int> BurnProcessTCP(int thisid)
+        public async Task<int> ReqBoot2Tcp(int thisid)
         {
             byte[] Inter_buffer2 = new byte[7 + 6 + 2];
             // The device id is sent as thisid + 1, so thisid 0 goes out as 1. Replies must echo
@@ -51,7 +51,7 @@ namespace Modbusbutton3
             return 1;
         }
 
-        public async Task<int> InteralProcTCP(int thisid, int funcode, int subcode)
+        public async Task<int> ProcessorSelectTCP(int thisid)
         {
             byte[] Inter_buffer2 = new byte[7 + 2];
             Inter_buffer2[0] = (byte)(thisid + 1);
@@ -83,7 +83,7 @@ namespace Modbusbutton3
             return 1;
         }
 
-        public async Task<int> CalcuHexTCP(int thisid)
+        public async Task<int> BankSelectTCP(int thisid)
         {
             int StartAddr = HexToInt(myHexInfo.StartAddr, 0, 8);
             byte[] Inter_buffer2 = new byte[7 + 4 + 2];
