@@ -69,6 +69,8 @@ namespace Modbusbutton3
 
         };
 
+        enum LANG { TW, CN, DE, FR, JP };
+
         public String[] Lang_EN = { "CA Upgrade", "Language", "Dear Customer in order to enhance the wifi security features of your solar inverters, we recommend you to upgrade your inverter's CA (Certificate Authority)", "Select target inverter"
    ,"Press ok to start upgrade CA", "Status: ", "Upgrading", "Success", "Fail","Select language" ,"Please check is mobile phone connected to an inverter"};
 
@@ -234,6 +236,66 @@ namespace Modbusbutton3
 
 
         }
+
+        /// <summary>
+        /// Reads the info block before the end marker 63 C1 F8 0F F0 07 FE in the five records from
+        /// st[n], as CA_Upgrade_Page and UpdatePage do.
+        /// </summary>
+        public bool GetHexInfo(out HexInfo Info, int n, List<HexStruct> st)
+        {
+            int i, j;
+            int point = 0;
+            string[] myVer = new string[200];
+            HexInfo retInfo = default(HexInfo);
+            retInfo.SV = new string[2];
+            retInfo.HV = new string[2];
+            retInfo.Meta = new int[2];
+            string[] findHex = { "63", "C1", "F8", "0F", "F0", "07", "FE" };
+            j = 0;
+            for (i = 0; i < 5; i++)
+            {
+                for (int k = 0; k < st[i + n].dataLen; k++)
+                {
+                    myVer[j] = st[i + n].data[k].ToString("X2");
+                    j++;
+                }
+            }
+            for (i = 0; i < j; i++)
+            {
+                for (int k = 0; k < 7; k++)
+                {
+                    if (String.Compare(myVer[i + k].ToString(), findHex[k]) != 0)
+                    {
+                        break;
+                    }
+                    else if (k == 6)
+                    {
+                        point = i - 1;
+                        break;
+                    }
+                }
+            }
+            retInfo.CheckSum = "0x" + myVer[point] + myVer[point - 1];
+            retInfo.FillVal = "0x" + myVer[point - 2];
+            retInfo.Delay = HexToInt(myVer[point - 3], 0, 2);
+            retInfo.ProgSize = HexToInt(myVer[point - 4], 0, 2);
+            if (retInfo.ProgSize < 32) { retInfo.ProgSize = 32; }
+            retInfo.EraseSize = HexToInt(myVer[point - 5], 0, 2);
+            retInfo.StartAddr = myVer[point - 10].ToString() + myVer[point - 11] + myVer[point - 12] + myVer[point - 13];
+            retInfo.StopAddr = myVer[point - 6].ToString() + myVer[point - 7] + myVer[point - 8] + myVer[point - 9];
+            retInfo.BR = HexToInt(myVer[point - 14] + myVer[point - 15], 0, 4);
+            retInfo.SV[0] = HexToInt(myVer[point - 16], 0, 2).ToString("00");
+            retInfo.SV[1] = HexToInt(myVer[point - 17], 0, 2).ToString("00");
+            retInfo.HV[0] = HexToInt(myVer[point - 18], 0, 2).ToString("00");
+            retInfo.HV[1] = HexToInt(myVer[point - 19], 0, 2).ToString("00");
+            retInfo.Processor = HexToInt(myVer[point - 20], 0, 2);
+            retInfo.ProductID = HexToInt(myVer[point - 21] + myVer[point - 22] + myVer[point - 23] + myVer[point - 24], 0, 8);
+            retInfo.Meta[0] = HexToInt(myVer[point - 25], 0, 2);
+            retInfo.Meta[1] = HexToInt(myVer[point - 26], 0, 2);
+            Info = retInfo;
+            return false;
+        }
+
 
         public int GetStopPatLine(List<HexStruct> st)
         {
@@ -1736,55 +1798,8 @@ namespace Modbusbutton3
                 }
 
 
-                try
-                {
-                    // The order matters: read the product ID, send both boot requests, wait 2 s,
-                    // choose the processor and bank, then poll until the device reports 100 before
-                    // burning.
-                    await TCPGetPIDCmd(0);
 
-                    await ReqBoot1Tcp(0);
-
-                    await ReqBoot2Tcp(0);
-                    System.Threading.Tasks.Task.Delay(2000).Wait();
-                    await ProcessorSelectTCP(0);
-                    await BankSelectTCP(0);
-                    await System.Threading.Tasks.Task.Run(async () =>
-                    {
-                        int updatecounter = 0;
-
-                        for (int i = 0; i < 15; i++)
-                        {
-                            if (await InteralProcTCP(0, 2, 33) == 0)
-                            {
-                                Device.BeginInvokeOnMainThread(() =>
-                                {
-                                });
-
-                                System.Threading.Tasks.Task.Delay(3000).Wait();
-                                await BurnProcessTCP(0);
-                                break;
-                            }
-
-                            updatecounter++;
-                            System.Threading.Tasks.Task.Delay(3000).Wait();
-                        }
-
-                        // Throws only when more than 12 polling attempts failed before the loop
-                        // ended.
-                        if (updatecounter > 12)
-                        {
-                            throw updatefail;
-                        }
-                    });
-
-                }
-                catch (Exception)
-                {
-                    Global.updating = false;
-                }
-
-                GetStopPatLine(hexst);
+                GetHexInfo(out myHexInfo, GetStopPatLine(hexst), hexst);
                 int StartAddr = HexToInt(myHexInfo.StartAddr.ToCharArray(), 0, 8);
                 int stopaddrnew=0;
                
@@ -1949,6 +1964,56 @@ namespace Modbusbutton3
 
                 }
 
+
+                await CalcuHex();
+
+                try
+                {
+                    // The order matters: read the product ID, send both boot requests, wait 2 s,
+                    // choose the processor and bank, then poll until the device reports 100 before
+                    // burning.
+                    await TCPGetPIDCmd(0);
+
+                    await ReqBoot1Tcp(0);
+
+                    await ReqBoot2Tcp(0);
+                    System.Threading.Tasks.Task.Delay(2000).Wait();
+                    await ProcessorSelectTCP(0);
+                    await BankSelectTCP(0);
+                    await System.Threading.Tasks.Task.Run(async () =>
+                    {
+                        int updatecounter = 0;
+
+                        for (int i = 0; i < 15; i++)
+                        {
+                            if (await InteralProcTCP(0, 2, 33) == 0)
+                            {
+                                Device.BeginInvokeOnMainThread(() =>
+                                {
+                                });
+
+                                System.Threading.Tasks.Task.Delay(3000).Wait();
+                                await BurnProcessTCP(0);
+                                break;
+                            }
+
+                            updatecounter++;
+                            System.Threading.Tasks.Task.Delay(3000).Wait();
+                        }
+
+                        // Throws only when more than 12 polling attempts failed before the loop
+                        // ended.
+                        if (updatecounter > 12)
+                        {
+                            throw updatefail;
+                        }
+                    });
+
+                }
+                catch (Exception)
+                {
+                    Global.updating = false;
+                }
             }
             catch (Exception)
             {

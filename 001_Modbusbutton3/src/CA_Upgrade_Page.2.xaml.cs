@@ -6,6 +6,7 @@ using Xamarin.Forms.Xaml;
 
 using XLabs.Ioc;
 using XLabs.Forms.Controls;
+using CheckBox = XLabs.Forms.Controls.CheckBox;
 using Plugin.Connectivity;
 using Plugin.Settings;
 using Plugin.Connectivity.Abstractions;
@@ -25,6 +26,40 @@ namespace Modbusbutton3
 		public static string Target_SSID = "";
 		public static string PW = "";
 		public static List<string> WiFi_Scan_SSID_List = new List<string> ();
+
+		// The page's text tables are UpdatePage's (the same 31 and 49 entries); no Dutch tables
+		// exist, so English stands in for LanguageSet 4.
+		public string[] Lang_EN = UpdatePage.Lang_EN, Lang_CH = UpdatePage.Lang_CH, Lang_DE = UpdatePage.Lang_DE,
+			Lang_FR = UpdatePage.Lang_FR, Lang_NL = UpdatePage.Lang_EN;
+		public string[] Lang_EN_DisplayAlert = UpdatePage.Lang_EN_DisplayAlert, Lang_CH_DisplayAlert = UpdatePage.Lang_CH_DisplayAlert,
+			Lang_DE_DisplayAlert = UpdatePage.Lang_DE_DisplayAlert, Lang_FR_DisplayAlert = UpdatePage.Lang_FR_DisplayAlert,
+			Lang_NL_DisplayAlert = UpdatePage.Lang_EN_DisplayAlert;
+		private string[] Lang_Output = null;
+		private string[] Lang_Display = null;
+		const int GetHex = 256;
+		const int HexByte = 512;
+		const int UpGradeRetry = 15;
+		byte[] ModbusData = new byte[2048];
+		int[] ProductID = new int[128];
+		HexInfo myHexInfo;
+		SortedHex[] sortHex = new SortedHex[10000];
+		int SortHexLen;
+		int HexSortLen;
+		int totalTxLen = 0;
+		int InterProcessRate = 0;
+		int InterProcessRate_final = 0;
+		int Model = 0;
+		int Retry = 0;
+		Label Current_Inv = new Label();
+		Exception updatefail = new Exception("UpdateFail");
+		Exception ex = new Exception("Wrong SN");
+		Dictionary<string, string> Inv_SN_Pwd_Pair = new Dictionary<string, string>();
+
+		public CA_Upgrade_Page()
+		{
+			InitializeComponent();
+			Change_Language();
+		}
 
 
 		protected override void OnAppearing()

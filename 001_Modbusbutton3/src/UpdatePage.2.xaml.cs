@@ -3,7 +3,6 @@ using Xamarin.Forms;
 using System.Threading.Tasks;
 using System.Text;
 using Android.Net.Wifi;
-using Java.Net;
 using Plugin.Connectivity;
 using Plugin.Geolocator;
 using Android.Telephony;
@@ -291,7 +290,7 @@ namespace Modbusbutton3
             var checkifmobileisavailable = false;
             var checkifwifiisavailable = false;
 
-            if (CrossConnectivity.Current.ConnectionTypes.Count > 0)
+            if (System.Linq.Enumerable.Count(CrossConnectivity.Current.ConnectionTypes) > 0)
             {
                 foreach (var item in CrossConnectivity.Current.ConnectionTypes)
                 {

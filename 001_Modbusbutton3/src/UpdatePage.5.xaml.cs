@@ -7,8 +7,6 @@ using System.Threading.Tasks;
 
 using XLabs.Ioc;
 using XLabs.Forms;
-using XLabs.Platform.Device;
-using XLabs.Platform.Services.Geolocation;
 using Xamarin.Forms.PlatformConfiguration;
 using Xamarin.Forms.PlatformConfiguration.AndroidSpecific;
 using Newtonsoft.Json.Linq;

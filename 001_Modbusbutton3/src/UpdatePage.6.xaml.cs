@@ -9,9 +9,6 @@ using Android.Net;
 using Android.Net.Wifi;
 using Android.OS;
 using Plugin.Geolocator;
-using Java.Security;
-using Android.Util;
-using Org.Json;
 
 namespace Modbusbutton3
 {

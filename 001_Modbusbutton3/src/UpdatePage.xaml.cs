@@ -120,7 +120,7 @@ namespace Modbusbutton3
         /// Each table is indexed by position, so all five languages must keep the same order and
         /// count, 31 entries here. Change_Language reads entries 0, 1, 3 to 6 and 30.
         /// </summary>
-        public string[] Lang_EN =
+        public static string[] Lang_EN =
         {
             "Inverter Model:",
             "Firmware Type:",
@@ -155,7 +155,7 @@ namespace Modbusbutton3
             "If your device is not on the list. Please click on scan and move closer to your device."
         };
 
-        public string[] Lang_CH =
+        public static string[] Lang_CH =
         {
              "逆變器型號:",
              "韌體種類:",
@@ -190,7 +190,7 @@ namespace Modbusbutton3
             "If your device is not on the list. Please click on scan and move closer to your device."
         };
 
-        public string[] Lang_DE =
+        public static string[] Lang_DE =
         {
              "Wechselrichter-Modell:",
              "Firmware-Typ:",
@@ -225,7 +225,7 @@ namespace Modbusbutton3
             "If your device is not on the list. Please click on scan and move closer to your device."
         };
 
-        public string[] Lang_FR =
+        public static string[] Lang_FR =
         {
              "Modèle d'onduleur :",
              "Partie du micrologiciel :",
@@ -260,7 +260,7 @@ namespace Modbusbutton3
              "If your device is not on the list. Please click on scan and move closer to your device."
         };
 
-        public string[] Lang_JP =
+        public static string[] Lang_JP =
         {
             "パワコン型式：",
             "ファームウェアの種類:",
@@ -299,7 +299,7 @@ namespace Modbusbutton3
         /// The alert tables follow the same rule: one order and one count of 49 across all
         /// languages.
         /// </summary>
-        public string[] Lang_EN_DisplayAlert =
+        public static string[] Lang_EN_DisplayAlert =
         {
             "Loading...",
             "Loading of HEX file finished. Ready to launch update.",
@@ -352,7 +352,7 @@ namespace Modbusbutton3
             "The maximum number of inverters is 30. Please remove other inverter SN which is not used and try again."
         };
 
-        public string[] Lang_CH_DisplayAlert =
+        public static string[] Lang_CH_DisplayAlert =
         {
             "讀取中...",
             "下載檔案完成，準備升級。",
@@ -405,7 +405,7 @@ namespace Modbusbutton3
             "The maximum number of inverters is 30. Please remove other inverter SN which is not used and try again."
         };
 
-        public string[] Lang_DE_DisplayAlert =
+        public static string[] Lang_DE_DisplayAlert =
         {
             "Lädt ...",
             "Laden der Datei abgeschlossen. Bereit für Aktualisierung.",
@@ -458,7 +458,7 @@ namespace Modbusbutton3
            "The maximum number of inverters is 30. Please remove other inverter SN which is not used and try again."
         };
 
-        public string[] Lang_FR_DisplayAlert =
+        public static string[] Lang_FR_DisplayAlert =
         {
             "Chargement ... ",
             "Chargement du fichier HEX terminé. Prêt pour la mise à jour.",
@@ -511,7 +511,7 @@ namespace Modbusbutton3
             "The maximum number of inverters is 30. Please remove other inverter SN which is not used and try again."
         };
 
-        public string[] Lang_JP_DisplayAlert =
+        public static string[] Lang_JP_DisplayAlert =
         {
             "ローディング…",
             "ファイルの読み込みが完了しました。 アップデートを起動する準備が整いました",
