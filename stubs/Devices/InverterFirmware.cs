@@ -70,7 +70,7 @@ namespace Devices
                     case 0x20:
                         {
                             int address = BitConverter.ToInt32(f, 6);
-                            blocks[address] = f.Skip(14).Take(f.Length - 16).ToArray();
+                            blocks[address] = f.Skip(14).Take(f[4] - 9).ToArray();   // N = 9 + data length; the app sends the frame in a larger buffer
                             return Reply(unit, 0xA0, f.Skip(6).Take(4).ToArray());
                         }
                     case 0x13:
