@@ -1,9 +1,9 @@
 using System;
+using System.Linq;
 using System.Net.Http;
 using System.Threading.Tasks;
 using Xamarin.Forms;
 using Newtonsoft.Json;
-using Modbusbutton3.Resources;
 using Rg.Plugins.Popup;
 using Rg.Plugins.Popup.Pages;
 using Rg.Plugins.Popup.Extensions;
@@ -12,6 +12,73 @@ namespace Modbusbutton3
 {
     public partial class DC1_BackupRestore : ContentPage
     {
+        // The view (built in InitializeComponent) and the state of a backup or restore run.
+        Button Restore, Backup, Set_btn;
+        Picker Restore_picker;
+        Label File_string, Restore_File, restore_status, step1, step2, step3, step4, step5, step6;
+        StackLayout restore_step;
+        string[] Lang_Output, Lang_Display;
+        int paste_res, invWifiNum, four_min_count, waiting_time;
+        int[] status_list;
+        bool is_timeout, need_break_process, connect_flag;
+        DateTime startTime, endTime, loop_start_time, loop_end_time;
+        double loopTime;
+        pasteStatus_response temp_status_list;
+        response no_res = new response { res = -1 };
+        fileDate_response no_response = new fileDate_response { FileDate = new int[0] };
+
+        // Only English texts exist for this page; every language shows them. Lang_Output holds
+        // the results of Copy, Search and Paste, Lang_Display the restore's messages.
+        public string[] Lang_EN = { "Failed", "Backup completed", "No backup found", "",
+            "Click on 'OK'. The APP will automatically direct you to the page for Data Collector connection.",
+            "", "", "", "", "", "", "", "", "", "Restore started" };
+        public string[] Lang_EN_DisplayAlert = { "", "", "", "Restore failed", "STEP ", "Restore completed",
+            "Timeout", "The data collector does not answer. Connect the phone to its Wi-Fi.",
+            "The data collector restarts. This takes up to ", " seconds; the APP waits ", " seconds for it.",
+            "The data collector sets up the inverters. This takes up to ",
+            "The data collector takes longer than expected; the APP connects to it again.",
+            "Turn the phone's Wi-Fi off and on again, then come back to the APP." };
+        string[] step_context = { "Restore the data collector's settings", "Restart the data collector", "Connect the inverters",
+            "Set up the Wi-Fi inverters", "Restore the inverters' settings", "Finish" };
+        string[] restore_status_text = { "LOADING ", "COMPLETE" };
+        string[] error_code = { "settings not restored", "no restart", "inverters not connected",
+            "Wi-Fi inverters not set up", "inverter settings not restored", "not finished" };
+
+        public DC1_BackupRestore()
+        {
+            InitializeComponent();
+            FunctionTable.CopyString(Lang_EN, ref Lang_Output);
+            FunctionTable.CopyString(Lang_EN_DisplayAlert, ref Lang_Display);
+        }
+
+        /// <summary>Reads the connection mode of the data collector; 65535 when it does not answer.</summary>
+        private int Check_DC1_Connection()
+        {
+            try
+            {
+                Modbus modbus = new Modbus();
+                modbus.RecieveAndCheckd(1, 3, 101, 1);
+                return modbus.recievedata[10];
+            }
+            catch
+            {
+                return 65535;
+            }
+        }
+
+        /// <summary>The backups' dates (YYYYMMDDHH), newest first, as "YYYY-MM-DD HH".</summary>
+        private string[] sortDate(int[] data)
+        {
+            return data.OrderByDescending(d => d).Select(d => (d / 1000000).ToString("D4") + "-" + (d / 10000 % 100).ToString("D2") + "-"
+                + (d / 100 % 100).ToString("D2") + " " + (d % 100).ToString("D2")).ToArray();
+        }
+
+        /// <summary>The backup picked in the list is the one START restores.</summary>
+        private void Restore_pickerSelectedIndexChanged(object sender, EventArgs e)
+        {
+            Restore_File.Text = Restore_picker.SelectedIndex < 0 ? "---" : Restore_picker.Items[Restore_picker.SelectedIndex];
+        }
+
         public class app_connection_request
         {
             public string url { get; set; }
@@ -86,7 +153,7 @@ namespace Modbusbutton3
         {
             try
             {
-                fileDate_response file_res = await PostRequest_search_CMD(Global.DC1_IP, "Backup/Restore", "Search");
+                fileDate_response file_res = await PostRequest_fileDate(Global.DC1_IP, "Backup/Restore", "Search");
                 // An empty list clears the picker and shows message 2; a null response throws and
                 // is swallowed.
                 if (file_res.FileDate.Length != 0)
@@ -142,7 +209,7 @@ namespace Modbusbutton3
                     // 65535 is the value this page reads as "not connected".
                     if (Check_DC1_Connection() != 65535)
                     {
-                        response paste = await PostRequest_paste_CMD(Global.DC1_IP, "Backup/Restore", "Paste", file_date);
+                        response paste = await PostRequest_paste(Global.DC1_IP, "Backup/Restore", "Paste", file_date);
                         switch (paste.res)
                         {
                             case 0:
@@ -179,7 +246,7 @@ namespace Modbusbutton3
             }
         }
 
-        private async void Restore_Clicked(object sender, EventArgs e)
+        private async void Btn_DC1_Restore_Clicked(object sender, EventArgs e)
         {
             Backup.IsEnabled = false;
             // Labels must be named step1 to stepN, N being step_context.Length; each one is reset

@@ -5,7 +5,6 @@ using System.Linq;
 using System.Net.Http;
 using System.Threading.Tasks;
 using Xamarin.Forms;
-using Xamarin.Forms.PlatformConfiguration.WindowsSpecific;
 using Xamarin.Forms.Xaml;
 
 namespace Modbusbutton3
@@ -17,7 +16,7 @@ namespace Modbusbutton3
         /// Uploads the file up to three times while the result is -2, then runs the restore and
         /// reports the outcome. Any result other than 1 or 4 leaves the page unchanged.
         /// </summary>
-        private async void Restore_btn_Clicked(object sender, EventArgs e)
+        private async void Btn_Set_DC1_Clicked(object sender, EventArgs e)
         {
             int paste_count = 0;
             // Cleared before each run so per-item statuses from an earlier restore are not read

@@ -12,43 +12,8 @@ using System.Text;
 
 namespace Modbusbutton3
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class DC1_BackupRestore : ContentPage
     { 
-        public class response //機器人通訊以及檔案播送 status response
-        {
-            //0=成功,1=錯誤,2=有其他軟體正連線到機器人
-            public int res
-            { get; set; }
-        }
-        public class fileDate_response //機器人通訊 log POST response
-        {
-            public int message
-            { get; set; }
-        }
-        public class pasteStatus_response //機器人通訊 Backup MQTT message
-        {
-            public int code
-            { get; set; }
-            public string status
-            { get; set; }
-        }
-        public class paste_request //機器人通訊 Backup POST request
-        {
-            public string url
-            {get; set; }
-            public string request
-            {get; set;}
-            public int FileDate
-            {get; set;}
-        }
-        public class app_connection_request //機器人通訊 POST request
-        {
-            public string url
-            {get; set;}
-            public string request
-            {get; set;}
-        }
         /// <summary>
         /// Returns the controller's res code, or no_res when the status code is not a success. Any
         /// thrown error sets res to -2, which Restore_Clicked handles in its default branch.
@@ -135,7 +100,7 @@ namespace Modbusbutton3
         /// Sends one restore command and shows its result. The button stays disabled until the
         /// alert or device picker is finished, so repeat taps cannot send a second request.
         /// </summary>
-        private async void Restore_Clicked(object sender, EventArgs e)
+        private async void Btn_DC1_Backup_Clicked(object sender, EventArgs e)
         {
             Restore.IsEnabled = false;
             int count = 0;

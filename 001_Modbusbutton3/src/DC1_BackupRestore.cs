@@ -8,7 +8,6 @@ using XLabs.Ioc;
 using System.Net.Http;
 using System.Threading.Tasks;
 using Plugin.Connectivity;
-using Android.Util;
 using Plugin.Settings.Abstractions;
 using Plugin.Settings;
 using OxyPlot.Annotations;
@@ -20,7 +19,7 @@ namespace Modbusbutton3
 {
     public partial class DC1_BackupRestore : ContentPage
     {
-        private async void Backup_and_Restore(object sender, EventArgs e)
+        private async Task restore_process()
         {
             Restore.IsEnabled = false;
             Backup.IsEnabled = false;
@@ -28,9 +27,10 @@ namespace Modbusbutton3
 
             int retry_count = 0;
 
-            // The four-minute block count starts from zero on every run. Both step 3 branches
-            // count up to 4 against it.
+            // The four-minute block count and the time it counts start from zero on every run.
+            // Both step 3 branches count up to 4 against it.
             four_min_count = 0;
+            loopTime = 0;
 
             is_timeout = false;
 
@@ -49,7 +49,7 @@ namespace Modbusbutton3
                 try
                 {
                     retry_count++;
-                    pasteStatus_response first_response = await PostRequest_PasteStatus_CMD(Global.DC1_IP, "Backup/Restore", "Paste_Status");
+                    pasteStatus_response first_response = await PostRequest_pasteStatus(Global.DC1_IP, "Backup/Restore", "Paste_Status");
                     status_list = first_response.RestoreStatus;
                     invWifiNum = first_response.InvWifiNum;
                     // The 10 s pause follows only a successful fetch, before the steps are walked.
@@ -278,7 +278,7 @@ namespace Modbusbutton3
                                         // On the fourth block the status is fetched again. The run
                                         // continues as connected unless step index 2 reports
                                         // failure.
-                                        pasteStatus_response response_content_2 = await PostRequest_PasteStatus_CMD(Global.DC1_IP, "Backup/Restore", "Paste_Status");
+                                        pasteStatus_response response_content_2 = await PostRequest_pasteStatus(Global.DC1_IP, "Backup/Restore", "Paste_Status");
                                         status_list = response_content_2.RestoreStatus;
                                         invWifiNum = response_content_2.InvWifiNum;
                                         if (status_list[2] == 3)
@@ -391,7 +391,7 @@ namespace Modbusbutton3
                                             break;
                                         }
 
-                                        pasteStatus_response response_content_2 = await PostRequest_PasteStatus_CMD(Global.DC1_IP, "Backup/Restore", "Paste_Status");
+                                        pasteStatus_response response_content_2 = await PostRequest_pasteStatus(Global.DC1_IP, "Backup/Restore", "Paste_Status");
                                         status_list = response_content_2.RestoreStatus;
                                         invWifiNum = response_content_2.InvWifiNum;
                                         if (status_list[2] == 3)
@@ -520,7 +520,7 @@ namespace Modbusbutton3
                                 restore_step.FindByName<Label>("step" + (i + 1)).Text = step_context[i] + ".....";
                             }
 
-                            pasteStatus_response response_content = await PostRequest_PasteStatus_CMD(Global.DC1_IP, "Backup/Restore", "Paste_Status");
+                            pasteStatus_response response_content = await PostRequest_pasteStatus(Global.DC1_IP, "Backup/Restore", "Paste_Status");
                             status_list = response_content.RestoreStatus;
                             invWifiNum = response_content.InvWifiNum;
 

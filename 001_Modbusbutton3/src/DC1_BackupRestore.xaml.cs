@@ -56,6 +56,12 @@ namespace Modbusbutton3 {
             restore_step.Children.Add(step6);
             root.Children.Add(restore_step);
 
+            // The step labels are named as x:Name would name them, so restore_step.FindByName finds them.
+            var names = new Xamarin.Forms.Internals.NameScope();
+            Xamarin.Forms.Internals.NameScope.SetNameScope(this, names);
+            foreach (Label step in new[] { step1, step2, step3, step4, step5, step6 })
+                ((Xamarin.Forms.Internals.INameScope)names).RegisterName(step.StyleId, step);
+
             Content = root;
         }
     }

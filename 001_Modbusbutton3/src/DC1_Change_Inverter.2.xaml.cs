@@ -16,6 +16,58 @@ namespace Modbusbutton3
 {
 	public partial class DC1_Change_Inverter : ContentPage
 	{
+		// Only English texts exist for this page; every language shows them. Lang_Output holds the
+		// progress texts, Lang_Display the messages (6-9 and 12: the change's final codes 3-6 and 19).
+		public string[] Lang_EN = { "", "", "", "", "", "Searching for new inverters...", "Changing the inverter..." };
+		public string[] Lang_EN_DisplayAlert = {
+			"Click on 'OK'. The APP will automatically direct you to the page for Data Collector connection.", "",
+			"No new inverter found", "The data collector has no inverter on this link", "No inverter of the list is missing",
+			"Choose one current inverter and one new inverter", "The inverter was replaced", "The new inverter did not answer",
+			"The new inverter's ID could not be set", "The new inverter's Wi-Fi could not be joined",
+			"The data collector joins the new inverter's Wi-Fi; the phone reconnects to the data collector meanwhile.",
+			"Timeout", "The data collector is busy" };
+		string[] Lang_Output, Lang_Display;
+		bool APP_Support_API29 = Device.RuntimePlatform != Device.Android || (int)Android.OS.Build.VERSION.SdkInt >= 29;
+		RS485_Info RS485_Info_no_result = new RS485_Info();
+		WiFi_Info WiFi_Info_no_result = new WiFi_Info();
+		Search_New_Inverter_Request Search_New_Inverter_No_Result = new Search_New_Inverter_Request { res = new List<int> { -1 } };
+		Search_New_Inverter_RS485_Result Search_New_Inverter_RS485_No_Result = new Search_New_Inverter_RS485_Result { missid = new List<int>(), newsn = new List<string>() };
+		Search_New_Inverter_WiFi_Result Search_New_Inverter_WiFi_No_Result = new Search_New_Inverter_WiFi_Result { newssid = new List<string>() };
+		Change_Inverter_Response Change_Inverter_Response_No_Result = new Change_Inverter_Response();
+
+		/// <summary>Hides the current inverters' rows and unticks them.</summary>
+		void Clear_All_Cur_Inv_UI()
+		{
+			for (int i = 1; i <= 32; i++)
+			{
+				Stack_All_Cur_Inv_Section.FindByName<StackLayout>("Stack_Cur_Inv_" + i + "_Section").IsVisible = false;
+				Stack_All_Cur_Inv_Section.FindByName<CheckBox>("CheckBox_Cur_Inv_" + i).IsChecked = false;
+				Stack_All_Cur_Inv_Section.FindByName<Label>("Label_Cur_Inv_SN_" + i).Text = "";
+			}
+			Label_Cur_Inv_Title.IsVisible = false;
+		}
+
+		/// <summary>Hides both lists and their titles, as before a search.</summary>
+		void Reset_All_UI()
+		{
+			Clear_All_Cur_Inv_UI();
+			Label_ID.IsVisible = false;
+			Label_SN.IsVisible = false;
+			Label_SetID.IsVisible = false;
+			Label_New_Inv_Title.IsVisible = false;
+			Label_New_Inv_ID.IsVisible = false;
+			Label_New_Inv_SN.IsVisible = false;
+			Label_New_Inv_Password.IsVisible = false;
+			for (int i = 1; i <= 32; i++)
+			{
+				Stack_All_New_Inv_Section.FindByName<StackLayout>("Stack_New_Inv_" + i + "_Section").IsVisible = false;
+				Stack_All_New_Inv_Section.FindByName<CheckBox>("CheckBox_New_Inv_" + i).IsChecked = false;
+				Stack_All_New_Inv_Section.FindByName<Label>("Label_New_Inv_SN_" + i).Text = "";
+				Stack_All_New_Inv_Section.FindByName<Entry>("Entry_New_Inv_PW_" + i).IsVisible = false;
+			}
+			Btn_Change.IsVisible = false;
+		}
+
 		public class app_connection_request
 		{
 			public string url { get; set; }
@@ -185,7 +237,7 @@ namespace Modbusbutton3
 		/// </summary>
 		private async Task<byte> Load_CurInv_Info_WiFi()
 		{
-			WiFi_Info response = await PostRequest_all_info_wifi(Global.DC1_IP, "all_info_wifi");
+			WiFi_Info response = await get_WiFi_Info("all_info_wifi", Global.DC1_IP);
 			Clear_All_Cur_Inv_UI();
 			byte number_of_device = 0;
 
@@ -243,7 +295,7 @@ namespace Modbusbutton3
 		/// </summary>
 		private async Task<byte> Load_CurInv_Info_RS485()
 		{
-			RS485_Info response = await PostRequest_all_info_rs485(Global.DC1_IP, "all_info_rs485");
+			RS485_Info response = await get_RS485_Info("all_info_rs485", Global.DC1_IP);
 			// Runs after the await and before rows are shown, so rows left from a longer earlier
 			// list get hidden and don't mix with the new ones.
 			Clear_All_Cur_Inv_UI();

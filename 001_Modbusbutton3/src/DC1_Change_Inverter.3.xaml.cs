@@ -27,7 +27,7 @@ namespace Modbusbutton3
 
                 // Repeats until test_inverter returns 0. Each failure asks the user to pick the
                 // gateway again, and there is no retry limit.
-                while (await this.test_inverter() != 0)
+                while (await this.Check_Device_Number_RS485() != 0)
                 {
                     await DisplayAlert("", Lang_Display[0], "ok");
 
@@ -46,22 +46,22 @@ namespace Modbusbutton3
                     Change_Inverter_Status ci_s = Change_Inverter_Status_No_Result;
                     Search_New_Inverter_RS485_Result nsn_r = Search_New_Inverter_RS485_No_Result;
 
-                    New_Inv = await PostRequest_Search_New_Inverter(Global.DC1_IP, "Search_New_SN");
+                    New_Inv = await get_Search_New_Inverter("Search_New_SN", Global.DC1_IP);
 
                     // The result is shown only when res[0] is 0. Any other value falls through to
                     // the shared reset below with no message.
                     if (New_Inv.res[0] == 0)
                     {
-                        ci_s = await PostRequest_Change_Inverter_Status(Global.DC1_IP, "Change_Status");
+                        ci_s = await get_Change_Inverter_Status("Change_Status", Global.DC1_IP);
                         // Polls every 3 seconds until the gateway reports status 2, with no
                         // timeout. A request that throws ends in the catch block.
                         while (ci_s.res != 2)
                         {
                             await Task.Delay(3000);
-                            ci_s = await PostRequest_Change_Inverter_Status(Global.DC1_IP, "Change_Status");
+                            ci_s = await get_Change_Inverter_Status("Change_Status", Global.DC1_IP);
                         }
 
-                        nsn_r = await PostRequest_Search_New_Inverter_RS485_Result(Global.DC1_IP, "New_SN_info");
+                        nsn_r = await get_Search_New_Inverter_RS485("New_SN_info", Global.DC1_IP);
 
                         if (nsn_r.newsn.Count == 0)
                         {
@@ -81,7 +81,7 @@ namespace Modbusbutton3
 
                         // The count is kept because the missing-ID matching below walks that many
                         // current-inverter rows.
-                        byte cur_inv_count = await this.Show_485_Current_List();
+                        byte cur_inv_count = await this.Load_CurInv_Info_RS485();
                         if (cur_inv_count == 0)
                         {
                             await DisplayAlert("", Lang_Display[3], "ok");
@@ -156,18 +156,18 @@ namespace Modbusbutton3
                     Change_Inverter_Status ci_s = Change_Inverter_Status_No_Result;
                     Search_New_Inverter_WiFi_Result nssid_r = Search_New_Inverter_WiFi_No_Result;
 
-                    New_Inv = await PostRequest_Search_New_Inverter(Global.DC1_IP, "Search_New_SSID");
+                    New_Inv = await get_Search_New_Inverter("Search_New_SSID", Global.DC1_IP);
 
                     if (New_Inv.res[0] == 0)
                     {
-                        ci_s = await PostRequest_Change_Inverter_Status(Global.DC1_IP, "Change_Status");
+                        ci_s = await get_Change_Inverter_Status("Change_Status", Global.DC1_IP);
                         while (ci_s.res != 2)
                         {
                             await Task.Delay(3000);
-                            ci_s = await PostRequest_Change_Inverter_Status(Global.DC1_IP, "Change_Status");
+                            ci_s = await get_Change_Inverter_Status("Change_Status", Global.DC1_IP);
                         }
 
-                        nssid_r = await PostRequest_Search_New_Inverter_WiFi_Result(Global.DC1_IP, "New_SSID_info");
+                        nssid_r = await get_Search_New_Inverter_WiFi("New_SSID_info", Global.DC1_IP);
 
                         if (nssid_r.newssid.Count == 0)
                         {
@@ -185,7 +185,7 @@ namespace Modbusbutton3
 
                         // Unlike the RS485 path, the count is not kept and no missing-ID matching
                         // follows.
-                        if (await this.Show_WiFi_Current_List() == 0)
+                        if (await this.Load_CurInv_Info_WiFi() == 0)
                         {
                             await DisplayAlert("", Lang_Display[3], "ok");
 

@@ -7,7 +7,6 @@ using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using XLabs.Forms.Services;
 using Newtonsoft.Json;
-using XLabs.Enums;
 using System.Text;
 using Rg.Plugins.Popup.Extensions;
 namespace Modbusbutton3
@@ -23,6 +22,8 @@ namespace Modbusbutton3
 		public DC1_Change_Inverter ()
 		{
 			InitializeComponent ();
+			FunctionTable.CopyString(Lang_EN, ref Lang_Output);
+			FunctionTable.CopyString(Lang_EN_DisplayAlert, ref Lang_Display);
 		}
 		private async void Button_Click_Set_Inverter(object sender, EventArgs e)
 		{
@@ -33,7 +34,7 @@ namespace Modbusbutton3
 			{
 				// Repeats until test_inverter returns 0 or a cloud switch is under way; each pass
 				// opens the WiFi picker and checks every second whether it has closed.
-				while (await test_inverter()!=0 && !Global.Switching_To_Cloud)
+				while (await Check_Device_Number_RS485()!=0 && !Global.Switching_To_Cloud)
 				{
 					await DisplayAlert("", Lang_Display[0], "ok");
 					WiFi_Control_Center.Scan_Target = 1;
@@ -97,13 +98,13 @@ namespace Modbusbutton3
 						//可進行掃描
 						if (CheckBox_rs485.IsChecked == true)
 						{
-							await PostRequest_Change_Inverter_RS485_Request(Global.DC1_IP,inverter_id,inverter_sn);
+							await Change_Inverter_RS485(inverter_id, inverter_sn, Global.DC1_IP);
 						}
 						else if (CheckBox_WiFi.IsChecked == true)
 						{
 							// Not awaited, so the request goes out while the alert is still shown.
 							DisplayAlert("", Lang_Display[10], "ok");
-							await PostRequest_Change_Inverter_WiFi_Request(Global.DC1_IP, inverter_id, inverter_sn,wifi_pw);
+							await Change_Inverter_WiFi(inverter_id, inverter_sn, wifi_pw, Global.DC1_IP);
 						}
 						//開始循環等待過程
 						Change_Inverter_Status change_Inverter_Status = Change_Inverter_Status_No_Result;
@@ -115,12 +116,12 @@ namespace Modbusbutton3
 						int count_of_waiting= 0; //因為程式過於快速，避免峰值
 						if (CheckBox_rs485.IsChecked == true)
 						{
-							change_Inverter_Status = await PostRequest_Change_Inverter_Status(Global.DC1_IP, "Change_Status");
+							change_Inverter_Status = await get_Change_Inverter_Status("Change_Status", Global.DC1_IP);
 							while (change_Inverter_Status.res == 2)
 							{
 								count_of_waiting++;
 								await Task.Delay(3000);
-								change_Inverter_Status = await PostRequest_Change_Inverter_Status(Global.DC1_IP, "Change_Status");
+								change_Inverter_Status = await get_Change_Inverter_Status("Change_Status", Global.DC1_IP);
 								//等待60秒，count_of_waiting*3000
 								if (count_of_waiting == 20)
 								{
@@ -202,7 +203,7 @@ namespace Modbusbutton3
 								int try_Success = 0;
 								try
 								{
-									change_Inverter_Status = await PostRequest_Change_Inverter_Status(Global.DC1_IP, "Change_Status");
+									change_Inverter_Status = await get_Change_Inverter_Status("Change_Status", Global.DC1_IP);
 								}
 								catch
 								{
@@ -277,7 +278,7 @@ namespace Modbusbutton3
 								// gateway's network.
 								if ((change_inverter_end_time - change_inverter_starttime).Minutes * 60 + (change_inverter_end_time - change_inverter_starttime).Seconds >= 135)
 								{
-									if (await test_inverter() != 0)
+									if (await Check_Device_Number_RS485() != 0)
 									{
 										//請改回您原來的ssid
 										await DisplayAlert("", Lang_Display[0], "ok");
@@ -339,221 +340,6 @@ namespace Modbusbutton3
 			{
 				loading.IsRunning = false;
 				loading_text.IsVisible = false;
-			}
-		}
-		/// <summary>
-		/// JSON body for the gateway's CommonAPI on port 5278; a null id is serialised as null.
-		/// </summary>
-		private class app_connection_request
-		{
-			public string sn { get; set; }
-			public int? id { get; set; }
-			public string mode { get; set; }
-			public byte pcode { get; set; }
-		}
-		/// <summary>
-		/// Polls with pcode 3 and a null id; any network or JSON error returns a new default status
-		/// instead of throwing.
-		/// </summary>
-		public async Task<Change_Inverter_Status> PostRequest_Change_Inverter_Status(string IP, string mode)
-		{
-			try
-			{
-				app_connection_request app_connection_request = new app_connection_request();
-				app_connection_request.sn = WiFi_Control_Center.CurrentSN;
-				app_connection_request.id = null;
-				app_connection_request.pcode = 3;
-				app_connection_request.mode = mode;
-				string json = JsonConvert.SerializeObject(app_connection_request);
-				var content = new StringContent(json, Encoding.UTF8, "application/json");
-				string URL = "http://" + IP + ":5278/CommonAPI";
-				var request = await new System.Net.Http.HttpClient().PostAsync(URL, content);
-				string result = await request.Content.ReadAsStringAsync();
-				try
-				{
-					Change_Inverter_Status change_Inverter_Status = JsonConvert.DeserializeObject<Change_Inverter_Status>(result);
-					return change_Inverter_Status;
-				}
-				catch
-				{
-					return new Change_Inverter_Status();
-				}
-			}
-			catch
-			{
-				return new Change_Inverter_Status();
-			}
-		}
-		/// <summary>
-		/// The request carries the gateway's CurrentSN; the sn argument goes only to debug output.
-		/// Network or JSON errors reach the caller's catch.
-		/// </summary>
-		public async Task<Change_Inverter_Response> PostRequest_Change_Inverter_RS485_Request(string IP, int id, string sn)
-		{
-			app_connection_request app_connection_request = new app_connection_request();
-			app_connection_request.sn = WiFi_Control_Center.CurrentSN;
-			app_connection_request.id = id;
-			app_connection_request.pcode = 6;
-			app_connection_request.mode = "Change_Inverter";
-			string json = JsonConvert.SerializeObject(app_connection_request);
-			var content = new StringContent(json, Encoding.UTF8, "application/json");
-			Debug.WriteLine(json);
-			Debug.WriteLine(sn);
-			string URL = "http://" + IP + ":5278/CommonAPI";
-			var request = await new System.Net.Http.HttpClient().PostAsync(URL, content);
-			string result = await request.Content.ReadAsStringAsync();
-			Change_Inverter_Response Changed_Response = JsonConvert.DeserializeObject<Change_Inverter_Response>(result);
-			Debug.WriteLine(result);
-			return Changed_Response;
-		}
-		private class RS485_Info
-		{
-			public int lock_state;
-		}
-		/// <summary>
-		/// First posts mode Change_Inverter_WiFi_1, then sends the configured protocol packet on
-		/// channel 18. Opcode 41 becomes Code 30, 42 becomes 31; any other opcode is returned as is
-		/// after one realtime-data send.
-		/// </summary>
-		public async Task<Change_Inverter_Response> PostRequest_Change_Inverter_WiFi_Request(string IP, int id, string sn, string password)
-		{
-			app_connection_request app_connection_request = new app_connection_request();
-			app_connection_request.sn = WiFi_Control_Center.CurrentSN;
-			app_connection_request.id = id;
-			app_connection_request.pcode = 6;
-			app_connection_request.mode = "Change_Inverter_WiFi_1";
-			string json = JsonConvert.SerializeObject(app_connection_request);
-			var content = new StringContent(json, Encoding.UTF8, "application/json");
-			Debug.WriteLine(json);
-			string URL = "http://" + IP + ":5278/CommonAPI";
-			var request = await new System.Net.Http.HttpClient().PostAsync(URL, content);
-			string result = await request.Content.ReadAsStringAsync();
-			Debug.WriteLine(result);
-
-			//先完成配置
-			App_Protocol_Tool app_Protocol_Tool = new App_Protocol_Tool();
-			app_Protocol_Tool.Reset_WiFi_Module_Password_IDCode_Station(sn, password, WiFi_Control_Center.CurrentSN, id, true);
-			//拿到模圖封包
-			byte[] byte_data = app_Protocol_Tool.Get_Change_Inverter_WiFi_Remote_Setting();
-			Task_Buffer task_Buffer = new Task_Buffer();
-			task_Buffer.Event_Buffer = new List<byte[]>();
-			// Event_Buffer holds one packet, and every write sends index 0.
-			task_Buffer.Task_Buffer_Num += 1;
-			task_Buffer.Event_Buffer.Add(byte_data);
-			Change_Inverter_Response response = new Change_Inverter_Response();
-			while (true)
-			{
-				string buffer = "";
-				try
-				{
-					await Global.api.WriteAsync(task_Buffer.Event_Buffer[0], 18);
-				}
-				catch
-				{
-					// Channel 18's queue slot is reset before the single retry; a second failure
-					// propagates.
-					Event_Buffer_Queue_Asynchronous.Remove(18);
-					Event_Buffer_Queue_Asynchronous.TryAdd(18, new Task_Buffer());
-					await Task.Delay(300);
-					// Api_Call_Number is decremented but kept at or above 0.
-					Global.Api_Call_Number -= 1;
-					if (Global.Api_Call_Number < 0)
-					{
-						Global.Api_Call_Number = 0;
-					}
-					await Global.api.WriteAsync(task_Buffer.Event_Buffer[0], 18);
-				}
-				try
-				{
-					buffer = await Global.api.ReadAsync(18);
-					Event_Buffer_Queue_Asynchronous.Remove(18);
-					Event_Buffer_Queue_Asynchronous.TryAdd(18, new Task_Buffer());
-					byte[] Response = EncodeUtils.HexToByte(buffer);
-					byte Code = Global.AppProt.CheckOpcode(Response);
-					response.Code = Code;
-					//正常交互模式
-					if (Code == 41)
-					{
-						response.Code = 30;
-						break;
-					}
-					else if (Code == 42)
-					{
-						response.Code = 31;
-						break;
-					}
-					else
-					{
-						// Waits 3 s, then repeats the realtime-data send until one attempt
-						// completes without an exception.
-						await Task.Delay(3000);
-						int counter = 0;
-						while (true)
-						{
-							try
-							{
-								await App_Protocol_Tool.PostRequest_Send_Realtime_Data(WiFi_Control_Center.CurrentIP, EncodeUtils.ByteToHex(Global.AppProt.GetRealTime(0)));
-								counter += 1;
-								if (Global.Api_Call_Number >= 1)
-								{
-									Global.Api_Call_Number -= 1;
-								}
-								if (counter >= 1)
-								{
-									break;
-								}
-							}
-							catch
-							{
-								Event_Buffer_Queue_Asynchronous.Remove(18);
-								Event_Buffer_Queue_Asynchronous.TryAdd(18, new Task_Buffer());
-							}
-						}
-					}
-				}
-				catch
-				{
-					//從塊驗證策略中 init scale的時候傳送的心跳(狀態比較好)
-					//網關配置成功通常會回應41 42
-					await Task.Delay(300);
-					await Global.api.WriteAsync(task_Buffer.Event_Buffer[0], 18);
-					buffer = await Global.api.ReadAsync(18);
-					Event_Buffer_Queue_Asynchronous.Remove(18);
-					Event_Buffer_Queue_Asynchronous.TryAdd(18, new Task_Buffer());
-					byte[] Response = EncodeUtils.HexToByte(buffer);
-					byte Code = Global.AppProt.CheckOpcode(Response);
-					response.Code = Code;
-				}
-				// Every path leaves here, so the outer loop body runs once.
-				break;
-			}
-			return response;
-		}
-		/// <summary>
-		/// Returns true whenever the reply parses as RS485_Info; lock_state is not checked. Network
-		/// errors propagate.
-		/// </summary>
-		public async Task<bool> Try_Connect_To_WiFi_DC1(string CurrentIP)
-		{
-			string json = JsonConvert.SerializeObject(new
-			{
-				sn = "0000000000000000",
-				id = 0,
-				mode = "Read",
-				pcode = 4
-			});
-			var content = new StringContent(json, Encoding.UTF8, "application/json");
-			string URL = "http://" + CurrentIP + ":5278/CommonAPI";
-			var request = await new System.Net.Http.HttpClient().PostAsync(URL, content);
-			string result = await request.Content.ReadAsStringAsync();
-			try
-			{
-				RS485_Info Info_Result = JsonConvert.DeserializeObject<RS485_Info>(result);
-				return true;
-			}
-			catch
-			{
-				return false;
 			}
 		}
 	}

@@ -17,23 +17,12 @@ namespace Modbusbutton3
     //==================================================
     //　ビューの定義と初期化
     //==================================================
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class DC1_Change_Inverter : ContentPage
     {
         //=====================================================
         //　new構造体の定義
         //=====================================================
       
-        public class app_connection_request
-        {
-            /// <summary>
-            /// These property names become the JSON keys, so the controller receives
-            /// {"url":"app_con_req","request":mode}. Renaming them changes what is sent.
-            /// </summary>
-            public string url { get; set; }
-            public string request { get; set; }
-
-        }
 
         //=============================================
         //　RS485情報取得 処理
@@ -42,7 +31,7 @@ namespace Modbusbutton3
         //　返り値　　　　：　
         //　呼び出し元　　：　RS485接続情報　表示ボタン　
         //=============================================
-        public async Task<RS485_Info> get_RS485_Info(string mode, string URL = Program.CurrentSettings.localhost)
+        public async Task<RS485_Info> get_RS485_Info(string mode, string URL)
         {
             // Every request method in this page has this same shape; only the mode string and the
             // result type differ. The default URL must be a compile-time constant, because C#
@@ -104,7 +93,7 @@ namespace Modbusbutton3
         //　返り値　　　　：　
         //　呼び出し元　　：　WiFi接続情報　表示ボタン　
         //=============================================
-        public async Task<WiFi_Info> get_WiFi_Info(string mode, string URL = Program.CurrentSettings.localhost)
+        public async Task<WiFi_Info> get_WiFi_Info(string mode, string URL)
         {
             try
             {
@@ -154,7 +143,7 @@ namespace Modbusbutton3
         //　返り値　　　　：　スレーブ検索リクエスト
         //　呼び出し元　　：　スレーブ検索リクエスト　表示ボタン　
         //=============================================
-        public async Task<Search_New_Inverter_Request> get_Search_New_Inverter(string mode, string URL = Program.CurrentSettings.localhost)
+        public async Task<Search_New_Inverter_Request> get_Search_New_Inverter(string mode, string URL)
         {
             // Same result type and placeholders as get_Search_Inverter; the two differ only in the
             // mode the caller passes.
@@ -204,7 +193,7 @@ namespace Modbusbutton3
         //　返り値　　　　：　
         //　呼び出し元　　：　コントローラ状態、コントローラ状態リセット　
         //=============================================
-        public async Task<Change_Inverter_Status> get_Change_Inverter_Status(string mode, string URL = Program.CurrentSettings.localhost)
+        public async Task<Change_Inverter_Status> get_Change_Inverter_Status(string mode, string URL)
         {
             try
             {
@@ -246,53 +235,6 @@ namespace Modbusbutton3
             }
         }
 
-  //=============================================
-        //　スレーブ検索リクエスト取得 処理
-        //　関数名　 　 　：　get_Search_Inverter()
-        //　引　数　 　 　：　
-        //　返り値　　　　：　スレーブ検索リクエスト
-        //　呼び出し元　　：　スレーブ検索リクエスト　表示ボタン　
-        //=============================================
-        public async Task<Search_New_Inverter_Request> get_Search_Inverter(string mode, string URL = Program.CurrentSettings.localhost)
-        {
-            // Same body as get_Search_New_Inverter, so only the mode decides what the controller
-            // does.
-            try
-            {
-                string json = await Task.Run(() =>
-                {
-                    app_connection_request rclass = new app_connection_request
-                    {
-                        url = "app_con_req",
-                        request = mode
-
-                    };
-                    return JsonConvert.SerializeObject(rclass);
-                });
-
-                var content = new StringContent(json, Encoding.UTF8, "application/json");
-
-                HttpClient httpClient = new HttpClient();
-                httpClient.Timeout = TimeSpan.FromSeconds(15);
-                var result = await httpClient.PostAsync(URL, content);
-
-                if (result.IsSuccessStatusCode)
-                {
-                    //読み出し最後のテキストマーカーが送られない対策。
-                    await result.Content.ReadAsStringAsync();
-                    Search_New_Inverter_Request data = JsonConvert.DeserializeObject<Search_New_Inverter_Request>(result.Content.ReadAsStringAsync().Result);
-                    return data;
-                }
-                else
-                {
-                    return Search_New_Inverter_No_Result;
-                }
-            }
-            catch (Exception e3)
-            {
-                return Search_New_Inverter_No_Result;
-            }
-        }
 
 
         //=============================================
@@ -302,7 +244,7 @@ namespace Modbusbutton3
         //　返り値　　　　：　
         //　呼び出し元　　：　WiFiスレーブ検索リクエスト結果表示　
         //=============================================
-        public async Task<Search_New_Inverter_WiFi_Result> get_Search_New_Inverter_WiFi(string mode, string URL = Program.CurrentSettings.localhost)
+        public async Task<Search_New_Inverter_WiFi_Result> get_Search_New_Inverter_WiFi(string mode, string URL)
         {
             try
             {
@@ -351,7 +293,7 @@ namespace Modbusbutton3
         //　返り値　　　　：　
         //　呼び出し元　　：　RS485スレーブ検索リクエスト結果表示　
         //=============================================
-        public async Task<Search_New_Inverter_RS485_Result> get_Search_New_Inverter_RS485(string mode, string URL = Program.CurrentSettings.localhost)
+        public async Task<Search_New_Inverter_RS485_Result> get_Search_New_Inverter_RS485(string mode, string URL)
         {
             try
             {

@@ -8,62 +8,8 @@ using Xamarin.Forms.Xaml;
 
 namespace Modbusbutton3
 {
-	[XamlCompilation(XamlCompilationOptions.Compile)]
 	public partial class DC1_Change_Inverter : ContentPage
 	{
-        /// <summary>
-        /// Asks the device at URL for inverters found on the RS485 bus, passing mode as the request
-        /// field. A non-success status or any thrown exception returns the fallback result, so
-        /// callers never see an exception.
-        /// </summary>
-        public async Task<Search_New_Inverter_RS485_Result> Search_New_Inverter_RS485(string mode, string URL)
-        {
-            try
-            {
-                // The url field names the command inside the JSON body; the HTTP address comes
-                // from the URL parameter.
-                var app_connection_request = new app_connection_request
-                {
-                    url = "app_con_req",
-                    request = mode
-                };
-
-                var json_string = await System.Threading.Tasks.Task.Run(() =>
-                {
-                    return JsonConvert.SerializeObject(app_connection_request);
-                });
-
-                var http = new StringContent(json_string, Encoding.UTF8, "application/json");
-                // If the device does not answer within 15 seconds, PostAsync throws, and the catch
-                // returns the fallback.
-                var httpClient = new HttpClient { Timeout = TimeSpan.FromSeconds(15) };
-                {
-                    var httpResponse = await httpClient.PostAsync(URL, http);
-                    if (httpResponse.IsSuccessStatusCode)
-                    {
-                        // reading response
-                        await httpResponse.Content.ReadAsStringAsync();
-
-                        // get and Deserialize the response.
-                        var deser = Newtonsoft.Json.JsonConvert.DeserializeObject
-                            <Search_New_Inverter_RS485_Result>
-                            (httpResponse.Content.ReadAsStringAsync().Result);
-                        // An empty response body deserializes to null, so a caller can get null
-                        // here rather than the fallback.
-                        return deser;
-                    }
-                    else
-                    {
-                        return Search_New_Inverter_RS485_No_Result;
-                    }
-                }
-            }
-            catch (Exception e)
-            {
-                return Search_New_Inverter_RS485_No_Result;
-            }
-
-        }
 
         /// <summary>
         /// Asks the device to change inverter id over RS485 to the one with serial number new_SN.

@@ -13,39 +13,9 @@ namespace Modbusbutton3
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class DC1_Connection_InverterPage : ContentPage
     {
-        public class Connection_Info_RS485_Set_Resp
-        {
-            public byte[] res { get; set; }
-        }
 
-        public class response
-        {
-            public byte[] res { get; set; }
-        }
 
-        /// <summary>
-        /// The arrays run in parallel, and each index is one unit slot.
-        /// </summary>
-        public class RS485_Info
-        {
-            public byte[] id { get; set; }
-            public string[] sn { get; set; }
-            public int[] rssi { get; set; }
-            public byte[] con_status { get; set; }
-            public byte[] protect_flag { get; set; }
-            public int[] mode { get; set; }
-            public int[] section_cur_num { get; set; }
-            public int[] section_should_num { get; set; }
-            public int[] check_con { get; set; }
-        }
 
-        public class WiFi_Info
-        {
-            public int mode { get; set; }
-            public int[] id { get; set; }
-            public string[] sn { get; set; }
-            public int[] rssi { get; set; }
-        }
 
         async void Btn_set_rs485_Click(object sender, EventArgs e)
         {
@@ -91,7 +61,7 @@ namespace Modbusbutton3
                     }
 
                     count_total_sn = 0;
-                    response rs_auto_id = await PostRequest_Auto_ID_CMD(Global.DC1_IP, "rs485_auto_id", AutoID_picker.Items[AutoID_picker.SelectedIndex]);
+                    response rs_auto_id = await app_response("rs485_auto_id", AutoID_picker.Items[AutoID_picker.SelectedIndex], Global.DC1_IP);
                     response recv = rs_auto_id;
 
                     // Not awaited, so polling starts while the alert is still shown.
@@ -101,7 +71,7 @@ namespace Modbusbutton3
                     // message 29. Btn_set_rs485 stays disabled on this and every other early exit.
                     for (int i = 1; i <= 15; i++)
                     {
-                        response status = await PostRequest_Search_CMD(Global.DC1_IP, "rs485_search_status");
+                        response status = await Reconnectioninfo("rs485_search_status", Global.DC1_IP);
                         if (status.res[0] == 0)
                         {
                             DisplayAlert("", Lang_Display[29], "ok");
@@ -118,7 +88,7 @@ namespace Modbusbutton3
                     // 10 + 79 seconds before the timeout message.
                     for (int i = 1; i <= 125; i++)
                     {
-                        response status = await PostRequest_Search_CMD(Global.DC1_IP, "rs485_search_status");
+                        response status = await Reconnectioninfo("rs485_search_status", Global.DC1_IP);
                         if (i == 80)
                         {
                             DisplayAlert("", Lang_Display[30], "ok");
@@ -136,7 +106,7 @@ namespace Modbusbutton3
                     // Data is only read if the auto-id command itself returned result 0.
                     if (recv.res[0] == 0)
                     {
-                        RS485_Info response = await PostRequest_all_info_rs485(Global.DC1_IP, "all_info_rs485_search");
+                        RS485_Info response = await Get_Request_RS485_Info("all_info_rs485_search", Global.DC1_IP);
                         rs485_data = response;
                         // Counts only the leading slots with nonzero con_status and stops at the
                         // first 0, so the count is between 0 and 32. Example: {1,2,0,1} gives 2.
@@ -204,8 +174,9 @@ namespace Modbusbutton3
                                 sn.TextColor = Color.Gray;
                             }
                             Picker id = StackStart.FindByName<Picker>(ID_Name + i.ToString());
-                            // The picker index is the address minus one.
-                            id.SelectedIndex = Convert.ToByte(rs485_data.id[i - 1]) - 1;
+                            // The picker holds the free addresses as text, so the address is found by
+                            // its text.
+                            id.SelectedIndex = id.Items.IndexOf(rs485_data.id[i - 1].ToString());
 
                         }
                         // Keeps the addresses as reported, before the suggestions below overwrite
@@ -222,7 +193,7 @@ namespace Modbusbutton3
                             StackStart.FindByName<Picker>(SECTION_Name + i.ToString()).IsVisible = true;
                         }
 
-                        WiFi_Info response_wifi = await PostRequest_all_info_wifi(Global.DC1_IP, "all_info_wifi");
+                        WiFi_Info response_wifi = await Get_Request_WiFi_Info("all_info_wifi", Global.DC1_IP);
                         wifi_data = response_wifi;
                         int predict_next_id = 1;
 
@@ -233,7 +204,7 @@ namespace Modbusbutton3
                             {
                                 if (!wifi_data.id.Contains(predict_next_id))
                                 {
-                                    id.SelectedIndex = (predict_next_id - 1);
+                                    id.SelectedIndex = id.Items.IndexOf(predict_next_id.ToString());
                                     predict_next_id += 1;
                                     break;
                                 }

@@ -108,7 +108,7 @@ namespace Modbusbutton3
                         
                         int tic = 0;
                         // Refetches the logger's ID list for each of the 32 rows.
-                        wifi_data = await PostRequest_all_info_wifi(Global.DC1_IP, "all_info_wifi");
+                        wifi_data = await Get_Request_WiFi_Info("all_info_wifi", Global.DC1_IP);
 
                         // A checked row whose chosen ID is already known to the logger aborts the
                         // whole run before any Modbus or write request is sent. Unchecked rows are
@@ -159,7 +159,7 @@ namespace Modbusbutton3
                     modbus.RecieveAndCheckd(1, 6, 132, (ushort)(Block_picker.SelectedIndex + 1)); //132,Block  d2 ex:2
                     modbus.RecieveAndCheckd(1, 6, 101, 1); //101,write command             //copy True to all inverter
 
-                    await PostRequest_Write_all_info_rs485(Global.DC1_IP, check_connection, show_inv_num, old_id_list, ID_Num_List, SECTION_Num_List);
+                    await InfoJSON_Control_Rs485(Global.DC1_IP, check_connection, show_inv_num, old_id_list, ID_Num_List, SECTION_Num_List);
                     // The wait uses count_total_sn, not the checked count. For example, 4 detected
                     // inverters give 24 s.
                     await Task.Delay(count_total_sn * 6000);    //wait 6s per inverter
@@ -193,12 +193,12 @@ namespace Modbusbutton3
                         // Time is synced locally whenever the cloud is not being set up.
                         if (!Global.Enter_From_QuickSetting_WantToCloud || Global.WantToCloud == 0)//WantToCloud 0: no cloud
                         {
-                            await TimeSyncWithoutInternet();
+                            await Button_DC1_Connect(this, EventArgs.Empty);
                         }
                         // Plant types above 1 go to meter setup, and the rest go straight to
                         // country setup.
                         if (Global.Plant_Type > 1)
-                            Application.Current.MainPage = new NavigationPage(new DC1_connection_meterPage());
+                            Application.Current.MainPage = new NavigationPage(new MeterStatusPage());
                         else
                             Application.Current.MainPage = new NavigationPage(new DC1_CountrySetPage());
                     }

@@ -227,7 +227,7 @@ namespace Modbusbutton3
                                 //---------------------------------------------------
                                 // 先讀取通訊狀態   初次設定時，不需理會輸入的ID
                                 //---------------------------------------------------
-                                rs485_data = await PostRequest_all_info_rs485(Global.DC1_IP, "all_info_rs485");
+                                rs485_data = await Get_Request_RS485_Info("all_info_rs485", Global.DC1_IP);
 
                                 //針對輸入之ID，確認是否有存在於連線中之inverter
                                 if (rs485_data.id.Contains(Convert.ToInt32(find_ID_pick.Items[find_ID_pick.SelectedIndex])) == true)
@@ -440,7 +440,7 @@ namespace Modbusbutton3
                             //--------------------------
                             // Write Data Collection
                             //--------------------------
-                            string result = await this.PostRequest_Write_all_info_Wifi(Global.DC1_IP, Is_WiFi_KeyIn_SN, KeyIn_WiFi_Pswd,
+                            string result = await this.InfoJSON_Control_Wifi_Write(Global.DC1_IP, Is_WiFi_KeyIn_SN, KeyIn_WiFi_Pswd,
                                                                                        KeyIn_Write_Inverter_SN_or_DataLogger_SN, KeyIn_Index, KeyIn_Section, Is_WiFi_KeyIn_Exist);  // 更新 DC1 by HTTP WiFi
 
                             Connection_Info_Wifi_Set_Resp resp = JsonConvert.DeserializeObject<Connection_Info_Wifi_Set_Resp>(result);
@@ -466,7 +466,7 @@ namespace Modbusbutton3
                                 // The loop exits only on the 900-pass timeout or when
                                 // All_Inverter_Back becomes true. That flag is reset to false
                                 // before the write.
-                                await Check_Inverter_Connect_Back();
+                                await Connect_Countdown();
 
                                 // The countdown rises by one per pass, and each pass that does not
                                 // finish ends with a 1 s delay. So 900 passes means at least 900 s
@@ -592,10 +592,10 @@ namespace Modbusbutton3
                                         Title_Block.IsVisible = true;
                                         Block_picker.IsVisible = true;
 
-                                        Close_All_WiFi_UI();
+                                        Reset_Btn_Fresh();
                                         loading.IsRunning = false;
 
-                                        Search_RS485();
+                                        Btn_Search_485_Clicked(this, EventArgs.Empty);
                                     }
                                     else
                                     {
@@ -617,7 +617,7 @@ namespace Modbusbutton3
                                             // set to a value other than 0.
                                             if (Global.Enter_From_QuickSetting_WantToCloud == false || Global.WantToCloud == 0)  //非雲端直接進
                                             {
-                                                await TimeSyncWithoutInternet();
+                                                await Button_DC1_Connect(this, EventArgs.Empty);
                                             }
 
                                             // Plant types above 1 go to the meter page and the
@@ -625,7 +625,7 @@ namespace Modbusbutton3
                                             // discards the current navigation stack.
                                             if (Global.Plant_Type > 1)
                                             {
-                                                Application.Current.MainPage = new NavigationPage(new DC1_connection_meterPage());
+                                                Application.Current.MainPage = new NavigationPage(new MeterStatusPage());
                                             }
                                             else
                                             {

@@ -26,11 +26,11 @@ namespace Modbusbutton3
             Connect_Status.Text = "";
             if (Retro_Fit_Enable_RatioGroup.SelectedIndex == 1) //DC1 Wifi
             {
-                Close_All_WiFi_UI();
+                Reset_Btn_Fresh();
                 Close_All_485_UI();
                 // The old Wi-Fi and 485 controls are closed before the awaited request, so nothing
                 // stale stays visible while the device answers.
-                Retrofit_pwdata = await PostRequest_pw_info_Retrofit(Global.DC1_IP, "get_dc1_wifi_password");
+                Retrofit_pwdata = await Func_Retrofit_Connection_Mode("get_dc1_wifi_password", Global.DC1_IP);
 
                 // The PIN-change fields appear only when the password read back equals this fixed
                 // value. A null password compares as non-zero, so it takes the hidden-fields path.
@@ -142,7 +142,7 @@ namespace Modbusbutton3
                 // rows below are always hidden.
                 if (CheckBox_WiFi.IsChecked == false)
                 {
-                    Close_All_WiFi_UI();
+                    Reset_Btn_Fresh();
                 }
 
                 BoxView1_DC1.IsVisible = false;

@@ -74,7 +74,7 @@ namespace Modbusbutton3
                     Running_UI.Is_Running_Text = Lang_Output[38];
                     await Navigation.PushPopupAsync(new Running_UI());
                     //step5. changed pw
-                    String set = await PostRequest_PW_Info_set(Global.DC1_IP, "dc1_change_pw", newpw_DC1.Text);
+                    String set = await PostRequest_pw_info("dc1_change_pw", newpw_DC1.Text, Global.DC1_IP);
                     //等待60sec
                     //20151116:通訊延遲比較長
                     loading.IsRunning = true;
@@ -161,7 +161,7 @@ namespace Modbusbutton3
                 {
 
 
-                     Auto_Fill_In_RetroFit_Inverter();
+                     Auto_Fill_In_WiFi_Inverter();
 
                 }
                 else

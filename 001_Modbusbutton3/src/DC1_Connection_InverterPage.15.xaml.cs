@@ -53,7 +53,7 @@ namespace Modbusbutton3
             try{
             if(string.Compare(conn_type,"RS485")==0)
             {
-                rs485_data = await PostRequest_all_info_rs485(target, "all_info_rs485");
+                rs485_data = await Get_Request_RS485_Info("all_info_rs485", target);
                 if(rs485_data.id.Count>0)
                 {
                     // Each of the 20 pickers lists only the IDs from 1 to 250 that the RS485 side
@@ -74,7 +74,7 @@ namespace Modbusbutton3
             }
             else
             {
-                wifi_data = await PostRequest_all_info_wifi(target, "all_info_wifi");
+                wifi_data = await Get_Request_WiFi_Info("all_info_wifi", target);
                 if(wifi_data.id.Count>0)
                 {
                     for (int i = 1; i <= 32; i++)
@@ -162,7 +162,7 @@ namespace Modbusbutton3
                         Retro_Fit_Enable_RatioGroup.SelectedIndex = 0;
                         if(CheckBox_WiFi.IsChecked==false)
                         {
-                            Close_All_WiFi_UI();
+                            Reset_Btn_Fresh();
                         }
                         Close_All_RetroFit_PW_UI();
                         Close_All_Retro_Fit_UI();
@@ -172,7 +172,7 @@ namespace Modbusbutton3
                 int num=0;
                     if(CheckBox_RetroFit.IsChecked==true)
                     {
-                        WiFi_Info wifi_data = await PostRequest_all_info_wifi(Global.DC1_IP, "all_info_wifi");
+                        WiFi_Info wifi_data = await Get_Request_WiFi_Info("all_info_wifi", Global.DC1_IP);
                         this.wifi_data = wifi_data;
                         // This counts the leading non-zero check_con entries and stops at the
                         // first zero, up to 20. For example, {1,1,0,1,...} gives num = 2, so rows
@@ -239,11 +239,10 @@ namespace Modbusbutton3
                             {
                                 Temp_Label.TextColor = Color.Gray;
                             }
-                            // The stored ID becomes a picker index by subtracting one, so ID 5
-                            // selects index 4 and ID 0 gives -1, which clears the selection.
-                            // Convert.ToByte throws for IDs above 255 or below 0, and the catch
-                            // below then resets the busy flag and the spinner.
-                            StackStart.FindByName<Picker>(Wifi_ID_Name+i.ToString()).SelectedIndex=Convert.ToByte(this.wifi_data.id[i-1])-1;
+                            // The picker holds the free IDs as text, so the stored ID is found by its
+                            // text; ID 0, which no picker holds, clears the selection.
+                            Picker Temp_Picker = StackStart.FindByName<Picker>(Wifi_ID_Name+i.ToString());
+                            Temp_Picker.SelectedIndex=Temp_Picker.Items.IndexOf(this.wifi_data.id[i-1].ToString());
                             StackStart.FindByName<Entry>(Wifi_PW_Name+i.ToString()).Text=this.wifi_data.pw[i-1];
                         }
                         loading.IsRunning = false;
@@ -295,9 +294,9 @@ namespace Modbusbutton3
             if(sender_checkbox!=null)
             {
                 Checkbox_CheckedChanged_running = true;
-                // The row number is whatever follows the first 8 characters of StyleId. A shorter
-                // or non-numeric StyleId throws, and the catch swallows it.
-                int text_no = Convert.ToInt32(sender_checkbox.StyleId.Substring(8,sender_checkbox.StyleId.Length-8));
+                // The row number is whatever follows the name prefix in StyleId. A non-numeric
+                // StyleId throws, and the catch swallows it.
+                int text_no = Convert.ToInt32(sender_checkbox.StyleId.Substring(Wifi_CheckBox_Name.Length));
                 Picker picker = StackStart.FindByName<Picker>(Wifi_ID_Name + text_no.ToString());
                 if(sender_checkbox.IsChecked)
                 {

@@ -8,7 +8,6 @@ using Xamarin.Forms.Xaml;
 
 namespace Modbusbutton3
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class DC1_Connection_InverterPage : ContentPage
     {
         /// <summary>

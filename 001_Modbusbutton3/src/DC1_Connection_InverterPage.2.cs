@@ -3,7 +3,6 @@ using System.Text;
 using System.Threading.Tasks;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using Modbus.Device;
 using System.Threading;
 using Xamarin;
 using System.Net.Http;
@@ -17,17 +16,14 @@ using OxyPlot.Xamarin.Forms;
 using Plugin.Connectivity;
 using OxyPlot.Series;
 using OxyPlot;
-using XLabs.Serialization.Json;
 using Plugin.Geolocator;
 using XLabs.Forms.Controls;
 using Xamarin.Forms.PlatformConfiguration.iOSSpecific;
-using static OxyPlot.Xamarin.Forms.OrderedPlotController;
 using static Modbusbutton3.MainPage;
 
 
 namespace Modbusbutton3
 {
-    [Xamarin.Forms.Xaml.XamlCompilation(Xamarin.Forms.Xaml.XamlCompilationOptions.Compile)]
 
     public partial class DC1_Connection_InverterPage : ContentPage
     {
@@ -324,7 +320,7 @@ namespace Modbusbutton3
 
 
         /// <summary>
-        /// On any failure this returns WiFi_Info_Search_no_result rather than throwing.
+        /// On any failure this returns WiFi_Info_Search_no_data rather than throwing.
         /// </summary>
         public async Task<WiFi_Info_Search> Get_Request_WiFi_Info_Search(string mode, string URL)
         {
@@ -359,7 +355,7 @@ namespace Modbusbutton3
                 if (!s.IsSuccessStatusCode)
 
                 {
-                    return WiFi_Info_Search_no_result;
+                    return WiFi_Info_Search_no_data;
 
                 }
 
@@ -383,7 +379,7 @@ namespace Modbusbutton3
             }
             catch (Exception)
             {
-                return WiFi_Info_Search_no_result;
+                return WiFi_Info_Search_no_data;
             }
 
         }
@@ -401,7 +397,7 @@ namespace Modbusbutton3
                         throw new Exception();
                     }
 
-                    response Read_response = await PostRequest_Wifi_Status();
+                    response Read_response = await Wifi_status();
 
 
                     // Connect_CountDown is only read here. Its value modulo 3 picks two, four or

@@ -123,9 +123,9 @@ namespace Modbusbutton3
 				global::Xamarin.Forms.Picker picker = sender as global::Xamarin.Forms.Picker;
 				if (picker != null)
 				{
-					// Everything after the first 11 characters of StyleId is parsed as the device
-					// number; a shorter or non-numeric id throws and is swallowed below.
-					int number = global::System.Convert.ToInt32(picker.StyleId.Substring(11, picker.StyleId.Length - 11));
+					// Everything after the name prefix in StyleId is parsed as the device number; a
+					// non-numeric id throws and is swallowed below.
+					int number = global::System.Convert.ToInt32(picker.StyleId.Substring(Wifi_ID_Name.Length));
 					global::Xamarin.Forms.CheckBox checkBox = global::Xamarin.Forms.NameScopeExtensions.FindByName<global::Xamarin.Forms.CheckBox>(StackStart, Wifi_CheckBox_Name + number.ToString());
 					global::Xamarin.Forms.Picker idPicker = global::Xamarin.Forms.NameScopeExtensions.FindByName<global::Xamarin.Forms.Picker>(StackStart, Wifi_ID_Name + number.ToString());
 					// Picker indexes start at 0 and stored IDs at 1, so index 2 means ID 3; only a

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using Plugin.Geolocator;
 using Modbusbutton3;
-using Modbusbutton3.master;
 
 
 
@@ -19,7 +18,6 @@ using Plugin.Settings.Abstractions;
 using Plugin.Settings;
 namespace Modbusbutton3
 {
-	[XamlCompilation(XamlCompilationOptions.Compile)]
 	public partial class DC1_Connection_InverterPage : ContentPage
 	{
         #region class
@@ -38,10 +36,6 @@ namespace Modbusbutton3
         {
             public string password { set; get; }
         }
-        public class retrofit_connection_request
-        {
-            public string url { set; get; }
-        }
         public class RES_Info
         {
             public int res { set; get; }
@@ -57,29 +51,7 @@ namespace Modbusbutton3
                 return " pw: " + pw;
             }
         }
-        public class app_connection_request
-        {
-            public string url { set; get; }
-            public string request { set; get; }
-        }
-        public class response
-        {
-            public List<int> res { set; get; }
-            public override string ToString()
-            {
-                string tmp = "";
-                // res must not be null, because string.Join throws ArgumentNullException on a null
-                // sequence. An empty list gives "all res: ".
-                tmp = string.Join(",", res);
-                return "all res: " + tmp;
-            }
-        }
 
-        public class Block_Set
-        {
-			public string url { set; get; }
-			public string block { set; get; }
-		}
 		public class Connection_Info_RS485_Set
 		{
 			public string url { set; get; }
@@ -225,27 +197,6 @@ namespace Modbusbutton3
                 return string.Join(",",ACTION);
             }
         }
-        public class Time_Info_Get
-        {
-            public string url { set; get; }
-        }
-        public class Time_Info
-        {
-            public int time_rtc { set; get; }
-            public int time_sync_enable { set; get; }
-            public List<string> time_server_name { set; get; }
-            public string time_zone { set; get; }
-            public int time_period { set; get; }
-            public override string ToString()
-            {
-                string time_server_name_total = "";
-                foreach (string i in time_server_name)
-                {
-                    time_server_name_total = time_server_name_total + i + ",";
-                }
-                return " time_rtc: " + time_rtc + "\n time_sync_enable: " + time_sync_enable + "\n time_server_name list: " + time_server_name_total + "\n time_zone: "+time_zone+"\n time_peroid: "+time_period;
-            }
-        }
         public class Time_Info_Set
         {
             public int time_rtc { set; get; }
@@ -273,28 +224,6 @@ namespace Modbusbutton3
         /// Every member here is an int, one per setting. time_server_name and time_zone are a list
         /// and a string in Time_Info_Set, so this reply cannot be read into that class.
         /// </summary>
-        public class Time_Info_Set_Res
-        {
-            public int time_rtc { set; get; }
-            public int time_sync_enable { set; get; }
-            public int time_server_name { set; get; }
-            public int time_zone { set; get; }
-            public int time_period { set; get; }
-            public override string ToString()
-            {
-                return " time_rtc: " + time_rtc + "\n time_sync_enable: " + time_sync_enable + "\n time_server_name list: " + time_server_name + "\n time_zone: "+ time_zone+"\n time_peroid: " + time_period;
-            }
-        }
-        public class app_set_request_status
-        {
-            public string url { set; get; }
-        }
-        public class Get_SyncTime_Status
-        {
-            public List<int> id { set; get; }
-            public List<int> status { set; get; }
-            public int complete { set; get; }
-        }
         #endregion
 
         #region cloud_info

@@ -3,7 +3,6 @@ using System.Threading.Tasks;
 
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using XLabs.Enums;
 using XLabs.Ioc;
 
 using XLabs.Forms.Controls;
@@ -22,23 +21,18 @@ using ModernHttpClient;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 
-using SQLite;
 
 using Rg.Plugins.Popup;
 using Rg.Plugins.Popup.Extensions;
 using Rg.Plugins.Popup.Pages;
-using Rg.Plugins.Popup.Animations;
-using Rg.Plugins.Popup.Enums;
 using Rg.Plugins.Popup.Contracts;
 
 
 using System.Net.Http;
-using Modbusbutton3.Data;
 using System.Timers;
 
 namespace Modbusbutton3
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class DC1_Connection_InverterPage : ContentPage
     {
 
@@ -158,7 +152,7 @@ namespace Modbusbutton3
                         Settings.Log_Item_8 = Settings.Log_Item_8 + "11\n";
                         Settings.Log_Item_SN_List = Settings.Log_Item_SN_List + "test_inverter\n";
                         Close_All_485_UI();
-                        Close_All_WiFi_UI();
+                        Reset_Btn_Fresh();
                         Close_All_RetroFit_Password_UI();
                         Close_All_Retro_Fit_UI();
                         Settings.Log_Item_8 = Settings.Log_Item_8 + "12\n";
@@ -189,12 +183,12 @@ namespace Modbusbutton3
                         // before the cloud registration that follows.
                         MyConnection.RecieveAndCheckd(1, 6, 133, (ushort)Global.Plant_Type);
 
-                        await PostRequest_Register(Global.cloud_email, Global.cloud_pw, Settings.cloud_plantname, Global.cloud_country, Global.Time_Zone);
+                        await PostRequest_register(Global.cloud_email, Global.cloud_pw, Settings.cloud_plantname, Global.cloud_country, Global.Time_Zone);
                     }
                     Settings.Log_Item_11 = Settings.Log_Item_11 + "C16-";
                     // Read after the registration above so that a plant registered just now counts
                     // as registered.
-                    this.Is_Registered_Cloud = await Check_DC1_Is_Registered_Cloud();
+                    this.Is_Registered_Cloud = await check_DC1_regkey();
                     Settings.Log_Item_11 = Settings.Log_Item_11 + "C17-";
                     Settings.Log_Item_8 = Settings.Log_Item_8 + "16\n";
                     Settings.Log_Item_SN_List = Settings.Log_Item_SN_List + "AfterPostRequest_Register\n";
@@ -276,7 +270,7 @@ namespace Modbusbutton3
                     Settings.Log_Item_11 = Settings.Log_Item_11 + "C22-";
                     Settings.Log_Item_8 = Settings.Log_Item_8 + "25\n";
                     Close_All_485_UI();
-                    Close_All_WiFi_UI();
+                    Reset_Btn_Fresh();
                     Close_All_RetroFit_Password_UI();
                     Close_All_Retro_Fit_UI();
                     Settings.Log_Item_8 = Settings.Log_Item_8 + "26\n";
@@ -493,7 +487,7 @@ namespace Modbusbutton3
                         Settings.Log_Item_11 = Settings.Log_Item_11 + "C35-";
                         Settings.Log_Item_8 = Settings.Log_Item_8 + "58\n";
 
-                        Search_RS485();
+                        Btn_Search_485_Clicked(this, EventArgs.Empty);
                         Settings.Log_Item_11 = Settings.Log_Item_11 + "C36-";
                         Settings.Log_Item_8 = Settings.Log_Item_8 + "59\n";
 

@@ -10,7 +10,6 @@ using Xamarin.Forms.Xaml;
 
 namespace Modbusbutton3
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class DC1_Connection_InverterPage : ContentPage
     {
         /// <summary>
@@ -155,7 +154,7 @@ namespace Modbusbutton3
                             section_list = section_list + d.ToString() + ",";
                         }
 
-                        Connection_Info_RS485_Set_Resp response_set_rs485 = await PostRequest_Write_all_info_rs485(Global.DC1_IP, SN_list, check_con, old_id_list, ID_list, SECTION_list);
+                        Connection_Info_RS485_Set_Resp response_set_rs485 = await InfoJSON_Control_Rs485(Global.DC1_IP, SN_list, check_con, old_id_list, ID_list, SECTION_list);
 
                         // The RS-485 path waits a fixed 30 s and does not poll for inverters
                         // reporting back, unlike the Wi-Fi path.
@@ -174,7 +173,7 @@ namespace Modbusbutton3
 
                             if (Global.Plant_Type > 1)
                             {
-                                Application.Current.MainPage = new NavigationPage(new DC1_connection_meterPage());
+                                Application.Current.MainPage = new NavigationPage(new MeterStatusPage());
                             }
                             else
                             {
@@ -382,7 +381,7 @@ namespace Modbusbutton3
 
                           
 
-                            Task<string> task3 = PostRequest_Write_all_info_Wifi(Global.DC1_IP, SN_list, check_con, Count, ID_list, SECTION_list, PW_list);
+                            Task<string> task3 = InfoJSON_Control_Wifi_Write(Global.DC1_IP, SN_list, check_con, Count, ID_list, SECTION_list, PW_list);
                             Connection_Info_Wifi_Set_Resp response_set_wifi = Newtonsoft.Json.JsonConvert.DeserializeObject<Connection_Info_Wifi_Set_Resp>(await task3);
 
 
@@ -401,7 +400,7 @@ namespace Modbusbutton3
                                 {
                                     Connect_CountDown = 0;
                                 }
-                                Check_Inverter_Connect_Back();
+                                Connect_Countdown();
                                 if (Connect_CountDown == 900)
                                 {
                                     DisplayAlert(Lang_Display[14], "", "ok");
@@ -430,7 +429,7 @@ namespace Modbusbutton3
 
                                             if (Global.Plant_Type > 1)
                                             {
-                                                Application.Current.MainPage = new NavigationPage(new DC1_connection_meterPage());
+                                                Application.Current.MainPage = new NavigationPage(new MeterStatusPage());
                                             }
                                             else
                                             {

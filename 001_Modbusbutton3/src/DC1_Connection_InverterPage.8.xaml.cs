@@ -75,9 +75,9 @@ namespace Modbusbutton3
                     }
 
                     // Retrofit - Disconnect AP and Modify IP setting on RS485 ----------
-                    await Check_Used_ID("RS485");
+                    await GetRequest_all_wifi_info(Global.DC1_IP, "RS485");
 
-                    await PostRequest_Search_CMD(Global.DC1_IP, "search_wifi");
+                    await Reconnectioninfo("search_wifi", Global.DC1_IP);
 
 
                     // Clear Search result  
@@ -104,7 +104,7 @@ namespace Modbusbutton3
                             break;
                         }
 
-                        if ((await PostRequest_Search_CMD(Global.DC1_IP, "wifi_search_status")).res[0] == 0)
+                        if ((await Reconnectioninfo("wifi_search_status", Global.DC1_IP)).res[0] == 0)
                             break;
 
                         Task.Delay(5000).Wait();
@@ -113,7 +113,7 @@ namespace Modbusbutton3
 
                     // Get SSID List -------------------
                     WiFi_Info_Search search_res;
-                    search_res  = await PostRequest_all_info_wifi_search(Global.DC1_IP, "all_info_wifi_search");
+                    search_res  = await Get_Request_WiFi_Info_Search("all_info_wifi_search", Global.DC1_IP);
 
                     for (int i = 0; i < search_res.sn.Count; i++)
                     {

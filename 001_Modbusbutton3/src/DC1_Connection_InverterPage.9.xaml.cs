@@ -8,12 +8,9 @@ using Newtonsoft.Json;
 using Rg.Plugins.Popup.Extensions;
 using Rg.Plugins.Popup.Services;
 using Xamarin.Forms;
-using XLabs.Forms.Behaviors;
-using XLabs.Forms.Behaviors.Validation;
 
 namespace Modbusbutton3
 {
-	[XamlCompilation( XamlCompilationOptions.Compile )]
 	public partial class DC1_Connection_InverterPage : ContentPage
 	{
 		/// <summary>
@@ -57,9 +54,9 @@ namespace Modbusbutton3
 					if ( CheckBox_rs485.IsChecked ) {
 						count_total_sn = 0;
 
-						await Check_Used_ID( "WiFi" );
+						await GetRequest_all_wifi_info(Global.DC1_IP, "WiFi");
 
-						response res = await PostRequest_Search_CMD( Global.DC1_IP, "search_rs485" );
+						response res = await Reconnectioninfo("search_rs485", Global.DC1_IP);
 						RS485_Scan_Cnt = 0;
 
 						// Polls the scan status once a second until it reports 0. No attempt limit
@@ -88,7 +85,7 @@ namespace Modbusbutton3
 								Connect_Status.Text = Lang_Output[19] + "....";
 							}
 
-							if ( ( await PostRequest_Search_CMD( Global.DC1_IP, "rs485_search_status" ) ).res[0] == 0 ) {
+							if ( ( await Reconnectioninfo("rs485_search_status", Global.DC1_IP) ).res[0] == 0 ) {
 								Running_UI.Is_Running_Text = Lang_Output[20];
 								Connect_Status.Text = Lang_Output[20] + "\n\n" + Lang_Output[35] + "\n\n" + Lang_Output[34];
 								Flag = false;
@@ -100,7 +97,7 @@ namespace Modbusbutton3
 						// Success is judged on the reply to the initial search_rs485 command, not
 						// on the status poll above.
 						if ( res.res[0] == 0 ) {
-							RS485_Info rs485_551Info = await PostRequest_all_info_rs485( Global.DC1_IP, "all_info_rs485_search" );
+							RS485_Info rs485_551Info = await Get_Request_RS485_Info("all_info_rs485_search", Global.DC1_IP);
 							rs485_data = rs485_551Info;
 
 							// Counts only the leading run of nonzero check_con entries, stopping
@@ -221,12 +218,6 @@ namespace Modbusbutton3
 			}
 		}
 
-		private class app_connection_request_autoid
-		{
-			public string url { set; get; }
-			public string request { set; get; }
-			public string sn_num { set; get; }
-		}
 
 		/// <summary>
 		/// Posts {url:"app_con_req", request, sn_num} as JSON with a 10 s timeout. A failed

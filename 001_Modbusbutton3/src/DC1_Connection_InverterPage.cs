@@ -22,11 +22,11 @@ namespace Modbusbutton3
                     // 如果CheckBox有被勾選
                     if (CheckBox_rs485.IsChecked)
                     {
-                        Close_All_WiFi_UI();    //先關閉wifi畫面
+                        Reset_Btn_Fresh();    //先關閉wifi畫面
 
                         count_total_sn = 0;
 
-                        response search = await PostRequest_Search_CMD(Global.DC1_IP, "search_rs485");
+                        response search = await Reconnectioninfo("search_rs485", Global.DC1_IP);
 
                         DisplayAlert("", Lang_Display[1], "ok");
 
@@ -51,7 +51,7 @@ namespace Modbusbutton3
                             if (i == 4) Connect_Status.Text = Lang_Output[19] + "....";
                             if (i == 5) Connect_Status.Text = Lang_Output[19] + "....";
 
-                            response status = await PostRequest_Search_CMD(Global.DC1_IP, "rs485_search_status");
+                            response status = await Reconnectioninfo("rs485_search_status", Global.DC1_IP);
 
                             if (status.res[0] == 0)
                             {
@@ -69,7 +69,7 @@ namespace Modbusbutton3
                             // the status polls above.
                             if (search.res[0] == 0)
                             {
-                                RS485_Info rs485_data = await PostRequest_all_info_rs485(Global.DC1_IP, "all_info_rs485");
+                                RS485_Info rs485_data = await Get_Request_RS485_Info("all_info_rs485", Global.DC1_IP);
 
                                 this.rs485_data = rs485_data;
 
@@ -140,7 +140,7 @@ namespace Modbusbutton3
                     {
                         Close_All_485_UI();     //先關閉485畫面
 
-                        await PostRequest_Search_CMD(Global.DC1_IP, "search_wifi");
+                        await Reconnectioninfo("search_wifi", Global.DC1_IP);
                         await DisplayAlert(Lang_Display[3], "", "ok");
 
                         #region Wifi波型錯誤
@@ -174,7 +174,7 @@ namespace Modbusbutton3
                                 break;
                             }
 
-                            response status = await PostRequest_Search_CMD(Global.DC1_IP, "wifi_search_status");
+                            response status = await Reconnectioninfo("wifi_search_status", Global.DC1_IP);
                             if (status.res[0] == 0)
                             {
                                 break;
@@ -182,7 +182,7 @@ namespace Modbusbutton3
                             Task.Delay(5000).Wait();
                         }
 
-                        WiFi_Info_Search wifi_info = await PostRequest_all_info_wifi_search(Global.DC1_IP, "all_info_wifi_search");
+                        WiFi_Info_Search wifi_info = await Get_Request_WiFi_Info_Search("all_info_wifi_search", Global.DC1_IP);
 
                         int Wifi_count_total_sn = 0;
                         for (int i = 1; i <= 20; i++)

@@ -7,9 +7,9 @@ namespace Modbusbutton3
   using Plugin.Geolocator.Abstractions;
   using Rg.Plugins.Popup.Events;
   using Rg.Plugins.Popup.Extensions;
-  using Rg.Plugins.Popup.Infrastructure;
   using Rg.Plugins.Popup.Pages;
   using System;
+  using System.Collections;
   using System.Collections.Generic;
   using System.Net.Http;
   using System.Linq;
@@ -20,6 +20,31 @@ namespace Modbusbutton3
 
     public partial class DC1_Connection_InverterPage : ContentPage
     {
+        // The texts (set in the constructor), the row-name prefixes, the sentinel replies and the
+        // state of the search, write and retrofit runs.
+        string[] Lang_EN, Lang_CH, Lang_DE, Lang_FR, Lang_JP;
+        string[] Lang_EN_DisplayAlert, Lang_CH_DisplayAlert, Lang_DE_DisplayAlert, Lang_FR_DisplayAlert, Lang_JP_DisplayAlert;
+        string[] Lang_Output, Lang_Display;
+        string Stack_Name, Label_Name, CheckBox_Name, SN_Name, ID_Name, SECTION_Name;
+        string Wifi_Stack_Name, Wifi_Label_Name, Wifi_CheckBox_Name, Wifi_SN_Name, Wifi_ID_Name, Wifi_SECTION_Name, Wifi_PW_Name;
+        string Target_DC1_SSID, show, Debug_message;
+        SortedDictionary<int, int> Wifi_Checkbox_ID_Sequence;
+        response no_res;
+        Connection_Info_RS485_Set_Resp RS485_Set_No_Resp;
+        Connection_Info_Wifi_Set_Resp Wifi_Set_No_Resp;
+        WiFi_Info_Search WiFi_Info_Search_no_data;
+        Retrofit_pw Retrofit_Info_no_pw, Retrofit_pwdata;
+        RS485_Info RS485_Info_no_result, RS485_test_data, rs485_data;
+        WiFi_Info WiFi_Info_no_result, WiFi_test_data, wifi_data;
+        register_req no_register_req;
+        Register_Info dc1_no_res;
+        CheckCloudInfo_RES no_CheckCloudInfo_RES;
+        Get_SyncTime_Status app_set_time_status;
+        List<int> old_id_list;
+        int[] save_index_id;
+        bool[] save_index_check;
+        bool Is_Onappearing, Is_Searching_Inverter, Is_Registered_Cloud, All_Inverter_Back, Press_Wifi_AutoID, Checkbox_CheckedChanged_running;
+        int OnAppearing_Count, Connect_CountDown, count_total_sn, last_checked, RS485_Scan_Cnt, Is_Connecting_To_Any_Interface, trigger_RetroFit;
          
 
         ///  1. Search
@@ -606,8 +631,6 @@ namespace Modbusbutton3
             show = "";
             no_register_req = new register_req();
             dc1_no_res = new Register_Info();
-            Time_Info_no_result = new Time_Info();
-            Time_Info_Set_Res_no_res = new Time_Info_Set_Res();
             no_CheckCloudInfo_RES = new CheckCloudInfo_RES();
 
             // Any exception in the setup below leaves the rest of it undone. The catch then only
@@ -790,7 +813,7 @@ namespace Modbusbutton3
                 // These four calls run after all rows are hidden. The catch block repeats them, so
                 // the four groups are closed on both the normal path and the failure path.
                 Close_All_485_UI();
-                Close_All_WiFi_UI();
+                Reset_Btn_Fresh();
                 Close_All_RetroFit_Password_UI();
                 Close_All_Retro_Fit_UI();
                 // The appearing logic runs once here, during construction. Xamarin.Forms calls
@@ -803,11 +826,197 @@ namespace Modbusbutton3
                 // This is reached only after a setup failure. It hides the same four groups as the
                 // normal path, so none of them is left visible half-built.
                 Close_All_485_UI();
-                Close_All_WiFi_UI();
+                Reset_Btn_Fresh();
                 Close_All_RetroFit_Password_UI();
                 Close_All_Retro_Fit_UI();
             }
         }
 
+        protected override void OnAppearing()
+        {
+            base.OnAppearing();
+            onestepWifiLoad();
+        }
+
+        /// <summary>Puts the texts of the chosen language on the buttons and labels.</summary>
+        void Change_Language()
+        {
+            Title = Lang_Output[12];
+            Title_Block.Text = Lang_Output[2];
+            Btn_Search_485.Text = Lang_Output[0];
+            Btn_Search_WiFi.Text = Lang_Output[0];
+            Btn_AutoID_rs485.Text = Lang_Output[3];
+            ID_Num.Text = Lang_Output[25];
+            Label_RS485.Text = Lang_Output[26];
+            Title_WiFi.Text = Lang_Output[32];
+            Wifi_Label_ID.Text = Lang_Output[4];
+            Wifi_Label_SN.Text = Lang_Output[5];
+            Wifi_Label_PW.Text = Lang_Output[8];
+            Wifi_Label_SetID.Text = Lang_Output[6];
+            Wifi_Label_Session.Text = Lang_Output[7];
+            Wifi_Label_AutoID.Text = Lang_Output[27];
+            Btn_set_rs485.Text = Lang_Output[9];
+            Btn_set_WiFi.Text = Lang_Output[9];
+            Btn_Next.Text = Lang_Output[11];
+        }
+
+        /// <summary>The data collector's connection mode (register 101, low byte): 1 RS485, 2 Wi-Fi, 10 retrofit, 11 both; 255 when it does not answer.</summary>
+        protected byte Get_Connection_Type()
+        {
+            try
+            {
+                Modbus modbus = new Modbus();
+                modbus.RecieveAndCheckd(1, 3, 101, 1);
+                return modbus.recievedata[10];
+            }
+            catch
+            {
+                return 255;
+            }
+        }
+
+        /// <summary>Whether the data collector reports any inverter connected (register 180, one bit per id).</summary>
+        bool Is_Connected_To_Any_Inverter()
+        {
+            try
+            {
+                Modbus modbus = new Modbus();
+                modbus.RecieveAndCheckd(1, 3, 180, 1);
+                return modbus.recievedata[9] != 0 || modbus.recievedata[10] != 0;
+            }
+            catch
+            {
+                return false;
+            }
+        }
+
+        /// <summary>The data collector's model from registers 106-107 (the high word): 1 with meter, 2 without, 3 both; 1 otherwise.</summary>
+        byte Check_EU_JP_Model(int model_version)
+        {
+            int model = model_version >> 16;
+            return (byte)(model >= 1 && model <= 3 ? model : 1);
+        }
+
+        /// <summary>The rows' check marks as 1 and 0 with a comma after each, as the lists here are written.</summary>
+        string ToBitString(BitArray bits)
+        {
+            string text = "";
+            foreach (bool bit in bits)
+                text += (bit ? "1" : "0") + ",";
+            return text;
+        }
+
+        void disableRadioGroup(BindableRadioGroup group)
+        {
+            group.IsEnabled = false;
+            foreach (var item in group.Items)
+                item.IsEnabled = false;
+        }
+
+        /// <summary>Lists the Wi-Fi inverters the phone joined during registration, checked, with their passwords and ids 1..n.</summary>
+        void Auto_Fill_In_WiFi_Inverter()
+        {
+            Show_WiFi_Bar();
+            for (int i = 1; i <= WiFi_Control_Center.WiFi_Inverter_SN_List.Count && i <= 20; i++)
+            {
+                StackStart.FindByName<StackLayout>(Wifi_Stack_Name + i).IsVisible = true;
+                StackStart.FindByName<Label>(Wifi_Label_Name + i).IsVisible = true;
+                Xamarin.Forms.CheckBox check = StackStart.FindByName<Xamarin.Forms.CheckBox>(Wifi_CheckBox_Name + i);
+                check.IsVisible = true;
+                check.IsEnabled = true;
+                check.IsChecked = true;
+                Label sn = StackStart.FindByName<Label>(Wifi_SN_Name + i);
+                sn.IsVisible = true;
+                sn.Text = WiFi_Control_Center.WiFi_Inverter_SN_List[i - 1];
+                Entry pw = StackStart.FindByName<Entry>(Wifi_PW_Name + i);
+                pw.IsVisible = true;
+                pw.Text = i <= WiFi_Control_Center.WiFi_Inverter_PW_List.Count ? WiFi_Control_Center.WiFi_Inverter_PW_List[i - 1] : "";
+                Picker id = StackStart.FindByName<Picker>(Wifi_ID_Name + i);
+                id.IsVisible = true;
+                id.SelectedIndex = i - 1;
+                StackStart.FindByName<Picker>(Wifi_SECTION_Name + i).IsVisible = true;
+            }
+        }
+
+        /// <summary>Shows the RS485 part: its buttons, the quantity for auto id and the rows found so far.</summary>
+        void Show_485_Bar()
+        {
+            Btn_Search_485.IsVisible = true;
+            Btn_AutoID_rs485.IsVisible = true;
+            ID_Num.IsVisible = true;
+            AutoID_picker.IsVisible = true;
+            Btn_set_rs485.IsVisible = true;
+        }
+
+        /// <summary>Hides the RS485 part and its rows.</summary>
+        void Close_All_485_UI()
+        {
+            Btn_Search_485.IsVisible = false;
+            Btn_AutoID_rs485.IsVisible = false;
+            ID_Num.IsVisible = false;
+            AutoID_picker.IsVisible = false;
+            Btn_set_rs485.IsVisible = false;
+            for (int i = 1; i <= 32; i++)
+                StackStart.FindByName<StackLayout>(Stack_Name + i).IsVisible = false;
+        }
+
+        /// <summary>Shows the Wi-Fi part: its title, column names, auto id and buttons (Reset_Btn_Fresh hides it).</summary>
+        void Show_WiFi_Bar()
+        {
+            SL_WiFi.IsVisible = true;
+            Box_Title_WiFi_Up.IsVisible = true;
+            Title_WiFi.IsVisible = true;
+            Box_Title_WiFi_Down.IsVisible = true;
+            Wifi_Label_ID.IsVisible = true;
+            Wifi_Label_SN.IsVisible = true;
+            Wifi_Label_PW.IsVisible = true;
+            Wifi_Label_SetID.IsVisible = true;
+            Wifi_Label_Session.IsVisible = true;
+            SL_Wifi_AutoID.IsVisible = true;
+            Btn_Search_WiFi.IsVisible = true;
+            Btn_set_WiFi.IsVisible = true;
+        }
+
+        /// <summary>Locks the RS485 rows' check boxes: the list stands as the data collector keeps it.</summary>
+        void Disable_All_485_UI()
+        {
+            for (int i = 1; i <= 32; i++)
+                StackStart.FindByName<Xamarin.Forms.CheckBox>(CheckBox_Name + i).IsEnabled = false;
+        }
+
+        /// <summary>Locks the Wi-Fi rows' check boxes.</summary>
+        void Disable_All_WiFi_UI()
+        {
+            for (int i = 1; i <= 20; i++)
+                StackStart.FindByName<Xamarin.Forms.CheckBox>(Wifi_CheckBox_Name + i).IsEnabled = false;
+        }
+
+        void CheckBox_rs485_CheckedChanged(object sender, CheckedChangedEventArgs e)
+        {
+            if (CheckBox_rs485.IsChecked)
+                Show_485_Bar();
+            else
+                Close_All_485_UI();
+        }
+
+        void CheckBox_WiFi_CheckedChanged(object sender, CheckedChangedEventArgs e)
+        {
+            if (CheckBox_WiFi.IsChecked)
+                Show_WiFi_Bar();
+            else
+                Reset_Btn_Fresh();
+        }
+
+        void Retro_Fit_Enable_RatioGroup_CheckedChanged(object sender, int e)
+        {
+            UI_Check_DC1_Retro_fit_Enable();
+        }
+    }
+
+    /// <summary>Data collector registers written by this page: the block (132) and the connection mode (101, 2 = Wi-Fi).</summary>
+    public enum SetData
+    {
+        Language = 132,
+        WIFI_Connection_ID = 101,
     }
 }

@@ -1,10 +1,8 @@
-using Modbusbutton3.ViewModel;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
 namespace Modbusbutton3
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class DC1_CountrySetPage : ContentPage
     {
         private Label Loading_Country_Label;
@@ -66,11 +64,6 @@ namespace Modbusbutton3
         private ActivityIndicator loading;
         private Label loading_text;
 
-        public DC1_CountrySetPage()
-        {
-            // Every control field is null until this runs, so no field may be touched before it.
-            InitializeComponent();
-        }
 
         private void InitializeComponent()
         {
@@ -142,6 +135,20 @@ namespace Modbusbutton3
 
             root.Children.Add(StackStart);
 
+            // Each model's row and controls are named as x:Name would name them, so that
+            // StackStart.FindByName finds them.
+            var names = new Xamarin.Forms.Internals.NameScope();
+            Xamarin.Forms.Internals.NameScope.SetNameScope(this, names);
+            for (int i = 1; i <= 10; i++)
+            {
+                var row = (StackLayout)StackStart.Children[i];
+                var header = (StackLayout)row.Children[0];
+                ((Xamarin.Forms.Internals.INameScope)names).RegisterName("SL_Model_Setting_" + i, row);
+                ((Xamarin.Forms.Internals.INameScope)names).RegisterName("Model_Name_" + i, header.Children[0]);
+                ((Xamarin.Forms.Internals.INameScope)names).RegisterName("Failed_Info_" + i, header.Children[1]);
+                ((Xamarin.Forms.Internals.INameScope)names).RegisterName("Country_picker_" + i, row.Children[1]);
+            }
+
             IntallSettings_btn = new Button
             {
                 Text = "SET",
@@ -151,7 +158,7 @@ namespace Modbusbutton3
                 WidthRequest = 120,
                 FontSize = 15
             };
-            IntallSettings_btn.Clicked += IntallSettings_Clicked;
+            IntallSettings_btn.Clicked += IntallSettings_btn_Clicked;
             root.Children.Add(IntallSettings_btn);
 
             Btn_Skip = new Button
@@ -165,7 +172,7 @@ namespace Modbusbutton3
                 Margin = new Thickness(0, 5, 0, 0),
                 IsVisible = false
             };
-            Btn_Skip.Clicked += Btn_Skip_Clicked;
+            Btn_Skip.Clicked += Btn_Skip_Click;
             root.Children.Add(Btn_Skip);
 
             loading = new ActivityIndicator

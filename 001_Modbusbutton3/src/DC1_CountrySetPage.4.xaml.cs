@@ -78,7 +78,7 @@ namespace Modbusbutton3
                 while(cnt < 20)
                 {
                     cnt++;
-                    string response = await PostRequest_GridSet_Get_Model();
+                    string response = await app_connection();
                     model_data = JsonConvert.DeserializeObject<Model_Info>(response);
                     if(model_data.id_list.Count == Global.DC1_Connection_Inv_Num)
                     {
@@ -104,7 +104,7 @@ namespace Modbusbutton3
                 All_info_list.Clear();
                 for (int i = 0; i < model_data.id_list.Count; i++)
                 {
-                    var temp = await Check_Inv_FW_Version(model_data.id_list[i]);
+                    var temp = await ID_Data_INFO_v2(model_data.id_list[i]);
                     All_info_list.Add(temp);
                 }
 
@@ -195,7 +195,7 @@ namespace Modbusbutton3
                                     grid_index.Add(j);
                                 }
 
-	                            grid_get_res Grid_Get_Res = await PostRequest_Grid_Get(grid_index, id);
+	                            grid_get_res Grid_Get_Res = await grid_get(grid_index, id);
                                 all_country_index = Grid_Get_Res.res[1];
                                 
                                 all_country_BitMap = new byte[256];
@@ -213,7 +213,7 @@ namespace Modbusbutton3
                                     all_country_BitMap[idx_0] = get_temp[0];
                                     all_country_BitMap[idx_0 + 1] = get_temp[1];
                                 }
-                                if(await Support_New_Grid())
+                                if(await GetMTDEMMax())
                                 {
                                     grid_index.Clear();
 
@@ -223,7 +223,7 @@ namespace Modbusbutton3
                                     }
                        
 
-				                    Grid_Get_Res = await PostRequest_Grid_Get(grid_index, id);
+				                    Grid_Get_Res = await grid_get(grid_index, id);
 
                                     // Extended bytes are written only when at least one value is
                                     // not -2; otherwise bytes 26 onward stay zero and no country
@@ -422,7 +422,7 @@ namespace Modbusbutton3
                     }
                 
 
-                    Go_To_Next_Page();
+                    next_Click(this, EventArgs.Empty);
                     return;
                 }
                 
@@ -474,54 +474,6 @@ namespace Modbusbutton3
             }
         }
 
-        public  async Task<string> PostRequest_GridSet_Get_Model()
-        {
-            string Get_url;
-            // Plain http in the base url is switched to https.
-            var url = (Global.WiFi_Setting_3_0_url_my + "setting").Replace("http://", "https://");
-            var client = new HttpClient();
-            
-
-            
-            client.Timeout = TimeSpan.FromSeconds(30);
-
-            // The Authorization header is added only while Global.Authenticate_flag is 0. The flag
-            // is then set to 1, so later calls skip it while it stays 1.
-            if (Global.Authenticate_flag == 0)
-            {
-                if (Global.WiFi_3_0)
-                {
-                    client.DefaultRequestHeaders.Add("Authorization", "Basic " + Global.Authenticate);
-                }
-                else
-                {
-                    client.DefaultRequestHeaders.Add("Authorization", "Basic " + Global.Authenticate_tl3);
-                }
-
-                Global.Authenticate_flag = 1;
-            }
-
-            url = (Global.WiFi_Setting_3_0_url_my + "grid").Replace("http://", "https://");
-
-            // For WiFi 3.0 the ids list is padded with two -1 entries; with Inv_id 5 the body is
-            // {"ids":[5, -1, -1], "indexes": [1, 133] }.
-            if (Global.WiFi_3_0)
-            {
-                Get_url = "{\"ids\":" + "[" + Modbus_Set_Page.Inv_id[Global.DongleIndex] + ", -1, -1" + "], \"indexes\": [1, 133] }";
-            }
-            else
-            {
-                Get_url = "{\"ids\":" + "[" + Modbus_Set_Page.Inv_id[Global.DongleIndex] + "], \"indexes\": [1, 133] }";
-            }
-           
-            HttpResponseMessage response = await client.PostAsync(url, new StringContent(Get_url));
-
-            var content = await response.Content.ReadAsStringAsync();
-
-            client.Dispose();
-
-            return content;
-        }
 
     }
 }

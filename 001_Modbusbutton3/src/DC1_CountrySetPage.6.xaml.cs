@@ -148,7 +148,7 @@ namespace Modbusbutton3
                                         // zero and above count as success.
                                         if (set_status_data.res[0] < 0)
                                         {
-                                            this.Inv_Country_Fail_List.Add(this.model_data.id_list[i]);
+                                            this.Inv_Country_Fail_List.Add(this.model_id_list[index_index][i]);
                                             result_list.Add(0);//寫入失敗
                                         }
                                         else
@@ -242,7 +242,7 @@ namespace Modbusbutton3
                 }
                 else
                 {
-                    Go_To_Next_Page();//如果沒有失败，就直接一鍵進入主頁
+                    next_Click(this, EventArgs.Empty);//如果沒有失败，就直接一鍵進入主頁
                 }
                 
                 this.loading.IsRunning = false;
@@ -270,7 +270,7 @@ namespace Modbusbutton3
             {
                 // Lets the user continue to the next page even though some inverters did not take
                 // the country setting.
-                Go_To_Next_Page();
+                next_Click(this, EventArgs.Empty);
             }
             catch (System.Exception)
             {
@@ -391,7 +391,7 @@ namespace Modbusbutton3
                 }
                 else
                 {
-                    return this.grid_set_status_no_data;
+                    return this.grid_set_status_res_no_data;
                 }
             }
         }

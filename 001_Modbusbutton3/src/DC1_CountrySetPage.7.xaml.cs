@@ -90,7 +90,7 @@ namespace Modbusbutton3
             try
             {
                 Modbus conn = new Modbus();
-                string t;
+                int t;
                 // Only whether the read and conversion throw matters: the value is discarded. Any
                 // exception gives 1; otherwise the result is 0.
                 conn.RecieveAndCheckd(1, 3, 101, 1);
@@ -141,7 +141,7 @@ namespace Modbusbutton3
 
                     try
                     {
-                        await Http_Get_Request("retrofit_monitor_on");
+                        await get_url("retrofit_monitor_on");
 
                         await DisplayAlert("", Lang_Display[2], "ok");
                         Global.Main_Entry = 1;

@@ -13,7 +13,7 @@ namespace Modbusbutton3
     public partial class DC1_Connection_InverterPage : ContentPage
     {
 
-        async void Button_DC1_Connect(object sender, EventArgs e)
+        async Task Button_DC1_Connect(object sender, EventArgs e)
         {
             try
             {
@@ -211,15 +211,6 @@ namespace Modbusbutton3
           }
         }
 
-        public class Time_Info_Set
-        {
-          public string url { get; set; }
-          public int time_rtc { get; set; }
-          public int time_sync_enable { get; set; }
-          public List<string> time_server_name { get; set; }
-          public string time_zone { get; set; }
-          public int time_period { get; set; }
-        }
 
         public class Time_Info_Set_Res
         {
