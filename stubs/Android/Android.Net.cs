@@ -14,6 +14,7 @@ namespace Android.Net
             var wifi = request.Specifier as WifiNetworkSpecifier;
             bool joined = wifi != null && StandIn.Phone.Join(wifi.Ssid, wifi.Passphrase ?? "", wifi.Bssid?.ToString());
             var network = joined ? new Network(StandIn.Phone.Connected) : null;
+            networkCallback.Network = network;
             Task.Run(() =>
             {
                 if (joined)
@@ -21,6 +22,13 @@ namespace Android.Net
                 else
                     networkCallback.OnUnavailable();
             });
+        }
+
+        /// <summary>Releases the request: a Wi-Fi network joined for it is left.</summary>
+        public void UnregisterNetworkCallback(NetworkCallback networkCallback)
+        {
+            if (networkCallback.Network != null && networkCallback.Network.Air == StandIn.Phone.Connected)
+                StandIn.Phone.Leave();
         }
 
         /// <summary>Binds the process to the network (null unbinds); false when the network is gone.</summary>
@@ -34,6 +42,9 @@ namespace Android.Net
 
         public class NetworkCallback
         {
+            /// <summary>The network the request got.</summary>
+            internal Network Network { get; set; }
+
             public virtual void OnAvailable(Network network)
             {
             }
