@@ -8,5 +8,9 @@ namespace Rg.Plugins.Popup.Pages
     {
         /// <summary>Whether a click on the dimmed background around the popup closes it.</summary>
         public bool CloseWhenBackgroundIsClicked { get; set; } = true;
+
+        /// <summary>A popup does not take the back key unless it says so: Popup.SendBackPressed then pops
+        /// it (Forms' own default would pop a modal page instead).</summary>
+        protected override bool OnBackButtonPressed() => false;
     }
 }

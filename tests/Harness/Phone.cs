@@ -58,7 +58,7 @@ namespace Modbusbutton3.Tests
         public void Launch<T>() where T : Activity, new() => StandIn.Screen.Launch<T>();
 
         /// <summary>Shows the page, made on the UI thread, as the main page of an application
-        /// started through Forms.Init.</summary>
+        /// started through Forms.Init by an activity like the main one.</summary>
         public void Show(Func<Page> page)
         {
             PageActivity.Page = page;
@@ -75,6 +75,9 @@ namespace Modbusbutton3.Tests
                 Forms.Init(this, bundle);
                 LoadApplication(new Xamarin.Forms.Application { MainPage = Page() });
             }
+
+            /// <summary>As the main activity: the back key closes the top popup first.</summary>
+            public override void OnBackPressed() => Rg.Plugins.Popup.Popup.SendBackPressed(base.OnBackPressed);
         }
 
         /// <summary>Sends a command to the screen, as a touch.</summary>

@@ -15,6 +15,7 @@ using System.Reflection;
 using System.Text;
 using System.Threading;
 using Android.App;
+using Rg.Plugins.Popup.Services;
 using Xamarin.Forms;
 using Xamarin.Forms.Internals;
 using Application = Xamarin.Forms.Application;
@@ -125,11 +126,7 @@ namespace StandIn
             }
         }
 
-        static IList<Page> Popups()
-        {
-            var navigation = System.Type.GetType("Rg.Plugins.Popup.Services.PopupNavigation, Rg.Plugins.Popup")?.GetProperty("Instance")?.GetValue(null);
-            return (navigation?.GetType().GetProperty("PopupStack")?.GetValue(navigation) as IEnumerable)?.Cast<Page>().ToList() ?? new List<Page>();
-        }
+        static IReadOnlyList<Page> Popups() => PopupNavigation.Instance.PopupStack;
 
         /// <summary>After each piece of work: pages that left the screen disappear, pages that came
         /// appear, and the screen is printed when what it shows changed.</summary>
@@ -238,7 +235,8 @@ namespace StandIn
                     show = true;
                     break;
                 case Button button:
-                    item.Text = button.Text + (button.IsEnabled ? "" : " (disabled)");
+                    var radio = button.GetType().GetProperty("Checked")?.GetValue(button) as bool?;
+                    item.Text = (radio == null ? "" : radio.Value ? "(x) " : "( ) ") + button.Text + (button.IsEnabled ? "" : " (disabled)");
                     show = true;
                     break;
                 case InputView input:
@@ -379,7 +377,8 @@ namespace StandIn
             }
         }
 
-        /// <summary>The item named so, else the one whose text it is, else the only one whose text holds it.</summary>
+        /// <summary>The item named so, else the one whose text it is, else the only one whose text
+        /// holds it, else the only one of that kind.</summary>
         static Item Find(string key)
         {
             var items = Touchable();
@@ -388,6 +387,8 @@ namespace StandIn
             if (found != null)
                 return found;
             var holding = items.Where(i => i.Text != null && i.Text.Contains(key)).ToList();
+            if (holding.Count != 1)
+                holding = items.Where(i => i.Kind == key).ToList();
             return holding.Count == 1 ? holding[0] : null;
         }
 
