@@ -26,6 +26,8 @@ namespace Plugin.Geolocator.Abstractions
         public DateTimeOffset Timestamp { get; set; }
         public double Latitude { get; set; }
         public double Longitude { get; set; }
+        /// <summary>In metres.</summary>
+        public double Accuracy { get; set; }
     }
 
     public class Address
@@ -86,7 +88,7 @@ namespace Plugin.Geolocator
 
         public event EventHandler<PositionEventArgs> PositionChanged;
 
-        /// <summary>The phone's position; with no fix it waits the time out and gives up with
+        /// <summary>The phone's position, as accurate as desired; with no fix it waits the time out and gives up with
         /// TaskCanceledException (an endless wait without a time out), as a GPS finding no satellite.</summary>
         public async Task<Position> GetPositionAsync(TimeSpan? timeout = null, CancellationToken? token = null, bool includeHeading = false)
         {
@@ -98,7 +100,7 @@ namespace Plugin.Geolocator
                 await Task.Delay(timeout ?? Timeout.InfiniteTimeSpan, token ?? CancellationToken.None);
                 throw new TaskCanceledException();
             }
-            return new Position(gps[0], gps[1]) { Timestamp = DateTimeOffset.Now };
+            return new Position(gps[0], gps[1]) { Timestamp = DateTimeOffset.Now, Accuracy = DesiredAccuracy };
         }
 
         public Task<Position> GetPositionAsync(int timeoutMilliseconds, CancellationToken? token = null, bool includeHeading = false) =>
@@ -112,7 +114,7 @@ namespace Plugin.Geolocator
         {
             var gps = Phone.Gps;
             if (Phone.LocationEnabled && gps != null)
-                PositionChanged?.Invoke(this, new PositionEventArgs(new Position(gps[0], gps[1]) { Timestamp = DateTimeOffset.Now }));
+                PositionChanged?.Invoke(this, new PositionEventArgs(new Position(gps[0], gps[1]) { Timestamp = DateTimeOffset.Now, Accuracy = DesiredAccuracy }));
             return Task.FromResult(true);
         }
     }
