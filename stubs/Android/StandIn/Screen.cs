@@ -94,8 +94,14 @@ namespace StandIn
             }
         }
 
+        /// <summary>A dialog comes on the screen, on the UI thread.</summary>
         static void Open(object dialog)
         {
+            if (!UiThread.IsCurrent)
+            {
+                UiThread.Post(() => Open(dialog));
+                return;
+            }
             dialogs.Add(dialog);
             Sync();
         }

@@ -46,7 +46,9 @@ namespace StandIn
                     }
                     done.Set();
                 });
-                done.Wait();
+                while (!done.Wait(100))
+                    if (!IsRunning)
+                        throw new InvalidOperationException("The phone's UI thread has stopped");
             }
             if (error != null)
                 throw new InvalidOperationException(error.Message, error);
