@@ -58,11 +58,11 @@ namespace StandIn
                 Connected = null;
                 Bound = null;
                 airRead = null;
-                Android.Net.Wifi.WifiManager.Forget();
                 var gps = Environment.GetEnvironmentVariable("PHONE_GPS");
                 Gps = string.IsNullOrEmpty(gps) ? null
                     : gps.Split(',').Select(v => double.Parse(v.Trim(), System.Globalization.CultureInfo.InvariantCulture)).ToArray();
             }
+            Android.Net.Wifi.WifiManager.Forget();
         }
 
         public static bool MobileData
