@@ -38,8 +38,10 @@ namespace Modbusbutton3.Droid
 
         static ConnectivityManager Connectivity => (ConnectivityManager)Android.App.Application.Context.GetSystemService(Context.ConnectivityService);
 
+        /// <summary>The inverter's Wi-Fi module carries Modbus RTU frames over TCP: the reply starts with
+        /// the unit and function (values from [3], as Modbus.bytetovalue reads them) and ends with its CRC.</summary>
         public byte[] ModbusTCP(ushort ID, ushort Funct, ushort Addre, ushort Len) =>
-            Modbus(Android.Text.Format.Formatter.FormatIpAddress(Wifi.DhcpInfo.Gateway), ID, Funct, Addre, Len, inverter);
+            ModbusRtu(Android.Text.Format.Formatter.FormatIpAddress(Wifi.DhcpInfo.Gateway), ID, Funct, Addre, Len, inverter);
 
         public int rcvlenFunc() => inverter.Length;
 
@@ -88,10 +90,61 @@ namespace Modbusbutton3.Droid
             }
         }
 
+        /// <summary>One Modbus RTU transaction over TCP port 502. The reply's length follows from its
+        /// function: a byte count for reads, 8 bytes for a write's echo, 5 for an exception.</summary>
+        static byte[] ModbusRtu(string ip, ushort id, ushort fc, ushort address, ushort count, ReplyState state)
+        {
+            state.Length = 0;
+            state.Whole = state.Answers = false;
+            byte[] frame = { (byte)id, (byte)fc, (byte)(address >> 8), (byte)address, (byte)(count >> 8), (byte)count, 0, 0 };
+            ushort crc = Crc16(frame, 6);
+            frame[6] = (byte)crc;
+            frame[7] = (byte)(crc >> 8);
+            using (var client = Connect(ip, 502))
+            {
+                var stream = client.GetStream();
+                stream.Write(frame, 0, frame.Length);
+                var reply = new byte[256];
+                int got = 0, want = 5;
+                while (got < want)
+                {
+                    if (reply.Length < want)
+                        Array.Resize(ref reply, want);
+                    int read = stream.Read(reply, got, reply.Length - got);
+                    if (read == 0)
+                        break;
+                    got += read;
+                    if (got >= 3)
+                        want = (reply[1] & 0x80) != 0 ? 5 : reply[1] <= 4 ? 5 + reply[2] : 8;
+                }
+                if (got == 0)
+                    throw new Exception("No Modbus reply from " + ip);
+                state.Length = got;
+                state.Whole = got >= 5 && Crc16(reply, got - 2) == (reply[got - 2] | reply[got - 1] << 8);
+                state.Answers = state.Whole && reply[0] == frame[0] && reply[1] == frame[1];
+                return reply;
+            }
+        }
+
+        /// <summary>Modbus CRC-16 (polynomial 0xA001, start 0xFFFF) of the first len bytes.</summary>
+        static ushort Crc16(byte[] data, int len)
+        {
+            ushort crc = 0xFFFF;
+            for (int i = 0; i < len; i++)
+            {
+                crc ^= data[i];
+                for (int bit = 0; bit < 8; bit++)
+                    crc = (ushort)((crc & 1) != 0 ? (crc >> 1) ^ 0xA001 : crc >> 1);
+            }
+            return crc;
+        }
+
+        /// <summary>Opens a TCP connection; the phone routes the address as its network does
+        /// (StandIn.Phone.Route stands for the operating system's routing).</summary>
         static TcpClient Connect(string ip, int port)
         {
             var client = new TcpClient { ReceiveTimeout = Timeout, SendTimeout = Timeout };
-            if (!client.ConnectAsync(ip, port).Wait(Timeout))
+            if (!client.ConnectAsync(StandIn.Phone.Route(ip), port).Wait(Timeout))
             {
                 client.Dispose();
                 throw new TimeoutException("No connection to " + ip + ":" + port);
@@ -134,7 +187,7 @@ namespace Modbusbutton3.Droid
             {
                 using (var udp = new UdpClient())
                 {
-                    udp.Send(data, data.Length, ip, port);
+                    udp.Send(data, data.Length, StandIn.Phone.Route(ip), port);
                     var receive = udp.ReceiveAsync();
                     return receive.Wait(Timeout) ? receive.Result.Buffer : null;
                 }

@@ -36,6 +36,7 @@ namespace Devices
             {
                 DataCollector = new DataCollector(network, Air, Portal);
                 network.Password = DataCollector.WifiPassword;
+                network.Lan = "192.168.2";
                 return new[]
                 {
                     new Listener(network.Address(100), 81, s => HttpResponse.ServeAsync(s, DataCollector.Handle)),
@@ -83,6 +84,7 @@ namespace Devices
                 var inverter = new Inverter(network, serial, model, code, FirmwareImage.ProductIdOf(model), watts, phases, comm, country, Portal);
                 Inverters.Add(inverter);
                 network.Password = password;
+                network.Lan = "192.168.50";
                 return new[]
                 {
                     new Listener(network.Address(1), 502, s => ModbusServer.ServeAsync(s, inverter)),

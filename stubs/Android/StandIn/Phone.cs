@@ -18,6 +18,8 @@ namespace StandIn
         [JsonProperty("level")] public int Level { get; set; }
         /// <summary>A loopback /24 prefix such as "127.0.50": the phone gets .2, the gateway is .1.</summary>
         [JsonProperty("subnet")] public string Subnet { get; set; }
+        /// <summary>The /24 prefix the network's devices use in the field, such as "192.168.50", or null.</summary>
+        [JsonProperty("lan")] public string Lan { get; set; }
     }
 
     public static class Phone
@@ -130,6 +132,15 @@ namespace StandIn
 
         /// <summary>The joined network's gateway (&lt;subnet&gt;.1), or null.</summary>
         public static string Gateway => Connected == null ? null : Connected.Subnet + ".1";
+
+        /// <summary>The phone's routing: an address of the joined network's field plan (lan) reaches the
+        /// same host in its loopback subnet; any other address is left as it is.</summary>
+        public static string Route(string address)
+        {
+            var network = Connected;
+            return network?.Lan != null && address != null && address.StartsWith(network.Lan + ".")
+                ? network.Subnet + address.Substring(network.Lan.Length) : address;
+        }
 
         /// <summary>An IPv4 address as Android's little-endian int (0 for none).</summary>
         public static int ToAndroidInt(string address)
