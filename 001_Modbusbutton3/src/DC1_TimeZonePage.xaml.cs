@@ -328,7 +328,7 @@ namespace Modbusbutton3
             time_period = 12
         };
 
-        Time_Info_Set_Res Time_Info_Set_Res_no_res = new Time_Info_Set_Res();
+        Time_Info_Set_Res Time_Info_Set_Res_no_res = new Time_Info_Set_Res { time_rtc = -1, time_sync_enable = -1, time_server_name = -1, time_zone = -1, time_period = -1 };
 
         Time_Sync_Ability Time_Sync_Ability_No_Res = new Time_Sync_Ability();
         private Exception ex1;
@@ -822,17 +822,16 @@ namespace Modbusbutton3
                 }
                 else
                 {
-                    // Every field of this shared fallback is 0, which Btn_SetClicked reads as that
-                    // field having been applied, so a non-success status ends in the success
-                    // alert.
+                    // Every field of this shared fallback is -1, which Btn_SetClicked reads as that
+                    // field not having been applied.
                     return Time_Info_Set_Res_no_res;
                 }
             }
             catch (Exception e1)
             {
                 await DisplayAlert("", Lang_Display[7], "ok");
-                // The same all-zero fallback follows this alert, so the caller also goes on to
-                // show the success alert.
+                // The same fallback follows this alert, so the caller goes on to show the failure
+                // alerts.
                 return Time_Info_Set_Res_no_res;
             }
         }

@@ -1,6 +1,7 @@
 // Data collector commands sent by the part that connects inverters to it, sets their country and
 // the clock (P6; notes E): RS485 search and auto id, Wi-Fi search (the inverter networks in the
-// air), writing the lists, the Wi-Fi inverters coming back, grid settings per inverter, time.
+// air), writing the lists, the Wi-Fi inverters coming back, grid settings per inverter, time,
+// retrofit monitoring, replacing an inverter and the backup and restore of the collector's settings.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -12,17 +13,17 @@ namespace Devices
 {
     public sealed partial class DataCollector
     {
-        int rs485SearchPolls = -1, wifiSearchPolls = -1;
+        int rs485SearchPolls = -1, wifiSearchPolls = -1, rs485Busy;
         List<(int id, int status)> syncResult = new List<(int, int)>();
 
         static object Res(int code) => new { res = new[] { code } };
 
         [Command("app_con_req", "search_rs485")]
-        object SearchRs485(JsonObject r) { rs485SearchPolls = 0; return Res(0); }
+        object SearchRs485(JsonObject r) { rs485SearchPolls = 0; rs485Busy = 2; return Res(0); }
 
-        /// <summary>0 once the search (two polls) is over, 1 while it runs.</summary>
+        /// <summary>1 while a search (two polls) or an auto id (sixteen polls) runs, then 0.</summary>
         [Command("app_con_req", "rs485_search_status")]
-        object Rs485SearchStatus(JsonObject r) => Res(rs485SearchPolls < 0 || ++rs485SearchPolls > 2 ? 0 : 1);
+        object Rs485SearchStatus(JsonObject r) => Res(rs485Busy > 0 && rs485Busy-- > 0 ? 1 : 0);
 
         /// <summary>The listed RS485 inverters and those the search found on the bus, as their current ids.</summary>
         [Command("app_con_req", "all_info_rs485_search")]
@@ -50,6 +51,7 @@ namespace Devices
             foreach (var inverter in bus) { inverter.Id = id++; inverter.Listed = inverter.Connected = true; if (!Inverters.Contains(inverter)) Inverters.Add(inverter); }
             Unlisted.RemoveAll(bus.Contains);
             rs485SearchPolls = 0;
+            rs485Busy = 16;
             UpdateMode();
             return Res(0);
         }
@@ -134,22 +136,22 @@ namespace Devices
             }).ToList(),
         };
 
-        /// <summary>The connected inverters by model: {model, id_list, type}.</summary>
+        /// <summary>The connected inverters, one entry each in the three lists: {model, id_list, type}.</summary>
         [Command("grid_setting_get", "model")]
         object GridModels(JsonObject r)
         {
-            var groups = Connected.GroupBy(i => i.Model).ToList();
-            if (groups.Count == 0) return "null";
+            var all = Connected.OrderBy(i => i.Id).ToList();
+            if (all.Count == 0) return "null";
             return new
             {
-                model = groups.Select(g => g.Key).ToList(),
-                id_list = groups.SelectMany(g => g.Select(i => i.Id)).ToList(),
-                type = groups.Select((g, k) => g.Count()).ToList(),
+                model = all.Select(i => i.Model).ToList(),
+                id_list = all.Select(i => i.Id).ToList(),
+                type = all.Select(i => i.Link == "Wifi" ? 2 : 1).ToList(),
             };
         }
 
         /// <summary>
-        /// Grid values of one inverter by index: 2 its country, 14 its rated power / 10, 133..145 the
+        /// Grid values of one inverter by index: 2 its country, 14 its rated power / 10, 134..146 the
         /// bitmap of the countries it offers (indexes 0..207 of the app's table), 300..318 not offered (-2).
         /// </summary>
         [Command("grid_setting_get", "grid_index")]
@@ -162,7 +164,7 @@ namespace Devices
                 res = Ints(r, "index").Select(index =>
                     index == 2 ? inverter.GridIndex :
                     index == 14 ? inverter.RatedPower / 10 :
-                    index >= 133 && index <= 145 ? 0xFFFF :
+                    index >= 134 && index <= 146 ? 0xFFFF :
                     index >= 300 ? -2 : 0).ToList(),
             };
         }
@@ -229,5 +231,138 @@ namespace Devices
             id = syncResult.Select(s => s.id).ToList(),
             status = syncResult.Select(s => s.status).ToList(),
         };
+    
+        /// <summary>Retrofit: the collector monitors the inverters' Wi-Fi (mode 10).</summary>
+        [Command("GET /retrofit_monitor_on")]
+        object RetrofitMonitorOn(JsonObject r) { Registers[101] = 10; return new { res = 0 }; }
+
+        // ---- Replacing an inverter: a listed inverter that no longer answers (its id is missing)
+        // is replaced by a new one on the bus (its serial) or in the air (its SSID).
+
+        int changeStatus = 0, changePolls;
+        string changeSearch;
+        List<Inverter> foundNew = new List<Inverter>();
+
+        /// <summary>The ids of the listed inverters of one link that do not answer.</summary>
+        List<int> MissingIds(string link) => Inverters.Where(i => i.Listed && i.Link == link && !i.Connected).Select(i => i.Id).OrderBy(id => id).ToList();
+
+        [Command("app_con_req", "Search_New_SN")]
+        object SearchNewSerial(JsonObject r) => StartSearch("RS485");
+
+        [Command("app_con_req", "Search_New_SSID")]
+        object SearchNewSsid(JsonObject r) => StartSearch("Wifi");
+
+        object StartSearch(string link)
+        {
+            changeSearch = link;
+            changeStatus = 1; changePolls = 0;
+            if (link == "RS485") foundNew = Unlisted.Where(i => i.Link == "RS485").ToList();
+            else lock (Air.Networks)
+                foundNew = Air.Networks.Where(n => n.Ssid.StartsWith("Delta-") && !Inverters.Any(i => i.Listed && i.Ssid == n.Ssid))
+                    .Select(n => new Inverter { Serial = n.Ssid.Substring(6), Link = "Wifi", Password = n.Password }).ToList();
+            return Res(0);
+        }
+
+        /// <summary>
+        /// The search's or the change's state: 1 searching, 2 search done / change running, then the
+        /// change's end: 3 replaced, 4 the new inverter did not answer, 5 its id could not be set,
+        /// 6 its Wi-Fi could not be joined.
+        /// </summary>
+        [Command("app_con_req", "Change_Status")]
+        object ChangeStatus(JsonObject r)
+        {
+            changePolls++;
+            if (changeStatus == 1 && changePolls >= 2) changeStatus = 2;
+            else if (changeStatus >= 10 && changePolls >= 2) changeStatus -= 10;
+            return new { res = changeStatus >= 10 ? 2 : changeStatus };
+        }
+
+        [Command("app_con_req", "New_SN_info")]
+        object NewSerials(JsonObject r) => new { missid = MissingIds("RS485"), newsn = foundNew.Select(i => i.Serial).ToList() };
+
+        [Command("app_con_req", "New_SSID_info")]
+        object NewSsids(JsonObject r) => new { newssid = foundNew.Select(i => i.Ssid).ToList() };
+
+        /// <summary>Replaces the inverter with the id by the new one (newsn on RS485; newssid and newpw over Wi-Fi).</summary>
+        [Command("app_con_Change_Inverter")]
+        object ChangeInverter(JsonObject r)
+        {
+            int id = Int(r, "id");
+            bool wifi = Text(r, "type") == "Wifi";
+            string serial = wifi ? Text(r, "newssid") : Text(r, "newsn");
+            if (serial.StartsWith("Delta-")) serial = serial.Substring(6);
+            var old = Inverters.FirstOrDefault(i => i.Listed && i.Id == id && i.Link == (wifi ? "Wifi" : "RS485"));
+            var found = foundNew.FirstOrDefault(i => i.Serial == serial);
+            int end;
+            if (old == null || found == null) end = 4;
+            else if (wifi && found.Password != Text(r, "newpw")) end = 6;
+            else
+            {
+                var inverter = Unlisted.FirstOrDefault(i => i.Serial == serial) ?? Inverters.FirstOrDefault(i => i.Serial == serial) ?? found;
+                Unlisted.Remove(inverter);
+                old.Listed = false;
+                Inverters.Remove(old);
+                inverter.Id = old.Id; inverter.Section = old.Section; inverter.Link = old.Link;
+                inverter.Password = wifi ? Text(r, "newpw") : "";
+                inverter.Listed = inverter.Connected = true;
+                if (!Inverters.Contains(inverter)) Inverters.Add(inverter);
+                Connections.Add((Clock, inverter.Id, true));
+                end = 3;
+            }
+            changeStatus = 10 + end; changePolls = 0;
+            return new { res = new[] { 0 } };
+        }
+
+        // ---- Backup and restore of the collector's settings (here its time settings): a backup is
+        // named by the hour it was taken (YYYYMMDDHH); a restore puts them back and runs its six
+        // steps one poll after another.
+
+        public readonly Dictionary<int, (string zone, int period, List<string> servers)> Backups = new Dictionary<int, (string, int, List<string>)>();
+        int[] restoreStatus;
+        int restorePolls;
+
+        [Command("Backup/Restore", "Copy")]
+        object Backup(JsonObject r)
+        {
+            var now = Clock;
+            int name = now.Year * 1000000 + now.Month * 10000 + now.Day * 100 + now.Hour;
+            Backups[name] = (TimeZone, TimePeriod, TimeServers.ToList());
+            return new { res = 1 };
+        }
+
+        [Command("Backup/Restore", "Search")]
+        object BackupList(JsonObject r) => new { FileDate = Backups.Count == 0 ? new List<int> { -1 } : Backups.Keys.ToList() };
+
+        /// <summary>Starts restoring the backup FileDate: res 1, or 3 when there is no such backup.</summary>
+        [Command("Backup/Restore", "Paste")]
+        object Restore(JsonObject r)
+        {
+            if (!Backups.TryGetValue(Int(r, "FileDate"), out var backup)) return new { res = 3 };
+            (TimeZone, TimePeriod, TimeServers) = (backup.zone, backup.period, backup.servers.ToList());
+            bool wifi = Inverters.Any(i => i.Listed && i.Link == "Wifi");
+            // Steps: the collector's settings, its restart, the inverters, the Wi-Fi inverters
+            // (skipped without any), their settings, the end; each runs (1) then is done (2).
+            restoreStatus = new[] { 1, 1, 1, wifi ? 1 : 0, 1, 1 };
+            restorePolls = 0;
+            return new { res = 1 };
+        }
+
+        [Command("Backup/Restore", "Paste_Status")]
+        object RestoreStatus(JsonObject r)
+        {
+            if (restoreStatus == null) return new { RestoreStep = 0, RestoreStatus = new int[6], InvWifiNum = 0 };
+            if (restorePolls++ > 0)
+            {
+                int step = Array.IndexOf(restoreStatus, 1);
+                if (step >= 0) restoreStatus[step] = 2;
+            }
+            int running = Array.IndexOf(restoreStatus, 1);
+            return new
+            {
+                RestoreStep = running < 0 ? restoreStatus.Length : running + 1,
+                RestoreStatus = restoreStatus.ToArray(),
+                InvWifiNum = Inverters.Count(i => i.Listed && i.Link == "Wifi"),
+            };
+        }
     }
 }
