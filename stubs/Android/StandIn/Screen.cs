@@ -134,6 +134,30 @@ namespace StandIn
 
         static IReadOnlyList<Page> Popups() => PopupNavigation.Instance.PopupStack;
 
+        static readonly HashSet<Picker> hooked = new HashSet<Picker>();
+
+        /// <summary>As Android's picker renderer: a picker asked for focus (Focus(), even when it is
+        /// hidden) opens its list, here an action sheet whose answer picks the item.</summary>
+        static void HookPickers(Element element)
+        {
+            if (element is Picker picker && hooked.Add(picker))
+                picker.FocusChangeRequested += (sender, e) =>
+                {
+                    if (!e.Focus)
+                        return;
+                    e.Result = true;
+                    var sheet = new ActionSheetArguments(picker.Title, "Cancel", null, picker.Items.ToArray());
+                    sheet.Result.Task.ContinueWith(answer => UiThread.Post(() =>
+                    {
+                        if (picker.Items.Contains(answer.Result))
+                            picker.SelectedIndex = picker.Items.IndexOf(answer.Result);
+                    }));
+                    Open(sheet);
+                };
+            foreach (var child in ((IElementController)element).LogicalChildren)
+                HookPickers(child);
+        }
+
         /// <summary>After each piece of work: pages that left the screen disappear, pages that came
         /// appear, and the screen is printed when what it shows changed.</summary>
         static void Sync()
@@ -144,7 +168,10 @@ namespace StandIn
             var coming = now.Where(p => !shown.Contains(p)).ToList();
             shown = now;
             foreach (var page in coming)
+            {
                 page.IsPlatformEnabled = true;
+                HookPickers(page);
+            }
             foreach (var page in coming)
                 page.SendAppearing();
             var flyout = now.OfType<FlyoutPage>().FirstOrDefault();
