@@ -34,8 +34,7 @@ namespace Modbusbutton3
         public async Task<RS485_Info> get_RS485_Info(string mode, string URL)
         {
             // Every request method in this page has this same shape; only the mode string and the
-            // result type differ. The default URL must be a compile-time constant, because C#
-            // accepts only constants as optional parameter values.
+            // result type differ.
             try
             {
                 // Serialization runs on the thread pool, and the POST starts only after it
