@@ -119,6 +119,9 @@ namespace Modbusbutton3.Tests
                 phone.Send("pick Wifi_sn_picker2 2");
                 phone.Send("tap Btn_set_WiFi");
                 phone.WaitFor("can't be repeated", 20);
+                phone.Send("answer ok");
+                phone.WaitFor("Btn_set_WiFi Button: Set", 10);
+                Assert.DoesNotContain("-- popup", phone.Screen);
                 Assert.DoesNotContain(dc.Inverters, i => i.Link == "Wifi");
             }
         }
