@@ -158,7 +158,7 @@ namespace Modbusbutton3
                                             // it.
                                             Global.RequestNetwork_Is_Working = true;
                                             WiFi_Control_Center Wifi_Control_Center = new WiFi_Control_Center();
-                                            await Wifi_Control_Center.Try_Connect_To_DC1_Once();
+                                            await Wifi_Control_Center.Wait_For_DC1_Connection();
                                             Global.RequestNetwork_Is_Working = false;
 
                                         }
@@ -234,7 +234,7 @@ namespace Modbusbutton3
                                     {
                                         Global.RequestNetwork_Is_Working = true;
                                         WiFi_Control_Center Wifi_Control_Center = new WiFi_Control_Center();
-                                        await Wifi_Control_Center.Try_Connect_To_DC1_Once();
+                                        await Wifi_Control_Center.Wait_For_DC1_Connection();
                                         Global.RequestNetwork_Is_Working = false;
                                     }
                                 }
@@ -296,7 +296,7 @@ namespace Modbusbutton3
                                     
                                     Global.RequestNetwork_Is_Working = true;
                                     WiFi_Control_Center Wifi_Control_Center2 = new WiFi_Control_Center();
-                                    await Wifi_Control_Center2.Try_Connect_To_DC1_Once();
+                                    await Wifi_Control_Center2.Wait_For_DC1_Connection();
                                     WiFi_Control_Center.Is_Selecting_Device = false;
                                     Global.RequestNetwork_Is_Working = false;
                                 }
@@ -358,7 +358,7 @@ namespace Modbusbutton3
                                     {
                                         Global.RequestNetwork_Is_Working = true;
                                         WiFi_Control_Center Wifi_Control_Center = new WiFi_Control_Center();
-                                        await Wifi_Control_Center.Try_Connect_To_DC1_Once();
+                                        await Wifi_Control_Center.Wait_For_DC1_Connection();
                                         Global.RequestNetwork_Is_Working = false;
                                     }
                                 }
@@ -409,7 +409,7 @@ namespace Modbusbutton3
                                     }
                                     Global.RequestNetwork_Is_Working = true;
                                     WiFi_Control_Center Wifi_Control_Center2 = new WiFi_Control_Center();
-                                    await Wifi_Control_Center2.Try_Connect_To_DC1_Once();
+                                    await Wifi_Control_Center2.Wait_For_DC1_Connection();
                                     WiFi_Control_Center.Is_Selecting_Device = false;
                                     Global.RequestNetwork_Is_Working = false;
                                 }
@@ -469,7 +469,7 @@ namespace Modbusbutton3
                                     {
                                         Global.RequestNetwork_Is_Working = true;
                                         WiFi_Control_Center Wifi_Control_Center = new WiFi_Control_Center();
-                                        await Wifi_Control_Center.Try_Connect_To_DC1_Once();
+                                        await Wifi_Control_Center.Wait_For_DC1_Connection();
                                         Global.RequestNetwork_Is_Working = false;
                                     }
                                 }

@@ -228,7 +228,7 @@ namespace Modbusbutton3
 												// attempt.
 												Global.RequestNetwork_Is_Working = true;
 												WiFi_Control_Center wifi_Control_Center = new WiFi_Control_Center();
-												await wifi_Control_Center.Try_Connect_To_DC1_Once();
+												await wifi_Control_Center.Wait_For_DC1_Connection();
 												Global.RequestNetwork_Is_Working = false;
 											}
 										}
@@ -238,7 +238,7 @@ namespace Modbusbutton3
 										//API OLD直接跳轉即能獲得回應
 										Global.RequestNetwork_Is_Working = true;
 										WiFi_Control_Center wifi_Control_Center = new WiFi_Control_Center();
-										await wifi_Control_Center.Try_Connect_To_DC1_Once();
+										await wifi_Control_Center.Wait_For_DC1_Connection();
 										Global.RequestNetwork_Is_Working = false;
 									}
 								}
@@ -257,7 +257,7 @@ namespace Modbusbutton3
 												Checked_List[j] = 1;
 												Global.RequestNetwork_Is_Working = true;
 												WiFi_Control_Center wifi_Control_Center = new WiFi_Control_Center();
-												await wifi_Control_Center.Try_Connect_To_DC1_Once();
+												await wifi_Control_Center.Wait_For_DC1_Connection();
 												Global.RequestNetwork_Is_Working = false;
 											}
 										}
@@ -267,7 +267,7 @@ namespace Modbusbutton3
 										//API OLD直接跳轉即能獲得回應
 										Global.RequestNetwork_Is_Working = true;
 										WiFi_Control_Center wifi_Control_Center = new WiFi_Control_Center();
-										await wifi_Control_Center.Try_Connect_To_DC1_Once();
+										await wifi_Control_Center.Wait_For_DC1_Connection();
 										Global.RequestNetwork_Is_Working = false;
 									}
 								}

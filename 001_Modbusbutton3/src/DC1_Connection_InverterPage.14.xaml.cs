@@ -92,7 +92,7 @@ namespace Modbusbutton3
                     WiFi_Control_Center.Scan_Target = 1;
 
                     //step6. 嘗試連線更改後的 dc1 , 
-                    await obj_wificontrol.Try_Connect_To_DC1_Once();
+                    await obj_wificontrol.Wait_For_DC1_Connection();
 
                     //若步驟6. fail則第二次嘗試
                     int WiFi_Index_connect_again = await test_inverter();
@@ -100,7 +100,7 @@ namespace Modbusbutton3
                     // phone is still not on the logger's network.
                     if (WiFi_Index_connect_again != 0)
                     {
-                        await obj_wificontrol.Try_Connect_To_DC1_Once();
+                        await obj_wificontrol.Wait_For_DC1_Connection();
                     }
 
                     //step7. 若 step6 是連線到別的wifi則再嘗試一次

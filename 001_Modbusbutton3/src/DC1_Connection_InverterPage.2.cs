@@ -558,7 +558,7 @@ namespace Modbusbutton3
                 catch (Exception ex)
                 {
                     // Reconnects to the logger only on every 30th failing tick, counting tick 0.
-                    // This keeps Try_Connect_To_DC1_Once from being called on every poll.
+                    // This keeps Wait_For_DC1_Connection from being called on every poll.
                     if ((Connect_CountDown % 30) == 0)
                     {
 
@@ -568,7 +568,7 @@ namespace Modbusbutton3
                         Global.RequestNetwork_Is_Working = true;
 
                         WiFi_Control_Center n = new WiFi_Control_Center();
-                        await n.Try_Connect_To_DC1_Once();
+                        await n.Wait_For_DC1_Connection();
 
                         WiFi_Control_Center.Is_Selecting_Device = false;
                         Global.RequestNetwork_Is_Working = false;

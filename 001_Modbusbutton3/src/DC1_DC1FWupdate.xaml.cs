@@ -732,7 +732,7 @@ namespace Modbusbutton3
                                 {
                                     Global.RequestNetwork_Is_Working = true;
                                     WiFi_Control_Center Wifi = new WiFi_Control_Center();
-                                    await Wifi.Try_Connect_To_DC1_Once();
+                                    await Wifi.Wait_For_DC1_Connection();
                                     Global.RequestNetwork_Is_Working = false;
                                     First_Time = 1;
                                 }
@@ -746,7 +746,7 @@ namespace Modbusbutton3
                                 {
                                     Global.RequestNetwork_Is_Working = true;
                                     WiFi_Control_Center Wifi = new WiFi_Control_Center();
-                                    await Wifi.Try_Connect_To_DC1_Once();
+                                    await Wifi.Wait_For_DC1_Connection();
                                     Global.RequestNetwork_Is_Working = false;
                                     First_Time = 2;
                                 }

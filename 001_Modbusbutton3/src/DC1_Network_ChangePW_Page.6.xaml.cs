@@ -108,7 +108,7 @@ namespace Modbusbutton3
                     await DisplayAlert("", Lang_Display[13], "ok");
                 }
 
-                await wifi.Try_Connect_To_DC1_Once();
+                await wifi.Wait_For_DC1_Connection();
                 WiFi_Control_Center.Is_Selecting_Device = false;
 
                 Global.RequestNetwork_Is_Working = false;
@@ -119,7 +119,7 @@ namespace Modbusbutton3
                 if (await test_inverter() != 0)
                 {
                     Global.RequestNetwork_Is_Working = true;
-                    await wifi.Try_Connect_To_DC1_Once();
+                    await wifi.Wait_For_DC1_Connection();
                     WiFi_Control_Center.Is_Selecting_Device = false;
 
                     Global.RequestNetwork_Is_Working = false;

@@ -80,7 +80,7 @@ namespace Modbusbutton3 {
 						Settings.Log_Item_Scan += "T8 -";
 						Global.RequestNetwork_Is_Working = true;
 						WiFi_Control_Center routerCenter = new WiFi_Control_Center();
-						await routerCenter.Try_Connect_To_Router();
+						await routerCenter.Link_Scan_Devices_02();
 						Global.RequestNetwork_Is_Working = false;
 					}
 					else

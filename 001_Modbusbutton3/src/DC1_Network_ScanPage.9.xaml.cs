@@ -66,7 +66,7 @@ namespace Modbusbutton3
 							await DisplayAlert("", Lang_Output[13], "ok");
 						}
 					}
-					await wifi.Try_Connect_To_DC1_Once();
+					await wifi.Wait_For_DC1_Connection();
 					Global.RequestNetwork_Is_Working = false;
 				}
 

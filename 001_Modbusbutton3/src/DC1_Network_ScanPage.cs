@@ -66,7 +66,7 @@ namespace Modbusbutton3
 							} else {
 								WiFi_Control_Center my_router = new WiFi_Control_Center ();
 								WiFi_Control_Center.Update_Password = "Retype";
-								string router_password = await my_router.User_Type_PW ();
+								string router_password = await my_router.Get_Router_Password ();
 								WiFi_Control_Center.Update_Password = router_password;
 
 								Global.RequestNetwork_Is_Working = true;
@@ -97,7 +97,7 @@ namespace Modbusbutton3
 							Global.RequestNetwork_Is_Working = true;
 
 							WiFi_Control_Center my_router = new WiFi_Control_Center ();
-							await my_router.Try_Connect_To_Router ();
+							await my_router.Link_Scan_Devices_02 ();
 							WiFi_Control_Center.Is_Selecting_Device = false;
 
 							Global.RequestNetwork_Is_Working = false;

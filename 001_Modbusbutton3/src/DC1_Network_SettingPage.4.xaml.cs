@@ -146,7 +146,7 @@ namespace Modbusbutton3
 				while (await test_inverter () != 0 || current_ssid != WiFi_Control_Center.Get_Current_Connected_SSID (1))
 				{
 					Global.RequestNetwork_Is_Working = true;
-					await wifi_control.Try_Connect_To_DC1_Once ();
+					await wifi_control.Wait_For_DC1_Connection ();
 					Global.RequestNetwork_Is_Working = false;
 				}
 				try

@@ -40,7 +40,7 @@ namespace Modbusbutton3
             {
                 Global.RequestNetwork_Is_Working = true;
                 WiFi_Control_Center device_test = new WiFi_Control_Center();
-                await device_test.Try_Connect_To_Router();
+                await device_test.Link_Scan_Devices_02();
                 WiFi_Control_Center.Is_Selecting_Device = false;
                 Global.RequestNetwork_Is_Working = false;
             }

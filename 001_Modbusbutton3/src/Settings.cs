@@ -1101,6 +1101,32 @@ namespace Modbusbutton3
                 AppSettings.AddOrUpdateValue(Log_Inv_ModbusTCP_Key, value);
             }
         }
+        public const string Log_Shane_Key = "Log_Shane";
+        public static readonly string Log_Shane_Default = "Log_Shane default";
+        public static string Log_Shane
+        {
+            get
+            {
+                return AppSettings.GetValueOrDefault(Log_Shane_Key, Log_Shane_Default);
+            }
+            set
+            {
+                AppSettings.AddOrUpdateValue(Log_Shane_Key, value);
+            }
+        }
+        private const string Use_Old_5190DialogKey = "Use_Old_5190Dialog";
+        private static readonly bool Use_Old_5190Dialog_Default = false;
+        public static bool Use_Old_5190Dialog
+        {
+            get
+            {
+                return AppSettings.GetValueOrDefault(Use_Old_5190DialogKey, Use_Old_5190Dialog_Default);
+            }
+            set
+            {
+                AppSettings.AddOrUpdateValue(Use_Old_5190DialogKey, value);
+            }
+        }
 
     }
 }

@@ -273,7 +273,7 @@ namespace Modbusbutton3
 		public async Task Connect_To_SSID_Android10(string SSID, string PW)
 		{
 			new WiFi_Control_Center();
-			string Use_AP_Mac = await WiFi_Control_Center.Get_Target_Mac_Public(SSID);
+			string Use_AP_Mac = await WiFi_Control_Center.GetWiFiBssidFromSsid(SSID);
 			if (Use_AP_Mac != "")
 			{
 				var s = new WifiNetworkSpecifier.Builder().SetSsid(SSID).SetWpa2Passphrase(PW).SetBssid(Android.Net.MacAddress.FromString(Use_AP_Mac)).Build();

@@ -1,4 +1,3 @@
-using Modbusbutton3.Droid;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using Plugin.Connectivity;

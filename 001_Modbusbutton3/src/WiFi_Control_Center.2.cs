@@ -5,7 +5,6 @@ using Xamarin.Forms;
 using Rg.Plugins.Popup.Services;
 
 using Plugin.Connectivity;
-using ModbusUtil.Service;
 using Newtonsoft.Json;
 
 namespace Modbusbutton3

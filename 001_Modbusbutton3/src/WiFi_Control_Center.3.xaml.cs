@@ -399,8 +399,8 @@ namespace Modbusbutton3
         }
 
         /// <summary>
-        /// Returns 1 as soon as any response arrives and -1 on any exception. The separate catches
-        /// all give the same result as the final one.
+        /// Returns 0 as soon as any response arrives, the value its callers test for online, and -1
+        /// on any exception. The separate catches all give the same result as the final one.
         /// </summary>
         public async static Task<int> Check_Internet()
         {
@@ -409,7 +409,7 @@ namespace Modbusbutton3
                 WebRequest request = WebRequest.Create("http://clients3.google.com/generate_204");
                 WebResponse response = await request.GetResponseAsync();
 
-                return 1;
+                return 0;
             }
             catch (WebException)
             {
@@ -438,123 +438,6 @@ namespace Modbusbutton3
         }
 
         /// <summary>
-        /// Which box must be ticked depends on the mode. With the Wi-Fi connection-type section
-        /// visible it is Check_Inverter, otherwise it is Check_RS_AutoProcess. The method returns
-        /// false after the Lang_Output[0] alert, or false with no alert if anything throws.
-        /// </summary>
-        private async Task<bool> Check_CheckBox()
-        {
-            try
-            {
-                bool Status = false;
-
-                if (SL_AutoProcess_Connection_Type_WiFi.IsVisible == true)
-                {
-                    if (Check_Inverter().IsChecked)
-                    {
-                        Status = true;
-                    }
-                }
-                else
-                {
-                    if (Check_RS_AutoProcess().IsChecked)
-                    {
-                        Status = true;
-                    }
-                }
-
-                if (Status == false)
-                {
-                    await DisplayAlert(Lang_Output[0], Lang_Output[1], Lang_Output[2]);
-                    return false;
-                }
-
-                return true;
-            }
-            catch (Exception)
-            {
-                return false;
-            }
-        }
-
-        /// <summary>
-        /// The auto-process boxes are tested first, and only they lead to true. A ticked inverter
-        /// box still sets S1_AutoProcess_Conn_Type, but the method then returns false either way;
-        /// Status only picks which alert is shown.
-        /// </summary>
-        public async Task<bool> Check_AutoProcess_Conntion_Type()
-        {
-            bool Status = false;
-
-            // The codes are 2 for the RS box, 4 for the WiFi box and 6 for the WiFi-RS box. The
-            // inverter boxes below map to the same three codes.
-            if (Check_RS_AutoProcess().IsChecked)
-            {
-                Global.S1_AutoProcess_Conn_Type = 2;
-            }
-            else if (Check_WiFi_AutoProcess().IsChecked)
-            {
-                Global.S1_AutoProcess_Conn_Type = 4;
-            }
-            else if (Check_WiFi_RS_AutoProcess().IsChecked)
-            {
-                Global.S1_AutoProcess_Conn_Type = 6;
-            }
-            else
-            {
-                if (Check_Inverter().IsChecked)
-                {
-                    Global.S1_AutoProcess_Conn_Type = 2;
-                    Status = true;
-                }
-                else if (Check_WiFi_Inverter().IsChecked)
-                {
-                    Global.S1_AutoProcess_Conn_Type = 4;
-                    Status = true;
-                }
-                else if (Check_All_Comm_Inverter().IsChecked)
-                {
-                    Global.S1_AutoProcess_Conn_Type = 6;
-                    Status = true;
-                }
-
-                if (Status == true)
-                {
-                    await DisplayAlert(Lang_Output[4], Lang_Output[5], Lang_Output[2]);
-                    return false;
-                }
-                else
-                {
-                    await DisplayAlert(Lang_Output[26], Lang_Output[27], Lang_Output[2]);
-                    return false;
-                }
-            }
-
-            // Refresh3 runs only when an auto-process box was ticked.
-            Refresh_Inv_Pic_Status refresh_Inv_Pic_Status = new Refresh_Inv_Pic_Status();
-            refresh_Inv_Pic_Status.Refresh3();
-
-            return true;
-        }
-
-        async void Button_Cancel_Clicked(object sender, EventArgs e)
-        {
-            // When not entered from main, the running text is left holding a hint that no
-            // connection was chosen, and the popup closes after a 350 ms pause.
-            if (Global.Enter_From_Main == true)
-            {
-                Running_UI.Is_Running_Text = "";
-            }
-            else
-            {
-                Running_UI.Is_Running_Text = "You do not select any connection so far.\nYou can click \"Auto Process WiFi CheckBox\" to select WiFi Comm.\nFor details, please check the Online Manual.";
-            }
-
-            await Task.Delay(350);
-            await Navigation.PopPopupAsync();
-        }
-
-        /// <summary>
         /// Works out the data logger address from the current Wi-Fi connection and stores it twice:
         /// Global.DC1_IP with the port, and Global.DC1_IP_For_Modbus as the bare host. Each step
         /// appends a marker to Settings.Log_Item_Scan so the path taken can be traced.
@@ -566,7 +449,7 @@ namespace Modbusbutton3
             WifiManager wifi = (WifiManager)Android.App.Application.Context.GetSystemService(Android.Content.Context.WifiService);
 
             string SSID = wifi.ConnectionInfo.SSID;
-            string T_DC1_IP = "192.168.2.100:81";
+            string T_DC1_IP = "http://192.168.2.100:81";
             string T_DC1_IP2 = "192.168.2.100";
 
             bool dhcpInfoIsEmpty = true;
@@ -667,32 +550,6 @@ namespace Modbusbutton3
             Global.DC1_IP_For_Modbus = T_DC1_IP2;
         }
 
-        public async Task<int> Check_Checked_Inv_num()
-        {
-            int Salve_Num = 0;
-            int Start_Num = 0;
-
-            if (Global.Enter_From_Registeration == true)
-            {
-                Start_Num = 1000;
-            }
-
-            // Checkbox names are numbered from 0, or from 1000 when entered from registration.
-            // With Detect_Inverter_Num 3 in registration, CheckBox_1000 to CheckBox_1002 are
-            // counted.
-            for (int Checking = (0 + Start_Num); Checking < Global.Detect_Inverter_Num + Start_Num; Checking++)
-            {
-                var checkBox = Stack_Check_Boxes.FindByName<CheckBox>("CheckBox_" + Checking.ToString());
-
-                if (checkBox.Checked == true)
-                {
-                    Salve_Num = Salve_Num + 1;
-                }
-            }
-
-            return Salve_Num;
-        }
-
         public async Task<bool> Change_Inverter_Connection(int ID)
         {
             return false;
@@ -706,23 +563,6 @@ namespace Modbusbutton3
         private async Task<int> PostRequest_all_info_rs485(string URL, string mode)
         {
             return -1;
-        }
-
-        public async Task<List<string>> Get_Nearby_SSID()
-        {
-            List<string> A = new List<string>();
-
-            try
-            {
-                // Hands out the same list instance that Fill_In_SSID clears and refills, so a
-                // caller sees later scans change it.
-                A = WiFi_Scan_SSID_List;
-            }
-            catch (Exception)
-            {
-            }
-
-            return A;
         }
     }
 }

@@ -14,11 +14,9 @@ using Rg.Plugins.Popup.Services;
 using System.Collections.Generic;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using static Modbusbutton3.MainPage;
 
 namespace Modbusbutton3
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class WiFi_Control_Center : Rg.Plugins.Popup.Pages.PopupPage
     {
         /// <summary>
@@ -63,6 +61,31 @@ namespace Modbusbutton3
         /// Private, unlike the other flags, so only this class can change it.
         /// </summary>
         private static bool Is_Trying_Connect = false;
+
+        /// <summary>
+        /// What the opening page looks for, as bits: 1 data collector, 2 inverter, 4 router; 8 asks
+        /// for a single pick. Pages set it before they push this popup.
+        /// </summary>
+        public static int Scan_Target = 0;
+
+        WifiManager WiFi;
+
+        string[] DC1_SSID_List;
+        string[] DC1_PW_List;
+        string[] Inv_SSID_List;
+        string[] Inv_PW_List;
+        string[] Router_SSID_List;
+        string[] Router_PW_List;
+
+        string[] Lang_Output;
+        string[] Lang_Display;
+        string[] Lang_Status;
+        string[] Lant_Plant;
+
+        bool Need_Try_Default_PW = false;
+        bool First_Try = true;
+        bool Enable_Rotation = false;
+        bool Is_Special_Router = false;
 
     }
 }

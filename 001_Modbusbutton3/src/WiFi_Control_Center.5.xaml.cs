@@ -210,7 +210,7 @@ namespace Modbusbutton3
                 Settings.Log_Item_11 += "W4-";
                 // WhenAny resumes as soon as either the rotation or the scan task finishes. The
                 // other task is not awaited, so the icons are stopped explicitly below.
-                await Task.WhenAny(Do_Rotation(), Start_WiFi_Scan());
+                await Task.WhenAny(Popup_Rotation(), Prepare_For_New_WiFi_Search());
 
                 Enable_Rotation = false;
                 Settings.Log_Item_11 += "W5-";

@@ -33,7 +33,7 @@ namespace Modbusbutton3
 			// Log_B2 and Log_Item_Scan gather step markers in the order the branches run, so the
 			// string shows which path a call took.
 			Settings.Log_B2 += "4-";
-			Target_Mac = await Get_Target_Mac(SSID);
+			Target_Mac = await GetWiFiBssidFromSsid(SSID);
 
 			int Selected_Network_ID;
 
@@ -525,11 +525,6 @@ namespace Modbusbutton3
 			}
 
 			return Selected_Network_ID;
-		}
-
-		async Task<bool> Refresh_SSID()
-		{
-			return true;
 		}
 
         async void Btn_Refresh_SSID_Click(object sender, EventArgs e)

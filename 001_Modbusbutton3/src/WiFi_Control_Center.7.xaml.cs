@@ -4,8 +4,6 @@ using Rg.Plugins.Popup.Extensions;
 
 namespace Modbusbutton3
 {
-    [Xamarin.Forms.Xaml.XamlCompilation(Xamarin.Forms.Xaml.XamlCompilationOptions.Compile)]
-    [Xamarin.Forms.Xaml.XamlFilePath("WiFi_Control_Center.xaml")]
     public partial class WiFi_Control_Center : Rg.Plugins.Popup.Pages.PopupPage
     {
         /// <summary>
@@ -33,7 +31,7 @@ namespace Modbusbutton3
                 // fails, the step stops before any network is tried.
                 if (WiFi_Control_Center.Scan_Target == 3 || WiFi_Control_Center.Scan_Target == 7)   //Set to auto process mode(DC1 Router or Ethernet).
                 {
-                    if (await Check_AutoProcess_Conntion_Type())
+                    if (await Check_Selected_Auto_Process())
                     {
                         Global.AutoProcess_Connection_Type_3_Notice = false;//Reset first.
                     }
@@ -47,7 +45,7 @@ namespace Modbusbutton3
                     }
                 }
 
-                if (!await Check_CheckBox())
+                if (!await CheckInput())
                 {
                     WiFi_Control_Center.Is_Checking_Device_Password = false;
                     Activity_Status.IsRunning = false;
@@ -84,14 +82,14 @@ namespace Modbusbutton3
                         if (WiFi_Control_Center.Check_SSID == true)
                         {
                             Settings.Log_Item_Scan += "a1-";
-                            Check_OK_Result = await Check_DC1_Connection();
+                            Check_OK_Result = await Connect_DC1();
 
                             // A second attempt happens only when the first check asked for it
                             // through Need_Try_Default_PW. Clearing the flag limits this to one
                             // extra try per pass.
                             if (!Check_OK_Result && Need_Try_Default_PW)
                             {
-                                Check_OK_Result = await Check_DC1_Connection();
+                                Check_OK_Result = await Connect_DC1();
                                 Need_Try_Default_PW = false;
                             }
 
@@ -166,7 +164,7 @@ namespace Modbusbutton3
                             {
                                 Settings.Log_B2 += "3-";
                                 Settings.Log_Item_10 += "B2-";
-                                Check_OK_Result = await Check_Inv_Connection();
+                                Check_OK_Result = await Connect_Inv();
                                 Settings.Log_B2 += "32-";
                                 Settings.Log_Item_10 += "B3-";
 
@@ -174,7 +172,7 @@ namespace Modbusbutton3
                                 {
                                     Settings.Log_B2 += "33-";
                                     Settings.Log_Item_10 += "B4-";
-                                    Check_OK_Result = await Check_Inv_Connection();
+                                    Check_OK_Result = await Connect_Inv();
                                     Need_Try_Default_PW = false;
                                 }
 
@@ -255,7 +253,7 @@ namespace Modbusbutton3
                             // first attempt uses an empty password, and later ones use what the
                             // popup or the open-network branch supplied.
                             WiFi_Control_Center.Router_PW = WiFi_Control_Center.Update_Password;
-                            Check_OK_Result = await Check_Router_Connection();
+                            Check_OK_Result = await Connect_Target_Router();
 
                             Settings.Log_Item_Scan += "a37-";
                             if (!Check_OK_Result)

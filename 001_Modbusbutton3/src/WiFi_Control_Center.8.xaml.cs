@@ -13,7 +13,6 @@ using XLabs.Platform.Services;
 
 namespace Modbusbutton3
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class WiFi_Control_Center : PopupPage
     {
         /// <summary>
@@ -36,7 +35,7 @@ namespace Modbusbutton3
                     if (Check_SSID == true)
                     {
                         Router_PW = Update_Password;
-                        Router_Connected = await Check_Router_Connection();
+                        Router_Connected = await Connect_Target_Router();
                         if (Router_Connected == false)
                         {
                             Check_SSID = false;
@@ -54,7 +53,7 @@ namespace Modbusbutton3
                     if (Check_SSID == true)
                     {
                         Router_PW = Update_Password;
-                        Router_Connected = await Check_Router_Connection();
+                        Router_Connected = await Connect_Target_Router();
                         if(Router_Connected == false)
                         {
                             Check_SSID = false;
@@ -101,7 +100,7 @@ namespace Modbusbutton3
                 bool collected_data = false;
                 int cnt = 0;
                 // A result of -1 skips the loop, and the method returns false.
-                int networkid = await Connect_Existed_SSID(0, Target_DC1_SSID);
+                int networkid = await Connect_Existed_SSID(Target_DC1_SSID, 0);
                 Settings.Log_Item_Scan += "a3-";
 
                 // Runs at most 20 passes, about one second apart.
@@ -114,7 +113,7 @@ namespace Modbusbutton3
                     if (!((WiFi.ConnectionInfo.SSID == "0x") || (WiFi.ConnectionInfo.SSID != ("\"" + Target_DC1_SSID + "\""))))
                     {
                         Settings.Log_Item_Scan += "a6-";
-                        collected_data = await test_dc1();
+                        collected_data = await test_router();
                         Settings.Log_Item_Scan += "a61-";
                     }
                     else
@@ -151,7 +150,7 @@ namespace Modbusbutton3
                 // 검색기능에 대한 테스트 진행
                 bool collected_data = false;
                 int cnt = 0;
-                int networkid = await Connect_Existed_SSID(1, Target_Inv_SSID);
+                int networkid = await Connect_Existed_SSID(Target_Inv_SSID, 1);
 
                 while ((!collected_data) && (cnt < 20) && (networkid != -1))
                 {
@@ -164,7 +163,7 @@ namespace Modbusbutton3
                     {
                         Settings.Log_B2 += "26-";
 
-                        collected_data = await test_inv();
+                        collected_data = await test_router_old();
 
                         if (collected_data)
                         {

@@ -58,7 +58,7 @@ namespace Modbusbutton3
                     Settings.Log_Item_Scan += "a49-";
                     await Display_4G_Warning(false);
 
-                    int Result = await Connect_Existed_SSID(2, Target_Router_SSID);
+                    int Result = await Connect_Existed_SSID(Target_Router_SSID, 2);
 
                     Settings.Log_Item_Scan += "a50-";
                     Settings.Log_Item_Scan += "a51-";

@@ -13,7 +13,7 @@ namespace Modbusbutton3
 {
 	public partial class WiFi_Control_Center
 	{
-		async Task<bool> Connect_To_DC1()
+		public async Task<bool> Connect_To_DC1()
 		{
 			Settings.Log_Item_8 += "Connect_To_DC1\n";
 			Settings.Log_Item_Scan += "\n40.Connect_To_DC1-----\n";
@@ -41,7 +41,7 @@ namespace Modbusbutton3
 				if (Check_SSID)
 				{
 					Settings.Log_Item_8 += "C3\n";
-					Re_Scan = await Check_DC1_Connection();
+					Re_Scan = await Connect_DC1();
 
 					if (!Re_Scan)
 					{
@@ -66,7 +66,7 @@ namespace Modbusbutton3
 
 
 
-		async Task<bool> Connect_To_Router()
+		public async Task<bool> Connect_To_Router()
 		{
 			if (!await Is_WiFi_Enabled())
 			{
@@ -82,7 +82,7 @@ namespace Modbusbutton3
 				{
 					// Re-read on each attempt so a password updated in between is used.
 					Router_PW = Update_Password;
-					Re_Scan = await Check_Router_Connection();					
+					Re_Scan = await Connect_Target_Router();					
 					Check_SSID = false;
 					await Task.Delay(TimeSpan.FromSeconds(1.0));	//Delay 1 second
 				}
@@ -92,7 +92,7 @@ namespace Modbusbutton3
 				for (int Count = 0; !Re_Scan && Count < 3; Count++)
 				{
 					Router_PW = Update_Password;
-					Re_Scan = await Check_Router_Connection();
+					Re_Scan = await Connect_Target_Router();
 
 					await Task.Delay(TimeSpan.FromSeconds(1.0));	//Delay 1 second
 				}
@@ -104,7 +104,7 @@ namespace Modbusbutton3
 
 
 
-		async Task<bool> Connect_To_Inv()
+		public async Task<bool> Connect_To_Inv()
 		{
 			Settings.Log_Item_10 += "\nConnect_To_Inv()\n";
 			Settings.Log_Shane += "-2";
@@ -134,7 +134,7 @@ namespace Modbusbutton3
 			{
 				if (Check_SSID)
 				{
-					Re_Scan = await Check_Inv_Connection();
+					Re_Scan = await Connect_Inv();
 
 					if (!Re_Scan)
 					{
@@ -157,7 +157,7 @@ namespace Modbusbutton3
 
 
 
-		async Task<bool> Wait_For_DC1_Connection()
+		public async Task<bool> Wait_For_DC1_Connection()
 		{
 			//Display 4G warning
 			await Display_4G_Warning(false);
@@ -175,7 +175,7 @@ namespace Modbusbutton3
 			{
 				if (Check_SSID)
 				{
-					Re_Scan = await Check_DC1_Connection();
+					Re_Scan = await Connect_DC1();
 					Global.Debug_Msg_PW += "Check_SSID" + Re_Scan.ToString() + "\n";
 					break;
 				}
@@ -206,7 +206,7 @@ namespace Modbusbutton3
 			{
 				if (Check_SSID)
 				{
-					Re_Scan = await Check_Inv_Connection();
+					Re_Scan = await Connect_Inv();
 					Global.Debug_Msg_PW += "Check_SSID" + Re_Scan.ToString() + "\n";
 					break;
 				}
