@@ -11,9 +11,7 @@ using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
 using Rg.Plugins.Popup.Pages;
-using Rg.Plugins.Popup.Animations;
 using Rg.Plugins.Popup.Services;
-using Rg.Plugins.Popup.Enums;
 using Rg.Plugins.Popup.Extensions;
 
 using ModernHttpClient;

@@ -3,7 +3,6 @@ using Android.Content;
 using Android.Net;
 using Android.Net.Wifi;
 using Android.OS;
-using Java.Lang;
 using Java.Util;
 using Modbusbutton3;
 using OxyPlot;

@@ -1,6 +1,5 @@
 using Android;
 using Android.Content;
-using Android.Content.PM;
 using Android.Locations;
 using Android.Net;
 using Android.Net.Wifi;

@@ -8,7 +8,6 @@ using System.Threading.Tasks;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using XLabs.Ioc;
-using XLabs.Platform.Device;
 using XLabs.Platform.Services;
 
 namespace Modbusbutton3

@@ -1,5 +1,4 @@
 using Rg.Plugins.Popup.Pages;
-using Rg.Plugins.Popup.Animations;
 using Rg.Plugins.Popup.Services;
 using Rg.Plugins.Popup.Extensions;
 using XLabs.Ioc;
@@ -11,11 +10,8 @@ using Xamarin.Forms.Xaml;
 using ModernHttpClient;
 using System.Net.Http;
 using System.Net.Http.Headers;
-using XLabs.Forms.Functional;
 using Newtonsoft.Json;
 using Plugin.Geolocator.Abstractions;
-using XLabs.Platform.Services.Geolocation;
-using XLabs.Platform.Services.Media;
 using Xamarin.Forms;
 using Plugin.Connectivity;
 using Plugin.Connectivity.Abstractions;
