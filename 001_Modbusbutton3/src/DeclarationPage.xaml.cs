@@ -315,18 +315,18 @@ namespace Modbusbutton3
                         if (Global.WantToCloud == 1)
                         {
                             Settings.First_INSTALL = 1;
-                            Navigation.PushModalAsync(new ConfigPage());
+                            Navigation.PushModalAsync(new CloudPage());
                             
                         }
                         else if (Global.WantToCloud == 0)
                         {
                             Settings.First_INSTALL = 1;
-                            Navigation.PushModalAsync(new ConfigPage());
+                            Navigation.PushModalAsync(new CloudPage());
                         }
                         else
                         {
                             Settings.First_INSTALL = 1;
-							Navigation.PushModalAsync(new ConfigPage());
+							Navigation.PushModalAsync(new CloudPage());
 						}
 					}
                 }

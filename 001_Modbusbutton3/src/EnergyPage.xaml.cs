@@ -1,4 +1,3 @@
-using Modbusbutton3.Resources;
 using OxyPlot;
 using OxyPlot.Xamarin.Forms;
 using System;

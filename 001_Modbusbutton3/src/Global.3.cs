@@ -1629,5 +1629,23 @@ namespace Modbusbutton3
         public static int On_Cloud = 0; //在H3B30測試
         public static int On_Sub1G = 0;	//支援搜尋1GSSID
         public static int Choose_DC1_H3A = 0; // A 款 DC1.0 顯示H3 特定國家
+
+        // Inverter main page (MainPage) and its live-data pages.
+        public static bool Inv_Is_Updating = false;
+        public static int updateastask = 0;
+        /// <summary>Register that Start_CA_Upgrade writes to start the inverter's own update.</summary>
+        public static ushort writeupdatefile;
+        public static ushort Modbusaddress = 1;
+        public static int cloud_counter = 0;
+        public static int grid_state_first = 0;
+        public static bool pwrctrl = false;
+        public static string ftp_source = "";
+        /// <summary>Shared client for the Internet check; null means each check makes its own.</summary>
+        public static System.Net.Http.HttpClient renrano_client_user;
+        public static string inverter_IP = "";
+        public static string inverter_port = "";
+        public static string inv_country = "";
+        public static int SetCountry = 0;
+        public static int RefreshOver = 0;
     }
 }

@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
-using Modbusbutton3.Resources;
-using Modbusbutton3.Resources.Startup;
 using OxyPlot;
 using OxyPlot.Xamarin.Forms;
 using Plugin.Settings;
@@ -145,7 +143,7 @@ namespace Modbusbutton3
             connect.RecieveAndCheck(1, 3, 25367, 1);
             // When this holding register reads 0, only inverter output is shown and the grid and
             // consumption fields show dashes.
-            if (bytetovalue((connect.recievedata), 1) == 0x00)
+            if (connect.bytetovalue((connect.recievedata), 1) == 0x00)
             {
                 connect.RecieveAndCheck(1, 4, 49152, 1);
                 double outpw = 0;

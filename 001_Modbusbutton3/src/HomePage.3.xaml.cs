@@ -58,7 +58,7 @@ namespace Modbusbutton3
                 {
                     try
                     {
-                        if (await test_inverter2() == 1)//dc1
+                        if (await CheckConnection() == 1)//dc1
                         {
                             Global.FirstHomePage_OnAppearing = false;
                             Global.loop = false;//关闭扫描循环先，选择第一次的直接跳转
@@ -92,7 +92,7 @@ namespace Modbusbutton3
                                         // The second probe must return 0 (cloud) before the
                                         // declaration page opens. Any other value leaves the page
                                         // as it is.
-                                        if (await test_inverter2() == 0)//cloud
+                                        if (await CheckConnection() == 0)//cloud
                                         {
                                             Modbus connect = new Modbus();
 
@@ -158,7 +158,7 @@ namespace Modbusbutton3
                     if (Global.first_open_app)
                     {
                         Global.first_open_app = false;
-                        await test_inverter();
+                        await CheckConnectionAndSelectDevice();
                     }
 
                     // One Modbus instance serves both the HomeRefresh handler and the first read
@@ -174,7 +174,7 @@ namespace Modbusbutton3
                             Global.Refresh.Text = "REFRESH";//正常刷新时设定为REFRESH或者UPDATE
 
                             //扫描优化一：dc或者cloud交换后添加点东西
-                            await Read_Scale_Factor();
+                            await initial_factor();
 
                             //扫描优化二：一次性填入UDP的值
                             connect2.RecieveAndCheck(1, 4, 1072, 2);
@@ -212,7 +212,7 @@ namespace Modbusbutton3
                             // A value of 0 in 25367 selects output-only mode, where only inverter
                             // output gets a number. The bold states keep whatever the last flow
                             // reading set.
-                            if (bytetovalue(connect2.recievedata, 1) == 0)//GH1
+                            if (connect2.bytetovalue(connect2.recievedata, 1) == 0)//GH1
                             {
                                 connect2.RecieveAndCheck(1, 4, 49152, 1);
                                 // This is a single word with no sign handling, so the output value
@@ -312,7 +312,7 @@ namespace Modbusbutton3
                         Global.Refresh.Text = "REFRESH";//正常刷新时设定为REFRESH或者UPDATE
 
                         //扫描优化一：dc或者cloud交换后添加点东西
-                        await Read_Scale_Factor();
+                        await initial_factor();
 
                         //扫描优化二：一次性填入UDP的值
                         connect2.RecieveAndCheck(1, 4, 1072, 2);
@@ -342,7 +342,7 @@ namespace Modbusbutton3
                         //扫描优化四：一次性填入三个电量流向
                         //A1：Sell功率
                         connect2.RecieveAndCheck(1, 3, 25367, 1);
-                        if (bytetovalue(connect2.recievedata, 1) == 0)//GH1
+                        if (connect2.bytetovalue(connect2.recievedata, 1) == 0)//GH1
                         {
                             connect2.RecieveAndCheck(1, 4, 49152, 1);
                             double ini = ((double)(connect2.bytetovalue(connect2.recievedata, 1) * Scale_W)) / 1000;

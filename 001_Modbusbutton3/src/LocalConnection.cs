@@ -31,6 +31,8 @@ namespace Modbusbutton3
         public int Register_Result { get; set; }
 
         public string New_Password { get; set; }
+
+        public string country { get; set; }
     }
 
     public class DrawModel

@@ -3,7 +3,6 @@ using System.Threading.Tasks;
 
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using Modbusbutton3.Helpers;
 using Rg.Plugins.Popup;
 using Modbusbutton3;
 using System.Net.Http;
@@ -275,12 +274,12 @@ namespace Modbusbutton3
                             }
                         case 5:
                             {
-                                ChangeDetail(new ConfigPage());
+                                ChangeDetail(new CloudPage());
                                 break;
                             }
                         case 6:
                             {
-                                ChangeDetail(new Inv_GridSettingPage());
+                                ChangeDetail(new SettingPage());
                                 break;
                             }
                         case 7:
@@ -290,7 +289,7 @@ namespace Modbusbutton3
                             }
                         case 8:
                             {
-                                ChangeDetail(new ModbusPage());
+                                ChangeDetail(new EnergyPage());
                                 break;
                             }
                         case 9:
@@ -502,7 +501,7 @@ namespace Modbusbutton3
             // Clearing showitem lets the next service tap open the submenu again.
             showitem = 0;
             closeitem();
-            ChangeDetail(new frontpage());
+            ChangeDetail(new HomePage());
 
             await Task.Delay(1000);
 
@@ -512,7 +511,7 @@ namespace Modbusbutton3
         {
             showitem = 0;
             closeitem();
-            ChangeDetail(new frontpage());
+            ChangeDetail(new HomePage());
 
             await Task.Delay(1000);
 
@@ -577,7 +576,7 @@ namespace Modbusbutton3
                             }
                         case 5:
                             {
-                                ChangeDetail(new ConfigPage());
+                                ChangeDetail(new CloudPage());
                                 break;
                             }
                         case 6:
@@ -587,15 +586,15 @@ namespace Modbusbutton3
                                 if (Global.authority == 0)
                                 {
                                     Global.permission = 0;
-                                    ChangeDetail(new Inv_GridSettingPage());
+                                    ChangeDetail(new SettingPage());
                                 }
                                 else if (Global.authority == 1)
                                 {
-                                    ChangeDetail(new Inv_GridSettingPage());
+                                    ChangeDetail(new SettingPage());
                                 }
                                 else
                                 {
-                                    ChangeDetail(new Inv_GridSettingPage());
+                                    ChangeDetail(new SettingPage());
                                 }
                                 break;
                             }
@@ -606,7 +605,7 @@ namespace Modbusbutton3
                             }
                         case 8:
                             {
-                                ChangeDetail(new ModbusPage());
+                                ChangeDetail(new EnergyPage());
                                 break;
                             }
                         case 9:
@@ -672,7 +671,7 @@ namespace Modbusbutton3
                     return;
                 }
 
-                ChangeDetail(new frontpage());
+                ChangeDetail(new HomePage());
                 // The continuation resumes on the UI context, so closeitem runs on the UI thread
                 // about 1000 ms after the page is swapped. The other buttons wait 100 ms.
                 await Task.Delay(1000);
@@ -763,7 +762,7 @@ namespace Modbusbutton3
                     return;
                 }
 
-                ChangeDetail(new HistoryPage());
+                ChangeDetail(new MonitorPage());
                 await Task.Delay(100);
 
                 closeitem();
@@ -782,6 +781,7 @@ namespace Modbusbutton3
                 if (Global.updating)
                 {
                     DisplayAlert(lang.Lang_Display[3], lang.Lang_Display[4], lang.Lang_Display[2]);
+                    return;
                 }
                 if (Global.scanning)
                 {
@@ -790,7 +790,7 @@ namespace Modbusbutton3
                 }
                 else
                 {
-                    ChangeDetail(new About());
+                    ChangeDetail(new HistoryPage());
                     await Task.Delay(100);
                 }
 
@@ -815,7 +815,7 @@ namespace Modbusbutton3
                     DisplayAlert(lang.Lang_Display[3], lang.Lang_Display[5], lang.Lang_Display[2]);
                     return;
                 }
-                ChangeDetail(new ConfigPage());
+                ChangeDetail(new CloudPage());
                 await Task.Delay(100);
 
                 closeitem();
@@ -852,22 +852,22 @@ namespace Modbusbutton3
                     if (Global.authority == 0)//for user
                     {
                         Global.permission = 0;//return to normal page
-                        ChangeDetail(new Inv_GridSettingPage()); //Inv_GridSettingPage
+                        ChangeDetail(new SettingPage()); //Inv_GridSettingPage
                     }
                     else if (Global.authority == 1)//for installer
                     {
                         // This is an exact, case-sensitive string match against Inv_Model_Name.
                         if (Global.Inv_Model_Name == "INVERTER_WIFI_SPI")
-                            ChangeDetail(new Inv_GridSettingPage());
+                            ChangeDetail(new SettingPage());
                         else
-                            ChangeDetail(new Inv_ActiveFNPage()); //Inv_ActiveFNPage
+                            ChangeDetail(new SettingPage()); //Inv_ActiveFNPage
                     }
                     else//for engineer
                     {
                         if (Global.Inv_Model_Name == "INVERTER_WIFI_SPI")
-                            ChangeDetail(new Inv_GridSettingPage());
+                            ChangeDetail(new SettingPage());
                         else
-                            ChangeDetail(new Inv_ActiveFNPage()); //Inv_ActiveFNPage
+                            ChangeDetail(new SettingPage()); //Inv_ActiveFNPage
                     }
                     await Task.Delay(100);
 

@@ -317,7 +317,7 @@ namespace Modbusbutton3
                 else
                 {
 
-                    ChangeDetail(new Modbusbutton3.ModbusPage());
+                    ChangeDetail(new Modbusbutton3.EnergyPage());
                     }
 
                     closeitem();
@@ -356,7 +356,7 @@ namespace Modbusbutton3
         {
             closeitem();
 
-            ChangeDetail(new Modbusbutton3.GraphPage());
+            ChangeDetail(new Modbusbutton3.CloudNewPlantPage());
 
         }
         async void OnbtnInverter_Clicked(object sender, EventArgs e)
@@ -408,7 +408,7 @@ namespace Modbusbutton3
                             {
                                 try
                                 {
-                                    Global.TCPManager.RecieveAndCheck(1, 3, i, 1);
+                                    Global.TCPManager.RecieveAndCheck(1, 3, (ushort)i, 1);
                                     int value = Global.TCPManager.recievedata[3] << 8 | Global.TCPManager.recievedata[4];
                                     char c;
                                     string buff = "";
@@ -562,7 +562,7 @@ namespace Modbusbutton3
                     else
                     {
 
-                        ChangeDetail(new WebViewPage());
+                        ChangeDetail(new WebviewPage());
                         }
 
                         closeitem();
@@ -683,75 +683,6 @@ namespace Modbusbutton3
             return 0;
         }
 
-        public async Task<int> test_inverter()
-        {
-            try
-            {
-                if (Global.TCPManager != null)
-                    Global.TCPManager.Disconnect();   //make sure it's disconnected
-
-
-                if (Global.TCPManager != null)
-                    Global.TCPManager.Dispose();
-
-
-                Global.TCPManager = new Modbus();
-
-                // This is a fixed endpoint and port, not Global.inverter_IP or
-                // Global.inverter_port.
-                Global.TCPManager.EndPoint = "203.0.113.10";
-                
-                Global.TCPManager.Port = Int32.Parse("8081");
-
-                Global.TCPManager.Connect();
-
-                // Function 4 reads 50 input registers from address 0. The request is sent twice,
-                // with a 100 ms wait after.
-                Global.TCPManager.SendDataMsg1(1, 4, 0000, 50);
-
-                Global.TCPManager.SendDataMsg1(1, 4, 0000, 50);
-
-                await Task.Delay(100);
-
-            }
-            catch (Exception ee)
-            {
-                   
-            }
-
-            // A second fresh connection follows. Only a failure here returns -1, and a failure in
-            // the first block is ignored.
-            try
-            {
-                Global.TCPManager.Disconnect();   //make sure it's disconnected
-
-
-                if (Global.TCPManager != null)
-                    Global.TCPManager.Dispose();
-
-
-                Global.TCPManager = new Modbus();
-                
-                Global.TCPManager.EndPoint = "203.0.113.10";
-                Global.TCPManager.Port = Int32.Parse("8081");
-
-                Global.TCPManager.Connect();
-
-            }
-            catch (Exception ee)
-            {
-                return -1;
-            }
-
-            // wait_response is set only when the second connection succeeds.
-            Global.wait_response = 1;
-
-
-            await Task.Delay(0);
-
-            return 0;
-
-        }
         public async Task<int> test_internet()
         {
             int result = 0;
@@ -829,7 +760,7 @@ namespace Modbusbutton3
 
         public async Task<int> Check_Internet_Timeout()
         {
-            var result = await DisplayAlert(Lang_Display[12], lang.Lang_Display[102], lang.Lang_Display[11], lang.Lang_Display[10]);
+            var result = await DisplayAlert(Lang_Display[12], lang.Lang_Display[21], lang.Lang_Display[11], lang.Lang_Display[10]);
             // DisplayAlert with two buttons returns true for the accept button, Lang_Display[11].
             if (result == true)
             {
@@ -953,45 +884,5 @@ namespace Modbusbutton3
             return RetCode;
         }
 
-        /// <summary>
-        /// This method contains no await, so it runs to the end synchronously. An exception thrown
-        /// inside it is stored in the returned task and is rethrown only where that task is
-        /// awaited.
-        /// </summary>
-        private async Task Fetch_Commissoin_Info(int i)
-        {
-
-            // This reads over conn, not Global.TCPManager.
-            for (int j = 0; j < Global.Inv_Commisssion_Info[i].reg; j++)              //Hex registers first (for pieces of ASCII words)
-            {
-                if (Global.Inv_Commisssion_Info[i].hex_regs.Contains(44000 + j) == true)             //One valiue in holding register contains asci value, everything else is normal
-                {
-                    int cm;
-                    string buf = "";
-                    var result = conn.RecieveAndCheck(1, 3, 44000 + j, 1);
-                    // Each register comes back big-endian after the address, function and
-                    // byte-count bytes. For example, bytes 0x01 and 0x2C give 300.
-                    cm = conn.recievedata[3] << 8 | conn.recievedata[4];
-                    char c = Convert.ToChar(cm >> 8);
-                    if (c != '\0')
-                        buf += c;
-                    c = Convert.ToChar(cm & 0x00FF);
-                    if (c != '\0')
-                        buf += c;
-                    // Setting j to reg ends the loop after the first register found in hex_regs,
-                    // so registers after it are not read.
-                    j = Global.Inv_Commisssion_Info[i].reg;//Kill it because we get 44013, 44014 in one transaction
-
-                    Global.Inv_Commisssion_Info[i].SSID += buf;
-
-                }
-                else
-                {
-                    var result = conn.RecieveAndCheck(1, 3, 44000 + j, 1);
-                    Global.Inv_Commisssion_Info[i].reg_value.Add(conn.recievedata[3] << 8 | conn.recievedata[4]);
-                }
-            }
-
-        }
     }
 }

@@ -6,7 +6,6 @@ using System.Threading.Tasks;
 using Rg.Plugins.Popup.Services;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using static Modbusbutton3.Powergaugelib;
 
 
 namespace Modbusbutton3
@@ -192,7 +191,7 @@ namespace Modbusbutton3
                             }
                             else
                             {
-                                ChangeDetail(new ConfigPage());
+                                ChangeDetail(new CloudPage());
 
                             }
                             closeitem();
@@ -256,7 +255,7 @@ namespace Modbusbutton3
                                     if (Get_Inv_Info() == true)
                                     {
                                         Global.permission = 0;
-                                        ChangeDetail(new Inv_GridSettingPage());
+                                        ChangeDetail(new SettingPage());
 
                                     }
                                     else
@@ -532,7 +531,7 @@ namespace Modbusbutton3
                 else if (Global.Main_Entry == 2)
                 {
 
-                    ChangeDetail(new ConfigPage());
+                    ChangeDetail(new CloudPage());
                 }
                 else if (Global.Main_Entry == 3)
                 {
@@ -548,7 +547,7 @@ namespace Modbusbutton3
                 }
                 else if (Global.Main_Entry == 6)
                 {
-                    ChangeDetail(new Inv_GridSettingPage());
+                    ChangeDetail(new SettingPage());
                 }
                 else if (Global.Main_Entry == 7)
                 {
@@ -564,7 +563,7 @@ namespace Modbusbutton3
                     // Entry 9 resets permission to 0 before opening the grid page; entry 6 leaves
                     // permission as it is.
                     Global.permission = 0;
-                    ChangeDetail(new Inv_GridSettingPage());
+                    ChangeDetail(new SettingPage());
 
                 }
 

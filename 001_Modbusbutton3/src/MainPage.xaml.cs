@@ -138,7 +138,7 @@ namespace Modbusbutton3
             // inside the 500 ms before the flag is set.
             if (Global.updating == false)
             {
-                Modbus.WriteRegisterAndCheck(1, Global.writeupdatefile, 0);
+                conn.WriteRegisterAndCheck(1, Global.writeupdatefile, 0);
                 await Task.Delay(500);
                 Global.updating = true;
                 Global.updateastask = 0;
@@ -982,7 +982,7 @@ namespace Modbusbutton3
             Modbus connect = new Modbus();
             // The caller is not held while the dialog is open: the polling timer keeps ticking,
             // and has already marked its check done.
-            var answer = await DisplayAlert(Lang_Display[(int)Endis.attr], Lang_Display[(int)Endis.appreconnect], lang.Lang_Display[(int)Endis.yes], lang.Lang_Display[(int)Endis.no]);
+            var answer = await DisplayAlert(Lang_Display[(int)Endis.attr], Lang_Display[(int)Endis.appreconnect], Lang_Display[(int)Endis.yes], Lang_Display[(int)Endis.no]);
 
 
             if (answer == true)
@@ -992,6 +992,66 @@ namespace Modbusbutton3
 
 
         }
+
+        // The names below are used by the pieces of MainPage and declared in none of them.
+        string[] Lang_Display;
+        int currentlanguage;
+        int check_repeat_sn = 0;
+        int showitem = 0;
+        /// <summary>1 until test_internet has run once.</summary>
+        int first = 1;
+        bool installer_goLogin = false;
+
+        void Debug_Display(string title, string message, string button)
+        {
+            System.Diagnostics.Debug.WriteLine(title + ": " + message);
+        }
+
+        /// <summary>Global.authority levels.</summary>
+        enum Role { user = 0, service = 1, engineer = 2, demo = 3 }
+
+        /// <summary>Global.LanguageSet values.</summary>
+        enum Language_Display { EN = 0, CH = 1, DE = 2, FR = 3, JP = 4 }
+
+        /// <summary>
+        /// Indexes into the alert tables: ok, scanning, note and updating into lang.Lang_Display;
+        /// attr, appreconnect, switchservicefail, yes and no into this page's Lang_Display.
+        /// disable and enable are the values of Global.countrystate for a country not set and set.
+        /// </summary>
+        enum Endis { ok = 2, scanning = 5, updating = 6, note = 12, appreconnect = 4, attr = 6, switchservicefail = 8, yes = 9, no = 10, disable = 0, enable = 1 }
+
+        /// <summary>Global.nowpage values, as each page sets them.</summary>
+        enum Mypage { home = 0, energy = 1, monitor = 2, history = 3, service = 4, install = 10, drm = 16, partialexport = 17 }
+
+        /// <summary>Inverter registers the two pollers use.</summary>
+        enum REG
+        {
+            getrtc = 784,               // clock, high word
+            getcomdaily = 797,          // country code, 0 = not set
+            countrycode = 60516,        // installer's default country code
+            jumpinstaller = 60517,      // installer ID
+            Global_data_version = 25338,// model type
+            modbustop_com = 40963,      // communication firmware version
+            Inv_Model_Name_REG = 44032, // model name, 8 registers of ASCII
+            Filesystem_version = 1136,  // serial number, 8 registers of ASCII
+        }
+
+        /// <summary>Model types, firmware versions and country states the pollers compare with.</summary>
+        enum Configure
+        {
+            New_H_Series = 16,              // Japanese single-phase model
+            New_G_SP_ML_TL_1P = 1284,
+            New_G_SP_ML_TL_3P = 1294,
+            New_G_SP_ML_TL_3P_1 = 1290,
+            Update_Flag_G_SP_ML_TL_1P = 538,
+            Update_Flag_G_SP_ML_TL_3P = 516,
+            Update_Flag_G_SP_ML_TL_3P_1 = 286,
+            Installer_Default_Country_Code = 0,
+            Display_All = 1000,             // Global.countrystate's first value
+        }
+
+        /// <summary>Global.Main_Entry values; no entry of the app sets Service.</summary>
+        enum Main_Page_Entry { Service = 10 }
     }
 
 }

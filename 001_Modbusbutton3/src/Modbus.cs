@@ -196,5 +196,25 @@ namespace Modbusbutton3
                 return 0;
             }
         }
+
+        /// <summary>Writes one register (function 6).</summary>
+        public void WriteRegisterAndCheck(ushort ID, ushort Addre, ushort Value)
+        {
+            RecieveAndCheck(ID, 6, Addre, Value);
+        }
+
+        /// <summary>Clears the last reply before a new series of reads.</summary>
+        public void reset_snd()
+        {
+            recievedata = new byte[256];
+        }
+
+        // The connection itself is made per request by InterfaceFunction; these keep the address a
+        // caller names and open or close nothing of their own.
+        public string EndPoint;
+        public int Port;
+        public void Connect() { }
+        public void Disconnect() { }
+        public void Dispose() { }
     }
 }

@@ -10,7 +10,6 @@ using XLabs.Ioc;
 
 namespace Modbusbutton3
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class EnergyPage : ContentPage
     {
         private Image deltalogo;
@@ -33,20 +32,6 @@ namespace Modbusbutton3
         private OxyPlot.Xamarin.Forms.PlotView EYear;
 
 	public ContentView logpg = new ContentView();
-	public EnergyPage()
-        {
-            this.SetValue(Page.TitleProperty, "Energy");
-
-            InitializeComponent();
-	}
-		/// <summary>
-		/// Handler for the logo tap; async void matches the event signature. It returns to the page
-		/// beneath this one on the navigation stack.
-		/// </summary>
-		async void TapHomePage(object sender, System.EventArgs e)
-        {
-            await Navigation.PopAsync();
-        }
 
         /// <summary>
         /// Builds every control in code and wires the picker and tap handlers, so the fields stay

@@ -9,6 +9,67 @@ namespace Modbusbutton3
 
     public partial class MonitorPage : ContentPage
     {
+        // The names below are used by the pieces of MonitorPage and declared in none of them.
+        // Index 0 is the title and 6 the caption of today's energy, which ETODAY shows with the
+        // value in Japanese.
+        public string[] Lang_EN = { "MONITOR", "Status :", "Time :", "AC", "DC", "Energy Total :", "Energy Today :" };
+        public string[] Lang_CH = { "監控", "逆變器狀態:", "時間:", "AC", "DC", "總發電量 :", "今日電量 :" };
+        public string[] Lang_DE = { "MONITOR", "Status :", "Zeit:", "AC", "DC", "Ertrag Gesamt:", "Ertrag Heute:" };
+        public string[] Lang_FR = { "MONITEUR", "État :", "Heure:", "AC", "DC", "E totale:", "E du jour:" };
+        public string[] Lang_JP = { "モニター", "パワコンのステータス:", "時間:", "AC", "DC", "積算発電量 :", "今日の積算発電量:" };
+        string[] Lang_Output;
+
+        int ACnum, DCnum;
+        int all_country_index;
+        bool Is_Supported_Logic_ID;
+        byte[] all_country_BitMap;
+        int[] Logic_Country_ID_valid_mask;
+        BitArray country_bits;
+        int scale_factor_raw;
+        // Read_Scale_Factor sets these from the inverter; until then they hold its most common values.
+        double Scale_V = 0.1, Scale_Idc = 0.01, Scale_Iac = 0.01, Scale_W = 1, Scale_Wh = 1;
+        double Scale_Wh_Drawing_QuarterlyEnergy = 1, Scale_Wh_Drawing_DailyEnergy = 1, Scale_Wh_Drawing_MonthlyEnergy = 1;
+        double Scale_Wh_TodayEnergy_1072 = 10, Scale_Wh_LifeEnergy_1076 = 10, Scale_Wh_TodayEnergy_53248 = 1, Scale_Wh_LifeEnergy_53252 = 1;
+
+        public MonitorPage()
+        {
+            InitializeComponent();
+            Global.nowpage = 2;
+            switch (Global.LanguageSet)
+            {
+                case 1: FunctionTable.CopyString(Lang_CH, ref Lang_Output); break;
+                case 2: FunctionTable.CopyString(Lang_DE, ref Lang_Output); break;
+                case 3: FunctionTable.CopyString(Lang_FR, ref Lang_Output); break;
+                case 4: FunctionTable.CopyString(Lang_JP, ref Lang_Output); break;
+                default: FunctionTable.CopyString(Lang_EN, ref Lang_Output); break;
+            }
+            Title = Lang_Output[0];
+        }
+
+        /// <summary>
+        /// Reads all values once, then follows MainPage's "MonitorRefresh" messages.
+        /// </summary>
+        protected override void OnAppearing()
+        {
+            base.OnAppearing();
+            Timer_Tick();
+            Subscribe();
+        }
+
+        protected override void OnDisappearing()
+        {
+            MessagingCenter.Unsubscribe<MainPage, string>(this, "MonitorRefresh");
+            base.OnDisappearing();
+        }
+
+        /// <summary>
+        /// Called after each full read. No piece of the app says what a derating log holds, so
+        /// nothing is recorded.
+        /// </summary>
+        void Update_Derating_Log()
+        {
+        }
+
 
         private async void Timer_Tick()
         {

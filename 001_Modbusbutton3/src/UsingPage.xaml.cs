@@ -1,6 +1,5 @@
 using Xamarin.Forms;
 using XLabs.Forms.Controls;
-using Modbusbutton3.Popups;
 using Rg.Plugins.Popup.Extensions;
 using Xamarin.Forms.Xaml;
 
