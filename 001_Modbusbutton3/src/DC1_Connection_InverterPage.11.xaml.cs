@@ -198,7 +198,7 @@ namespace Modbusbutton3
                         // Plant types above 1 go to meter setup, and the rest go straight to
                         // country setup.
                         if (Global.Plant_Type > 1)
-                            Application.Current.MainPage = new NavigationPage(new DC1_connection_meterPage());
+                            Application.Current.MainPage = new NavigationPage(new MeterStatusPage());
                         else
                             Application.Current.MainPage = new NavigationPage(new DC1_CountrySetPage());
                     }

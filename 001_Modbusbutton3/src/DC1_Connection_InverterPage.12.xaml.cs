@@ -625,7 +625,7 @@ namespace Modbusbutton3
                                             // discards the current navigation stack.
                                             if (Global.Plant_Type > 1)
                                             {
-                                                Application.Current.MainPage = new NavigationPage(new DC1_connection_meterPage());
+                                                Application.Current.MainPage = new NavigationPage(new MeterStatusPage());
                                             }
                                             else
                                             {

@@ -174,7 +174,7 @@ namespace Modbusbutton3
 
                             if (Global.Plant_Type > 1)
                             {
-                                Application.Current.MainPage = new NavigationPage(new DC1_connection_meterPage());
+                                Application.Current.MainPage = new NavigationPage(new MeterStatusPage());
                             }
                             else
                             {
@@ -430,7 +430,7 @@ namespace Modbusbutton3
 
                                             if (Global.Plant_Type > 1)
                                             {
-                                                Application.Current.MainPage = new NavigationPage(new DC1_connection_meterPage());
+                                                Application.Current.MainPage = new NavigationPage(new MeterStatusPage());
                                             }
                                             else
                                             {

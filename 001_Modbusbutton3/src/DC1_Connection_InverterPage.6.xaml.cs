@@ -265,7 +265,7 @@ namespace Modbusbutton3
                 {
                     // Replacing MainPage with a new NavigationPage drops the current navigation
                     // stack, so the user cannot go back to this page.
-                    Application.Current.MainPage = new NavigationPage(new DC1_connection_meterPage());
+                    Application.Current.MainPage = new NavigationPage(new MeterStatusPage());
                 }
                 else
                 {

@@ -81,7 +81,6 @@ namespace Modbusbutton3
         public MeterStatusPage()
         {
             InitializeComponent();
-            ChangeLanguage();
 
             // Index 0 is always the ON label and index 1 the OFF label, because the register
             // mapping depends on that order.
@@ -94,6 +93,8 @@ namespace Modbusbutton3
                 case 4: Meter_Status_radio.ItemsSource = new String[] { "ON", "OFF" }; break;
                 default: Meter_Status_radio.ItemsSource = new String[] { "ON", "OFF" }; break;
             }
+            // The labels are set once the radio items exist.
+            ChangeLanguage();
         }
         /// <summary>
         /// Change Language
