@@ -15,8 +15,6 @@ using Plugin.Settings.Abstractions;
 
 using Plugin.Geolocator;
 using Plugin.Geolocator.Abstractions;
-using Rg.Plugins.Popup.Animations;
-using Rg.Plugins.Popup.Enums;
 using Rg.Plugins.Popup.Extensions;
 using Rg.Plugins.Popup;
 using OxyPlot.Series;

@@ -5,7 +5,6 @@ using Modbusbutton3;
 using Xamarin.Forms;
 using System.Net;
 using ModernHttpClient;
-using XLabs.Platform.Services.Geolocation;
 
 using Plugin.Geolocator;
 using Plugin.Geolocator.Abstractions;

@@ -10,7 +10,6 @@ using Newtonsoft.Json;
 
 using Rg.Plugins.Popup.Pages;
 using Rg.Plugins.Popup.Services;
-using Rg.Plugins.Popup.Animations;
 using XLabs.Forms;
 using Plugin.Connectivity;
 using Plugin.Settings;
