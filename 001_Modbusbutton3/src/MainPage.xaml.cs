@@ -1019,9 +1019,6 @@ namespace Modbusbutton3
         /// </summary>
         enum Endis { ok = 2, scanning = 5, updating = 6, note = 12, appreconnect = 4, attr = 6, switchservicefail = 8, yes = 9, no = 10, disable = 0, enable = 1 }
 
-        /// <summary>Global.nowpage values, as each page sets them.</summary>
-        enum Mypage { home = 0, energy = 1, monitor = 2, history = 3, service = 4, install = 10, drm = 16, partialexport = 17 }
-
         /// <summary>Inverter registers the two pollers use.</summary>
         enum REG
         {
@@ -1052,5 +1049,8 @@ namespace Modbusbutton3
         /// <summary>Global.Main_Entry values; no entry of the app sets Service.</summary>
         enum Main_Page_Entry { Service = 10 }
     }
+
+    /// <summary>Global.nowpage values, as each page sets them; MainPage sends each its refresh.</summary>
+    enum Mypage { home = 0, energy = 1, monitor = 2, history = 3, service = 4, install = 10, drm = 16, partialexport = 17 }
 
 }

@@ -5,14 +5,37 @@
 // follow the sun over that clock, and the windows the app writes through (cloud registration
 // fields selected by 0xEC96, the country list selected by 0xECE0). The firmware socket (5001) and
 // the scan (8899) are in InverterFirmware.cs.
+//
+// Adding registers: each part of the app keeps the computed registers its pages read and write in
+// Inverter.<Part>.cs, as `partial class Inverter` methods marked [Registers(first, count)]:
+// `ushort M(int address)` answers reads of the range, `void M(int address, ushort value)` takes
+// writes to it (the value is stored as well). They are found by their attribute, so no shared file
+// is edited. Files: Main (P2).
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
+using System.Linq;
+using System.Reflection;
 
 namespace Devices
 {
+    [AttributeUsage(AttributeTargets.Method)]
+    public sealed class RegistersAttribute : Attribute
+    {
+        public readonly int First, Count;
+        public RegistersAttribute(int first, int count = 1) { First = first; Count = count; }
+    }
+
     public sealed partial class Inverter : IModbusDevice
     {
+        static readonly (RegistersAttribute range, MethodInfo method)[] parts = typeof(Inverter)
+            .GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)
+            .Select(m => (m.GetCustomAttribute<RegistersAttribute>(), m)).Where(p => p.Item1 != null).ToArray();
+
+        static IEnumerable<MethodInfo> Parts(int address, int arguments) => parts
+            .Where(p => address >= p.range.First && address < p.range.First + p.range.Count && p.method.GetParameters().Length == arguments)
+            .Select(p => p.method);
+
         public readonly WifiNetwork Network;
         public readonly string Serial;
         public readonly string Model;        // as the download server names it, e.g. "H5A_222"
@@ -95,6 +118,9 @@ namespace Devices
             }
         }
 
+        /// <summary>The household's load in W, which the meter at the grid point sees with the power.</summary>
+        public int HouseLoad => 450 + (int)(250 * Math.Sin(Clock.TimeOfDay.TotalMinutes / 37));
+
         public long LifeEnergy => 1_234_000 + RatedPower * 5L * (Serial.Length % 7 + 100) + TodayEnergy;
 
         public bool Serves(byte unit) => true;
@@ -116,8 +142,7 @@ namespace Devices
                 case METER_POWER + 1:
                     {
                         // Sign and magnitude, low word first: positive sells to the grid.
-                        int house = 450 + (int)(250 * Math.Sin(Clock.TimeOfDay.TotalMinutes / 37));
-                        int grid = power - house;
+                        int grid = power - HouseLoad;
                         uint raw = (uint)Math.Abs(grid) | (grid < 0 ? 0x80000000u : 0u);
                         return (ushort)(address == METER_POWER ? raw : raw >> 16);
                     }
@@ -148,6 +173,8 @@ namespace Devices
                     return text[address - COUNTRY_NAME];
                 }
             }
+            foreach (var part in Parts(address, 1))
+                return (ushort)part.Invoke(this, new object[] { address });
             return Registers[address];
         }
 
@@ -170,6 +197,8 @@ namespace Devices
                 if (address == COUNTRY_SELECT) { countrySelector = value; return; }
                 if (address == CLOUD_CONTROL && value == 0x8800) ReportRegistration();
             }
+            foreach (var part in Parts(address, 2))
+                part.Invoke(this, new object[] { address, value });
             Registers[address] = value;
         }
 
