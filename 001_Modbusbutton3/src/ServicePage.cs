@@ -13,6 +13,7 @@ namespace Modbusbutton3
         public ServicePage()
         {
             Title = "SERVICE";
+            Content = new Label { Text = Title };
             Global.nowpage = 4;
         }
 

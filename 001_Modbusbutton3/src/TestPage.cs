@@ -11,6 +11,7 @@ namespace Modbusbutton3
         public TestPage()
         {
             Title = "TEST";
+            Content = new Label { Text = Title };
         }
     }
 }
