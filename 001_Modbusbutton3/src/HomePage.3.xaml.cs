@@ -164,13 +164,13 @@ namespace Modbusbutton3
                     // One Modbus instance serves both the HomeRefresh handler and the first read
                     // below. Later refreshes keep using the connection created on this open.
                     Modbus connect2 = new Modbus();
-                    try
-                    {
                         // MainPage sends "HomeRefresh" for later refreshes, and the block after
                         // this subscription does the same reads once straight away. Keep both
                         // copies in step.
                         MessagingCenter.Subscribe<MainPage, string>(this, "HomeRefresh", async (sender, args) =>
                         {
+                    try
+                    {
                             Global.Refresh.Text = "REFRESH";//正常刷新时设定为REFRESH或者UPDATE
 
                             //扫描优化一：dc或者cloud交换后添加点东西
@@ -293,7 +293,6 @@ namespace Modbusbutton3
                                 double ccon = (double)(cc * Scale_W) / 1000;
                                 consumption_val.Text = ccon.ToString("f1") + " kW";
                             }
-                        });
                     }
                     catch//2018.12.6 防止离线获取数据失败后无法返回，设定了MessageCenter的退订表单
                     {
@@ -306,6 +305,7 @@ namespace Modbusbutton3
                         MessagingCenter.Unsubscribe<MainPage, string>(this, "HomeRefresh");
                         MessagingCenter.Unsubscribe<MainPage, string>(this, "HomeDraw");
                     }
+                        });
 
                     try
                     {

@@ -1,0 +1,263 @@
+using System;
+using System.Linq;
+using System.Text.RegularExpressions;
+using System.Threading;
+using Modbusbutton3.Droid;
+using Xamarin.Forms;
+using Xunit;
+
+namespace Modbusbutton3.Tests
+{
+    /// <summary>
+    /// The inverter's main menu and its live-data pages (part P2), from the app's start on the
+    /// stand-in phone in an inverter's Wi-Fi.
+    /// </summary>
+    public class InverterMainTests
+    {
+        /// <summary>
+        /// Joins the inverter's Wi-Fi, starts the app and goes from its first page to the inverter's
+        /// main menu: cloud login, the terms, the portal's switch to the app.
+        /// </summary>
+        static void StartOnInverter(Phone phone)
+        {
+            Assert.True(StandIn.Phone.Join("Delta-H5A2229000001A1", "Sun5000pw"));
+            phone.Launch<MainActivity>();
+            phone.WaitFor("== LoginPage");
+            phone.Send("type email owner@solarportal.example");
+            phone.Send("type password Owner1234");
+            phone.Send("tap Btn_Login");
+            phone.WaitFor("== DeclarationPage2");
+            phone.Send("check ConfirmCheckBox");
+            phone.Send("tap Btn_save");
+            phone.WaitFor("switch_app.png", 20);
+            phone.Send("tap switch_app.png");
+            phone.WaitFor("menu: (closed)", 20);
+        }
+
+        /// <summary>
+        /// Waits until the menu takes taps again: an entry holds the others off (buttonbusy) for
+        /// two ticks of the main page's poller.
+        /// </summary>
+        static void Idle()
+        {
+            for (int i = 0; i < 50 && Global.buttonbusy != 0; i++)
+                Thread.Sleep(100);
+        }
+
+        /// <summary>Opens the menu and taps an entry.</summary>
+        static string Menu(Phone phone, string entry, string shows)
+        {
+            Idle();
+            phone.Send("menu");
+            phone.WaitFor(entry);
+            phone.Send("tap " + entry);
+            return phone.WaitFor(shows, 20);
+        }
+
+        static long Number(string screen, string name) =>
+            long.Parse(Regex.Match(screen, name + " Label: ([0-9,]+)").Groups[1].Value.Replace(",", ""));
+
+        static string Icon => ((FileImageSource)Global.toolBarItem.IconImageSource).File;
+
+        static Devices.Inverter Inverter(Phone phone) =>
+            phone.Devices.Inverters.Last(i => i.Network.Subnet == StandIn.Phone.Connected.Subnet);
+
+        [Fact]
+        public void MenuLabelsFollowTheLanguageAndEntriesOpenTheirPages()
+        {
+            using (var phone = new Phone(devices: true))
+            {
+                Settings.DisplayLanguage = "CH";
+                StartOnInverter(phone);
+                phone.Send("menu");
+                phone.WaitFor("setting_ch.png");
+                phone.Send("tap setting_ch.png");
+                var menu = phone.WaitFor("整定值");
+                Assert.Contains("網路", menu);
+                Assert.Contains("初始設定", menu);
+                Idle();
+                phone.Send("tap home_ch.png");
+                phone.WaitFor("== HomePage");
+                Menu(phone, "info_ch.png", "== MonitorPage");
+                Menu(phone, "history_ch.png", "== HistoryPage");
+            }
+        }
+
+        [Fact]
+        public void LinkWatchdogGoesOfflineAndRecovers()
+        {
+            using (var phone = new Phone(devices: true))
+            {
+                StartOnInverter(phone);
+                var network = StandIn.Phone.Connected;
+                StandIn.Phone.Leave();
+                for (int i = 0; i < 60 && Icon != "off_line.png"; i++)
+                    Thread.Sleep(1000);
+                Assert.Equal("OFFLINE", Global.Refresh.Text);
+                Assert.Equal("off_line.png", Icon);
+                Assert.True(StandIn.Phone.Join(network.Ssid, "Sun5000pw"));
+                for (int i = 0; i < 30 && Global.Refresh.Text != "REFRESH"; i++)
+                    Thread.Sleep(1000);
+                Assert.Equal("REFRESH", Global.Refresh.Text);
+                Assert.Equal("on_line.png", Icon);
+            }
+        }
+
+        [Fact]
+        public void HomeShowsTheInvertersValuesAndChartsByPicker()
+        {
+            using (var phone = new Phone(devices: true))
+            {
+                StartOnInverter(phone);
+                var home = Menu(phone, "home.png", "ON GRID");
+                var inverter = Inverter(phone);
+                Assert.InRange(Number(home, "energyvalue"), inverter.TodayEnergy - 500, inverter.TodayEnergy);
+                Assert.InRange(Number(home, "energytotalvalue"), inverter.LifeEnergy - 500, inverter.LifeEnergy);
+                Assert.Matches("inv_output_val Label: [0-9.]+ kW", home);
+                phone.Send("pick TimeSelectPicker Month");
+                Assert.Contains("MonthPicker Picker: [", phone.WaitFor("EMonth PlotView"));
+                phone.Send("pick TimeSelectPicker 20Y");
+                phone.WaitFor("E20Year PlotView");
+            }
+        }
+
+        [Fact]
+        public void HomeShowsPurchaseWhenTheLoadExceedsTheProduction()
+        {
+            using (var phone = new Phone(devices: true))
+            {
+                StartOnInverter(phone);
+                Inverter(phone).Clock = DateTime.Today.AddHours(23);
+                var home = Menu(phone, "home.png", "== HomePage");
+                home = phone.WaitFor("sell_val Label: --- kW", 20);
+                Assert.Matches("buy_val Label: [0-9.]+ kW", home);
+                Assert.Contains("inv_output_val Label: 0.0 kW", home);
+            }
+        }
+
+        [Fact]
+        public void EnergyShowsTodayAndTotalFromTheEngineersModbusEntry()
+        {
+            using (var phone = new Phone(devices: true))
+            {
+                StartOnInverter(phone);
+                Global.authority = 2;   // engineer: only this level sees the MODBUS entry
+                phone.Send("menu");
+                phone.WaitFor("setting.png");
+                phone.Send("tap setting.png");
+                phone.WaitFor("MODBUS");
+                Idle();
+                phone.Send("tap MODBUS");
+                var energy = phone.WaitFor("energytotalvalue Label: 3", 20);
+                Assert.InRange(Number(energy, "etodayvalue"), Inverter(phone).TodayEnergy - 500, Inverter(phone).TodayEnergy);
+                phone.Send("pick Year20Picker 1");
+                phone.WaitFor("Year20Picker Picker: " + DateTime.Now.Year + " | [");
+                Global.authority = 0;
+            }
+        }
+
+        [Fact]
+        public void MonitorShowsLiveValuesAndTheInvertersIdentity()
+        {
+            using (var phone = new Phone(devices: true))
+            {
+                StartOnInverter(phone);
+                var monitor = Menu(phone, "info.png", "O4L16A Label: H5A2229000001A1");
+                Assert.Contains("STANDBY Label: ON GRID", monitor);
+                Assert.Matches("VV Label: 230.0 V", monitor);
+                Assert.Matches("VVA Label: [0-9.]+ / [0-9.]+ V", monitor);
+                Assert.Contains("DELTAH3A Label: H5A_222", monitor);
+                Assert.Contains("CVER Label: 02.05", monitor);
+                Assert.Matches("time Label: " + DateTime.Now.Year + "/", monitor);
+            }
+        }
+
+        [Fact]
+        public void HistoryListsTheEventsNewestFirstWithTheirMessages()
+        {
+            using (var phone = new Phone(devices: true))
+            {
+                StartOnInverter(phone);
+                Inverter(phone).LogEvent(137, DateTime.Now.AddHours(-2));
+                Inverter(phone).LogEvent(215, DateTime.Now.AddHours(-1));
+                var history = Menu(phone, "history.png", "W07 - Derating");
+                Assert.True(history.IndexOf("W07 - Derating") < history.IndexOf("E09 - No Grid"));
+                Assert.Contains("1. ", history);
+                Assert.DoesNotContain("W65535", history);
+            }
+        }
+
+        [Fact]
+        public void ServicePasswordSetsThePermissionAndRefusesOtherCodes()
+        {
+            using (var phone = new Phone(devices: true))
+            {
+                // The main page's pollers start once a process (a start of the app); this test's
+                // main page is to run them, as the first main page of a start does.
+                foreach (var flag in new[] { "Build_pooling_1", "Build_polling_2" })
+                    typeof(MainPage).GetField(flag, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, true);
+                StartOnInverter(phone);
+                phone.Send("menu");
+                phone.WaitFor("setting.png");
+                // The service row's hidden sequence: left arrow, right arrow twice, left arrow.
+                var row = (StackLayout)typeof(MainPage).GetField("ServiceStack", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+                    .GetValue(Application.Current.MainPage);
+                foreach (var arrow in new[] { 0, 2, 2, 0 })
+                    StandIn.UiThread.Invoke(() =>
+                    {
+                        var view = row.Children[arrow];
+                        view.GestureRecognizers.OfType<TapGestureRecognizer>().First().SendTapped(view);
+                        return true;
+                    });
+                phone.WaitFor("-- popup PopupView", 20);
+                Global.Main_Entry = 5;
+                phone.Send("type ins_pw 1234");
+                phone.Send("tap login");
+                phone.WaitFor("permission_status Label");
+                phone.Send("type ins_pw 4613");
+                phone.Send("tap login");
+                phone.WaitFor("menu: (closed)");
+                Assert.Equal(2, Global.permission);
+            }
+        }
+
+        [Fact]
+        public void DeclarationIsAcceptedOnlyWithTheBoxTicked()
+        {
+            using (var phone = new Phone(devices: true))
+            {
+                StartOnInverter(phone);
+                Global.Main_Entry = 3;   // after a cloud set-up, home asks for the terms
+                Menu(phone, "home.png", "== DeclarationPage");
+                phone.WaitFor("Label1 Label: Use a strong password");
+                phone.Send("tap Btn_save");
+                phone.WaitFor("Please confirm that you have read");
+                phone.Send("answer ok");
+                phone.Send("check ConfirmCheckBox");
+                phone.Send("tap Btn_save");
+                phone.WaitFor("== CloudPage", 20);
+                Assert.Equal(1, Settings.First_INSTALL);
+            }
+        }
+
+        [Fact]
+        public void MeterIsSwitchedOffAndOn()
+        {
+            using (var phone = new Phone(devices: true))
+            {
+                Assert.True(StandIn.Phone.Join("Delta-H5A2229000001A1", "Sun5000pw"));
+                phone.Show(() => new NavigationPage(new MeterStatusPage()));
+                phone.WaitFor("(x) ON");
+                phone.Send("tap OFF");
+                phone.Send("tap Btn_mode_set");
+                phone.WaitFor("Settings successfully saved.");
+                phone.Send("answer Ok");
+                Assert.Equal(0, Inverter(phone).Registers[0x6317]);
+                phone.Send("tap ON");
+                phone.Send("tap Btn_mode_set");
+                phone.WaitFor("Settings successfully saved.");
+                Assert.Equal(1, Inverter(phone).Registers[0x6317]);
+            }
+        }
+    }
+}
