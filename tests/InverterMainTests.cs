@@ -222,6 +222,20 @@ namespace Modbusbutton3.Tests
         }
 
         [Fact]
+        public void AnInverterWithoutCountryGetsTheInstallPage()
+        {
+            using (var phone = new Phone(devices: true))
+            {
+                foreach (var flag in new[] { "Build_pooling_1", "Build_polling_2" })
+                    typeof(MainPage).GetField(flag, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, true);
+                StartOnInverter(phone);
+                Assert.True(StandIn.Phone.Join("Delta-M10A120900002B7", "Sun10000pw"));
+                phone.WaitFor("== InstallPage", 30);
+                Assert.Equal(0, Global.countrystate);
+            }
+        }
+
+        [Fact]
         public void DeclarationIsAcceptedOnlyWithTheBoxTicked()
         {
             using (var phone = new Phone(devices: true))
