@@ -446,7 +446,7 @@ namespace Modbusbutton3
                     return;
                 if (Is_M10A)
                 {
-                    Global.run_test_Installer_Rule();
+                    Global.run_test_Installer_SET();
                 }
                 else
                 {

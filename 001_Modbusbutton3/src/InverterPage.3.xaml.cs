@@ -4,14 +4,8 @@ using Xamarin.Forms;
 
 namespace Modbusbutton3
 {
-	[Xamarin.Forms.Xaml.XamlCompilation(Xamarin.Forms.Xaml.XamlCompilationOptions.Compile)]
 	public partial class InverterPage : ContentPage
 	{
-        public InverterPage ()
-		{
-			InitializeComponent ();
-            cloudIo = 0;
-		}
 
         /// <summary>
         /// Validates every field before anything is saved. Each field is then sent as a write of

@@ -42,6 +42,12 @@ namespace Modbusbutton3
             return true;
         }
 
+        protected override void OnAppearing()
+        {
+            base.OnAppearing();
+            Load_Cloud_Settings();
+        }
+
         async void Load_Cloud_Settings()
         {
             if (WiFi_Control_Center.Is_Selecting_Device)
@@ -49,7 +55,7 @@ namespace Modbusbutton3
                 return;
             }
 
-            test_inverter();
+            Select_Device();
             
             scheme_type.SelectedIndex = 0;
 

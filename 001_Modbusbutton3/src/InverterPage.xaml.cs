@@ -1,4 +1,3 @@
-using DBR2_Modbus;
 using Plugin.Connectivity;
 using Plugin.Connectivity.Abstractions;
 using Plugin.Geolocator;
@@ -78,7 +77,6 @@ namespace Modbusbutton3
 														"現在地を取得します","場所を設定できません。 GPSを開いてもう一度やり直してください。", "クラウド設定を変更しました。","不正な値です"};
 
         private Modbus connect = new Modbus();
-        private ScanSSID SSIDInfo = new ScanSSID();
         private string URL = "inverter-portal.example";
         Exception ex = new Exception("Illegal Char");
         Exception ex2 = new Exception("Please Confirm Password");
@@ -255,14 +253,6 @@ namespace Modbusbutton3
             Title = Lang_Output[19];
         }
 
-        public async Task<bool> test_inverter()
-        {
-            // The result is whether joining the network named in InverterSSID succeeded.
-            bool done = await connect.ConnectToWifi(InverterSSID.Text);
-            if (!done)
-                return false;
-            return true;
-        }
 
         void Check_Language_Array()
         {
@@ -283,19 +273,6 @@ namespace Modbusbutton3
             }
         }
 
-        protected async override void OnAppearing()
-        {
-            base.OnAppearing();
-
-            // The inverter read is awaited before cloud_first is checked. The flag is cleared
-            // after the call, so the upload handler runs once each time the flag is set.
-            await BlackCircle.ReadInverter(Global.nowAddress);
-            if (Global.BlackCircleStatic.cloud_first == true)
-            {
-                uploadregBtn_Clicked(true, new EventArgs());
-                Global.BlackCircleStatic.cloud_first = false;
-            }
-        }
 
         void TapHomePage(object sender, EventArgs args)
         {
@@ -444,7 +421,7 @@ namespace Modbusbutton3
                     Mail2.Text = "";
                     connect.RecieveAndCheck(1, 6, 60566, 11);
                     connect.RecieveAndCheck(1, 3, 60567, 32); // mail 2
-                    for (int i = 3; i < 5; i++)
+                    for (int i = 3; i < 67; i++)
                     {
                         if (connect.recievedata[i] == 0)
                             break;
@@ -464,7 +441,7 @@ namespace Modbusbutton3
                     Mail3.Text = "";
                     connect.RecieveAndCheck(1, 6, 60566, 12);
                     connect.RecieveAndCheck(1, 3, 60567, 32); // mail 3
-                    for (int i = 3; i < 5; i++)
+                    for (int i = 3; i < 67; i++)
                     {
                         if (connect.recievedata[i] == 0)
                             break;

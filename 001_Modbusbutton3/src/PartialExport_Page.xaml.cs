@@ -7,7 +7,6 @@ using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using System.Net.Http;
 using Newtonsoft.Json;
-using PV01.Localization;
 
 namespace Modbusbutton3
 {
@@ -110,7 +109,7 @@ namespace Modbusbutton3
             // reconnect popup are still pending does nothing.
             if (!Is_OnAppearing)
             {
-                Global.nowpage = (int)PageName.Export_partial;
+                Global.nowpage = (int)Mypage.partialexport;
                 Is_OnAppearing = true;
                 // No inverter reads start while a cloud switch or a device selection is in
                 // progress.
@@ -139,7 +138,7 @@ namespace Modbusbutton3
                         {
                             WiFi_Control_Center.Is_Selecting_Device = true;
                             await DisplayAlert(" ", Lang_Display[0], "ok");
-                            WiFi_Control_Center.Scan_Target = (int)Target_Page.Export_partial;
+                            WiFi_Control_Center.Scan_Target = 2;
                             await Navigation.PushPopupAsync(new WiFi_Control_Center(), true);//加载动画
                             // Is_Selecting_Device is set true just before the popup opens, so this
                             // polls once a second until it is cleared again.
@@ -190,7 +189,7 @@ namespace Modbusbutton3
                 {
                     WiFi_Control_Center.Is_Selecting_Device = true;
                     await DisplayAlert(" ", Lang_Display[0], "ok");
-                    WiFi_Control_Center.Scan_Target = (int)Target_Page.Export_partial;
+                    WiFi_Control_Center.Scan_Target = 2;
                     await Navigation.PushPopupAsync(new WiFi_Control_Center(), true);//加载动画
                     while (WiFi_Control_Center.Is_Selecting_Device)
                     {
@@ -235,7 +234,7 @@ namespace Modbusbutton3
                 {
                     WiFi_Control_Center.Is_Selecting_Device = true;
                     await DisplayAlert(" ", Lang_Display[0], "ok");
-                    WiFi_Control_Center.Scan_Target = (int)Target_Page.Export_partial;
+                    WiFi_Control_Center.Scan_Target = 2;
                     await Navigation.PushPopupAsync(new WiFi_Control_Center(), true);//加载动画
                     while (WiFi_Control_Center.Is_Selecting_Device)
                     {
@@ -280,7 +279,7 @@ namespace Modbusbutton3
                 {
                     WiFi_Control_Center.Is_Selecting_Device = true;
                     await DisplayAlert(" ", Lang_Display[0], "ok");
-                    WiFi_Control_Center.Scan_Target = (int)Target_Page.Export_partial;
+                    WiFi_Control_Center.Scan_Target = 2;
                     await Navigation.PushPopupAsync(new WiFi_Control_Center(), true);//加载动画
                     while (WiFi_Control_Center.Is_Selecting_Device)
                     {
@@ -378,7 +377,7 @@ namespace Modbusbutton3
             {
                 WiFi_Control_Center.Is_Selecting_Device = true;
                 await DisplayAlert(" ", Lang_Display[0], "ok");
-                WiFi_Control_Center.Scan_Target = (int)Target_Page.Export_partial;
+                WiFi_Control_Center.Scan_Target = 2;
                 await Navigation.PushPopupAsync(new WiFi_Control_Center(), true);//加载动画
                 while (WiFi_Control_Center.Is_Selecting_Device)
                 {
@@ -429,5 +428,15 @@ namespace Modbusbutton3
             }
             return found;
         }
+    }
+
+    /// <summary>The display languages in the order of Global.LanguageSet.</summary>
+    public enum LanguageList
+    {
+        English,
+        简体中文,
+        German,
+        French,
+        Japanese
     }
 }

@@ -107,59 +107,6 @@ namespace Modbusbutton3
 			}
 		}
 
-        /// <summary>
-        /// async void, so callers cannot wait for it to finish. A Global.Language that matches no
-        /// case leaves Append_Language and Lang_Display holding whatever they held before.
-        /// </summary>
-        protected async override void OnAppearing()
-        {
-            base.OnAppearing();
-
-
-            if (Global.Language == "Japanese")
-            {
-                Global.Append_Language = "_JP";
-            }
-            else if (Global.Language == "English")
-            {
-                Global.Append_Language = "_EN";
-            }
-            else if (Global.Language == "French")
-            {
-                Global.Append_Language = "_FR";
-            }
-            else if (Global.Language == "German")
-            {
-                Global.Append_Language = "_DE";
-            }
-            // CheckAndRunOperation runs on a worker thread and is awaited. The language tables are
-            // picked only after it finishes.
-            await Task.Factory.StartNew(() => Global.CheckAndRunOperation());
-
-
-            // Lang_Genelate holds the first entry of each language in EN, FR, DE, JP order. Every
-            // case assigns this same array to Lang_Output.
-            string[] Lang_Genelate = { Lang_EN[0], Lang_FR[0], Lang_DE[0], Lang_JP[0] };
-            switch (Global.Language)
-            {
-                case "English":
-                    Lang_Display = Lang_EN;//OK
-                    Lang_Output = Lang_Genelate;
-                    break;
-                case "French":
-                    Lang_Display = Lang_FR;//OK
-                    Lang_Output = Lang_Genelate;
-                    break;
-                case "German":
-                    Lang_Display = Lang_DE;//OK
-                    Lang_Output = Lang_Genelate;
-                    break;
-                case "Japanese":
-                    Lang_Display = Lang_JP;//OK
-                    Lang_Output = Lang_Genelate;
-                    break;
-            }
-        }
 
 
         //***************UpdateSettingボタンのイベント処理****************

@@ -582,32 +582,6 @@ namespace Modbusbutton3
             }
         }
         /// <summary>
-        /// Runs synchronously despite async, since nothing is awaited. Only the JP path can raise
-        /// into this catch, because the EU reader catches its own exceptions.
-        /// </summary>
-        public async void ReadAll()
-        {
-            try
-            {
-                // Every setting type other than 9 uses the full reader. Type 9 uses the reduced
-                // one, except with Country_Select 13 or 14.
-                if (((Setting_Type != 9) || (Country_Select == 13) || (Country_Select == 14))) //非單相JP
-                {
-                    Read_Single_Phase_EU_Model();
-                }
-                else //單相JP
-                {
-                    Read_Single_Phase_JP_Model();
-                }
-            }
-            catch (Exception ex)
-            {
-                Global_Class.ReportException = false;
-                BT_Check();
-
-            }
-        }
-        /// <summary>
         /// Reads register number position (1-based) from a Modbus read response. Bytes 0–2 are the
         /// slave address, function code and byte count, so register 1 is bytes 3–4, high byte
         /// first. The result is always 0–65535 and never negative.

@@ -483,31 +483,6 @@ namespace Modbusbutton3
 		}
 
 
-		/// <summary>
-		/// Only the first ten characters of the model name are compared. The three listed models
-		/// get the single-JP installer layout and hide the US_Only section.
-		/// </summary>
-		async Task Show_UI()
-		{
-			Debug.WriteLine("processing get");
-			Model_Name.Text = await Get_Model_Name();
-			Serial_No.Text = Global.serial_no_text.Text;
-			Model_Name.Text = Model_Name.Text.Substring(0,10);
-
-			if(Model_Name.Text  == "DVSF22AU6T") SingleJP_Installman_Installer();
-			if(Model_Name.Text  == "DVSF22AU6T") US_Only.IsVisible = false;
-			if(Model_Name.Text  == "DVSF22AU8T") SingleJP_Installman_Installer();
-			if(Model_Name.Text  == "DVSF22AU8T") US_Only.IsVisible = false;
-			if(Model_Name.Text  == "DVSF22AV6T") SingleJP_Installman_Installer();
-			if(Model_Name.Text  == "DVSF22AV6T") US_Only.IsVisible = false;
-		}
-
-
-		async Task<string> Get_Model_Name()
-		{
-			return "DVSF22AU6T";
-		}
-
 
 
 
@@ -559,35 +534,6 @@ namespace Modbusbutton3
 		}
 
 
-		/// <summary>
-		/// Runs on the thread pool. It replaces con with a new connection on every call before
-		/// reading the scale factor.
-		/// </summary>
-		public async Task<int> test_inverter()
-		{
-			
-			await Task.Run(() =>
-
-				{
-				try
-				{
-					
-						con = new Modbus();
-						Read_Scale_Factor();
-						return 1;
-				}
-				catch
-				{
-					
-						return 0;
-				}
-			    }
-
-			);
-
-			return 0;
-
-		}
 
 
 		private void PRUFR_Mode_pickerSelectedIndexChanged(object sender, EventArgs e)

@@ -1,6 +1,3 @@
-using Exceptions;
-using Modbusbutton3.Popup;
-using Modbusbutton3.TestPopup;
 using ModernHttpClient;
 using Newtonsoft.Json;
 using Plugin.Connectivity;
@@ -20,6 +17,12 @@ namespace Modbusbutton3
     {
 
         #region Connection check
+        protected override void OnAppearing()
+        {
+            base.OnAppearing();
+            Check_Connection();
+        }
+
         private async void Check_Connection()
         {
             try
@@ -48,7 +51,7 @@ namespace Modbusbutton3
                     new Modbus().RecieveAndCheck(1, 4, 1136, 8);
                     Global.Refresh.Text = "REFRESH";
                 }
-                ReadAll();
+                Read_Single_Phase_Model();
             }
             catch (Exception read_ex)
             {

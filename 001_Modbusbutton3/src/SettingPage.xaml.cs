@@ -854,6 +854,10 @@ namespace Modbusbutton3
         String Model_Name = "";
         double Scale_W=1;
         List<string> Mode_Picker_Content = new List<string>();
+        string[] Lang_Output;
+        string[] Lang_Display;
+        // Sign chosen in each reactive-power picker: -1 for index 0, 1 for index 1, 0 before a choice.
+        int cos_CapIns_flag, cosP_Upper_CapIns_flag, cosP_Lower_CapIns_flag, costantQ_CapIns_flag, QU_UP_CapIns_flag, QU_LW_CapIns_flag;
 
 		/// <summary>
 		/// The order of steps matters. XAML elements are created first, then shared navigation
@@ -983,5 +987,137 @@ namespace Modbusbutton3
             }
 		}
 
+
+        /// <summary>
+        /// Puts the chosen language table on the page: each label gets its slot of Lang_Output,
+        /// the active power modes are slots 54 to 56 and the page title slot 52.
+        /// </summary>
+        void Change_Language()
+        {
+            UAC_SETTING.Text = Lang_Output[0];
+            FAC_SETTING.Text = Lang_Output[1];
+            ACTIVE_POWER_CONTROL.Text = Lang_Output[2];
+            REACTIVE_POWER_CONTROL.Text = Lang_Output[3];
+            U_High_Off.Text = Lang_Output[4];
+            U_High_Off_T.Text = Lang_Output[5];
+            U_High_On.Text = Lang_Output[6];
+            U_High_Off_Slow.Text = Lang_Output[7];
+            U_High_Off_Slow_T.Text = Lang_Output[8];
+            U_High_On_Slow.Text = Lang_Output[9];
+            U_High_Off_Slow_2.Text = Lang_Output[10];
+            U_High_Off_Slow_T_2.Text = Lang_Output[11];
+            U_High_On_Slow_2.Text = Lang_Output[12];
+            U_Low_Off.Text = Lang_Output[13];
+            U_Low_Off_T.Text = Lang_Output[14];
+            U_Low_On.Text = Lang_Output[15];
+            U_Low_Off_Slow.Text = Lang_Output[16];
+            U_Low_Off_Slow_T.Text = Lang_Output[17];
+            U_Low_On_Slow.Text = Lang_Output[18];
+            F_High_Off.Text = Lang_Output[19];
+            F_High_Off_T.Text = Lang_Output[20];
+            F_High_On.Text = Lang_Output[21];
+            F_High_Off_Slow.Text = Lang_Output[22];
+            F_High_Off_Slow_T.Text = Lang_Output[23];
+            F_High_On_Slow.Text = Lang_Output[24];
+            F_Low_Off.Text = Lang_Output[25];
+            F_Low_Off_T.Text = Lang_Output[26];
+            F_Low_On.Text = Lang_Output[27];
+            F_Low_Off_Slow.Text = Lang_Output[28];
+            F_Low_Off_Slow_T.Text = Lang_Output[29];
+            F_Low_On_Slow.Text = Lang_Output[30];
+            PM_Mode.Text = Lang_Output[31];
+            PM_percent.Text = Lang_Output[32];
+            Ramp_Up_Power.Text = Lang_Output[33];
+            PF_Mode.Text = Lang_Output[34];
+            Gradient.Text = Lang_Output[35];
+            F_Start.Text = Lang_Output[36];
+            F_Stop.Text = Lang_Output[37];
+            F_Rec.Text = Lang_Output[38];
+            Mode.Text = Lang_Output[39];
+            cos.Text = Lang_Output[40];
+            Upper.Text = Lang_Output[41];
+            Lower.Text = Lang_Output[42];
+            Fixed_Q.Text = Lang_Output[43];
+            Lower_per.Text = Lang_Output[44];
+            Upper_per.Text = Lang_Output[45];
+            Vmax.Text = Lang_Output[46];
+            Vmin.Text = Lang_Output[47];
+            V_Lower.Text = Lang_Output[48];
+            V_Upper.Text = Lang_Output[49];
+            Lock_in_Power.Text = Lang_Output[50];
+            Lock_out_Power.Text = Lang_Output[51];
+            Q_U_Power_Type.Text = Lang_Output[77];
+            Q_U_Hysteresis.Text = Lang_Output[78];
+            Q_U_Delay_Time.Text = Lang_Output[79];
+            Title_PV.Text = Lang_Output[81];
+            PV_Mode.Text = Lang_Output[82];
+            PV_Recovery_Time.Text = Lang_Output[83];
+            PV_Lock_in_Power.Text = Lang_Output[84];
+            PV_Lock_out_Power.Text = Lang_Output[85];
+            PV_Lock_in_Voltage.Text = Lang_Output[86];
+            PV_Lock_out_Voltage.Text = Lang_Output[87];
+            Start_Voltage.Text = Lang_Output[88];
+            Stop_Voltage.Text = Lang_Output[89];
+            Pend.Text = Lang_Output[90];
+            V_recover.Text = Lang_Output[91];
+            PRUVR_Start_Voltage.Text = Lang_Output[92];
+            PRUVR_Stop_Voltage.Text = Lang_Output[93];
+            PRUVR_Pend.Text = Lang_Output[94];
+            Title_Install_Setting.Text = Lang_Output[95];
+            Title_Clear_BT_Fault.Text = Lang_Output[96];
+            Title_Grid_Setting_Connection.Text = Lang_Output[97];
+            DryContact1.Text = Lang_Output[98];
+            MaximumPower.Text = Lang_Output[99];
+            ExportBatteryLog.Text = Lang_Output[100];
+            Clear_BT_Fault.Text = Lang_Output[101];
+            Grid_tie_Standalone_Mode.Text = Lang_Output[102];
+            external_control.Text = Lang_Output[103];
+            ReconnectionTime.Text = Lang_Output[104];
+            Statism.Text = Lang_Output[105];
+            Recovery_Time.Text = Lang_Output[106];
+            cosP_LowerPower.Text = Lang_Output[107];
+            cosP_UpperPower.Text = Lang_Output[108];
+            cosP_Lock_in_Voltage.Text = Lang_Output[109];
+            cosP_Lock_out_Voltage.Text = Lang_Output[110];
+            DelayTime.Text = Lang_Output[111];
+            OFR_Title.Text = Lang_Output[112];
+            Active_Response_Delay.Text = Lang_Output[113];
+            UFR_Title.Text = Lang_Output[114];
+            F_Low_Gradient.Text = Lang_Output[115];
+            F_Low_Start.Text = Lang_Output[116];
+            F_Low_Recovery.Text = Lang_Output[117];
+            PRUFR_Recovery_Time.Text = Lang_Output[118];
+            PRUFR_Mode.Text = Lang_Output[119];
+            Uac_Low_off_slow_2.Text = Lang_Output[120];
+            Uac_Low_off_slow_time_2.Text = Lang_Output[121];
+            Uac_Low_on_slow_2.Text = Lang_Output[122];
+            Q_U_K_Factor.Text = Lang_Output[123];
+            Title_FRT.Text = Lang_Output[124];
+            HVRT_Title.Text = Lang_Output[125];
+            HV_Mode.Text = Lang_Output[126];
+            HV_V1.Text = Lang_Output[127];
+            HV_V2.Text = Lang_Output[128];
+            HV_T1.Text = Lang_Output[129];
+            HV_T2.Text = Lang_Output[130];
+            Label_CosPhi_U_Upper_Limit.Text = Lang_Output[134];
+            Label_CosPhi_U_Lower_Limit.Text = Lang_Output[135];
+            Label_CosPhi_U_Vmin.Text = Lang_Output[136];
+            Label_CosPhi_U_Vmax.Text = Lang_Output[137];
+            Label_CosPhi_U_V1.Text = Lang_Output[138];
+            Label_CosPhi_U_V2.Text = Lang_Output[139];
+            Label_CosPhi_U_P_Lock_In.Text = Lang_Output[140];
+            Label_CosPhi_U_P_Lock_Out.Text = Lang_Output[141];
+            F_High_Off2.Text = Lang_Output[19];
+            UAC_Setting_Single_JP.Text = Lang_Output[0];
+            U_High_Off_Single_JP.Text = Lang_Output[4];
+            U_High_Off_T_Single_JP.Text = Lang_Output[5];
+            U_Low_Off_Single_JP.Text = Lang_Output[13];
+            FAC_Setting_Single_JP.Text = Lang_Output[1];
+            F_High_Off_Single_JP.Text = Lang_Output[19];
+            F_Low_Off_Single_JP.Text = Lang_Output[25];
+            F_Low_Off_T_Single_JP.Text = Lang_Output[26];
+            PM_Mode_picker.ItemsSource = new string[] { Lang_Output[54], Lang_Output[55], Lang_Output[56] };
+            Title = Lang_Output[52];
+        }
 	}
 }
