@@ -90,8 +90,8 @@ namespace Modbusbutton3
                                       "設定",
                                       "初始設定",
                                       "寫入註冊資訊...",
-                                      "選擇國別",
                                       "選擇ID",
+                                      "選擇國別",
                                       "選擇法規",
                                       "初期設定",
                                       "更新逆變器的註冊資訊中",
@@ -1386,9 +1386,9 @@ namespace Modbusbutton3
                     }
                 }
                 /*31
-                 * Japan 174 ~ 193
+                 * UL 174 ~ 193
                  */
-                if (String.Compare(Country_picker.Items[Country_picker.SelectedIndex], "Japan") == 0)
+                if (String.Compare(Country_picker.Items[Country_picker.SelectedIndex], "UL") == 0)
                 {
                     int temp_index = 0;
                     for (int i = 174; i <= 193; i++)
@@ -1878,7 +1878,7 @@ namespace Modbusbutton3
                                     {
                                         GridCode_picker.TextColor = Color.Red;
                                     }
-                                    Global.countrystate = Global.record_country_index[GridCode_picker.SelectedIndex];
+                                    Global.countrystate = Global.record_country_index[GridCode_picker.SelectedIndex + 2];
                                     Global.record_index = GridCode_picker.SelectedIndex;
                                 }
                                 if (await Write_RegDATA())

@@ -229,9 +229,9 @@ namespace Modbusbutton3
                 {
                     modbus.RecieveAndCheck(1, 3, 48159, 1);
 
-                    // Bit 0x10 of register 48159 selects the radio item: clear means OFF (index
-                    // 1), set means ON (index 0).
-                    if ((bytetovalue(modbus.recievedata, 1) & 0x10) == 0)
+                    // Bit 0x8000 of register 48159 selects the radio item: clear means OFF (index
+                    // 1), set means ON (index 0). Both words the SET button writes carry 0x10.
+                    if ((bytetovalue(modbus.recievedata, 1) & 0x8000) == 0)
                     {
                         Choose_DC1_DRM0_ONOFF.SelectedIndex = 1;
                     }

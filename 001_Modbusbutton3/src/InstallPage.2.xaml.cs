@@ -422,8 +422,10 @@ namespace Modbusbutton3
 
         private void CountryPickerChanged(object sender, EventArgs e)
         {
-
-
+            // The table index of the chosen name, which TapCountrySet writes to 0xBC21.
+            for (int i = 0; i < Global.all_country_table.Length; i++)
+                if (String.Compare(Global.all_country_table[i], (string)CountryPicker.SelectedItem) == 0)
+                    all_country_index = i;
         }
         async void TapCountrySet(object sender, EventArgs args)
         {
@@ -438,8 +440,8 @@ namespace Modbusbutton3
                     Global.firstopen = false;
                     await DisplayAlert(lang.Lang_Display[0], lang.Lang_Display[1], lang.Lang_Display[2]);
                 }
-                // Returns on "No" before anything is written.
-                if (await DisplayAlert(Lang_Display[45], Lang_Display[5], "Yes", "No"))
+                // Returns on "No" before anything is written. The alert tables hold 12 entries.
+                if (await DisplayAlert("", Lang_Display[5], "Yes", "No"))
                 {
                 }
                 else

@@ -403,8 +403,9 @@ namespace Modbusbutton3
                 
                 //////external_control_address
                 con.RecieveAndCheck(1, 3, DecToHexAddr(48158), 1);
-                // Bit 3 set selects index 0. Bit 3 clear selects index 1.
-                if ((bytetovalue(con.recievedata, 1) & 0x8) == 0x8)
+                // Bit 15 clear selects index 0, bit 15 set index 1: Grid_Setting_Connection_Set
+                // writes 0x0008 and 0x8008, both with bit 3.
+                if ((bytetovalue(con.recievedata, 1) & 0x8000) == 0)
                 {
                     external_control_picker.SelectedIndex = 0;
                 }
