@@ -21,7 +21,6 @@ namespace Modbusbutton3
     using XLabs.Forms;
     using XLabs;
     using XLabs.Ioc;
-    using XLabs.Serialization;
 
 
     using Plugin.Settings;
@@ -31,7 +30,6 @@ namespace Modbusbutton3
     using Rg.Plugins.Popup.Services;
     using Rg.Plugins.Popup.Extensions;
     using Rg.Plugins.Popup.Pages;
-    using Rg.Plugins.Popup.Animations;
 
 
     using Xamarin.Forms;
