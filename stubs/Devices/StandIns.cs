@@ -82,15 +82,17 @@ namespace Devices
             Join("Delta-" + serial, bssid, level, network =>
             {
                 var inverter = new Inverter(network, serial, model, code, FirmwareImage.ProductIdOf(model), watts, phases, comm, country, Portal);
-                Inverters.Add(inverter);
                 network.Password = password;
                 network.Lan = "192.168.50";
-                return new[]
+                var listeners = new[]
                 {
                     new Listener(network.Address(1), 502, s => ModbusServer.ServeAsync(s, inverter)),
                     new Listener(network.Address(1), 5001, inverter.ServeFirmwareAsync),
                     new Listener(network.Address(1), 8899, inverter.ServeScanAsync),
                 };
+                // Listed only once it listens: a subnet taken by another set of stand-ins throws above.
+                Inverters.Add(inverter);
+                return listeners;
             });
         }
 
