@@ -51,6 +51,7 @@ namespace Modbusbutton3.Tests
                 Assert.Equal(0x10000 - 90, inverter.Registers[33619]);
 
                 phone.Send("pick external_control_picker 1");
+                phone.Send("type ReconnectionTime_Val 60");
                 phone.Send("tap grid_setting_connection_set");
                 Answer(phone, "Set process done", "OK");
 
@@ -60,6 +61,7 @@ namespace Modbusbutton3.Tests
                 Assert.Contains("cosP_Upper_picker Picker: [-] | +", screen);
                 Assert.Contains("Upper_Val Entry: 90", screen);
                 Assert.Contains("external_control_picker Picker: 0 | [1]", screen);
+                Assert.Contains("ReconnectionTime_Val Entry: 60", screen);
             }
         }
 
