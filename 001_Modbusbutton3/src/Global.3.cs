@@ -1647,5 +1647,6 @@ namespace Modbusbutton3
         public static string inv_country = "";
         public static int SetCountry = 0;
         public static int RefreshOver = 0;
+        public static bool awaitnav = false; // a page change is under way (InverterPage refuses to set meanwhile)
     }
 }
