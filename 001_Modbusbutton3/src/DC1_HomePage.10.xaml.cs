@@ -13,9 +13,20 @@ using Xamarin.Forms.Xaml;
 
 namespace Modbusbutton3
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class DC1_HomePage : ContentPage
     {
+        /// <summary>Redraws the chart of the period chosen in TimeSelectPicker, from the date pickers.</summary>
+        void Refresh_Draw_Picker()
+        {
+            switch (TimeSelectPicker.SelectedIndex)
+            {
+                case 0: DayPicker_SelectedChange(DayPicker, EventArgs.Empty); break;
+                case 1: YearPicker_SelectedChange(YearPicker, EventArgs.Empty); break;
+                case 2: Year20Picker_SelectedIndexChangedAsync(Year20Picker, EventArgs.Empty); break;
+                case 3: TimeSelectPicker_SelectedChange(TimeSelectPicker, EventArgs.Empty); break;
+            }
+        }
+
         public async void refresh_data()
         {
             try

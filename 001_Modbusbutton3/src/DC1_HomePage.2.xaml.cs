@@ -29,34 +29,6 @@ namespace Modbusbutton3
     {
 
 
-        public async Task<int> test_internet()
-        {
-
-
-
-            var request = WebRequest.Create("http://www.google.com");
-            request.Timeout = 2000;
-            HttpWebResponse resp = null;
-            try
-            {
-                resp = (HttpWebResponse)await request.GetResponseAsync();
-
-            }
-            catch (WebException)
-            {
-                // Network failures reach the caller as FileNotFoundException, so callers must
-                // catch that type, not WebException.
-                throw new FileNotFoundException();
-            }
-
-
-
-            // Only ever returns 1; every non-OK outcome throws instead.
-            if (resp.StatusCode == HttpStatusCode.OK)
-                return 1;
-            else
-                throw new Exception("Not internet");
-        }
 
 
 

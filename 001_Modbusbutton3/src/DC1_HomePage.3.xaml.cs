@@ -9,7 +9,6 @@ using System.Text;
 using OxyPlot.Xamarin.Forms;
 using Newtonsoft.Json;
 using Rg.Plugins.Popup.Extensions;
-using static Modbusbutton3.DBManager;
 using XLabs.Forms.Controls;
 using Xamarin.Forms.Internals;
 using Plugin.Connectivity;
@@ -19,7 +18,6 @@ using Xamarin.Forms.PlatformConfiguration.iOSSpecific;
 
 namespace Modbusbutton3
 {
-	[XamlCompilation(XamlCompilationOptions.Compile)]
 	public partial class DC1_HomePage : ContentPage
 	{
 		public class app_home_req
@@ -83,148 +81,6 @@ namespace Modbusbutton3
 			}
 		}
 
-		async void UpdateLanguage(DC1_MainPage sender, string arg)
-		{
-			if (language == null)
-			{
-				// "zh-hant" must be tested before "zh", which would also match it; unmatched
-				// cultures fall back to "en".
-				if (CultureInfo.CurrentCulture.Name.ToLower().StartsWith("en"))
-				{
-					language = "en";
-				}
-				else if (CultureInfo.CurrentCulture.Name.ToLower().StartsWith("zh-hant"))
-				{
-					language = "tw";
-				}
-				else if (CultureInfo.CurrentCulture.Name.ToLower().StartsWith("zh"))
-				{
-					language = "zh";
-				}
-				else if (CultureInfo.CurrentCulture.Name.ToLower().StartsWith("es"))
-				{
-					language = "es";
-				}
-				else
-				{
-					language = "en";
-				}
-				// The timer t is started here only when the language is first set.
-				t.Start();
-			}
-			if (Status_Code == 200)
-			{
-				Old_Status_Code = Status_Code;
-				if (!t.IsRunning)
-				{
-					t.Reset();
-					t.Start();
-				}
-				// The flag is cleared before the reload so that OnAppearingAsync_second runs once
-				// per recovery.
-				if (Old_fail_Status_Code == 1)
-				{
-					Old_fail_Status_Code = 0;
-					await Task.Run(() => OnAppearingAsync_second());
-				}
-				ActiveStateText();
-			}
-			else if ((Status_Code > 200 || Status_Code < 200) && Status_Code != 0)
-			{
-				// Any non-zero code other than 200 is handled like 200; only the debug output
-				// differs.
-				Old_Status_Code = Status_Code;
-				System.Diagnostics.Debug.WriteLine(Old_Status_Code);
-				if (!t.IsRunning)
-				{
-					t.Reset();
-					t.Start();
-				}
-				if (Old_fail_Status_Code == 1)
-				{
-					Old_fail_Status_Code = 0;
-					await Task.Run(() => OnAppearingAsync_second());
-				}
-				ActiveStateText();
-			}
-			else if (Status_Code == 0)
-			{
-				// The label is changed on the UI thread; codes other than -1, -2 and -3 leave it
-				// as it is.
-				Device.BeginInvokeOnMainThread(() => {
-					switch (Old_Status_Code)
-					{
-						case -1:
-							invstatusvalue.BackgroundColor = Color.FromHex("#002060");
-							invstatusvalue.Text = Lang_Display[70];
-							break;
-						case -2:
-							invstatusvalue.BackgroundColor = Color.FromHex("#f50031");
-							invstatusvalue.Text = Lang_ErrInv[13];
-							break;
-						case -3:
-							invstatusvalue.BackgroundColor = Color.FromHex("#f50031");
-							invstatusvalue.Text = Lang_ErrInv[17];
-							break;
-						default:
-							break;
-						}
-					});
-			}
-		}
-
-		private void __InitComponentRuntime()
-		{
-			// The XAML must be loaded before FindByName; a name missing from the XAML yields null.
-			Xamarin.Forms.Xaml.Extensions.LoadFromXaml(this, typeof(DC1_HomePage));
-			homeproduction = this.FindByName<Image>("homeproduction");
-			production = this.FindByName<Label>("production");
-			productvalue = this.FindByName<Label>("productvalue");
-			energytoday = this.FindByName<Label>("energytoday");
-			energyvalue = this.FindByName<Label>("energyvalue");
-			invstatus = this.FindByName<Label>("invstatus");
-			invstatusvalue = this.FindByName<Label>("invstatusvalue");
-			energytotal = this.FindByName<Label>("energytotal");
-			energytotalvalue = this.FindByName<Label>("energytotalvalue");
-			powertotal = this.FindByName<Label>("powertotal");
-			powertotalvalue = this.FindByName<Label>("powertotalvalue");
-			electotal = this.FindByName<Label>("electotal");
-			electotalvalue = this.FindByName<Label>("electotalvalue");
-			rtwoimage = this.FindByName<Image>("rtwoimage");
-			inv_output = this.FindByName<Label>("inv_output");
-			inv_output_val = this.FindByName<Label>("inv_output_val");
-			rtwoimageun = this.FindByName<Image>("rtwoimageun");
-			consumption_label = this.FindByName<Label>("consumption_label");
-			consumption_val = this.FindByName<Label>("consumption_val");
-			rtwoimage1 = this.FindByName<Image>("rtwoimage1");
-			sell = this.FindByName<Label>("sell");
-			sell_val = this.FindByName<Label>("sell_val");
-			rtwoimage1un = this.FindByName<Image>("rtwoimage1un");
-			buy = this.FindByName<Label>("buy");
-			buy_val = this.FindByName<Label>("buy_val");
-			TimePicker = this.FindByName<BindableRadioGroup>("TimePicker");
-			Lb_Time = this.FindByName<Label>("Lb_Time");
-			TimeSelectPicker = this.FindByName<Picker>("TimeSelectPicker");
-			YearPicker = this.FindByName<Picker>("YearPicker");
-			emonthtitle_year = this.FindByName<Label>("emonthtitle_year");
-			MonthPicker = this.FindByName<Picker>("MonthPicker");
-			emonthtitle_month = this.FindByName<Label>("emonthtitle_month");
-			DayPicker = this.FindByName<Picker>("DayPicker");
-			eyeartitle_year = this.FindByName<Label>("eyeartitle_year");
-			Year20Picker = this.FindByName<Picker>("Year20Picker");
-			EDay = this.FindByName<PlotView>("EDay");
-			EMonth = this.FindByName<PlotView>("EMonth");
-			EYear = this.FindByName<PlotView>("EYear");
-			E20Year = this.FindByName<PlotView>("E20Year");
-			Grid_Error_Lock = this.FindByName<Label>("Grid_Error_Lock");
-			APP_VERSION = this.FindByName<Label>("APP_VERSION");
-			ContactUS = this.FindByName<Label>("ContactUS");
-			Q_symbol = this.FindByName<Image>("Q_symbol");
-			Btn_Download = this.FindByName<Button>("Btn_Download");
-			overlay = this.FindByName<ContentView>("overlay");
-			overlay_text = this.FindByName<Label>("overlay_text");
-			loading = this.FindByName<ActivityIndicator>("loading");
-		}
 
 		async Task<Meter_Info> PostRequest_Send_Data(string URL, string mode)
 		{
@@ -312,7 +168,7 @@ namespace Modbusbutton3
 		{
 			try
 			{
-				TimeRange_Info Check_No_TimeRange = await PostRequest_TimeRange_Info("time_range");
+				TimeRange_Info Check_No_TimeRange = await get_home_time_range_info();
 				// TimeRange_Info does not override Equals, so this matches only when the very same
 				// No_TimeRange_Info instance is returned.
 				if (Check_No_TimeRange.Equals(No_TimeRange_Info))
@@ -386,7 +242,7 @@ namespace Modbusbutton3
 			return 0;
 		}
 
-		async Task<int> Check_Modbus_Connection()
+		async Task<int> test_inverter()
 		{
 			try
 			{

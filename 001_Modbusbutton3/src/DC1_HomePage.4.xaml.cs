@@ -171,11 +171,22 @@ namespace Modbusbutton3
 			TCPAddressEvent += DC1_MainPage_TCPAddressEvent;
 		}
 
+		/// <summary>Raised by Home_Refresh; Connection hooks the live-value refresh to it.</summary>
+		event Action<DC1_MainPage, String> TCPAddressEvent;
+
+		/// <summary>The HomeRefresh handler: reads the live values through Connection's refresh.</summary>
+		void Home_Refresh()
+		{
+			if (TCPAddressEvent == null)
+				Connection();
+			TCPAddressEvent(null, "1");
+		}
+
 		private async void Update_Grid_Lock_List()
 		{
 			try
 			{
-				var Get_Grid_Lock_Info = await PostRequest_Grid_Lock_List();
+				var Get_Grid_Lock_Info = await PostRequest_Grid_Lock_Status(Global.DC1_IP);
 				byte i;
 				// Each locked id is added after the prefix with a trailing comma.
 				Grid_Error_Lock.Text = Lang_Output[21];

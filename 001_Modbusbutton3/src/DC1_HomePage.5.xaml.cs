@@ -79,9 +79,9 @@ namespace Modbusbutton3
             // previous value and the Modbus reads still run.
             try
             {
-                await Update_Date_Picker();
+                await First_HomePage_Initial();
                 Meter_Info meter_data;
-                meter_data = await PostRequest_info_meter(Global.DC1_IP, "fetchmeterdata");
+                meter_data = await PostRequest_Send_Data(Global.DC1_IP, "fetchmeterdata");
                 Meter_data = meter_data;
                 // Flag 0 means no meter. Any value other than 0 or 1 leaves Global.meter_ONOFF
                 // unchanged.
@@ -448,7 +448,7 @@ namespace Modbusbutton3
                     Global.Is_Subscribe_Home_Draw = true;
                     MessagingCenter.Subscribe<DC1_MainPage, string>(this, "HomeDraw", async (sender, arg) =>
                     {
-                        await TimeSelectPicker_SelectedIndexChangedTask();
+                        refresh_data();
                     });
                     Global.Is_Subscribe_Home_Draw = true;
 

@@ -6,13 +6,8 @@ using Xamarin.Forms.Xaml;
 
 namespace Modbusbutton3
 {
-	[XamlCompilation(XamlCompilationOptions.Compile)]
 	public partial class DC1_HomePage : ContentPage
 	{
-		public DC1_HomePage ()
-		{
-			InitializeComponent ();
-		}
         /// <summary>
         /// Each picker index shows one selector set and one chart. Index 0 is day, 1 is month, 2 is
         /// year (selected through Year20Picker) and 3 is twenty years. Only index 3 fetches data

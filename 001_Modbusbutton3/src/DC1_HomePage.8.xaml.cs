@@ -12,91 +12,9 @@ using OxyPlot.Series;
 
 namespace Modbusbutton3
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class DC1_HomePage : ContentPage
     {
 
-        private async Task<Energy_Info> PostRequest_Energy_Info(
-            string request,
-            string y,
-            string m,
-            string d)
-        {
-            // This is returned as is on a non-200 status or any exception. Callers get an empty
-            // result, not an error, and must cope with whatever its energy holds.
-            Energy_Info RetEnergy = new Energy_Info();
-            try
-            {
-                MainPage.hc.Timeout = TimeSpan.FromSeconds(10);
-                app_home_req register_req = new app_home_req
-                {
-                    Access_key = Set_Page.Access_key,
-                    Msg_type = "request",
-                    Msg_id = "Energy_Info",
-                    Request = request,
-                    Year = y,
-                    Month = m,
-                    Day = d
-                };
-                // Serialization runs through Task.Run here, but inline in
-                // PostRequest_TimeRange_Info. Both produce the same JSON.
-                string serializeobject = await Task.Run(() => JsonConvert.SerializeObject(register_req));
-
-                var response_1 = await MainPage.hc.PostAsync(Set_Page.Http_Address + "/app/gettemp",
-                    new StringContent(serializeobject, Encoding.UTF8, "application/json"));
-
-                // Only a 200 reply is parsed. Any other status falls through without an exception
-                // and returns the default object.
-                if (response_1.StatusCode == System.Net.HttpStatusCode.OK)
-                {
-                    string jsonContent = await response_1.Content.ReadAsStringAsync();
-                    RetEnergy = JsonConvert.DeserializeObject<Energy_Info>(jsonContent);
-                    Debug.WriteLine("PostRequest_Energy_Info成功");
-                }
-            }
-            catch
-            {
-            }
-            return RetEnergy;
-        }
-
-
-        private async Task<TimeRange_Info> PostRequest_TimeRange_Info(
-            string request)        
-        {
-            TimeRange_Info RetEnergy = new TimeRange_Info();
-            try
-            {
-                MainPage.hc.Timeout = TimeSpan.FromSeconds(10);
-                // This uses the same Msg_id as the energy request, with zeros for the date fields,
-                // so only Request tells the server which reply to build.
-                app_home_req register_req = new app_home_req
-                {
-                    Access_key = Set_Page.Access_key,
-                    Msg_type = "request",
-                    Msg_id = "Energy_Info",
-                    Request = request,
-                    Year = "0",
-                    Month = "0",
-                    Day = "0"
-                };
-                string serializeobject = JsonConvert.SerializeObject(register_req);
-
-                var response_1 = await MainPage.hc.PostAsync(Set_Page.Http_Address + "/app/gettemp",
-                    new StringContent(serializeobject, Encoding.UTF8, "application/json"));
-
-                if (response_1.StatusCode == System.Net.HttpStatusCode.OK)
-                {
-                    string jsonContent = await response_1.Content.ReadAsStringAsync();
-                    RetEnergy = JsonConvert.DeserializeObject<TimeRange_Info>(jsonContent);
-                    Debug.WriteLine("PostRequest_Energy_Info成功");
-                }
-            }
-            catch
-            {
-            }
-            return RetEnergy;
-        }
 
 
 
@@ -556,28 +474,12 @@ namespace Modbusbutton3
                             "5",
                             "1");
 
-            await PostRequest_TimeRange_Info("time_range");
+            await get_home_time_range_info();
 
             return;
 
         }
 
-
-
-        /// <summary>
-        /// There are no JsonProperty attributes, so Newtonsoft writes these property names as
-        /// declared. The server must accept Access_key as a number and the date fields as strings.
-        /// </summary>
-        public class app_home_req
-        {
-            public int Access_key { get; set; }
-            public string Msg_type { get; set; }
-            public string Msg_id { get; set; }
-            public string Request { get; set; }
-            public string Year { get; set; }
-            public string Month { get; set; }
-            public string Day { get; set; }
-        }
 
     }
 

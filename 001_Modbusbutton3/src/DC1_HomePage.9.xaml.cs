@@ -17,12 +17,10 @@ using Plugin.Geolocator;
 using Plugin.Geolocator.Abstractions;
 
 using XLabs.Ioc;
-using XLabs.Forms.Mvvm;
 using XLabs.Forms.Controls;
 
 namespace Modbusbutton3
 { 
-	[XamlCompilation (XamlCompilationOptions.Compile)]
 	public partial class DC1_HomePage : ContentPage
 	{
         
@@ -69,24 +67,13 @@ namespace Modbusbutton3
         }
 
         
-        /// <summary>
-        /// Request body posted as JSON to Global.DC1_IP. The property names become the JSON keys.
-        /// </summary>
-        public class app_home_req
-		{
-			public string request { get; set; }
-			public string y { get; set; }
-			public string m { get; set; }
-            public string d { get; set; }
-            public string id { get; set; }
-        }
 
 		
 		/// <summary>
 		/// Sends the requested date with id fixed to "0" and a 10 s timeout. Any exception, timeout
 		/// or non-success status returns no_res instead of throwing.
 		/// </summary>
-		async Task<Energy_Info> get_home_energy_info(string request, string y,string m,string d)
+		async Task<Energy_Info> PostRequest_Energy_Info(string request, string y,string m,string d)
 		{
 			try
 			{

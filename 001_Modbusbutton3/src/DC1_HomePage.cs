@@ -164,28 +164,28 @@ namespace Modbusbutton3
             Lb_Time = new Label { Text = "Time :", FontSize = 16, TextColor = Color.Blue, VerticalOptions = LayoutOptions.Center, IsVisible = true };
             timeRow.Children.Add(Lb_Time);
             TimeSelectPicker = new Picker { WidthRequest = 150, HeightRequest = 45, IsVisible = true };
-            TimeSelectPicker.SelectedIndexChanged += TimeSelectPickerChanged;
+            TimeSelectPicker.SelectedIndexChanged += TimeSelectPicker_SelectedChange;
             timeRow.Children.Add(TimeSelectPicker);
             selectionStack.Children.Add(timeRow);
 
             var dateRow = new StackLayout { Orientation = StackOrientation.Horizontal };
             YearPicker = new Picker { WidthRequest = 60, HeightRequest = 45, IsVisible = true };
-            YearPicker.SelectedIndexChanged += YearPickerChanged;
+            YearPicker.SelectedIndexChanged += YearPicker_SelectedChange;
             dateRow.Children.Add(YearPicker);
             emonthtitle_year = new Label { Text = "/", TextColor = Color.Blue, IsVisible = true, VerticalOptions = LayoutOptions.Center };
             dateRow.Children.Add(emonthtitle_year);
             MonthPicker = new Picker { WidthRequest = 60, HeightRequest = 45, IsVisible = true };
-            MonthPicker.SelectedIndexChanged += MonthPickerChanged;
+            MonthPicker.SelectedIndexChanged += YearPicker_SelectedChange;
             dateRow.Children.Add(MonthPicker);
             emonthtitle_month = new Label { Text = " / ", TextColor = Color.Blue, IsVisible = true, VerticalOptions = LayoutOptions.Center };
             dateRow.Children.Add(emonthtitle_month);
             DayPicker = new Picker { WidthRequest = 60, HeightRequest = 45, IsVisible = true };
-            DayPicker.SelectedIndexChanged += DayPickerChanged;
+            DayPicker.SelectedIndexChanged += DayPicker_SelectedChange;
             dateRow.Children.Add(DayPicker);
             eyeartitle_year = new Label { Text = "Year :", TextColor = Color.Blue, IsVisible = false, VerticalOptions = LayoutOptions.Center };
             dateRow.Children.Add(eyeartitle_year);
             Year20Picker = new Picker { WidthRequest = 70, HeightRequest = 45, IsVisible = false };
-            Year20Picker.SelectedIndexChanged += Year20PickerChanged;
+            Year20Picker.SelectedIndexChanged += Year20Picker_SelectedIndexChangedAsync;
             dateRow.Children.Add(Year20Picker);
             selectionStack.Children.Add(dateRow);
 

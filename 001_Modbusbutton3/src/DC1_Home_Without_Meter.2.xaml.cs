@@ -9,14 +9,13 @@ using OxyPlot.Series;
 
 namespace Modbusbutton3
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class DC1_Home_Without_Meter : ContentPage
     {
         private async void PostRequest_GridLockList()
         {
             try
             {
-                var result = await this.PostRequest_Grid_Lock_List();
+                var result = await this.GridStatus_Old("Grid_Lock_List");
                 Grid_Error_Lock.Text = Lang_Output[21];
                 Grid_Error_Lock_Is_Appearing = false;
                 // The same index is used for id and status, so status needs at least as many

@@ -13,8 +13,6 @@ using static Modbusbutton3.Modbus;
 
 namespace Modbusbutton3
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
-    [XamlFilePath("DC1_Home_Without_Meter.xaml")]
     public partial class DC1_Home_Without_Meter : ContentPage
     {
         protected override async void OnAppearing()
@@ -64,8 +62,8 @@ namespace Modbusbutton3
             // as it also does for a flag other than 0 or 1.
             try
             {
-                await Update_Date_Picker();
-                Meter_data = await PostRequest_info_meter(URL, "fetchmeterdata");
+                await TimeRange_Fetch();
+                Meter_data = await FetchMeterdata("fetchmeterdata", URL);
                 if (Meter_data.MeterDataFlag == 0)
                 {
                     Global.meter_ONOFF = 0;
@@ -83,6 +81,8 @@ namespace Modbusbutton3
 
             try
             {
+                PostRequest_GridLockList();
+
                 Modbus con = new Modbus();
                 Connection_Type = Get_Connection_Type();
 
@@ -359,7 +359,7 @@ namespace Modbusbutton3
                 // instance of this page.
                 if (!Global.Is_Subscribe_Home)
                 {
-                    MessagingCenter.Subscribe<DC1_MainPage, string>(this, "HomeRefresh", (sender, arg) => Home_Refresh(sender, arg));
+                    MessagingCenter.Subscribe<DC1_MainPage, string>(this, "HomeRefresh", (sender, arg) => menu_refreshtime(sender, arg));
                     Global.Is_Subscribe_Home = true;
                 }
                 if (!Global.Is_Subscribe_Home_Draw)

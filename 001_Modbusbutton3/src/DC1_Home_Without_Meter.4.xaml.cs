@@ -122,105 +122,6 @@ namespace Modbusbutton3
 			}
 		}
 
-		/// <summary>
-		/// Keep these visibility rules in step with RefreshEnergy, which sets the same layout for
-		/// each index.
-		/// </summary>
-		async void RefreshEnergyView()
-		{
-			try
-			{
-				if (TimePicker.SelectedIndex == 0)
-				{
-					EDay.IsVisible = true;
-					emonthtitle_year.IsVisible = true;
-					YearPicker.IsVisible = true;
-					emonthtitle_month.IsVisible = true;
-					MonthPicker.IsVisible = true;
-					EMonth.IsVisible = false;
-					DayPicker.IsVisible = true;
-					eyeartitle_year.IsVisible = false;
-					Year20Picker.IsVisible = false;
-					EYear.IsVisible = false;
-					E20Year.IsVisible = false;
-				}
-				else if (TimePicker.SelectedIndex == 1)
-				{
-					EDay.IsVisible = false;
-					emonthtitle_year.IsVisible = true;
-					YearPicker.IsVisible = true;
-					emonthtitle_month.IsVisible = false;
-					MonthPicker.IsVisible = true;
-					EMonth.IsVisible = true;
-					DayPicker.IsVisible = false;
-					eyeartitle_year.IsVisible = false;
-					Year20Picker.IsVisible = false;
-					EYear.IsVisible = false;
-					E20Year.IsVisible = false;
-				}
-				else if (TimePicker.SelectedIndex == 2)
-				{
-					EDay.IsVisible = false;
-					emonthtitle_year.IsVisible = false;
-					YearPicker.IsVisible = false;
-					emonthtitle_month.IsVisible = false;
-					MonthPicker.IsVisible = false;
-					EMonth.IsVisible = false;
-					DayPicker.IsVisible = false;
-					eyeartitle_year.IsVisible = true;
-					Year20Picker.IsVisible = true;
-					EYear.IsVisible = true;
-					E20Year.IsVisible = false;
-				}
-				else if (TimePicker.SelectedIndex == 3)
-				{
-					EDay.IsVisible = false;
-					emonthtitle_year.IsVisible = false;
-					YearPicker.IsVisible = false;
-					emonthtitle_month.IsVisible = false;
-					MonthPicker.IsVisible = false;
-					EMonth.IsVisible = false;
-					eyeartitle_year.IsVisible = false;
-					Year20Picker.IsVisible = false;
-					EYear.IsVisible = false;
-					E20Year.IsVisible = true;
-					DayPicker.IsVisible = false;
-					Energy_Info E_20Year = await PostRequest_Energy_Info("20y", "0", "0", "0");
-					DrawModel YearList = new DrawModel();
-					PlotModel model = new PlotModel();
-					YearList.RetList = new List<DrawModel>();
-					YearList.RetList.Clear();
-					int maxvalue = 0;
-					thisyear = E_20Year.energy[0];
-					for (int i = 1; i <= 20; i++)
-					{
-						if (E_20Year.energy[i] > maxvalue)
-						{
-							maxvalue = E_20Year.energy[i];
-						}
-						if (i % 4 == 0)
-						{
-							YearList.RetList.Add(new DrawModel() { XValue = (thisyear - 20 + i), DataValue1 = (E_20Year.energy[20 - (i - 1)]), XLabel = Convert.ToString(thisyear - 20 + i) });
-						}
-						else
-						{
-							YearList.RetList.Add(new DrawModel() { XValue = (thisyear - 20 + i), DataValue1 = (E_20Year.energy[20 - (i - 1)]), XLabel = " " });
-						}
-					}
-					model.Background = OxyColors.White;
-					Drawing.drawColumnPic(YearList, model, Lang_Output[10], "XValue", "XLabel", Lang_Output[15], "DataValue1", maxvalue, 1);
-					E20Year.Model = model;
-					E20Year.WidthRequest = ScreenWidth - 5;
-				}
-			}
-			catch (Exception)
-			{
-				if (Global.firstopen == true)
-				{
-					Global.firstopen = false;
-				}
-			}
-		}
 
 		async void RefreshDayEnergy()
 		{
@@ -310,6 +211,18 @@ namespace Modbusbutton3
 				// later refresh or draw requests are ignored.
 				Xamarin.Forms.MessagingCenter.Unsubscribe<DC1_MainPage, string>(this, "EnergyRefresh");
 				Xamarin.Forms.MessagingCenter.Unsubscribe<DC1_MainPage, string>(this, "EnergyDraw");
+			}
+		}
+
+		/// <summary>The HomeDraw handler: redraws the chart of the period chosen in TimePicker.</summary>
+		void Home_Draw()
+		{
+			switch (TimePicker.SelectedIndex)
+			{
+				case 0: Test_Energy_Data_Draw(); break;
+				case 1: TimePicker_SelectedIndexChanged(TimePicker, EventArgs.Empty); break;
+				case 2: RefreshDayEnergy(); break;
+				case 3: RefreshEnergy(); break;
 			}
 		}
 	}

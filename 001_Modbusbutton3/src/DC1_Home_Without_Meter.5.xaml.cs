@@ -1,4 +1,3 @@
-using Modbusbutton3.Services;
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
@@ -12,11 +11,9 @@ using System.Net.Http;
 using Rg.Plugins.Popup.Extensions;
 using Plugin.Connectivity;
 using System.Net.NetworkInformation;
-using static Modbusbutton3.Storage_model;
 
 namespace Modbusbutton3
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class DC1_Home_Without_Meter : ContentPage
     {
         #region Download File
@@ -122,7 +119,7 @@ namespace Modbusbutton3
                         overlay_text.HorizontalOptions = LayoutOptions.Center;
                         loading.IsRunning = true;
 
-                        var result = await PostRequest_Download_File(url_cmd, year, month, day);
+                        var result = await PostRequest_Whole_Data_and_Health(url_cmd, year, month, day);
                         // "-1" and "-2" are the failure results checked for here. Anything else is
                         // parsed as File_Info JSON, and a parse failure goes to the catch below.
                         if (result == "-1" || result == "-2")
@@ -224,7 +221,7 @@ namespace Modbusbutton3
                         DrawModel m_draw_model = new DrawModel();
                         var m_plotModel = new PlotModel();
                         int Month_count = MonthPicker.Items.Count;
-                        Energy_Info temp = await PostRequest_Energy_Info("month", YearPicker.Items[YearPicker.SelectedIndex], (MonthPicker.SelectedIndex + 1).ToString());
+                        Energy_Info temp = await PostRequest_Energy_Info("month", YearPicker.Items[YearPicker.SelectedIndex], (MonthPicker.SelectedIndex + 1).ToString(), "");
                         E_data = temp;
                         // 10 is the lowest axis maximum. It is only raised by a larger day value,
                         // so 37.5 gives an axis of 37.5, while a month whose days all stay under
@@ -286,7 +283,7 @@ namespace Modbusbutton3
                         DrawModel m_draw_model = new DrawModel();
                         var m_plotModel = new PlotModel();
                         int Month_count = MonthPicker.Items.Count;
-                        Energy_Info temp = await PostRequest_Energy_Info("month", YearPicker.Items[YearPicker.SelectedIndex], (MonthPicker.SelectedIndex + 1).ToString());
+                        Energy_Info temp = await PostRequest_Energy_Info("month", YearPicker.Items[YearPicker.SelectedIndex], (MonthPicker.SelectedIndex + 1).ToString(), "");
                         E_data = temp;
                         MaxEMonth = 10;
 
@@ -334,7 +331,7 @@ namespace Modbusbutton3
                         DrawModel m_draw_model = new DrawModel();
                         var m_plotModel = new PlotModel();
                         int Month_count = MonthPicker.Items.Count;
-                        Energy_Info temp = await PostRequest_Energy_Info("month", YearPicker.Items[YearPicker.SelectedIndex], (MonthPicker.SelectedIndex + 1).ToString());
+                        Energy_Info temp = await PostRequest_Energy_Info("month", YearPicker.Items[YearPicker.SelectedIndex], (MonthPicker.SelectedIndex + 1).ToString(), "");
                         E_data = temp;
                         MaxEMonth = 10;
 

@@ -17,7 +17,6 @@ using Xamarin.Forms.Xaml;
 
 namespace Modbusbutton3
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class DC1_Home_Without_Meter : ContentPage
     {     
         /// <summary>
@@ -206,6 +205,12 @@ namespace Modbusbutton3
             {
                 return No_TimeRange_Info;
             }
+        }
+
+        /// <summary>0 when the Internet answers, 1 when it does not.</summary>
+        async Task<int> test_internet()
+        {
+            return await Plugin.Connectivity.CrossConnectivity.Current.IsRemoteReachable("www.google.com") ? 0 : 1;
         }
 
         //GA function begin

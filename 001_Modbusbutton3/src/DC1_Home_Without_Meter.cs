@@ -25,7 +25,6 @@ using Plugin.Connectivity.Abstractions;
 namespace Modbusbutton3
 {
 
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class DC1_Home_Without_Meter : ContentPage
     {
         /// <summary>
@@ -137,7 +136,7 @@ namespace Modbusbutton3
                 return Meter_Info_no_result;
             }
         }
-        async Task<int> WriteRegisterArray(ushort registerAddress, ushort values)
+        async Task<int> test_inverter()
         {
             try
             {
@@ -289,17 +288,6 @@ namespace Modbusbutton3
             }
 
             return gridInfo;
-        }
-        async private Task<TimeRange_Info> PostRequest_TimeRange_Info(string URL)
-        {
-            // Overrides the default url with the given name. id stays "0" and y, m and d stay
-            // null, which Newtonsoft serializes as null fields by default.
-            app_home_req homerequest = new app_home_req { url = URL, request = "0" };
-            string postData = await Task.Run(() => JsonConvert.SerializeObject(homerequest));
-
-            TimeRange_Info response = await PostTimeRangeRequest(homerequest);
-
-            return response;
         }
         async Task<Grid_Lock_Info> GridStatus(string cmd, string URL)
         {

@@ -6,7 +6,6 @@ using Newtonsoft.Json.Linq;
 using OxyPlot;
 using OxyPlot.Axes;
 using OxyPlot.Series;
-using XLabs.Forms.Mvvm;
 using XLabs.Forms.Controls;
 using System.Threading.Tasks;
 using Plugin.Settings;
@@ -18,7 +17,6 @@ using Rg.Plugins.Popup.Extensions;
 
 namespace Modbusbutton3
 {
-    [XamlCompilation (XamlCompilationOptions.Compile)]
     public partial class DC1_MainPage : MasterDetailPage
     {
         public class inv_upgrade_get

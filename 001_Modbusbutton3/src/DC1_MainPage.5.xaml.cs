@@ -11,7 +11,6 @@ using Xamarin.Forms.Xaml;
 /// 主選單
 namespace Modbusbutton3
 {
-	[XamlCompilation(XamlCompilationOptions.Compile)]
 	public partial class DC1_MainPage : MasterDetailPage
 	{
 		/// <summary>

@@ -483,12 +483,12 @@ namespace Modbusbutton3
                     ToolbarItems.Add(Global.Toolbar_ToCloud);
 
                     // Global.Toolbar_ToCloud is shared across pages. The flag ensures
-                    // ToCloud_Clicked is attached only once, so a single tap never runs the
+                    // Go_To_Cloud is attached only once, so a single tap never runs the
                     // handler twice.
                     if (Global.Add_To_Cloud_Clicked == true)
                     {
                         Global.Add_To_Cloud_Clicked = false;
-                        Global.Toolbar_ToCloud.Clicked += ToCloud_Clicked;
+                        Global.Toolbar_ToCloud.Clicked += (toolbar, args) => Go_To_Cloud();
                     }
                 }
 
@@ -825,124 +825,6 @@ namespace Modbusbutton3
             // Both globals are overwritten on every call, even when the address has not changed.
             Global.DC1_IP = My_DC1_IP;
             Global.DC1_IP_For_Modbus = My_DC1_IP_Modbus;
-        }
-
-        /// <summary>
-        /// Switches the cloud target and logs in again with the stored account. settingcount is
-        /// zeroed both before the prompt and after the whole flow.
-        /// </summary>
-        private async void ToCloud_Clicked(object sender, EventArgs e)
-        {
-            settingcount = 0;
-            var action = await DisplayAlert("Alert", "CN server is temporarily unavailable.Do you want to switch cloud?", "OK", "Cancel");
-            if (action)
-            {
-                mesg.Text = "Connecting Cloud...";
-                // Forces English labels without changing Settings.DisplayLanguage, so the next
-                // construction of the page restores the stored language.
-                Global.LanguageSet = 0;
-                home.Source = "home.png";
-                energy.Source = "energy.png";
-                info.Source = "info.png";
-                history.Source = "history.png";
-                setting.Source = "setting.png";
-                Conf1.Text = "Connection";
-                Sett1.Text = "Grid Setting";
-                Upda1.Text = "Maintenance";
-                Clou1.Text = "CLOUD";
-                Inst1.Text = "INSTALL";
-                CA1.Text = "CERTIFICATE";
-
-                try
-                {
-                    // Role 0 gets no "switched to local" alert and keeps its message text. Every
-                    // other role sees the alert and has the message cleared.
-                    switch (Global.authority)
-                    {
-                        case 0:
-                            Global.Auth.Text = "USER";
-                            break;
-                        case 1:
-                            Global.Auth.Text = "SERVICE";
-                            await DisplayAlert("Alert", "CN server is temporarily unavailable.Switched to local.", "ok");
-                            Device.BeginInvokeOnMainThread(() =>
-                            {
-                                mesg.Text = "";
-                            });
-                            break;
-                        case 2:
-                            Global.Auth.Text = "ENGINEER";
-                            await DisplayAlert("Alert", "CN server is temporarily unavailable.Switched to local.", "ok");
-                            Device.BeginInvokeOnMainThread(() =>
-                            {
-                                mesg.Text = "";
-                            });
-                            break;
-                        case 3:
-                            // Role 3 is labelled PRIVATE here, not DEMO as elsewhere.
-                            Global.Auth.Text = "PRIVATE";
-                            await DisplayAlert("Alert", "CN server is temporarily unavailable.Switched to local.", "ok");
-                            Device.BeginInvokeOnMainThread(() =>
-                            {
-                                mesg.Text = "";
-                            });
-                            break;
-
-                        default:
-                            Global.Auth.Text = "USER";
-                            await DisplayAlert("Alert", "CN server is temporarily unavailable.Switched to local.", "ok");
-                            Device.BeginInvokeOnMainThread(() =>
-                            {
-                                mesg.Text = "";
-                            });
-                            break;
-                    }
-                }
-                catch
-                {
-                }
-
-                // The cloud choice is stored before the login, and it stays stored when the login
-                // fails.
-                Global.WantToCloud = 1;
-                Settings.WantToCloud = 1;
-                Data.WebAPI = Data.Website_cn;
-                await Data.Login(Global.My_Account.UserName, Global.My_Account.Password);
-
-                if (Data.IsSuccess == true)
-                {
-                    Global.HasChooseOwnerAccount = true;
-                    await Data.GetUserInformation();
-
-                    if (Global.WantToCloud == 1 && Global.HasChooseOwnerAccount == true)
-                    {
-                        // On iOS the MAC popup is shown on every successful switch; elsewhere only
-                        // the first time.
-                        if (Global.Is_First_Add_Your_Own_Device == true || Device.RuntimePlatform == Device.iOS)
-                        {
-                            Global.Is_First_Add_Your_Own_Device = false;
-                            await Navigation.PushPopupAsync(new GenerateMacAddressPopupPage(this));
-                        }
-                    }
-                    else if (Global.WantToCloud == 1 && Global.HasChooseOwnerAccount == false)
-                    {
-                        //Go to Before Login (Premium CN Cloud User)
-                    }
-                    else
-                    {
-                        //Don't Worry Local Worked Normally Inside
-                    }
-                }
-                else
-                {
-                    await DisplayAlert("Alert", "Reconnect failed1.", "ok");
-                    Device.BeginInvokeOnMainThread(() =>
-                    {
-                        mesg.Text = "";
-                    });
-                }
-            }
-            settingcount = 0;
         }
 
         /// <summary>
