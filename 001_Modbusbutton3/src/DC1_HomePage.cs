@@ -5,6 +5,18 @@ namespace Modbusbutton3
 {
     public partial class DC1_HomePage : ContentPage
     {
+        Image homeproduction, rtwoimage, rtwoimageun, rtwoimage1, rtwoimage1un, Q_symbol;
+        Label production, productvalue, energytoday, energyvalue, invstatus, invstatusvalue, energytotal, energytotalvalue,
+            powertotal, powertotalvalue, electotal, electotalvalue, inv_output, inv_output_val, consumption_label, consumption_val,
+            sell, sell_val, buy, buy_val, Lb_Time, emonthtitle_year, emonthtitle_month, eyeartitle_year, Grid_Error_Lock,
+            APP_VERSION, ContactUS, TermsofService, overlay_text;
+        XLabs.Forms.Controls.BindableRadioGroup TimePicker;
+        Picker TimeSelectPicker, YearPicker, MonthPicker, DayPicker, Year20Picker;
+        PlotView EDay, EMonth, EYear, E20Year;
+        Button Btn_Download;
+        ContentView overlay;
+        ActivityIndicator loading;
+
         /// <summary>
         /// Overlay is added last so it draws over the page; all four charts share one position.
         /// </summary>
@@ -223,14 +235,16 @@ namespace Modbusbutton3
             contactTap.Tapped += Btn_ContactUS;
             ContactUS.GestureRecognizers.Add(contactTap);
             footerRow.Children.Add(ContactUS);
+            TermsofService = new Label { Text = "Term of Service", TextColor = labelColor, FontSize = 10 };
+            var termsTap = new TapGestureRecognizer { NumberOfTapsRequired = 1 };
+            termsTap.Tapped += Btn_TermsofService;
+            TermsofService.GestureRecognizers.Add(termsTap);
+            footerRow.Children.Add(TermsofService);
             footerStack.Children.Add(footerRow);
 
             mainStack.Children.Add(footerStack);
 
             Q_symbol = new Image { Source = ImageSource.FromFile("Q_symbol.png") };
-            var symbolTap = new TapGestureRecognizer { NumberOfTapsRequired = 1 };
-            symbolTap.Tapped += TapQ_symbol;
-            Q_symbol.GestureRecognizers.Add(symbolTap);
             mainStack.Children.Add(Q_symbol);
 
             Btn_Download = new Button

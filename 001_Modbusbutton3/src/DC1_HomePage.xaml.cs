@@ -94,6 +94,7 @@ namespace Modbusbutton3
             energytoday.Text        = Lang_Output[1];
             energytotal.Text        = Lang_Output[3];
             ContactUS.Text          = Lang_Output[12];
+            TermsofService.Text     = Lang_Output[13];
             Title                   = Lang_Output[7];
             powertotal.Text         = Lang_Output[16];
             inv_output.Text         = Lang_Output[17];
@@ -260,13 +261,11 @@ namespace Modbusbutton3
         {
         }
 
-        public void Btn_TermsofService(object sender, EventArgs e)
+        /// <summary>The footer's "Term of Service": the data collector's cloud terms.</summary>
+        public async void Btn_TermsofService(object sender, EventArgs e)
         {
+            await Navigation.PushAsync(new DC1_DeclarationPage2());
         }
 
-        private async void TapQ_symbol(object sender, EventArgs args)
-        {
-            await PopupNavigation.PushAsync(new Frist_Page());
-        }
 	}
 }

@@ -247,6 +247,12 @@ namespace Modbusbutton3
             }
 
         }
+        /// <summary>The "Term of Service" link: the data collector's cloud terms.</summary>
+        async void Btn_TermsofService(object sender, EventArgs e)
+        {
+            await Navigation.PushAsync(new DC1_DeclarationPage2());
+        }
+
         async void Go_To_Using_Manual_Page()
         {
             try

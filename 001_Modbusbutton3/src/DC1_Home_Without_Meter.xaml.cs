@@ -145,6 +145,7 @@ namespace Modbusbutton3
             Title = Lang_Output[7];
             powertotal.Text = Lang_Output[16];
             eyeartitle_year.Text = Lang_Output[10];
+            TermsofService.Text = Lang_Output[13];
         }
 
         #endregion

@@ -75,7 +75,7 @@ namespace Modbusbutton3
 			}
 		}
 
-		public async Task<string> IV_State(int Inverter_State)
+		public async Task<string> Inverter_State_MSG(int Inverter_State)
 		{
 			string Temp = "";
 
@@ -151,10 +151,8 @@ namespace Modbusbutton3
 			/// </summary>
 			private Grid_Lock_Info no_res_Grid = new Grid_Lock_Info
 			{
-				mac_address = new List<string> { "Unknown" },
 				id = new List<int> { 0 },
-				status = new List<byte> { 3 },
-				language = new List<byte> { 0 },
+				status = new List<int> { 3 },
 			};
 	}
 }

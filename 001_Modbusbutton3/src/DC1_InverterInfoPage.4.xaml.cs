@@ -27,14 +27,14 @@ namespace Modbusbutton3
 
                     try
                     {
-                        // Checks once a second, so Read_All runs only after the flag is cleared.
+                        // Checks once a second, so Getdata runs only after the flag is cleared.
                         while (WiFi_Control_Center.Is_Selecting_Device)
                         {
                             await Task.Delay(TimeSpan.FromSeconds(1));
                         }
                     }
                     catch (Exception e) { }
-                    Read_All();
+                    Getdata();
                 }
             }
         }

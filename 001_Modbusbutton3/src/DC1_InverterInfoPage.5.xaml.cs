@@ -8,7 +8,6 @@ using System.Runtime.CompilerServices;
 
 namespace Modbusbutton3
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class DC1_InverterInfoPage : ContentPage
     {
         /// <summary>

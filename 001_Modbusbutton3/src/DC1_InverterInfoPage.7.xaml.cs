@@ -33,8 +33,9 @@ namespace Modbusbutton3
 
                 // The picker is rebuilt on every load.
                 ID_Picker.Items.Clear();
+                connectornot.Clear();
 
-                rs485_data = await PostRequest_all_info_rs485(Global.DC1_IP, "all_info_rs485");
+                rs485_data = await getWIFISSID_RS485("all_info_rs485", Global.DC1_IP);
                 // Only devices with a nonzero check_con are listed. Their con_status is appended
                 // at the same position, so connectornot stays index-aligned with the picker items.
                 for (var i = 0; i < rs485_data.id.Count; i++)
@@ -46,7 +47,7 @@ namespace Modbusbutton3
                     }
                 }
 
-                wifi_data = await PostRequest_all_info_wifi(Global.DC1_IP, "all_info_wifi");
+                wifi_data = await getWIFISSID("all_info_wifi", Global.DC1_IP);
                 for (var i = 0; i < wifi_data.id.Count; i++)
                 {
                     if (wifi_data.check_con[i] != 0)
@@ -75,21 +76,20 @@ namespace Modbusbutton3
 
 
                 //======================Read DC Starting Date===================================
-                con.RecieveAndCheckd(id, 3, 137, 1);
+                con.RecieveAndCheckd(1, 3, 137, 1);
                 // Function 3 is Read Holding Registers. The arguments are unit ID, function, start
-                // address and register count. These first reads use whatever id holds on entry,
-                // because id is only set from the picker further down.
+                // address and register count. The collector's own registers are read from unit 1.
                 Year = con.TCP_bytetovalue(con.recievedata, 1);
-                con.RecieveAndCheckd(id, 3, 138, 1);
+                con.RecieveAndCheckd(1, 3, 138, 1);
                 Month = con.TCP_bytetovalue(con.recievedata, 1);
-                con.RecieveAndCheckd(id, 3, 139, 1);
+                con.RecieveAndCheckd(1, 3, 139, 1);
                 Day = con.TCP_bytetovalue(con.recievedata, 1);
                 //======================Read DC Starting Date===================================
 
 
 
                 //=========================Read DC FW Version==================================
-                con.RecieveAndCheckd(id, 3, 130, 1);
+                con.RecieveAndCheckd(1, 3, 130, 1);
                 // Reply data starts at byte 9 of a Modbus TCP frame: a 7-byte MBAP header, then
                 // the function code, then the byte count. Bytes 9 and 10 are the high and low byte
                 // of the first register, each padded to two digits, so 1 and 5 give "01.05".
@@ -121,7 +121,7 @@ namespace Modbusbutton3
 
 
                 //=========================Read Wifi FW Version==================================
-                con.RecieveAndCheckd(id, 3, 533, 2);
+                con.RecieveAndCheckd(1, 3, 533, 2);
                 // Two registers give four version bytes. All four zero hides the Wi-Fi firmware
                 // row; otherwise they show dotted without padding, such as 1.2.0.7.
                 if (con.recievedata[9] == 0 && con.recievedata[10] == 0 &&
@@ -258,7 +258,7 @@ namespace Modbusbutton3
                             con.RecieveAndCheckd(1, 3, 206, 2);
                             AllInv_Total_VA_Val.Text = ((
                                 con.TCP_bytetovalue(con.recievedata, 2) * 65536 +
-                                con.TCP_bytetovalue(con.recievedata, 1)) * 0.1).ToString() + " kVar";
+                                con.TCP_bytetovalue(con.recievedata, 1)) * 0.1).ToString() + " kVA";
                             break;
                         }
                         else if (i == rs485_data.id.Count - 1 && rs485_data.con_status[i] == 0)
@@ -298,7 +298,7 @@ namespace Modbusbutton3
                             con.RecieveAndCheckd(1, 3, 206, 2);
                             AllInv_Total_VA_Val.Text = ((
                                 con.TCP_bytetovalue(con.recievedata, 2) * 65536 +
-                                con.TCP_bytetovalue(con.recievedata, 1)) * 0.1).ToString() + " kVar";
+                                con.TCP_bytetovalue(con.recievedata, 1)) * 0.1).ToString() + " kVA";
                             break;
                         }
                         else if (i == wifi_data.id.Count - 1 && wifi_data.con_status[i] == 0)
@@ -597,24 +597,24 @@ namespace Modbusbutton3
                 else
                     Status_Val.Text = InverterState;
 
-                // Warning bitmask over two registers. Bits 1, 2, 7, 11 and 15 of the first and
-                // bits 1 and 2 of the second each add a code with a trailing comma. Both registers
+                // Warning bitmask over two registers, as in GetData: bits 0, 1, 6, 10 and 14 of the
+                // first and bits 0 and 1 of the second each add a code with a trailing comma. Both registers
                 // zero shows "---". If only other bits are set, the text stays empty.
                 con.RecieveAndCheckd(id, 3, 10273, 2);
                 Warning_Val.Text = "";
-                if ((con.TCP_bytetovalue(con.recievedata, 1) & 0x0002) == 0x0002)
+                if ((con.TCP_bytetovalue(con.recievedata, 1) & 0x0001) == 0x0001)
                     Warning_Val.Text += "W01, ";
-                if ((con.TCP_bytetovalue(con.recievedata, 1) & 0x0004) == 0x0004)
+                if ((con.TCP_bytetovalue(con.recievedata, 1) & 0x0002) == 0x0002)
                     Warning_Val.Text += "W02, ";
-                if ((con.TCP_bytetovalue(con.recievedata, 1) & 0x0080) == 0x0080)
+                if ((con.TCP_bytetovalue(con.recievedata, 1) & 0x0040) == 0x0040)
                     Warning_Val.Text += "W07, ";
-                if ((con.TCP_bytetovalue(con.recievedata, 1) & 0x0800) == 0x0800)
+                if ((con.TCP_bytetovalue(con.recievedata, 1) & 0x0400) == 0x0400)
                     Warning_Val.Text += "W11, ";
-                if ((con.TCP_bytetovalue(con.recievedata, 1) & 0x8000) == 0x8000)
-                    Warning_Val.Text += "W11, ";
-                if ((con.TCP_bytetovalue(con.recievedata, 2) & 0x0002) == 0x0002)
+                if ((con.TCP_bytetovalue(con.recievedata, 1) & 0x4000) == 0x4000)
+                    Warning_Val.Text += "W15, ";
+                if ((con.TCP_bytetovalue(con.recievedata, 2) & 0x0001) == 0x0001)
                     Warning_Val.Text += "W17, ";
-                if ((con.TCP_bytetovalue(con.recievedata, 2) & 0x0004) == 0x0004)
+                if ((con.TCP_bytetovalue(con.recievedata, 2) & 0x0002) == 0x0002)
                     Warning_Val.Text += "W18, ";
                 if ((con.TCP_bytetovalue(con.recievedata, 1) == 0) &&
                     (con.TCP_bytetovalue(con.recievedata, 2) == 0))
@@ -673,7 +673,7 @@ namespace Modbusbutton3
 
 
                 //=============================Read DC Serial Number============================
-                con.RecieveAndCheckd(id, 3, 120, 10);
+                con.RecieveAndCheckd(1, 3, 120, 10);
                 // Ten registers give up to 20 ASCII bytes, cut at the first zero byte. Unlike the
                 // fields above, this label is filled in every connection mode.
                 var string_buffer = "";
@@ -930,7 +930,7 @@ namespace Modbusbutton3
                 }
                 // Subscribed only after a full read; the early return and the catch both skip it.
                 // When DC1_MainPage sends "DC1_InverterInfo_Refresh", the detail labels are
-                // cleared.
+                // cleared and read again for the chosen inverter.
                 MessagingCenter.Subscribe<DC1_MainPage, string>(this, "DC1_InverterInfo_Refresh", (sender, arg) =>
                 {
                     Serial_Number_Val.Text = "";
@@ -952,7 +952,7 @@ namespace Modbusbutton3
                     COMM_Val.Text = "";
                     DSP_Val.Text = "";
 
-
+                    GetData();
                 });
             }
 

@@ -30,7 +30,7 @@ namespace Modbusbutton3
         //********************************************************
         // パワーコンディション開始処理
         //********************************************************
-        private async void Start_Background()
+        public async void Check_Maximum_Power()
         {
             try
             {
@@ -87,7 +87,7 @@ namespace Modbusbutton3
             return ret;
         }
 
-        private async Task<int> Task_Modbus3()
+        public async Task<int> test_inverter()
         {
             int ret;
             try

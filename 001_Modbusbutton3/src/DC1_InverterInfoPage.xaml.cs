@@ -217,5 +217,42 @@ namespace Modbusbutton3
                 return Grid_Lock_no_result;
             }
         }
+
+        /// <summary>The collector's link to its inverters: the low byte of its register 101.</summary>
+        public enum ConnectionType { RS485 = 1, Wifi = 2, Zigbee = 3, Modbus = 10, Mixed = 11 }
+
+        byte id;
+        byte Connection_Type;
+        RS485_Info rs485_data;
+        WiFi_Info wifi_data;
+        Grid_Lock_Info Grid_Lock_List;
+        RS485_Info RS485_Info_no_result = new RS485_Info();
+        WiFi_Info WiFi_Info_no_result = new WiFi_Info();
+        Grid_Lock_Info Grid_Lock_no_result = new Grid_Lock_Info();
+        string[] Lang_Output, Lang_Display, Lang_Inverterstate;
+
+        /// <summary>Puts the texts of the chosen language on the page: Lang_Output[n] on the label Caption{n}.</summary>
+        void Change_Language()
+        {
+            Title = Lang_Output[0];
+            for (int n = 0; n < Lang_Output.Length; n++)
+            {
+                if (StackStart.FindByName<Label>("Caption" + n) is Label caption)
+                    caption.Text = Lang_Output[n];
+            }
+        }
+
+        /// <summary>Reads the page when it is shown.</summary>
+        protected override void OnAppearing()
+        {
+            base.OnAppearing();
+            Getdata();
+        }
+
+        /// <summary>Reads the chosen inverter.</summary>
+        void ID_PickerChanged(object sender, EventArgs e)
+        {
+            GetData();
+        }
     }
 }

@@ -61,40 +61,40 @@ namespace Modbusbutton3
                                 ChangeDetail(new DC1_NetworkTabbedPage());
                                 break;
                             case 5: //Connection
-                                ChangeDetail(new DC1_Connection_TabbedPage());
+                                ChangeDetail(new DC1_Connection_InverterPage());
                                 break;
                             case 6: //Setting
                                 if(Global.authority == 0)
                                 {
                                     if (Global.On_Sub1G == 0)
                                     {
-                                        ChangeDetail(new DC1_GridSettingPage());
+                                        ChangeDetail(new DC1_CountrySetPage());
                                     }
                                     else
                                     {
-                                        ChangeDetail(new DC1_Sub1G_GridSettingPage());
+                                        ChangeDetail(new DC1_CountrySetPage());
                                     }
                                 }
                                 else if(Global.authority == 1)
                                 {
                                     if (Global.On_Sub1G == 0)
                                     {
-                                        ChangeDetail(new DC1_GridSettingPage());
+                                        ChangeDetail(new DC1_CountrySetPage());
                                     }
                                     else
                                     {
-                                        ChangeDetail(new DC1_Sub1G_GridSettingPage());
+                                        ChangeDetail(new DC1_CountrySetPage());
                                     }
                                 }
                                 else
                                 {
                                     if (Global.On_Sub1G == 0)
                                     {
-                                        ChangeDetail(new DC1_GridSettingPage());
+                                        ChangeDetail(new DC1_CountrySetPage());
                                     }
                                     else
                                     {
-                                        ChangeDetail(new DC1_Sub1G_GridSettingPage());
+                                        ChangeDetail(new DC1_CountrySetPage());
                                     }
                                 }
                                 break;
@@ -102,7 +102,7 @@ namespace Modbusbutton3
                                 ChangeDetail(new DC1_FWupdateTabbedPage());
                                 break;
                             case 8: //Modbus TCP
-                                ChangeDetail(new ModbusPage());
+                                ChangeDetail(new DC1_ModbusTCP());
                                 break;
                             case 9: //Cloud
                                 ChangeDetail(new CloudPage());
@@ -196,40 +196,40 @@ namespace Modbusbutton3
                                 ChangeDetail(new DC1_NetworkTabbedPage());
                                 break;
                             case 5: //Connection
-                                ChangeDetail(new DC1_Connection_TabbedPage());
+                                ChangeDetail(new DC1_Connection_InverterPage());
                                 break;
                             case 6: //Setting
                                 if (Global.authority == 0)
                                 {
                                     if (Global.On_Sub1G == 0)
                                     {
-                                        ChangeDetail(new DC1_GridSettingPage());
+                                        ChangeDetail(new DC1_CountrySetPage());
                                     }
                                     else
                                     {
-                                        ChangeDetail(new DC1_Sub1G_GridSettingPage());
+                                        ChangeDetail(new DC1_CountrySetPage());
                                     }
                                 }
                                 else if (Global.authority == 1)
                                 {
                                     if (Global.On_Sub1G == 0)
                                     {
-                                        ChangeDetail(new DC1_GridSettingPage());
+                                        ChangeDetail(new DC1_CountrySetPage());
                                     }
                                     else
                                     {
-                                        ChangeDetail(new DC1_Sub1G_GridSettingPage());
+                                        ChangeDetail(new DC1_CountrySetPage());
                                     }
                                 }
                                 else
                                 {
                                     if (Global.On_Sub1G == 0)
                                     {
-                                        ChangeDetail(new DC1_GridSettingPage());
+                                        ChangeDetail(new DC1_CountrySetPage());
                                     }
                                     else
                                     {
-                                        ChangeDetail(new DC1_Sub1G_GridSettingPage());
+                                        ChangeDetail(new DC1_CountrySetPage());
                                     }
                                 }
                                 break;
@@ -237,7 +237,7 @@ namespace Modbusbutton3
                                 ChangeDetail(new DC1_FWupdateTabbedPage());
                                 break;
                             case 8: //Modbus TCP
-                                ChangeDetail(new ModbusPage());
+                                ChangeDetail(new DC1_ModbusTCP());
                                 break;
                             case 9: //Cloud
                                 ChangeDetail(new CloudPage());
@@ -453,7 +453,7 @@ namespace Modbusbutton3
                     }
                     else
                     {
-                        ChangeDetail(new DC1_Connection_TabbedPage());
+                        ChangeDetail(new DC1_Connection_InverterPage());
                     }
                     closeitem();
                 }
@@ -486,11 +486,11 @@ namespace Modbusbutton3
                     {
                         if (Global.On_Sub1G == 0)
                         {
-                            ChangeDetail(new DC1_GridSettingPage());
+                            ChangeDetail(new DC1_CountrySetPage());
                         }
                         else
                         {
-                            ChangeDetail(new DC1_Sub1G_GridSettingPage());
+                            ChangeDetail(new DC1_CountrySetPage());
                         }
                     }
                     closeitem();
@@ -561,7 +561,7 @@ namespace Modbusbutton3
                             }
                             else
                             {
-                                ChangeDetail(new ModbusPage());
+                                ChangeDetail(new DC1_ModbusTCP());
                             }
                         }
                         else
@@ -931,7 +931,7 @@ namespace Modbusbutton3
                     }
                     else
                     {
-                        ChangeDetail(new ModbusPage());
+                        ChangeDetail(new DC1_ModbusTCP());
                     }
                     closeitem();
                 }
@@ -1036,7 +1036,8 @@ namespace Modbusbutton3
                                     break;
                             }
                         }
-                        await Navigation.PushAsync(new HtmlWeb(SELRARIA_CheckIn_WebURL));
+                        Global.Web_URL = SELRARIA_CheckIn_WebURL;
+                        await Navigation.PushAsync(new WebviewPage());
                     }
                     closeitem();
                 }
@@ -1090,7 +1091,7 @@ namespace Modbusbutton3
                     }
                     else
                     {
-                        ChangeDetail(new CertificationPage());
+                        ChangeDetail(new CA());
                     }
                     closeitem();
                 }
@@ -1120,7 +1121,7 @@ namespace Modbusbutton3
                     }
                     else
                     {
-                        ChangeDetail(new DC1_OtherSettingPage());
+                        ChangeDetail(new DC1_PlantType());
                     }
                     closeitem();
                 }

@@ -180,10 +180,10 @@ namespace Modbusbutton3
                         }
                         else
                         {
-                            ChangeDetail(new DC1_Connection_TabbedPage());
+                            ChangeDetail(new DC1_Connection_InverterPage());
                         }
                         Global.fired = true;
-                        ChangeDetail(new DC1_Connection_TabbedPage());
+                        ChangeDetail(new DC1_Connection_InverterPage());
                         closeitem();
                     }
                 }
@@ -220,7 +220,7 @@ namespace Modbusbutton3
                         else
                         {
                             Global.permission = 0; // to set user as the dealer mode
-                            ChangeDetail(new DC1_GridSettingPage());
+                            ChangeDetail(new DC1_CountrySetPage());
                         }
                         closeitem();
                     }

@@ -262,7 +262,7 @@ namespace Modbusbutton3
                                 {
                                     // Permission is reset to 0 before the grid setting page opens.
                                     Global.permission = 0;
-                                    ChangeDetail(new DC1_GridSettingPage());
+                                    ChangeDetail(new DC1_CountrySetPage());
                                 }                        
                                 closeitem();
                             }                         
@@ -561,10 +561,10 @@ namespace Modbusbutton3
                                 }
                                 else
                                 {
-                                    ChangeDetail(new DC1_Connection_TabbedPage());
+                                    ChangeDetail(new DC1_Connection_InverterPage());
                                 }                          
                                 Global.fired = true;
-                                ChangeDetail(new DC1_Connection_TabbedPage()); 
+                                ChangeDetail(new DC1_Connection_InverterPage()); 
                                 closeitem();
                             }                         
                         }
@@ -718,54 +718,5 @@ namespace Modbusbutton3
         }
 
 
-        async void button_about_Clicked(System.Object sender, System.EventArgs e)
-		{
-			try
-			{
-                Global.service_count = 0;
-                IsBusy = true;
-                await Task.Run(() => {
-                    Task.Delay(1000).Wait();                
-                    Device.BeginInvokeOnMainThread(() =>
-                    {
-                        try
-                        {
-                            if (Global.buttonbusy == 0)
-                            {
-                                Global.buttonbusy = 2;
-                                if (Global.updating)
-                                {
-                                    DisplayAlert(lang.Lang_Display[3], lang.Lang_Display[4], lang.Lang_Display[2]);
-                                }
-                                else if (Global.countrystate == 0)
-                                {
-                                    DisplayAlert(lang.Lang_Display[3], lang.Lang_Display[14], lang.Lang_Display[2]);
-                                }
-                                else
-                                {
-                                    ChangeDetail(new DC1_AboutPage());
-                                }
-                                // Set on every path inside the gate, including when an alert is
-                                // shown instead of the about page.
-                                Global.bluetooth_setting = 2;
-                                closeitem();
-                            }
-                        }
-                        catch (Exception x1)
-                        {
-                        }
-                    });
-                    return true;
-                });
-            }
-            catch (Exception x)
-            {
-
-            }
-            if (IsBusy)
-            {
-                IsBusy = false;
-            }
-        }
     }
 }

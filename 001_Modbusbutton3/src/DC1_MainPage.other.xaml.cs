@@ -582,5 +582,55 @@ namespace Modbusbutton3
             settingcount = 0;
         }
 
+        // from DC1_MainPage.5.xaml.cs (lines 721-768)
+        async void button_about_Clicked(System.Object sender, System.EventArgs e)
+		{
+			try
+			{
+                Global.service_count = 0;
+                IsBusy = true;
+                await Task.Run(() => {
+                    Task.Delay(1000).Wait();                
+                    Device.BeginInvokeOnMainThread(() =>
+                    {
+                        try
+                        {
+                            if (Global.buttonbusy == 0)
+                            {
+                                Global.buttonbusy = 2;
+                                if (Global.updating)
+                                {
+                                    DisplayAlert(lang.Lang_Display[3], lang.Lang_Display[4], lang.Lang_Display[2]);
+                                }
+                                else if (Global.countrystate == 0)
+                                {
+                                    DisplayAlert(lang.Lang_Display[3], lang.Lang_Display[14], lang.Lang_Display[2]);
+                                }
+                                else
+                                {
+                                    ChangeDetail(new DC1_AboutPage());
+                                }
+                                // Set on every path inside the gate, including when an alert is
+                                // shown instead of the about page.
+                                Global.bluetooth_setting = 2;
+                                closeitem();
+                            }
+                        }
+                        catch (Exception x1)
+                        {
+                        }
+                    });
+                    return true;
+                });
+            }
+            catch (Exception x)
+            {
+
+            }
+            if (IsBusy)
+            {
+                IsBusy = false;
+            }
+        }
     }
 }

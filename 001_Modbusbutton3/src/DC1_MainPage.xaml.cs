@@ -985,5 +985,35 @@ namespace Modbusbutton3
             }
             RefreshPage();
         }
+
+        /// <summary>The alert texts of the language in force, from lang (RefreshPage, the menu entries).</summary>
+        string[] Lang_Display;
+        int timercount_refresh, settingcount, showitem, ToCloud_busy;
+        bool Is_Refreshing, Is_Going_To_Cloud;
+
+        /// <summary>
+        /// The collector model (Global.DataCollector_Model) from the pair read at register 106: its
+        /// high word (register 107) is the model, 1 to 3 (1 and 3 have a meter, 2 and 3 need no
+        /// login); any other value gives 1, the H3 default.
+        /// </summary>
+        public static byte Check_EU_JP_Model(int ModelVersion)
+        {
+            int model = ModelVersion >> 16;
+            return (byte)(model >= 1 && model <= 3 ? model : 1);
+        }
+
+        /// <summary>Keeps the collector's fail-safe status (register 134) in Global.Fail_Safe_Status_Backup.</summary>
+        void Update_Fail_Safe_Status()
+        {
+            try
+            {
+                Modbus modbus = new Modbus();
+                modbus.RecieveAndCheckd(1, 3, 134, 1);
+                Global.Fail_Safe_Status_Backup = modbus.recievedata[10];
+            }
+            catch
+            {
+            }
+        }
     }
 }

@@ -1629,5 +1629,8 @@ namespace Modbusbutton3
         public static int On_Cloud = 0; //在H3B30測試
         public static int On_Sub1G = 0;	//支援搜尋1GSSID
         public static int Choose_DC1_H3A = 0; // A 款 DC1.0 顯示H3 特定國家
+        public const int Language_EN = 0, Language_CH = 1, Language_DE = 2, Language_FR = 3, Language_JP = 4; // LanguageSet 的值
+        public static int Is_SELRARIA_OEM = 0; // 1 = SELRARIA OEM 版本
+        public static int SELRARIA_OEM_No = 0; // SELRARIA OEM 的編號 (1..3)
     }
 }

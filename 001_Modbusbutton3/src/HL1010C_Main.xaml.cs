@@ -64,7 +64,8 @@ namespace Modbusbutton3
 		/// Builds the whole menu in code. The order of the Children.Add calls is the on-screen
 		/// order: spinner, five icon rows, then the text entries, each followed by a separator.
 		/// Master gets a Title because MasterDetailPage rejects a master page without one. Detail
-		/// starts on HomePage, the same page the Home entry opens. menuTextColor has a green of
+		/// starts on DC1_HomePage, the page the Home entry opens for a collector with a meter. The
+		/// Network entry goes through the installer login popup (network_button_clicked). menuTextColor has a green of
 		/// 0.525, about (0, 134, 255) on a 0–255 scale.
 		/// </summary>
 		void InitializeComponent()
@@ -122,7 +123,7 @@ namespace Modbusbutton3
 			Sett2 = CreateSeparator();
 			layout.Children.Add(Sett2);
 
-			Net1 = CreateMenuLabel("Network", menuTextColor, OnbtnNetwork_Clicked);
+			Net1 = CreateMenuLabel("Network", menuTextColor, network_button_clicked);
 			layout.Children.Add(Net1);
 			Net2 = CreateSeparator();
 			layout.Children.Add(Net2);
@@ -177,7 +178,7 @@ namespace Modbusbutton3
 				Title = "Menu",
 				Content = new ScrollView { Content = layout }
 			};
-			Detail = new NavigationPage(new HomePage());
+			Detail = new NavigationPage(new DC1_HomePage());
 		}
 
 		/// <summary>
