@@ -221,7 +221,7 @@ namespace Modbusbutton3
 
                             tempPlotModelYear.Background = OxyColors.White;
                             //绘制直方图
-                            Drawing.drawColumnPic(drawModel_Year, tempPlotModelYear, Lang_Output[9], "XValue", "XValue", Lang_Output[5], "DataValue1", MaxEYear, 1);
+                            Drawing.drawColumnPic(drawModel_Year, tempPlotModelYear, Lang_Output[9], "XValue", "XValue", Lang_Output[15], "DataValue1", MaxEYear, 1);
                             EYear.Model = tempPlotModelYear;
                             EYear.WidthRequest = ScreenWidth - 5;
                         }

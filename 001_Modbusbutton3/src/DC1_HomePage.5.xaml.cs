@@ -469,8 +469,9 @@ namespace Modbusbutton3
 
                 MessagingCenter.Unsubscribe<DC1_MainPage, string>(this, "HomeRefresh");
                 MessagingCenter.Unsubscribe<DC1_MainPage, string>(this, "HomeDraw");
-                // Cleared so the next successful load subscribes HomeRefresh again.
+                // Cleared so the next successful load subscribes HomeRefresh and HomeDraw again.
                 Global.Is_Subscribe_Home = false;
+                Global.Is_Subscribe_Home_Draw = false;
 
                 overlay.IsVisible = false;
                 loading.IsRunning = false;

@@ -61,9 +61,11 @@ namespace Modbusbutton3
             {
                 Energy_Info Retdata;
 
-                if (YearPicker.SelectedIndex == 0)
+                // The pickers list the years oldest first and the months from January (index 0), as
+                // First_HomePage_Initial fills them: the current month is thisyear, index thismonth - 1.
+                if (YearPicker.Items[YearPicker.SelectedIndex] == thisyear.ToString())
                 {
-                    if (MonthPicker.SelectedIndex == 0)
+                    if (MonthPicker.SelectedIndex == thismonth - 1)
                     {
                         DrawModel drawingModel = new DrawModel();
                         PlotModel energyPlotModel = new PlotModel();
@@ -121,10 +123,10 @@ namespace Modbusbutton3
                         energyPlotModel = null;
                         return;
                     }
-                    if (MonthPicker.SelectedIndex > 0 && MonthPicker.SelectedIndex < 12)
+                    if (MonthPicker.SelectedIndex >= 0 && MonthPicker.SelectedIndex < 12)
                     {
                         //判斷今年月份1~10==================================================================
-                        DateTime time_end = new DateTime(thisyear, thismonth - MonthPicker.SelectedIndex, 1);
+                        DateTime time_end = new DateTime(thisyear, MonthPicker.SelectedIndex + 1, 1);
                         // Adding a month and subtracting a day gives the last day of that month.
                         // For example, 1 March becomes 1 April and then 31 March, so the loop
                         // covers 31 days.
@@ -173,10 +175,10 @@ namespace Modbusbutton3
                     return;
                 }
 
-                if (YearPicker.SelectedIndex >= 1 && MonthPicker.SelectedIndex >= 0 && MonthPicker.SelectedIndex < 12)
+                if (YearPicker.SelectedIndex >= 0 && MonthPicker.SelectedIndex >= 0 && MonthPicker.SelectedIndex < 12)
                 {
                     //判斷小於今年==================================================================
-                    DateTime time_end = new DateTime(thisyear - 1, 12 - (MonthPicker.SelectedIndex), 1);
+                    DateTime time_end = new DateTime(int.Parse(YearPicker.Items[YearPicker.SelectedIndex]), MonthPicker.SelectedIndex + 1, 1);
                     DateTime monthEnd = time_end.AddMonths(1).AddDays(-1);
 
                     TimeSpan sp = NowDate - monthEnd;

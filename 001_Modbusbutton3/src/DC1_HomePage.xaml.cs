@@ -230,11 +230,12 @@ namespace Modbusbutton3
 		protected override void OnDisappearing()
 		{		
 			try{
-                // Both subscriptions are dropped and the flag is cleared together, so
-                // Global.Is_Subscribe_Home tracks whether this page holds them.
+                // Both subscriptions are dropped and their flags are cleared together, so
+                // Global.Is_Subscribe_Home and Is_Subscribe_Home_Draw track whether this page holds them.
                 MessagingCenter.Unsubscribe<DC1_MainPage, string>(this,"HomeRefresh");
                 MessagingCenter.Unsubscribe<DC1_MainPage, string>(this,"HomeDraw");
                 Global.Is_Subscribe_Home = false;
+                Global.Is_Subscribe_Home_Draw = false;
 				base.OnDisappearing();
 			}catch
 			{

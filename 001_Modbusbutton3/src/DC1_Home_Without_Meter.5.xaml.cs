@@ -216,7 +216,9 @@ namespace Modbusbutton3
             {
                 try
                 {
-                    if (YearPicker.SelectedIndex == 0 && MonthPicker.SelectedIndex == 0)
+                    // The pickers list the years oldest first and the months from January (index 0),
+                    // as TimeRange_Fetch fills them: the current month is thisyear, index thismonth - 1.
+                    if (YearPicker.Items[YearPicker.SelectedIndex] == thisyear.ToString() && MonthPicker.SelectedIndex == thismonth - 1)
                     {
                         DrawModel m_draw_model = new DrawModel();
                         var m_plotModel = new PlotModel();
@@ -266,12 +268,10 @@ namespace Modbusbutton3
                         m_draw_model = null;
                         m_plotModel = null;
                     }
-                    else if (YearPicker.SelectedIndex == 0 && MonthPicker.SelectedIndex > 0 && MonthPicker.SelectedIndex < 12)
+                    else if (YearPicker.Items[YearPicker.SelectedIndex] == thisyear.ToString() && MonthPicker.SelectedIndex >= 0 && MonthPicker.SelectedIndex < 12)
                     {
-                        // This counts MonthPicker.SelectedIndex months back from thismonth. The
-                        // index must stay below thismonth, or the month argument drops below 1 and
-                        // the constructor throws into the catch.
-                        DateTime tempstart = new DateTime(thisyear, thismonth - MonthPicker.SelectedIndex, 1);
+                        // Another month of the current year: index 0 is January.
+                        DateTime tempstart = new DateTime(thisyear, MonthPicker.SelectedIndex + 1, 1);
                         // The last day of the month. For a start of 1 April, adding a month and
                         // taking away a day gives 30 April, so tempend.Day is 30.
                         DateTime tempend = tempstart.AddMonths(1).AddDays(-1);
@@ -316,12 +316,11 @@ namespace Modbusbutton3
                         m_draw_model = null;
                         m_plotModel = null;
                     }
-                    else if (YearPicker.SelectedIndex >= 1 && MonthPicker.SelectedIndex >= 0 && MonthPicker.SelectedIndex < 12)
+                    else if (YearPicker.SelectedIndex >= 0 && MonthPicker.SelectedIndex >= 0 && MonthPicker.SelectedIndex < 12)
                     {
-                        // For earlier years the index counts back from December of last year.
-                        // Index 0 gives December, and index 3 gives September, which ends on day
-                        // 30.
-                        DateTime tempstart_p1 = new DateTime(thisyear - 1, 12 - MonthPicker.SelectedIndex, 1);
+                        // An earlier year: the month of the year chosen in YearPicker, index 0 is
+                        // January; index 3 gives April, which ends on day 30.
+                        DateTime tempstart_p1 = new DateTime(int.Parse(YearPicker.Items[YearPicker.SelectedIndex]), MonthPicker.SelectedIndex + 1, 1);
                         DateTime tempend_p1 = tempstart_p1.AddMonths(1).AddDays(-1);
 
                         TimeSpan timespan_p1 = NowDate - tempend_p1;

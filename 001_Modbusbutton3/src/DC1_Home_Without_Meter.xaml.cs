@@ -316,6 +316,7 @@ namespace Modbusbutton3
                 MessagingCenter.Unsubscribe<DC1_MainPage, string>(this, "HomeRefresh");
                 MessagingCenter.Unsubscribe<DC1_MainPage, string>(this, "HomeDraw");
                 Global.Is_Subscribe_Home = false;
+                Global.Is_Subscribe_Home_Draw = false;
                 base.OnDisappearing();
             }
             catch

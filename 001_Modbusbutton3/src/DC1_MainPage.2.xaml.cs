@@ -28,6 +28,7 @@ namespace Modbusbutton3
                         switch (Global.nowpage)
                         {
                             case 0: //Home
+                                Global.Main_Entry = 1; // record from where the user are entering this plain
                                 if ((Global.DataCollector_Model == 3) || (Global.DataCollector_Model == 1))
                                 {
                                     ChangeDetail(new DC1_HomePage());
@@ -163,6 +164,7 @@ namespace Modbusbutton3
                         switch (Global.nowpage)
                         {
                             case 0: //Home
+                                Global.Main_Entry = 1; // record from where the user are entering this plain
                                 if ((Global.DataCollector_Model == 3) || (Global.DataCollector_Model == 1))
                                 {
                                     ChangeDetail(new DC1_HomePage());
@@ -282,6 +284,7 @@ namespace Modbusbutton3
                     }
                     else
                     {
+                        Global.Main_Entry = 1; // record from where the user are entering this plain
                         if ((Global.DataCollector_Model == 3) || (Global.DataCollector_Model == 1))
                         {
                             ChangeDetail(new DC1_HomePage());

@@ -117,11 +117,11 @@ namespace Modbusbutton3
                         FunctionTable.CopyString(lang.Lang_EN_DisplayAlert, ref Lang_Display);
                         break;
                     case 2: //German
-                        Global.Language.Text = "FR";
+                        Global.Language.Text = "DE";
                         FunctionTable.CopyString(lang.Lang_DE_DisplayAlert, ref Lang_Display);
                         break;
                     case 3: //France
-                        Global.Language.Text = "DE";
+                        Global.Language.Text = "FR";
                         FunctionTable.CopyString(lang.Lang_FR_DisplayAlert, ref Lang_Display);
                         break;
                     case 4: //Japan

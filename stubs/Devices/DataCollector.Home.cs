@@ -84,9 +84,6 @@ namespace Devices
 
         [Command("app_home_req", "time_range")] object HomeTimeRange(JsonObject r) => TimeRange();
 
-        /// <summary>The wrongly called form of HWM (.cs:297): the command is in url.</summary>
-        [Command("time_range")] object TimeRangeCommand(JsonObject r) => TimeRange();
-
         [Command("app_home_req", "Grid_Lock_List")]
         object GridLockList(JsonObject r) => new
         {
@@ -110,8 +107,11 @@ namespace Devices
         [Command("app_home_req", "yearUSB")] object HomeYearUsb(JsonObject r) => UsbExport(r, "year");
         [Command("app_home_req", "20yUSB")] object Home20yUsb(JsonObject r) => UsbExport(r, "20y");
 
-        /// <summary>1 when the plant type (register 133: 0 no meter, 1 with meter, 2 and 3 with storage) has a meter.</summary>
+        /// <summary>
+        /// 1 when the plant type has a meter. Register 133 holds the plant type as DC1_PlantType
+        /// lists it: 0 not set, 1 feed-in without meter, 2 feed-in with meter, 3 battery storage with meter.
+        /// </summary>
         [Command("meter_fetchdata")]
-        object MeterFlag(JsonObject r) => new { MeterDataFlag = Registers[133] >= 1 ? 1 : 0 };
+        object MeterFlag(JsonObject r) => new { MeterDataFlag = Registers[133] >= 2 ? 1 : 0 };
     }
 }

@@ -79,7 +79,7 @@ namespace Devices
             Registers[101] = 1;                           // connection mode: 1 RS485, 2 Wi-Fi, 11 both
             Registers[106] = 0x0001; Registers[107] = 0x0003;   // model: with meter (3)
             Registers.SetText(120, Serial, 10);
-            Registers[133] = 1;                           // plant type: with meter
+            Registers[133] = 2;                           // plant type: feed-in with meter
             Registers[137] = 2024; Registers[138] = 3; Registers[139] = 18;   // start date
             int now = (int)DateTime.Now.Subtract(new DateTime(1970, 1, 1)).TotalSeconds;
             for (int id = 1; id <= 3; id++)
