@@ -68,7 +68,11 @@ namespace Modbusbutton3
         {
             {
                 int timercount = 0;
+                // RefreshPage below reopens the page of Global.nowpage, which the first detail page
+                // built by InitializeComponent sets for itself.
+                int nowpage = Global.nowpage;
                 InitializeComponent();
+                Global.nowpage = nowpage;
                 main_loading.BindingContext = this;
                 main_loading.SetBinding(ActivityIndicator.IsRunningProperty, "IsBusy");
                 // Each page instance subscribes with itself as subscriber. The alert is marshalled

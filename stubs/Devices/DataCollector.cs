@@ -233,9 +233,10 @@ namespace Devices
                     case 205: return 0;
                     case 206: return (ushort)(power / 100);
                     case 533: return (ushort)(int.Parse(WifiFirmware.Split('.')[0]) << 8 | int.Parse(WifiFirmware.Split('.')[1]));
-                    case 20619: case 20620: return SignMagnitude(power, address - 20619);
-                    case 20621: case 20622: return SignMagnitude(power - house, address - 20621);
-                    case 20623: case 20624: return SignMagnitude(house - power, address - 20623);
+                    // the meter at the grid, per phase, W: what the plant feeds in (+) or buys (-)
+                    case 20619: case 20620: return SignMagnitude((power - house) / 3, address - 20619);
+                    case 20621: case 20622: return SignMagnitude((power - house) / 3, address - 20621);
+                    case 20623: case 20624: return SignMagnitude(power - house - 2 * ((power - house) / 3), address - 20623);
                 }
                 return Registers[address];
             }
@@ -244,7 +245,7 @@ namespace Devices
         static ushort SignMagnitude(int watts, int word)
         {
             uint raw = (uint)Math.Abs(watts) | (watts < 0 ? 0x80000000u : 0u);
-            return (ushort)(word == 0 ? raw >> 16 : raw);
+            return (ushort)(word == 0 ? raw : raw >> 16);   // low word first, as the app reads a pair
         }
 
         /// <summary>An inverter's registers as the collector relays them (notes D "slave = inverter id").</summary>
