@@ -1034,7 +1034,7 @@ namespace Modbusbutton3
         {
             await PopupNavigation.PushAsync(new Frist_Page());
         }
-        // from DC1_HomePage.cs (lines 243-245): the tap on the Q symbol (in InitializeComponent), which
+        // from DC1_HomePage.cs (lines 231-233): the tap on the Q symbol (in InitializeComponent), which
         // opens the popup of another app (Frist_Page, defined nowhere; no Q_symbol image in the Android resources)
             var symbolTap = new TapGestureRecognizer { NumberOfTapsRequired = 1 };
             symbolTap.Tapped += TapQ_symbol;

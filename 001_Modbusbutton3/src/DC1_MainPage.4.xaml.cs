@@ -493,7 +493,7 @@ namespace Modbusbutton3
             Is_Going_To_Cloud = true;
 
             var result = await Check_Internet();
-            if (result != 0)
+            if (result != 1)
             {
                 if (Want_To_Cancel_Go_To_Cloud)
                 {

@@ -582,7 +582,7 @@ namespace Modbusbutton3
             settingcount = 0;
         }
 
-        // from DC1_MainPage.5.xaml.cs (lines 721-768)
+        // from DC1_MainPage.5.xaml.cs (lines 722-769)
         async void button_about_Clicked(System.Object sender, System.EventArgs e)
 		{
 			try
