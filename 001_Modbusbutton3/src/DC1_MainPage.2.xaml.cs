@@ -28,6 +28,7 @@ namespace Modbusbutton3
                         switch (Global.nowpage)
                         {
                             case 0: //Home
+                                Global.Main_Entry = 1; // record from where the user are entering this plain
                                 if ((Global.DataCollector_Model == 3) || (Global.DataCollector_Model == 1))
                                 {
                                     ChangeDetail(new DC1_HomePage());
@@ -61,40 +62,40 @@ namespace Modbusbutton3
                                 ChangeDetail(new DC1_NetworkTabbedPage());
                                 break;
                             case 5: //Connection
-                                ChangeDetail(new DC1_Connection_TabbedPage());
+                                ChangeDetail(new DC1_Connection_InverterPage());
                                 break;
                             case 6: //Setting
                                 if(Global.authority == 0)
                                 {
                                     if (Global.On_Sub1G == 0)
                                     {
-                                        ChangeDetail(new DC1_GridSettingPage());
+                                        ChangeDetail(new DC1_CountrySetPage());
                                     }
                                     else
                                     {
-                                        ChangeDetail(new DC1_Sub1G_GridSettingPage());
+                                        ChangeDetail(new DC1_CountrySetPage());
                                     }
                                 }
                                 else if(Global.authority == 1)
                                 {
                                     if (Global.On_Sub1G == 0)
                                     {
-                                        ChangeDetail(new DC1_GridSettingPage());
+                                        ChangeDetail(new DC1_CountrySetPage());
                                     }
                                     else
                                     {
-                                        ChangeDetail(new DC1_Sub1G_GridSettingPage());
+                                        ChangeDetail(new DC1_CountrySetPage());
                                     }
                                 }
                                 else
                                 {
                                     if (Global.On_Sub1G == 0)
                                     {
-                                        ChangeDetail(new DC1_GridSettingPage());
+                                        ChangeDetail(new DC1_CountrySetPage());
                                     }
                                     else
                                     {
-                                        ChangeDetail(new DC1_Sub1G_GridSettingPage());
+                                        ChangeDetail(new DC1_CountrySetPage());
                                     }
                                 }
                                 break;
@@ -102,7 +103,7 @@ namespace Modbusbutton3
                                 ChangeDetail(new DC1_FWupdateTabbedPage());
                                 break;
                             case 8: //Modbus TCP
-                                ChangeDetail(new ModbusPage());
+                                ChangeDetail(new DC1_ModbusTCP());
                                 break;
                             case 9: //Cloud
                                 ChangeDetail(new CloudPage());
@@ -163,6 +164,7 @@ namespace Modbusbutton3
                         switch (Global.nowpage)
                         {
                             case 0: //Home
+                                Global.Main_Entry = 1; // record from where the user are entering this plain
                                 if ((Global.DataCollector_Model == 3) || (Global.DataCollector_Model == 1))
                                 {
                                     ChangeDetail(new DC1_HomePage());
@@ -196,40 +198,40 @@ namespace Modbusbutton3
                                 ChangeDetail(new DC1_NetworkTabbedPage());
                                 break;
                             case 5: //Connection
-                                ChangeDetail(new DC1_Connection_TabbedPage());
+                                ChangeDetail(new DC1_Connection_InverterPage());
                                 break;
                             case 6: //Setting
                                 if (Global.authority == 0)
                                 {
                                     if (Global.On_Sub1G == 0)
                                     {
-                                        ChangeDetail(new DC1_GridSettingPage());
+                                        ChangeDetail(new DC1_CountrySetPage());
                                     }
                                     else
                                     {
-                                        ChangeDetail(new DC1_Sub1G_GridSettingPage());
+                                        ChangeDetail(new DC1_CountrySetPage());
                                     }
                                 }
                                 else if (Global.authority == 1)
                                 {
                                     if (Global.On_Sub1G == 0)
                                     {
-                                        ChangeDetail(new DC1_GridSettingPage());
+                                        ChangeDetail(new DC1_CountrySetPage());
                                     }
                                     else
                                     {
-                                        ChangeDetail(new DC1_Sub1G_GridSettingPage());
+                                        ChangeDetail(new DC1_CountrySetPage());
                                     }
                                 }
                                 else
                                 {
                                     if (Global.On_Sub1G == 0)
                                     {
-                                        ChangeDetail(new DC1_GridSettingPage());
+                                        ChangeDetail(new DC1_CountrySetPage());
                                     }
                                     else
                                     {
-                                        ChangeDetail(new DC1_Sub1G_GridSettingPage());
+                                        ChangeDetail(new DC1_CountrySetPage());
                                     }
                                 }
                                 break;
@@ -237,7 +239,7 @@ namespace Modbusbutton3
                                 ChangeDetail(new DC1_FWupdateTabbedPage());
                                 break;
                             case 8: //Modbus TCP
-                                ChangeDetail(new ModbusPage());
+                                ChangeDetail(new DC1_ModbusTCP());
                                 break;
                             case 9: //Cloud
                                 ChangeDetail(new CloudPage());
@@ -282,6 +284,7 @@ namespace Modbusbutton3
                     }
                     else
                     {
+                        Global.Main_Entry = 1; // record from where the user are entering this plain
                         if ((Global.DataCollector_Model == 3) || (Global.DataCollector_Model == 1))
                         {
                             ChangeDetail(new DC1_HomePage());
@@ -453,7 +456,7 @@ namespace Modbusbutton3
                     }
                     else
                     {
-                        ChangeDetail(new DC1_Connection_TabbedPage());
+                        ChangeDetail(new DC1_Connection_InverterPage());
                     }
                     closeitem();
                 }
@@ -486,11 +489,11 @@ namespace Modbusbutton3
                     {
                         if (Global.On_Sub1G == 0)
                         {
-                            ChangeDetail(new DC1_GridSettingPage());
+                            ChangeDetail(new DC1_CountrySetPage());
                         }
                         else
                         {
-                            ChangeDetail(new DC1_Sub1G_GridSettingPage());
+                            ChangeDetail(new DC1_CountrySetPage());
                         }
                     }
                     closeitem();
@@ -561,7 +564,7 @@ namespace Modbusbutton3
                             }
                             else
                             {
-                                ChangeDetail(new ModbusPage());
+                                ChangeDetail(new DC1_ModbusTCP());
                             }
                         }
                         else
@@ -931,7 +934,7 @@ namespace Modbusbutton3
                     }
                     else
                     {
-                        ChangeDetail(new ModbusPage());
+                        ChangeDetail(new DC1_ModbusTCP());
                     }
                     closeitem();
                 }
@@ -1036,7 +1039,8 @@ namespace Modbusbutton3
                                     break;
                             }
                         }
-                        await Navigation.PushAsync(new HtmlWeb(SELRARIA_CheckIn_WebURL));
+                        Global.Web_URL = SELRARIA_CheckIn_WebURL;
+                        await Navigation.PushAsync(new WebviewPage());
                     }
                     closeitem();
                 }
@@ -1090,7 +1094,7 @@ namespace Modbusbutton3
                     }
                     else
                     {
-                        ChangeDetail(new CertificationPage());
+                        ChangeDetail(new CA());
                     }
                     closeitem();
                 }
@@ -1120,7 +1124,7 @@ namespace Modbusbutton3
                     }
                     else
                     {
-                        ChangeDetail(new DC1_OtherSettingPage());
+                        ChangeDetail(new DC1_PlantType());
                     }
                     closeitem();
                 }

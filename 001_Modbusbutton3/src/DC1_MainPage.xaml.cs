@@ -68,7 +68,11 @@ namespace Modbusbutton3
         {
             {
                 int timercount = 0;
+                // RefreshPage below reopens the page of Global.nowpage, which the first detail page
+                // built by InitializeComponent sets for itself.
+                int nowpage = Global.nowpage;
                 InitializeComponent();
+                Global.nowpage = nowpage;
                 main_loading.BindingContext = this;
                 main_loading.SetBinding(ActivityIndicator.IsRunningProperty, "IsBusy");
                 // Each page instance subscribes with itself as subscriber. The alert is marshalled
@@ -117,11 +121,11 @@ namespace Modbusbutton3
                         FunctionTable.CopyString(lang.Lang_EN_DisplayAlert, ref Lang_Display);
                         break;
                     case 2: //German
-                        Global.Language.Text = "FR";
+                        Global.Language.Text = "DE";
                         FunctionTable.CopyString(lang.Lang_DE_DisplayAlert, ref Lang_Display);
                         break;
                     case 3: //France
-                        Global.Language.Text = "DE";
+                        Global.Language.Text = "FR";
                         FunctionTable.CopyString(lang.Lang_FR_DisplayAlert, ref Lang_Display);
                         break;
                     case 4: //Japan
@@ -483,12 +487,12 @@ namespace Modbusbutton3
                     ToolbarItems.Add(Global.Toolbar_ToCloud);
 
                     // Global.Toolbar_ToCloud is shared across pages. The flag ensures
-                    // ToCloud_Clicked is attached only once, so a single tap never runs the
+                    // Go_To_Cloud is attached only once, so a single tap never runs the
                     // handler twice.
                     if (Global.Add_To_Cloud_Clicked == true)
                     {
                         Global.Add_To_Cloud_Clicked = false;
-                        Global.Toolbar_ToCloud.Clicked += ToCloud_Clicked;
+                        Global.Toolbar_ToCloud.Clicked += (toolbar, args) => Go_To_Cloud();
                     }
                 }
 
@@ -828,124 +832,6 @@ namespace Modbusbutton3
         }
 
         /// <summary>
-        /// Switches the cloud target and logs in again with the stored account. settingcount is
-        /// zeroed both before the prompt and after the whole flow.
-        /// </summary>
-        private async void ToCloud_Clicked(object sender, EventArgs e)
-        {
-            settingcount = 0;
-            var action = await DisplayAlert("Alert", "CN server is temporarily unavailable.Do you want to switch cloud?", "OK", "Cancel");
-            if (action)
-            {
-                mesg.Text = "Connecting Cloud...";
-                // Forces English labels without changing Settings.DisplayLanguage, so the next
-                // construction of the page restores the stored language.
-                Global.LanguageSet = 0;
-                home.Source = "home.png";
-                energy.Source = "energy.png";
-                info.Source = "info.png";
-                history.Source = "history.png";
-                setting.Source = "setting.png";
-                Conf1.Text = "Connection";
-                Sett1.Text = "Grid Setting";
-                Upda1.Text = "Maintenance";
-                Clou1.Text = "CLOUD";
-                Inst1.Text = "INSTALL";
-                CA1.Text = "CERTIFICATE";
-
-                try
-                {
-                    // Role 0 gets no "switched to local" alert and keeps its message text. Every
-                    // other role sees the alert and has the message cleared.
-                    switch (Global.authority)
-                    {
-                        case 0:
-                            Global.Auth.Text = "USER";
-                            break;
-                        case 1:
-                            Global.Auth.Text = "SERVICE";
-                            await DisplayAlert("Alert", "CN server is temporarily unavailable.Switched to local.", "ok");
-                            Device.BeginInvokeOnMainThread(() =>
-                            {
-                                mesg.Text = "";
-                            });
-                            break;
-                        case 2:
-                            Global.Auth.Text = "ENGINEER";
-                            await DisplayAlert("Alert", "CN server is temporarily unavailable.Switched to local.", "ok");
-                            Device.BeginInvokeOnMainThread(() =>
-                            {
-                                mesg.Text = "";
-                            });
-                            break;
-                        case 3:
-                            // Role 3 is labelled PRIVATE here, not DEMO as elsewhere.
-                            Global.Auth.Text = "PRIVATE";
-                            await DisplayAlert("Alert", "CN server is temporarily unavailable.Switched to local.", "ok");
-                            Device.BeginInvokeOnMainThread(() =>
-                            {
-                                mesg.Text = "";
-                            });
-                            break;
-
-                        default:
-                            Global.Auth.Text = "USER";
-                            await DisplayAlert("Alert", "CN server is temporarily unavailable.Switched to local.", "ok");
-                            Device.BeginInvokeOnMainThread(() =>
-                            {
-                                mesg.Text = "";
-                            });
-                            break;
-                    }
-                }
-                catch
-                {
-                }
-
-                // The cloud choice is stored before the login, and it stays stored when the login
-                // fails.
-                Global.WantToCloud = 1;
-                Settings.WantToCloud = 1;
-                Data.WebAPI = Data.Website_cn;
-                await Data.Login(Global.My_Account.UserName, Global.My_Account.Password);
-
-                if (Data.IsSuccess == true)
-                {
-                    Global.HasChooseOwnerAccount = true;
-                    await Data.GetUserInformation();
-
-                    if (Global.WantToCloud == 1 && Global.HasChooseOwnerAccount == true)
-                    {
-                        // On iOS the MAC popup is shown on every successful switch; elsewhere only
-                        // the first time.
-                        if (Global.Is_First_Add_Your_Own_Device == true || Device.RuntimePlatform == Device.iOS)
-                        {
-                            Global.Is_First_Add_Your_Own_Device = false;
-                            await Navigation.PushPopupAsync(new GenerateMacAddressPopupPage(this));
-                        }
-                    }
-                    else if (Global.WantToCloud == 1 && Global.HasChooseOwnerAccount == false)
-                    {
-                        //Go to Before Login (Premium CN Cloud User)
-                    }
-                    else
-                    {
-                        //Don't Worry Local Worked Normally Inside
-                    }
-                }
-                else
-                {
-                    await DisplayAlert("Alert", "Reconnect failed1.", "ok");
-                    Device.BeginInvokeOnMainThread(() =>
-                    {
-                        mesg.Text = "";
-                    });
-                }
-            }
-            settingcount = 0;
-        }
-
-        /// <summary>
         /// Persists English, applies its labels and refreshes the page. Lang_Display is not
         /// reloaded here, so alerts keep the language chosen when the page was built.
         /// </summary>
@@ -1102,6 +988,36 @@ namespace Modbusbutton3
                 }
             }
             RefreshPage();
+        }
+
+        /// <summary>The alert texts of the language in force, from lang (RefreshPage, the menu entries).</summary>
+        string[] Lang_Display;
+        int timercount_refresh, settingcount, showitem, ToCloud_busy;
+        bool Is_Refreshing, Is_Going_To_Cloud;
+
+        /// <summary>
+        /// The collector model (Global.DataCollector_Model) from the pair read at register 106: its
+        /// high word (register 107) is the model, 1 to 3 (1 and 3 have a meter, 2 and 3 need no
+        /// login); any other value gives 1, the H3 default.
+        /// </summary>
+        public static byte Check_EU_JP_Model(int ModelVersion)
+        {
+            int model = ModelVersion >> 16;
+            return (byte)(model >= 1 && model <= 3 ? model : 1);
+        }
+
+        /// <summary>Keeps the collector's fail-safe status (register 134) in Global.Fail_Safe_Status_Backup.</summary>
+        void Update_Fail_Safe_Status()
+        {
+            try
+            {
+                Modbus modbus = new Modbus();
+                modbus.RecieveAndCheckd(1, 3, 134, 1);
+                Global.Fail_Safe_Status_Backup = modbus.recievedata[10];
+            }
+            catch
+            {
+            }
         }
     }
 }

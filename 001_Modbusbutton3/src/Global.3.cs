@@ -1648,5 +1648,8 @@ namespace Modbusbutton3
         public static int SetCountry = 0;
         public static int RefreshOver = 0;
         public static bool awaitnav = false; // a page change is under way (InverterPage refuses to set meanwhile)
+        public const int Language_EN = 0, Language_CH = 1, Language_DE = 2, Language_FR = 3, Language_JP = 4; // LanguageSet 的值
+        public static int Is_SELRARIA_OEM = 0; // 1 = SELRARIA OEM 版本
+        public static int SELRARIA_OEM_No = 0; // SELRARIA OEM 的編號 (1..3)
     }
 }
