@@ -200,7 +200,7 @@ namespace Modbusbutton3
                     int SN_Value = MyConnection.recievedata[11] * 256 * 256 * 256 + MyConnection.recievedata[12] * 256 * 256 + MyConnection.recievedata[9] * 256 + MyConnection.recievedata[10];
                     Settings.Log_Item_8 = Settings.Log_Item_8 + "17\n";
 
-                    Global.DataCollector_Model = Check_EU_JP_Model(SN_Value);
+                    Global.DataCollector_Model = DC1_MainPage.Check_EU_JP_Model(SN_Value);
 
                     Settings.Log_Item_8 = Settings.Log_Item_8 + "18\n";
                     Settings.Log_Item_11 = Settings.Log_Item_11 + "C18-";

@@ -890,13 +890,6 @@ namespace Modbusbutton3
             }
         }
 
-        /// <summary>The data collector's model from registers 106-107 (the high word): 1 with meter, 2 without, 3 both; 1 otherwise.</summary>
-        byte Check_EU_JP_Model(int model_version)
-        {
-            int model = model_version >> 16;
-            return (byte)(model >= 1 && model <= 3 ? model : 1);
-        }
-
         /// <summary>The rows' check marks as 1 and 0 with a comma after each, as the lists here are written.</summary>
         string ToBitString(BitArray bits)
         {
