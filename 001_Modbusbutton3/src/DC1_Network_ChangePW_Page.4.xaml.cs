@@ -14,7 +14,6 @@ using Rg.Plugins.Popup.Services;
 
 namespace Modbusbutton3
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class DC1_Network_ChangePW_Page : ContentPage
     {
         public class WiFi_Info
@@ -199,79 +198,6 @@ namespace Modbusbutton3
         }
 
 
-        public DC1_Network_ChangePW_Page()
-        {
-            InitializeComponent();
-            List<ToolbarItem> tool_list = new List<ToolbarItem>();
-            tool_list.Add(new ToolbarItem
-            {
-                Text = "Home",
-                Icon = "ic_phonelink_setup_white_24dp.png",
-                Order = ToolbarItemOrder.Primary,
-                Command = new Command(async () =>
-                {
-                    await Navigation.PushAsync(new DC1_Main_Page());
-                })
-            });
-            tool_list.Add(new ToolbarItem
-            {
-                Text = "Reset",
-                Icon = "ic_signal_wifi_off_white_24dp.png",
-                Order = ToolbarItemOrder.Secondary,
-                Command = new Command(async () =>
-                {
-                    await Navigation.PushAsync(new Reset_Select_Page());
-                })
-
-            });
-            tool_list.Add(new ToolbarItem
-            {
-                Text = "Change PW",
-                Icon = "ic_vpn_key_white_24dp.png",
-                Order = ToolbarItemOrder.Secondary,
-                Command = new Command(async () =>
-                {
-                    await Navigation.PushAsync(new DC1_Network_ChangePW_Page());
-                })
-
-            });
-            tool_list.Add(new ToolbarItem
-            {
-                Text = "Control",
-                Icon = "ic_settings_remote_white_24dp.png",
-                Order = ToolbarItemOrder.Secondary,
-                Command = new Command(async () =>
-                {
-                    await Navigation.PushAsync(new DC1_Control_Main_Page());
-                })
-
-            });
-            tool_list.Add(new ToolbarItem
-            {
-                Text = "New DC1",
-                Icon = "ic_note_add_white_24dp.png",
-                Order = ToolbarItemOrder.Secondary,
-                Command = new Command(async () =>
-                {
-                    await Navigation.PushAsync(new DC1_Choose_Location_Page());
-                })
-
-            });
-            tool_list.Add(new ToolbarItem
-            {
-                Text = "About",
-                Icon = "ic_error_outline_white_24dp.png",
-                Order = ToolbarItemOrder.Secondary,
-                Command = new Command(async () =>
-                {
-                    await PopupNavigation.Instance.PushAsync(new DCset_Version_Page());
-                })
-            });
-            foreach (var g in tool_list) ToolbarItems.Add(g);
-
-
-
-        }
         private async Task<WiFi_Info> recieveWifi_Info(string mode, string URL)
         {
 

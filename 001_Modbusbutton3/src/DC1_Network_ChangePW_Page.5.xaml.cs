@@ -17,7 +17,7 @@ namespace Modbusbutton3
         {
             try
             {
-                while (await test_inverter() != 0)
+                while (await TestPort() != 0)
                 {
                     await DisplayAlert("", Lang_Display[0], "ok");
                     WiFi_Control_Center.Scan_Target = 1;
@@ -48,7 +48,7 @@ namespace Modbusbutton3
                                 }
                                 else if (response.res == 1)
                                 {
-                                    if (await Check_Inv_Pwd_Result())
+                                    if (await Wait_Inv_Password_Revise_Result())
                                         await DisplayAlert(Lang_Display[1], Lang_Display[3], "ok");
                                 }
                             }
@@ -63,7 +63,7 @@ namespace Modbusbutton3
                                 }
                                 else if (response.res == 1)
                                 {
-                                    if (await Check_Inv_Pwd_Result())
+                                    if (await Wait_Inv_Password_Revise_Result())
                                         await DisplayAlert(Lang_Display[1], Lang_Display[3], "ok");
                                 }
                             }
@@ -80,7 +80,7 @@ namespace Modbusbutton3
                         await DisplayAlert("", Lang_Display[5], "ok");
 
                     else if ((String.Compare(newpw.Text, confirmpw.Text)) != 0)
-                        await DisplayAlert("", Lang_Display[5], "ok");
+                        await DisplayAlert("", Lang_Display[10], "ok");
                 }
                 else
                     await DisplayAlert("", Lang_Display[6], "ok");
@@ -90,23 +90,10 @@ namespace Modbusbutton3
 
         }
 
-        public class PW_Set
-        {
-            public string url { get; set; }
-            public string pw { get; set; }
-        }
-
-        public class INV_PW_Set
-        {
-            public string url { get; set; }
-            public string pw { get; set; }
-
-            public int inv_id { get; set; }
-        }
 
         public async Task<string> PostRequest_SN(string url, string pw)
         {
-            string URL = "http://"+url+"/webLib/setup.cgi";
+            string URL = Global.DC1_IP;
 
             string jsonString = null;
 
@@ -149,7 +136,7 @@ namespace Modbusbutton3
 
         public async Task<string> PostRequest_INV_PW_Info_set(string url, string cmd, string pw, int inv_id)
         {
-            string URL = "http://" + url + "/webLib/setup.cgi";
+            string URL = url;
 
             string jsonString = null;
 
@@ -157,7 +144,7 @@ namespace Modbusbutton3
             {
                 INV_PW_Set INV_PW_Set = new INV_PW_Set
                 {
-                    url = url,
+                    url = cmd,
                     pw = pw,
                     inv_id = inv_id
                 };
@@ -191,26 +178,10 @@ namespace Modbusbutton3
             }
         }
 
-        public class PW_Set_Info
-        {
-            public int res { get; set; }
-        }
-
-        public class Net_Info_Set
-        {
-            public string url { get; set; }
-            public string Interface { get; set; }
-            public string Protocol { get; set; }
-            public string IP_addr { get; set; }
-            public string Subnet_Mask { get; set; }
-            public string Gateway_IP { get; set; }
-            public string DNS1 { get; set; }
-            public string DNS2 { get; set; }
-        }
 
         public async Task<string> PostRequest_Net_Info_set(string url, string Interface, string Protocol, string IP_addr, string Subnet_Mask, string Gateway_IP, string DNS1, string DNS2)
         {
-            string URL = "http://" + url + "/webLib/network.cgi";
+            string URL = Global.DC1_IP;
 
             string jsonString = null;
 
@@ -257,9 +228,5 @@ namespace Modbusbutton3
             }
         }
 
-        public class Net_Info
-        {
-            public int res { get; set; }
-        }
     }
 }

@@ -14,16 +14,6 @@ namespace Modbusbutton3
     public partial class DC1_Network_ChangePW_Page : ContentPage
     {
 
-        private class INV_PW_Set
-        {
-            public string url;
-        }
-        class PW_Set_Info
-        {
-            public int res;
-        }
-
-        PW_Set_Info response;
 
         public async Task<bool> Change_PW()
         {
@@ -32,7 +22,7 @@ namespace Modbusbutton3
                 // Repeat until test_inverter returns 0. Each failure shows an alert, opens the
                 // device picker and polls every second until the picker clears
                 // Is_Selecting_Device.
-                while (await test_inverter() != 0)
+                while (await TestPort() != 0)
                 {
                     await DisplayAlert("", Lang_Display[0], "ok");
                     WiFi_Control_Center.Scan_Target= 1;
@@ -70,13 +60,13 @@ namespace Modbusbutton3
 
                     if (response.res == 1)
                     {
-                        await Check_Inv_Pwd_Result();
+                        await Wait_Inv_Password_Revise_Result();
                     }
                 }
                 #region Set DC1 Page2
                 await Task.Delay(TimeSpan.FromSeconds(5));
 
-                string result = await PostRequest_PW_Info_set(Global.DC1_IP, "dc1_change_pw",newpw_DC1.Text);
+                string result = await PostRequest_SN("dc1_change_pw", newpw_DC1.Text);
 
                 loading.IsVisible = false;
                 loading.IsRunning = true;
@@ -116,7 +106,7 @@ namespace Modbusbutton3
 
                 // Up to three attempts in all. A second single attempt, then Connect_To_DC1, each
                 // runs only if test_inverter still fails.
-                if (await test_inverter() != 0)
+                if (await TestPort() != 0)
                 {
                     Global.RequestNetwork_Is_Working = true;
                     await wifi.Try_Connect_To_DC1_Once();
@@ -127,7 +117,7 @@ namespace Modbusbutton3
 
                 }
 
-                if (await test_inverter() != 0)
+                if (await TestPort() != 0)
                 {
                     Global.RequestNetwork_Is_Working = true;
                     await wifi.Connect_To_DC1();
@@ -187,7 +177,7 @@ namespace Modbusbutton3
                             // DisplayAlert returns true for the accept button, Lang_Display[9].
                             if (await DisplayAlert("", Lang_Display[7], Lang_Display[9], Lang_Display[8]))
                             {
-                                await PostRequest_Set_Net_Info(Global.DC1_IP, "dc1_net_setting_wifi_set", "Wi-Fi", "dhcp", "", "", "", "", "");
+                                await PostRequest_Net_Info_set("dc1_net_setting_wifi_set", "Wi-Fi", "dhcp", "", "", "", "", "");
 
                                 if (Global.Enter_From_Registeration == true)
                                 {

@@ -26,7 +26,7 @@ namespace Modbusbutton3
 					this.Inv_Password_Revise_Is_Done = true;
 					// Cleared on every poll so only refusals (2) in the final response are listed.
 					this.failed_ID = "";
-					losingslistwithcommastrailing = await PostRequest_INV_PW_Info_set_result(Global.DC1_IP, "inv_change_pw_result");
+					losingslistwithcommastrailing = await Get_postreq("inv_change_pw_result", Global.DC1_IP);
 					this.inv_result = JsonConvert.DeserializeObject<DC1_Network_ChangePW_Page.PW_Set_Result_Info>(losingslistwithcommastrailing);
 
 					for (int i = 0; i < this.inv_result.id.Count; i++)
@@ -60,8 +60,7 @@ namespace Modbusbutton3
 						{
 							// Drops the trailing comma, e.g. "3,7," becomes "3,7".
 							this.failed_ID = this.failed_ID.Substring(0, this.failed_ID.Length - 1);
-							this.Lang_Display[11] = this.Lang_Display[11].Replace("xxx", this.failed_ID);
-							DisplayAlert("", this.Lang_Display[11], "OK");
+							DisplayAlert("", this.Lang_Display[11].Replace("xxx", this.failed_ID), "OK");
 
 
 							return false;

@@ -4,15 +4,12 @@ using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using Rg.Plugins.Popup.Extensions;
 using XLabs.Ioc;
-using XLabs.Platform.Device;
 using XLabs.Forms;
 using XLabs.Platform.Services;
 using ModernHttpClient;
 using System.Net.Http;
 using System.Net.Http.Headers;
 using NewtonsoftJson = Newtonsoft.Json;
-using XLabs.Platform.Services.Geolocation;
-using XLabs.Platform.Services.Media;
 using Plugin.Connectivity.Abstractions;
 using Plugin.Connectivity;
 
@@ -45,7 +42,7 @@ namespace Modbusbutton3
 
                 // This loops until test_inverter returns 0 or a cloud switch starts. Each pass
                 // asks the user to pick a device and then waits for the popup to finish.
-                while (await test_inverter() != 0 && !Global.Switching_To_Cloud)
+                while (await TestPort() != 0 && !Global.Switching_To_Cloud)
                 {
                     // The flag is set before the alert and the popup so that OnAppearing runs
                     // during them return at the selection check.
@@ -63,7 +60,7 @@ namespace Modbusbutton3
                 }
 
                 show_marked_PW();
-                wifi_data = await PostRequest_all_info_wifi(Global.DC1_IP, "all_info_wifi");
+                wifi_data = await recieveWifi_Info("all_info_wifi", Global.DC1_IP);
 
                 Modbus mode_Modbus = new Modbus();
                 mode_Modbus.RecieveAndCheckd(1, 3, 101, 1);
@@ -162,7 +159,7 @@ namespace Modbusbutton3
         /// Index 0 shows the cloud password in plain text, locked, and applies it to "ALL". Index 1
         /// clears the fields for a custom password and lists the ids.
         /// </summary>
-        private async void Picker_SelectedIndexChanged(object sender, EventArgs e)
+        private async void Picker_SelectedIndexChanged(object sender, int e)
         {
             if (PW_Picker.SelectedIndex == 1)
             {
@@ -244,7 +241,7 @@ namespace Modbusbutton3
                         var validity = Check_Password_Validity(newpw_DC1.Text);
                         if (validity.Item1)
                         {
-                            await PW_Set_Process();
+                            await Change_PW();
                         }
                         else
                         {
@@ -269,7 +266,7 @@ namespace Modbusbutton3
                         var validity = Check_Password_Validity(newpw_DC1.Text);
                         if (validity.Item1)
                         {
-                            await PW_Set_Process();
+                            await Change_PW();
                         }
                         else
                         {

@@ -14,7 +14,6 @@ using System.Net.Http;
 
 namespace Modbusbutton3
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class DC1_Network_RegisterPage : ContentPage
     {
         private StackLayout StackStart;
@@ -26,7 +25,7 @@ namespace Modbusbutton3
         private Label confirmpw_Label;
         private Entry confirmpw_Entry;
         private StackLayout SL_ShowPassword;
-        private Switch Switch_Show_Password;
+        private Xamarin.Forms.Switch Switch_Show_Password;
         private Label ShowPassword_Label;
         private Label PlantRegister;
         private StackLayout Stack_Plant_Type;
@@ -44,153 +43,13 @@ namespace Modbusbutton3
         private ActivityIndicator loading;
         private Label loading_text;
 
-        public DC1_Network_RegisterPage()
-        {
-            InitializeComponent();
 
-            PlantTypePicker.TextColor = Color.Transparent;
-
-            for (int i=0; i< SetupPage.plant_type_list.Length; i++)
-            {
-                PlantTypePicker.Items.Add(SetupPage.plant_type_list[i].ToString());
-            }
-        }
-
-        private void Btn_SetClicked(object sender, EventArgs e)
-        {
-            string s_email = email_Entry.Text;
-            string s_pw = pw_Entry.Text;
-            string s_confirmpw = confirmpw_Entry.Text;
-            string s_selectedPT = (String)PlantTypePicker.SelectedItem;
-            string s_selectedAL = "English";
-            string s_PN = PlantName_Entry.Text;
-            string s_country = "Taiwan";
-            string s_selectedTimeZone = (String)TimeZone_picker.SelectedItem;
-
-            if ((s_selectedPT == null) || (s_selectedAL == null) || String.IsNullOrEmpty(s_email) || String.IsNullOrEmpty(s_confirmpw) || String.IsNullOrEmpty(s_PN) || String.IsNullOrEmpty(s_pw) || (s_country == null) || (s_selectedTimeZone == null))
-            {
-                DisplayAlert("Wthout value", "Please input all informations!", "OK");
-                return;
-            }
-
-            if ((pw_Entry.Text == confirmpw_Entry.Text))
-            {
-                //POST  request
-                IDictionary<String, String> Setting_Login_Parameters = new Dictionary<String, String>();
-                
-                Setting_Login_Parameters.Add("email", s_email);
-                Setting_Login_Parameters.Add("login", "0");
-                Setting_Login_Parameters.Add("firstlogin", "0");
-                Setting_Login_Parameters.Add("pw", s_pw);                
-                Setting_Login_Parameters.Add("plant_type", s_selectedPT);
-                Setting_Login_Parameters.Add("language", s_selectedAL);
-                Setting_Login_Parameters.Add("plant_name", s_PN);
-                Setting_Login_Parameters.Add("country", s_country);
-                Setting_Login_Parameters.Add("time_zone", s_selectedTimeZone);
-
-                try
-                {
-                    Useraccount_set Setting_Login_Json_Information = JsonConvert.DeserializeObject<Useraccount_set>(GlobalParameter.SETTING_RegisterNetWork_HTTP_POST(plant_setting_url, Setting_Login_Parameters));
-                    if (Setting_Login_Json_Information.error == "1") {
-                        DisplayAlert("Register Fail", "The email has been registered. Please input agian!", "OK");
-                        return;
-                    }else{
-                        DisplayAlert("Register Success", "Your registration has been read.", "OK");
-                         UserAccount.Text = email_Entry.Text;
-
-                        Settings.AppliedUserAccountSetting = email_Entry.Text;
-                        Settings.AppliedRegisterPassword = pw_Entry.Text;
-                        PlantName_Entry.Text = PlantName_Entry.Text;
-                        Btn_set.IsVisible = false;                        
-                        Btn_read.IsVisible = true;
-                        return;
-                    }
-
-                }
-                catch (Exception ex)
-                {
-                    DisplayAlert("No Network Connection", (GlobalParameter.Network_Connection_Error_Code+" Register"), "OK");
-                    GlobalParameter.Network_Connection_Error_Code++;
-                    return;
-                }
-
-            }
-            else
-            {
-                DisplayAlert("Register Fail", "Please check again!", "OK");
-            }
-
-        }
-
-        private void Btn_GetClicked(object sender, EventArgs e)
-        {
-
-            if ((email_Entry.Text != null) && (email_Entry.Text != "") && (email_Entry.Text != "testing@example.com"))
-            {
-                string s_email = Settings.AppliedUserAccountSetting;
-                string s_pw = Settings.AppliedRegisterPassword;
-
-                IDictionary<String, String> Get_Login_Parameters = new Dictionary<String, String>();
-
-                Get_Login_Parameters.Add("email", email_Entry.Text);
-                Get_Login_Parameters.Add("login", "1");
-                Get_Login_Parameters.Add("firstlogin", "1");
-                Get_Login_Parameters.Add("pw", pw_Entry.Text);
-                Get_Login_Parameters.Add("plant_type", "c");
-                Get_Login_Parameters.Add("language", "c");
-                Get_Login_Parameters.Add("plant_name", "c");
-                Get_Login_Parameters.Add("country", "c");
-                Get_Login_Parameters.Add("time_zone", "c");
-                try
-                {
-                    Useraccount_set Setting_Login_Json_Information = JsonConvert.DeserializeObject<Useraccount_set>(GlobalParameter.SETTING_RegisterNetWork_HTTP_POST(plant_setting_url, Get_Login_Parameters));
-                   
-                    email_Entry.Text = Setting_Login_Json_Information.email;
-                    pw_Entry.Text = Setting_Login_Json_Information.pw;
-                    PlantName_Entry.Text= Setting_Login_Json_Information.plant_name;
-           
-                    if (Settings.AppliedUserAccountSetting != "")
-                    {
-                        UserAccount.Text=email_Entry.Text;
-                        Settings.AppliedUserAccountSetting = email_Entry.Text;
-                        Settings.AppliedRegisterPassword = pw_Entry.Text;
-                    }
-                    else
-                    {
-                        //correct email but no account
-                        DisplayAlert("Register Fail", "Please input email agian!", "OK");
-                    }                    
-
-                }
-                catch (Exception ex)
-                {
-                    DisplayAlert("No Network Connection", (GlobalParameter.Network_Connection_Error_Code + " Login"), "OK");
-                    GlobalParameter.Network_Connection_Error_Code++;
-                }
-            }
-            else
-            {
-                DisplayAlert("No email", "Please input email!", "OK");
-            }
-        }
 
         private void Btn_TestClicked(object sender, EventArgs e)
         {
         }
 
 
-        private void Switch_Show_Password_Toggled(object sender, ToggledEventArgs ev)
-        {
-            if (Switch_Show_Password.IsToggled)
-            {
-                pw_Entry.IsPassword = false;
-                confirmpw_Entry.IsPassword = false;
-            }
-            else {
-                pw_Entry.IsPassword = true;
-                confirmpw_Entry.IsPassword = true;
-            }
-        }
 
         private void InitializeComponent()
         {
@@ -239,7 +98,7 @@ namespace Modbusbutton3
                 Padding = new Thickness(10),
                 Spacing = 10
             };
-            Switch_Show_Password = new Switch { VerticalOptions = LayoutOptions.Center, HeightRequest = 30, IsToggled = false };
+            Switch_Show_Password = new Xamarin.Forms.Switch { VerticalOptions = LayoutOptions.Center, HeightRequest = 30, IsToggled = false };
             Switch_Show_Password.Toggled += Switch_Show_Password_Toggled;
             SL_ShowPassword.Children.Add(Switch_Show_Password);
             ShowPassword_Label = new Label
@@ -318,11 +177,11 @@ namespace Modbusbutton3
             StackStart.Children.Add(timeZoneStack);
 
             Btn_set = new Button { IsVisible = true, Text = "SET INFO", TextColor = Color.White, BackgroundColor = buttonColor, HeightRequest = 39, FontSize = 14 };
-            Btn_set.Clicked += Btn_SetClicked;
+            Btn_set.Clicked += button_set_Click;
             StackStart.Children.Add(Btn_set);
 
             Btn_read = new Button { IsVisible = false, Text = "GET INFO", TextColor = Color.White, BackgroundColor = buttonColor, HeightRequest = 39, FontSize = 14 };
-            Btn_read.Clicked += Btn_GetClicked;
+            Btn_read.Clicked += (sender, e) => Get_Reg_Info();
             StackStart.Children.Add(Btn_read);
 
             Btn_test = new Button { IsVisible = false, Text = " TEST Tabbed Page", TextColor = Color.White, BackgroundColor = buttonColor, HeightRequest = 39, FontSize = 14 };

@@ -15,7 +15,6 @@ using System.Net.Http;
 using System.Threading.Tasks;
 using System.Text;
 
-using Modbusbutton3.Tools;
 
 namespace Modbusbutton3
 {
@@ -94,17 +93,6 @@ namespace Modbusbutton3
             public override string ToString()
             {
                 return "reg_st:" + reg_st.ToString() + "fw_update_st:" + fw_update_st.ToString() + "cloud_on_st:" + cloud_on_st.ToString() + "action:" + action.ToString();
-            }
-        }
-        public class RES_Info
-        {
-            public int ACTION { get; set; }
-
-
-            public override string ToString()
-            {
-                // With a single int this yields just the number, e.g. 3 gives "3".
-                return string.Join(",", ACTION);
             }
         }
         //===========================================================================
@@ -241,13 +229,13 @@ namespace Modbusbutton3
                     if (Global.Entry_From_Registration_Ethernet_Fail)
                     {
                         Global.Entry_From_Registration_Ethernet_Fail = false;
-                        TabbedPage parent = this.Parent as TabbedPage;
+                        Xamarin.Forms.TabbedPage parent = this.Parent as Xamarin.Forms.TabbedPage;
                         parent.CurrentPage = parent.Children[2];
                     }
                     if (Global.Entry_From_Registration_WiFiRouter_Fail)
                     {
                         Global.Entry_From_Registration_WiFiRouter_Fail = false;
-                        TabbedPage parent = this.Parent as TabbedPage;
+                        Xamarin.Forms.TabbedPage parent = this.Parent as Xamarin.Forms.TabbedPage;
                         parent.CurrentPage = parent.Children[3];
                     }
 
@@ -286,10 +274,10 @@ namespace Modbusbutton3
                         {
                             register_req res = await PostRequest_GetRegInfo();
                             email_Entry.Text = res.email;
-                            // The device's pw goes through Transfer_To_Cloud_Pwd, while the cached
+                            // The device's pw goes through change_to_ASCII_pwd, while the cached
                             // branches below show Global.cloud_pw as it is.
-                            pw_Entry.Text = await Transfer_To_Cloud_Pwd(res.pw);
-                            confirmpw_Entry.Text = await Transfer_To_Cloud_Pwd(res.pw);
+                            pw_Entry.Text = await change_to_ASCII_pwd(res.pw);
+                            confirmpw_Entry.Text = await change_to_ASCII_pwd(res.pw);
                             PlantName_Entry.Text = res.plant_name;
 
                             // Index 0 is the fallback when no country matches. There is no break,

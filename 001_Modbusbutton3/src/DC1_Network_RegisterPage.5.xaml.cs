@@ -1,5 +1,3 @@
-using Modbusbutton3.Implements;
-using Modbusbutton3.Interfaces;
 using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;
@@ -8,7 +6,6 @@ using System.Text;
 using System.Threading.Tasks;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using XLabs.Forms.Pages;
 
 namespace Modbusbutton3
 {

@@ -14,21 +14,8 @@ namespace Modbusbutton3
   using System.Net.Http;
   using Plugin.Connectivity;
 
-  [XamlCompilation(XamlCompilationOptions.Compile)]
   public partial class DC1_Network_RegisterPage : ContentPage
   {
-    public DC1_Network_RegisterPage()
-    {
-      InitializeComponent();
-      httpClient = new HttpClient();
-      try
-      {
-        // A failure reading the stored plant type is ignored, so the picker keeps its default
-        // selection.
-        PlantTypePicker.SelectedIndex = new DC1_Netwrok_Parameters().plant_type;
-      }
-      catch (Exception) { }
-    }
     /// <summary>
     /// Btn_set stays disabled while one attempt runs, which blocks a second tap from starting a
     /// parallel registration.
@@ -70,7 +57,7 @@ namespace Modbusbutton3
         }
         else if (pw_Entry.Text.Length >= 8 && pw_Entry.Text.Length <= 16)
         {
-          if (await Check_Cloud_Password_Validity_Process() == false)
+          if (await change_cloud_password() == false)
           {
             // This early return skips the re-enable at the end of the method, so it is done here.
             Btn_set.IsEnabled = true;
@@ -154,7 +141,7 @@ namespace Modbusbutton3
                   // Wi-Fi with DHCP.
                   if (await DisplayAlert("", Lang_Display[21], Lang_Display[23], Lang_Display[22]))
                   {
-                    string ss = await PostRequest_Set_Net_Info(Global.DC1_IP, "dc1_net_setting_wifi_set", "Wi-Fi", "dhcp", "", "", "", "", "");
+                    string ss = await Set_Net_Info("dc1_net_setting_wifi_set", "Wi-Fi", "dhcp", "", "", "", "", "", Global.DC1_IP);
                     if (Global.Enter_From_Registeration)
                     {
                       Application.Current.MainPage = new NavigationPage(new DC1_Network_ScanPage());
@@ -202,17 +189,6 @@ namespace Modbusbutton3
       Btn_set.IsEnabled = true;
     }
 
-    // User Registration API
-    public class register_req
-    {
-      public string news;
-      public string email;
-      public string pw;
-      public string confirm;
-      public string plant_name;
-      public string time_zone;
-      public string country;
-    }
     /// <summary>
     /// Entries are filled from the stored registration. A picker with no matching item falls back
     /// to index 0, and any error leaves the fields unchanged.
@@ -250,109 +226,5 @@ namespace Modbusbutton3
       public string MESSAGE;
     }
 
-    public async Task<RES_Info> PostRequest_Register(string email, string pw, string plant_name, string country, string time_zone)
-    {
-      RES_Info Jsonstring_ret = new RES_Info();
-      Jsonstring_ret.ACTION = 0;
-      Jsonstring_ret.MESSAGE = "";
-      try
-      {
-        register_req register_req = new register_req();
-        String service_json;
-        StringContent httpContent;
-        HttpResponseMessage httpResponseMsg;
-        JObject json;
-
-        register_req.news = "0";
-        register_req.confirm = pw;
-        register_req.email = email;
-        register_req.pw = pw;
-        register_req.plant_name = plant_name;
-        register_req.time_zone = Global.Get_Time_Zone2(time_zone);
-        register_req.country = Global.Get_Country(Country_picker.Items[Country_picker.SelectedIndex]);
-
-        // Serialization runs off the UI thread.
-        service_json = await Task.Run(() => JsonConvert.SerializeObject(register_req));
-
-        httpContent = new StringContent(service_json, Encoding.UTF8, "application/json");
-        
-
-        httpResponseMsg = await httpClient.PostAsync(Global.HTTP_URL + "/api/user/register", httpContent);
-        // A missing or non-numeric ACTION throws here and is reported through the catch below.
-        json = JObject.Parse(httpResponseMsg.Content.ReadAsStringAsync().Result);
-        Jsonstring_ret.ACTION = (int)json["ACTION"];
-        Jsonstring_ret.MESSAGE = (string)json["MESSAGE"];
-
-      }
-      catch (Exception ee)
-      {
-        // 255 marks a local exception, as opposed to a failure code returned by the server.
-        Jsonstring_ret.ACTION = 255;
-        Jsonstring_ret.MESSAGE = ee.Message;
-      }
-
-      // On any failure, the last character of sn is dropped and the value is written back with
-      // function 16. Three registers hold 6 ASCII bytes. An empty sn makes Substring throw to the
-      // caller.
-      if (Jsonstring_ret.ACTION != 1)
-      {
-        Modbus Deleteadapter = new Modbus();
-        sn = sn.Substring(0, sn.Length - 1);
-        Deleteadapter.RecieveAndCheckd(1, 16, 292, 1);
-        Deleteadapter.RecieveAndCheckd(1, 16, 6, 3, Encoding.ASCII.GetBytes(sn));
-        return Jsonstring_ret;
-      }
-      else
-      {
-        return Jsonstring_ret;
-      }
-    }
-    public async Task<String> PostRequest_Set_Net_Info(string ip, string action,
-            string wlanSetType, string ipType, string ipAddress, string subnet,
-            string gateway, string dns1, string dns2)
-    {
-      try
-      {
-        // Retries immediately while the device reports a connection. It returns "0" when offline
-        // or on any exception.
-        while (true)
-        {
-          var httpClient = new HttpClient();
-          var json = new JObject();
-          json["ip"] = ip;
-          json["action"] = action;
-
-          json["wlanSetType"] = wlanSetType;
-          json["ipType"] = ipType;
-          json["ipAddress"] = ipAddress;
-          json["subnet"] = subnet;
-          json["gateway"] = gateway;
-          json["dns1"] = dns1;
-          json["dns2"] = dns2;
-          var service_json = JsonConvert.SerializeObject(json);
-          var httpContent = new StringContent(service_json, Encoding.UTF8, "application/json");
-          var httpResponseMsg = await httpClient.PostAsync(Global.HTTP_URL + "/dc1net/set", httpContent);
-          JObject res = JObject.Parse(httpResponseMsg.Content.ReadAsStringAsync().Result);
-          // DATA equal to 1 is the only success response.
-          if (((int)res["DATA"]) != 1)
-          {
-            if (CrossConnectivity.Current.IsConnected)
-              continue;
-            else
-              return "0";
-          }
-          else
-          {
-            return "1";
-          }
-        }
-
-      }
-      catch (Exception eee)
-      {
-        System.Diagnostics.Debug.WriteLine(eee.ToString());
-        return "0";
-      }
-    }
   }
 }

@@ -16,7 +16,6 @@ using Xamarin.Forms.Xaml;
 
 namespace Modbusbutton3
 {
-	[XamlCompilation(XamlCompilationOptions.Compile)]
 	public partial class DC1_Network_RegisterPage : ContentPage
 	{
 		public async Task<string> PostRequest_ChangeCloudPassword(string URL, string email, string old_pw, string new_pw)
@@ -128,7 +127,7 @@ namespace Modbusbutton3
 						}
 
 						// Keeps offering Wi-Fi selection until test_internet returns 0.
-						while (await test_internet() != 0)
+						while (await Check_Network() != 0)
 						{
 							//connect to wifi
 							WiFi_Control_Center.Scan_Target = 4;

@@ -5,6 +5,13 @@ namespace Modbusbutton3
 {
     public partial class DC1_Network_ScanPage : ContentPage
     {
+        Label wirelesstitle, wirelesscountdown, loading_text, loading2_text, ShowPW;
+        Image scanbtn, statusbtn, connectbtn;
+        ActivityIndicator loading, loading2;
+        BindableRadioGroup ansPicker;
+        Entry connectpw;
+        Xamarin.Forms.CheckBox ShowPWCheckBox;
+
         /// <summary>
         /// Builds the page in code; spinners and password controls start hidden.
         /// </summary>
@@ -41,7 +48,7 @@ namespace Modbusbutton3
                 WidthRequest = 90
             };
             var scanTap = new TapGestureRecognizer { NumberOfTapsRequired = 1 };
-            scanTap.Tapped += TapScan;
+            scanTap.Tapped += Btn_routerscan;
             scanbtn.GestureRecognizers.Add(scanTap);
 
             statusbtn = new Image
@@ -156,7 +163,7 @@ namespace Modbusbutton3
             passwordLayout.Children.Add(connectpw);
             passwordLayout.Children.Add(connectbtn);
 
-            ShowPWCheckBox = new CheckBox
+            ShowPWCheckBox = new Xamarin.Forms.CheckBox
             {
                 StyleId = "ShowPWCheckBox",
                 HeightRequest = 40,
@@ -217,6 +224,7 @@ namespace Modbusbutton3
             };
 
             Content = scrollView;
+            Appearing += CreateService;
         }
     }
 }

@@ -1,13 +1,3 @@
-using Modbusbutton3.Dialog_Series;
-using Modbusbutton3.Globals;
-using Modbusbutton3.Models;
-using Modbusbutton3.Operation_Series;
-using Modbusbutton3.Options_series;
-using Modbusbutton3.Setting_Series;
-using Modbusbutton3.WiFi_Series;
-using Modbusbutton3.Loginpage_Series;
-using Modbusbutton3.Mqtt_Series;
-using Modbusbutton3.Step_By_Step_Series;
 using Newtonsoft.Json;
 using Plugin.Connectivity.Abstractions;
 using Plugin.Geolocator.Abstractions;
@@ -21,7 +11,6 @@ using System.Text;
 using System.Threading.Tasks;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using static Modbusbutton3.DC1_Modbus_Map_Item;
 
 namespace Modbusbutton3
 {
@@ -144,9 +133,9 @@ namespace Modbusbutton3
                 {
                     await post.Content.ReadAsStringAsync();
                     var result = JsonConvert.DeserializeObject<register_req>(post.Content.ReadAsStringAsync().Result);
-                    // The password is converted by Transfer_To_Cloud_Pwd before it is kept. The
+                    // The password is decoded by decode_password before it is kept. The
                     // email and plant name are stored as received.
-                    string dt_str = await Transfer_To_Cloud_Pwd(result.pw);			
+                    string dt_str = await decode_password(result.pw);			
                     DC1_Password = dt_str;
                     DC1_Email = result.email;
                     DC1_PlantName = result.plant_name;
@@ -219,7 +208,7 @@ namespace Modbusbutton3
                     // opens with Scan_Target 1, and the loop polls once a second while
                     // Is_Selecting_Device is true, so the device is only tested again after the
                     // picker closes.
-                    while (await test_inverter() != 0)
+                    while (await Check_Modbus_slave_ID_Device_Startup() != 0)
                     {
                         await DisplayAlert("", Lang_Display[6], "ok");
                         WiFi_Control_Center.Scan_Target = 1;
@@ -266,7 +255,6 @@ namespace Modbusbutton3
                 }
 
                 Settings.Log_Item_Scan += "C6 -";
-                Update_DC1_Register_Status(0);
                 var check_cloud_info_res = await Http_Get_Request("CheckCloudInfo");
                 var aa = new { res = 0 };
                 var bb = JsonConvert.DeserializeAnonymousType(check_cloud_info_res, aa);
@@ -299,19 +287,19 @@ namespace Modbusbutton3
                     else
                     {
                         Settings.Log_Item_Scan += "C11 -";
-                        Activate_Tapped_Scan();
+                        Btn_routerscan(this, EventArgs.Empty);
                     }            
                 }
                 else if (Global.Enter_From_Registeration == true 
                     && WiFi_Control_Center.Target_Router_SSID == "4G" )
                 {
                     Settings.Log_Item_Scan += "C12 -";
-                    Activate_Tapped_Scan();
+                    Btn_routerscan(this, EventArgs.Empty);
                 }
                 else if (Global.Enter_From_Registeration == false)
                 {
                     Settings.Log_Item_Scan += "C13 -";
-                    Activate_Tapped_Scan();
+                    Btn_routerscan(this, EventArgs.Empty);
                 }
                 Is_OnAppearing = false;
             }

@@ -60,7 +60,7 @@ namespace Modbusbutton3
             {
                 // A non-zero result from test_inverter means the phone is not linked to the device
                 // yet. Only 0 lets the scan go on.
-                SU_inverter_Setting_loop = await test_inverter();
+                SU_inverter_Setting_loop = await Check_Modbus_slave_ID_Device_Startup();
 
                 // This loop has no retry limit. The user is asked again and again to pick the
                 // device until test_inverter returns 0.
@@ -81,7 +81,7 @@ namespace Modbusbutton3
                         await Task.Delay(TimeSpan.FromSeconds(1));
                     }
 
-                    SU_inverter_Setting_loop = await test_inverter();
+                    SU_inverter_Setting_loop = await Check_Modbus_slave_ID_Device_Startup();
                 }
 
             Settings.Log_AU = Settings.Log_AU + "5-";
@@ -95,7 +95,7 @@ namespace Modbusbutton3
             // This is reset on every tap so that a fallback chosen on an earlier tap does not
             // carry over.
             Ask_Old_Cmd = false;
-            list_str_2 = await PostRequest_Scan_2(Global.DC1_IP, "scan");
+            list_str_2 = await NetWork_Scan_2("scan", Global.DC1_IP);
             // A response without RSSI is taken as a device that does not answer the newer scan
             // request. The older request, which has no signal strength, is then used instead.
             if (list_str_2.RSSI == null) Ask_Old_Cmd = true;
@@ -129,7 +129,7 @@ namespace Modbusbutton3
                 {
                     use_AU_Timeout_count += 1;
                     Task.Delay(3000).Wait();
-                    list_str_2 = await PostRequest_Scan_2(Global.DC1_IP, "scan");
+                    list_str_2 = await NetWork_Scan_2("scan", Global.DC1_IP);
 
                     Settings.Log_AU = Settings.Log_AU + "9 + list_str_2.ssid[0]" + list_str_2.ssid[0] + "||-";
                 }
@@ -319,7 +319,7 @@ namespace Modbusbutton3
 
                 // The fallback sends its own request through PostRequest_Scan. It does not reuse
                 // the first response.
-                list_str = await PostRequest_Scan(Global.DC1_IP, "scan");
+                list_str = await NetWork_Scan("scan", Global.DC1_IP);
 
                 list_count = 0;
                 if (list_str.ssid.Count >= 20)
@@ -340,7 +340,7 @@ namespace Modbusbutton3
 
                     use_AU_Timeout_count += 1;
                     Task.Delay(3000).Wait();
-                    list_str = await PostRequest_Scan(Global.DC1_IP, "scan");
+                    list_str = await NetWork_Scan("scan", Global.DC1_IP);
 
                     Settings.Log_AU = Settings.Log_AU + "15+list_str.ssid[0]" + list_str.ssid[0] + "||-";
                 }

@@ -22,7 +22,7 @@ namespace Modbusbutton3 {
 			connectbtn.IsEnabled = false;
 			try
 			{
-				while (await test_inverter() != 0)
+				while (await Check_Modbus_slave_ID_Device_Startup() != 0)
 				{
 					await DisplayAlert("", Lang_Display[6], "ok");
 					WiFi_Control_Center.Scan_Target = 1;
@@ -46,7 +46,7 @@ namespace Modbusbutton3 {
 				}
 
 				bool supportsRegister = await Support_DC1_Check_Register();
-				WiFi_Control_Center.Target_DC1_SSID = "INVERTER-" + serial;
+				WiFi_Control_Center.Target_DC1_SSID = "DELTA-" + serial;
 				Settings.Log_Item_Scan += "T2 -";
 
 				try
@@ -55,12 +55,12 @@ namespace Modbusbutton3 {
 					if (Ask_Old_Cmd)
 					{
 						Settings.Log_Item_Scan = Settings.Log_Item_Scan + "T4 -" + list_str.ssid[ansPicker.SelectedIndex];
-						await PostRequest_Connect(Global.DC1_IP, list_str.ssid[ansPicker.SelectedIndex], connectpw.Text);
+						await NetWorkConnect_WithSSID(list_str.ssid[ansPicker.SelectedIndex], connectpw.Text, Global.DC1_IP);
 					}
 					else
 					{
 						Settings.Log_Item_Scan = Settings.Log_Item_Scan + "T5 -" + list_str_2.ssid[ansPicker.SelectedIndex];
-						await PostRequest_Connect(Global.DC1_IP, list_str_2.ssid[ansPicker.SelectedIndex], connectpw.Text);
+						await NetWorkConnect_WithSSID(list_str_2.ssid[ansPicker.SelectedIndex], connectpw.Text, Global.DC1_IP);
 					}
 				}
 				catch (Exception)
@@ -100,7 +100,7 @@ namespace Modbusbutton3 {
 					if (supportsRegister)
 					{
 						controlCenter = new WiFi_Control_Center();
-						int result = await Check_Registration_From_DC1();
+						int result = await Search_DC1_And_Cloud_Status();
 						if (result == 0 || result == 16)
 						{
 							if (await DisplayAlert("", Lang_Output[8], Lang_Output[9], Lang_Output[10]))
@@ -111,7 +111,7 @@ namespace Modbusbutton3 {
 									await controlCenter.Connect_To_Router();
 									Global.RequestNetwork_Is_Working = false;
 								}
-								while (await test_internet() != 0)
+								while (await Check_InternetStatus() != 0)
 								{
 									await DisplayAlert("", Lang_Display[0], "ok");
 									WiFi_Control_Center.Scan_Target = 4;
@@ -174,7 +174,7 @@ namespace Modbusbutton3 {
 					}
 					else
 					{
-						while (await test_internet() != 0)
+						while (await Check_InternetStatus() != 0)
 						{
 							await DisplayAlert("", Lang_Display[0], "ok");
 							WiFi_Control_Center.Scan_Target = 4;
@@ -191,12 +191,12 @@ namespace Modbusbutton3 {
 						for (int round = 0; round < 100; round++)
 						{
 							attempts++;
-							reply = await Reg_SuccessTest_PostRequest("https://solarportal.example/includes/app_check_dc1_reg.php", DC1_Email, DC1_Password, DC1_PlantName, serial);
+							reply = await DC1_Login(DC1_Email, DC1_Password, DC1_PlantName, serial, "https://solarportal.example/includes/app_check_dc1_reg.php");
 							Settings.Log_Item_Scan = Settings.Log_Item_Scan + "T9 ret: " + reply;
 							if (reply == "2")
 							{
 								Settings.Log_Item_Scan += "T10 -";
-								while (await test_internet() != 0)
+								while (await Check_InternetStatus() != 0)
 								{
 									await DisplayAlert("", Lang_Display[0], "ok");
 									WiFi_Control_Center.Scan_Target = 4;
@@ -232,7 +232,7 @@ namespace Modbusbutton3 {
 							if (attempts % 10 == 0)
 							{
 								Settings.Log_Item_Scan += "T13 -";
-								reply = await Reg_FailStatus_PostRequest("https://solarportal.example/includes/app_check_status.php", serial);
+								reply = await DC1_Auth(serial, "https://solarportal.example/includes/app_check_status.php");
 								Settings.Log_Item_Scan = Settings.Log_Item_Scan + "T14 ret:" + reply;
 								status = Convert.ToByte(reply);
 								if (status != 30 && status != 0)
@@ -272,7 +272,7 @@ namespace Modbusbutton3 {
 							Global.Enter_From_Registeration = false;
 							await DisplayAlert("", Register_Result[status], "ok");
 							controlCenter = new WiFi_Control_Center();
-							while (await test_inverter() != 0)
+							while (await Check_Modbus_slave_ID_Device_Startup() != 0)
 							{
 								Global.RequestNetwork_Is_Working = true;
 								await DisplayAlert("", Lang_Display[6], "ok");

@@ -51,7 +51,7 @@ namespace Modbusbutton3
 					await Task.Delay(TimeSpan.FromSeconds(30.0));
 				}
 
-				if (await test_inverter() != 0 || targetSsid != WiFi_Control_Center.Get_Current_Connected_SSID(1))
+				if (await Check_Modbus_slave_ID_Device_Startup() != 0 || targetSsid != WiFi_Control_Center.Get_Current_Connected_SSID(1))
 				{
 					Global.RequestNetwork_Is_Working = true;
 					// The settings prompt appears only before the first reconnect, and only on

@@ -39,7 +39,7 @@ namespace Modbusbutton3
 
 				try {
 					Settings.Log_Item_Scan += "A4 -";
-					while (await test_inverter () != 0) {
+					while (await Check_Modbus_slave_ID_Device_Startup() != 0) {
 						await DisplayAlert ("", Lang_Display [6], "ok");
 
 						WiFi_Control_Center.Scan_Target = 1;
@@ -61,7 +61,7 @@ namespace Modbusbutton3
 
 							if (current_pw != "") {
 								Settings.Log_Item_Scan += "A7 Send Cmd DC1:" + WiFi_Control_Center.Target_Router_SSID + "/" + "***" + "\n";
-								var result = await PostRequest_Connect (Global.DC1_IP, WiFi_Control_Center.Target_Router_SSID, current_pw);
+								var result = await NetWorkConnect_WithSSID(WiFi_Control_Center.Target_Router_SSID, current_pw, Global.DC1_IP);
 								Settings.Log_Item_Scan += "A8 Res Cmd DC1:"+result.ToString ()+"\n";
 							} else {
 								WiFi_Control_Center my_router = new WiFi_Control_Center ();
@@ -80,12 +80,12 @@ namespace Modbusbutton3
 								await my_router.Connect_To_DC1 ();
 								Global.RequestNetwork_Is_Working = false;
 
-								var result = await PostRequest_Connect (Global.DC1_IP, WiFi_Control_Center.Target_Router_SSID, current_pw);
+								var result = await NetWorkConnect_WithSSID(WiFi_Control_Center.Target_Router_SSID, current_pw, Global.DC1_IP);
 								Settings.Log_Item_Scan += "A10 Res Cmd DC1:" + result.ToString ()+ "\n";
 							}
 						} else {
 							Settings.Log_Item_Scan += "A11 Send Cmd DC1:" + WiFi_Control_Center.Target_Router_SSID + "/" + "***" + "\n";
-							var result = await PostRequest_Connect (Global.DC1_IP, WiFi_Control_Center.Target_Router_SSID, WiFi_Control_Center.Router_PW);
+							var result = await NetWorkConnect_WithSSID(WiFi_Control_Center.Target_Router_SSID, WiFi_Control_Center.Router_PW, Global.DC1_IP);
 							Settings.Log_Item_Scan += "A12 Res Cmd DC1:" + result.ToString ()+ "\n";
 						}
 					} catch (Exception) {
@@ -106,7 +106,7 @@ namespace Modbusbutton3
 						if (check_support_dc1) {
 							WiFi_Control_Center my_router = new WiFi_Control_Center ();
 
-							int ret_code = await Check_Registration_From_DC1 ();
+							int ret_code = await Search_DC1_And_Cloud_Status();
 
 							if (ret_code == 0 || ret_code == 16) {//success
 
@@ -115,7 +115,7 @@ namespace Modbusbutton3
 									await my_router.Connect_To_Router ();
 									Global.RequestNetwork_Is_Working = false;
 
-									while (await test_internet () != 0) {
+									while (await Check_InternetStatus() != 0) {
 										await DisplayAlert ("", Lang_Display [0], "ok");
 
 										WiFi_Control_Center.Scan_Target = 4;
@@ -167,7 +167,7 @@ namespace Modbusbutton3
 							scanbtn.IsEnabled = true;
 							Is_Running_Register = false;
 						} else {
-							while (await test_internet () != 0) {
+							while (await Check_InternetStatus() != 0) {
 								await DisplayAlert ("", Lang_Display [0], "ok");
 
 								WiFi_Control_Center.Scan_Target = 4;
@@ -187,11 +187,11 @@ namespace Modbusbutton3
 							int check_time = 0;
 							while (check_time < 100) {
 								send_reg_time++;
-								ret_val = await Reg_SuccessTest_PostRequest ("https://monitor.example/includes/app_check_dc1_reg.php", DC1_Email, DC1_Password, DC1_PlantName, sn);
+								ret_val = await DC1_Login(DC1_Email, DC1_Password, DC1_PlantName, sn, "https://monitor.example/includes/app_check_dc1_reg.php");
 
 								if (ret_val == "2") {//invalid == reg ok
 									Settings.Log_Item_Scan += "A15 -";
-									while (await test_internet () != 0) {
+									while (await Check_InternetStatus() != 0) {
 										await DisplayAlert ("", Lang_Display [0], "ok");
 
 										WiFi_Control_Center.Scan_Target = 4;
@@ -225,7 +225,7 @@ namespace Modbusbutton3
 								}
 
 								if (send_reg_time % 10 == 0) {
-									ret_val = await Reg_FailStatus_PostRequest ("https://monitor.example/includes/app_check_status.php", sn);
+									ret_val = await DC1_Auth(sn, "https://monitor.example/includes/app_check_status.php");
 									Settings.Log_Item_Scan += "A19 ret:" + ret_val + " -";
 									send_command_retry = System.Convert.ToByte (ret_val);
 									if (send_command_retry != 30 && send_command_retry != 0) {
@@ -264,7 +264,7 @@ namespace Modbusbutton3
 								await DisplayAlert ("", Register_Result [send_command_retry], "ok");
 
 								WiFi_Control_Center my_router = new WiFi_Control_Center ();
-								while (await test_inverter () != 0) {
+								while (await Check_Modbus_slave_ID_Device_Startup() != 0) {
 									Global.RequestNetwork_Is_Working = true;
 									await DisplayAlert ("", Lang_Display [6], "ok");
 									await my_router.Connect_To_DC1 ();

@@ -1,4 +1,3 @@
-using Modbusbutton3.Models;
 using Newtonsoft.Json;
 using Plugin.Connectivity;
 using Rg.Plugins.Popup.Extensions;
@@ -10,9 +9,15 @@ using Xamarin.Forms.Xaml;
 
 namespace Modbusbutton3
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class DC1_Network_SettingPage : ContentPage
     {
+        StackLayout StackStart;
+        Label Network_SETTINGS, Interface_label, Protocol_label, IP_Label, SubnetMask_Label, GatewayIP_Label, DNS1_Label, DNS2_Label, loading_text;
+        Picker Interface_picker, Protocol_picker;
+        Entry IP_Entry, SubnetMask_Entry, GatewayIP_Entry, DNS1_Entry, DNS2_Entry;
+        Button Btn_set;
+        ActivityIndicator loading;
+
         /// <summary>
         /// Builds the page in code, with one horizontal row per setting. The busy indicator stays
         /// visible but idle, and the status label starts hidden and empty.
@@ -116,7 +121,7 @@ namespace Modbusbutton3
                 HeightRequest = 39,
                 FontSize = 14
             };
-            Btn_set.Clicked += Btn_NetSetClicked;
+            Btn_set.Clicked += Btn_set_Click;
             StackStart.Children.Add(Btn_set);
 
             loading = new ActivityIndicator

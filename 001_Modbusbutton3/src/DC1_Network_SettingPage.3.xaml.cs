@@ -173,7 +173,7 @@ namespace Modbusbutton3
                 }
                 register_req ans = await PostRequest_GetRegInfo();
                 account = ans.email;
-                password = await Transfer_To_Cloud_Pwd(ans.pw);
+                password = await DC1_Pwd_Analysis(ans.pw);
                 plant_name = ans.plant_name;
 
                 ans = null;
@@ -220,7 +220,7 @@ namespace Modbusbutton3
                     }
                 }
 
-                Net_Info_data = await PostRequest_Get_Net_Info(Global.DC1_IP, "dc1_net_setting_get_ethernet");
+                Net_Info_data = await Get_Net_Info("dc1_net_setting_get_ethernet");
 
                 // Not awaited. It fills sn, account, password and plant_name in the background
                 // while the requests below run.

@@ -190,5 +190,11 @@ namespace Modbusbutton3
 				return "-1";
 			}
 		}
+
+		/// <summary>Whether the collector registers itself with the cloud: its answer to Check_DC1_Support_Registration is "ok".</summary>
+		public async Task<bool> Support_DC1_Check_Register ()
+		{
+			return await Http_Get_Request ("awp?AGFz=Check_DC1_Support_Registration") == "ok";
+		}
 	}
 }

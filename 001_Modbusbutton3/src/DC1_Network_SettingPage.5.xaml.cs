@@ -9,9 +9,6 @@ using System.Net.Http;
 using ModernHttpClient;
 
 using System.Security.Cryptography;
-using XLabs.Forms.Mvvm;
-using XLabs.Extensions;
-using XLabs.Platform.Device;
 using XLabs.Platform.Services;
 using XLabs.Ioc;
 using Plugin.Geolocator;
@@ -25,7 +22,6 @@ using Rg.Plugins.Popup.Extensions;
 
 namespace Modbusbutton3
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class DC1_Network_SettingPage : ContentPage
     {
         public async Task<bool> DC1_FirstInstall_To_RouterPage()
@@ -46,7 +42,7 @@ namespace Modbusbutton3
             }
 
 
-            while (await test_internet() != 0)
+            while (await Check_Internet_Available() != 0)
             {
                 await DisplayAlert("", Lang_Output[14], "ok");
                 WiFi_Control_Center.Scan_Target = 4;
@@ -65,10 +61,10 @@ namespace Modbusbutton3
                 ++retry_register;
 
                 //打註冊
-                registration_result = await Reg_SuccessTest_PostRequest("https://solarportal.example/includes/app_check_dc1_reg.php", account, password, plant_name, sn);
+                registration_result = await Cloud_Register(account, password, plant_name, sn, "https://solarportal.example/includes/app_check_dc1_reg.php");
                 if (registration_result == "2")
                 {
-                    while (await test_internet() != 0)
+                    while (await Check_Internet_Available() != 0)
                     {
                         await DisplayAlert("", Lang_Output[14], "ok");
                         WiFi_Control_Center.Scan_Target = 4;
@@ -101,7 +97,7 @@ namespace Modbusbutton3
                 {
                     if (retry_register % 10 == 0)
                     {
-                        registration_result = await Reg_FailStatus_PostRequest("https://solarportal.example/includes/app_check_status.php", sn);
+                        registration_result = await Http_Get_Request(sn, "https://solarportal.example/includes/app_check_status.php");
                         byte error_code = Convert.ToByte(registration_result);
                         if (error_code != 30 && error_code != 0)
                         {
@@ -127,7 +123,7 @@ namespace Modbusbutton3
                             return true;
                         }
 
-                        string result = await Reg_FailStatus_PostRequest("https://solarportal.example/includes/app_check_status.php", sn);
+                        string result = await Http_Get_Request(sn, "https://solarportal.example/includes/app_check_status.php");
                         registration_result = result;
                         byte error_code = Convert.ToByte(result);
 

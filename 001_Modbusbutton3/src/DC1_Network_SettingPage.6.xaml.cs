@@ -8,7 +8,6 @@ using Xamarin.Forms.Xaml;
 using OxyPlot;
 using OxyPlot.Xamarin.Forms;
 
-using XLabs.Serialization;
 using XLabs.Forms;
 using XLabs.Platform;
 using XLabs.Platform.Services;
@@ -20,58 +19,11 @@ using Plugin.Geolocator;
 using Plugin.Geolocator.Abstractions;
 using Rg.Plugins.Popup.Extensions;
 using Xamarin.Forms.PlatformConfiguration;
-using Xamarin.Forms.PlatformConfiguration.AndroidSpecific;
 
 namespace Modbusbutton3
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class DC1_Network_SettingPage : ContentPage
     {
-        protected override async void OnAppearing()
-        {
-            try
-            {
-                Net_Info_data = await PostRequest_Get_Net_Info(Global.DC1_IP, "dc1_net_setting_get_ethernet");
-
-                if (string.Compare(Net_Info_data.Interface, "Ethernet") == 0)
-                {
-                    Interface_picker.SelectedIndex = 0;
-                }
-                else if (string.Compare(Net_Info_data.Interface, "Wi-Fi") == 0)
-                {
-                    Interface_picker.SelectedIndex = 1;
-                }
-
-                if(string.Compare(Net_Info_data.Protocol, "dhcp") == 0)
-                {
-                    Protocol_picker.SelectedIndex = 0;
-                    IP_Entry.IsEnabled = false;
-                    SubnetMask_Entry.IsEnabled = false;
-                    GatewayIP_Entry.IsEnabled = false;
-                    DNS1_Entry.IsEnabled = false;
-                    DNS2_Entry.IsEnabled = false;
-                }
-                else if (string.Compare(Net_Info_data.Protocol, "static") == 0)
-                {
-                    Protocol_picker.SelectedIndex = 1;
-                    IP_Entry.IsEnabled = true;
-                    SubnetMask_Entry.IsEnabled = true;
-                    GatewayIP_Entry.IsEnabled = true;
-                    DNS1_Entry.IsEnabled = true;
-                    DNS2_Entry.IsEnabled = true;
-                }
-
-                IP_Entry.Text = Net_Info_data.IP_addr;
-                SubnetMask_Entry.Text = Net_Info_data.Subnet_Mask;
-                GatewayIP_Entry.Text = Net_Info_data.Gateway_IP;
-                DNS1_Entry.Text = Net_Info_data.DNS1;
-                DNS2_Entry.Text = Net_Info_data.DNS2;
-            }
-            catch (Exception e)
-            {
-
-            }
-        }
         private async void Btn_set_Click(object sender, EventArgs args)
         {
             bool yy = false;
@@ -90,6 +42,8 @@ namespace Modbusbutton3
             }
 
             Modbus tmp_read = new Modbus();
+            tmp_read.RecieveAndCheckd(1, 3, 120, 10);
+            sn = "";
             for (int i = 0; i < 22; i++)
             {
                 if (tmp_read.recievedata[(i + 9)] == 0x00)
@@ -117,7 +71,7 @@ namespace Modbusbutton3
                         }
                         else
                         {
-                            string tempdata = await PostRequest_Set_Net_Info(Global.DC1_IP, "dc1_net_setting_ethernet_set", "Ethernet",
+                            string tempdata = await Set_Net_Info("dc1_net_setting_ethernet_set", "Ethernet",
                                                                     Protocol_picker.Items[Protocol_picker.SelectedIndex], IP_Entry.Text, SubnetMask_Entry.Text, GatewayIP_Entry.Text, DNS1_Entry.Text, DNS2_Entry.Text);
                             await DisplayAlert("", Lang_Output[10], "ok");
                             //register
@@ -130,12 +84,12 @@ namespace Modbusbutton3
                                     loading_text.IsVisible = true;
                                     loading_text.Text = Lang_Output[16];
                                     Is_Running_Register = true;
-                                    int result = await Check_Registration_From_DC1();
+                                    int result = await Check_Cloud_Register_Status();
                                     if (result == 0 || result == 16)
                                     {
                                         if (await this.DisplayAlert("", "Cloud register success.Do you want to go to cloud page?\n(To go to cloud page. The mobile phone need to connect to an wifi router or use 3G/4G)", "Yes", "No") == true)
                                         {
-                                            while (await test_internet() != 0)
+                                            while (await Check_Internet_Available() != 0)
                                             {
                                                 await DisplayAlert("", Lang_Output[14], "ok");
                                                 WiFi_Control_Center.Scan_Target = 4;
@@ -149,7 +103,7 @@ namespace Modbusbutton3
 
                                             Settings.First_INSTALL = 0;
 
-                                            if (Global.LanguageSet == (int)Language_Set.Japanese)
+                                            if (Global.LanguageSet == 4)
                                             {
                                                 Global.Web_URL = WebURL.URL + "includes/app_login.php?email=" + Uri.EscapeDataString(account ?? string.Empty) + "&password=" + Uri.EscapeDataString(password ?? string.Empty) + "&lang=ja-jp";
                                             }
@@ -164,7 +118,7 @@ namespace Modbusbutton3
                                         }
                                         else
                                         {
-                                            Global.Main_Entry = (int)DC1_Main_Entry.Network_Setting;
+                                            Global.Main_Entry = 2;
                                             Application.Current.MainPage = new DC1_MainPage();
                                         }
                                     }
@@ -174,7 +128,7 @@ namespace Modbusbutton3
                                         {
                                             await DisplayAlert("", Register_Result[result], "ok");
                                             await DisplayAlert("", Lang_Output[13], "ok");
-                                            Global.Main_Entry = (int)DC1_Main_Entry.Network_Setting;
+                                            Global.Main_Entry = 2;
                                             Application.Current.MainPage = new DC1_MainPage();
                                         }
                                         else if (result == -1)
@@ -182,7 +136,7 @@ namespace Modbusbutton3
                                             await DisplayAlert("", Lang_Output[19], "ok");
                                             await DisplayAlert("", Lang_Output[13], "ok");
 
-                                            Global.Main_Entry = (int)DC1_Main_Entry.Network_Setting;
+                                            Global.Main_Entry = 2;
                                             Application.Current.MainPage = new DC1_MainPage();
                                         }
                                         else
@@ -190,7 +144,7 @@ namespace Modbusbutton3
                                             await DisplayAlert("", Lang_Output[18], "ok");
                                             await DisplayAlert("", Lang_Output[13], "ok");
 
-                                            Global.Main_Entry = (int)DC1_Main_Entry.Network_Setting;
+                                            Global.Main_Entry = 2;
                                             Application.Current.MainPage = new DC1_MainPage();
                                         }
 
@@ -204,7 +158,7 @@ namespace Modbusbutton3
                                 }
                                 else
                                 {
-                                    if (await Check_Registration() == false)
+                                    if (await DC1_FirstInstall_To_RouterPage() == false)
                                     {
                                         //不是已註冊的 Device，需要先註冊
                                         await DisplayAlert("", Lang_Output[13], "ok");
@@ -215,7 +169,7 @@ namespace Modbusbutton3
                                         {
                                             await Task.Delay(TimeSpan.FromSeconds(1));
                                         }
-                                        Global.Main_Entry = (int)DC1_Main_Entry.Network_Setting;
+                                        Global.Main_Entry = 2;
                                         Application.Current.MainPage = new DC1_MainPage();
                                     }
                                     else
@@ -228,7 +182,7 @@ namespace Modbusbutton3
                     }
                     else if (Interface_picker.SelectedIndex == 1)
                     {
-                        var tempdata = await PostRequest_Set_Net_Info(Global.DC1_IP, "dc1_net_setting_wifi_set", "Wi-Fi",
+                        var tempdata = await Set_Net_Info("dc1_net_setting_wifi_set", "Wi-Fi",
                                                                     Protocol_picker.Items[Protocol_picker.SelectedIndex],
                                                                     IP_Entry.Text, SubnetMask_Entry.Text, GatewayIP_Entry.Text, DNS1_Entry.Text, DNS2_Entry.Text);
                         DisplayAlert("", Lang_Output[10], "ok");
