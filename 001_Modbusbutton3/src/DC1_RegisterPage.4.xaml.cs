@@ -133,50 +133,5 @@ namespace Modbusbutton3
             }
         }
 
-        /// <summary>
-        /// Loads the XAML and binds every named element to its field. It must run before any
-        /// handler uses these fields, and a name missing from the XAML leaves its field null.
-        /// </summary>
-        void __InitComponentRuntime()
-        {
-            Xamarin.Forms.Xaml.Extensions.LoadFromXaml(this, typeof(DC1_RegisterPage));
-            register_username = this.FindByName<Label>("register_username");
-            gender = this.FindByName<Picker>("gender");
-            username = this.FindByName<Entry>("username");
-            family_name = this.FindByName<Entry>("family_name");
-            register_email = this.FindByName<Label>("register_email");
-            reg_email = this.FindByName<Entry>("reg_email");
-            register_pw = this.FindByName<Label>("register_pw");
-            reg_pw = this.FindByName<Entry>("reg_pw");
-            register_pw2 = this.FindByName<Label>("register_pw2");
-            reg_pw2 = this.FindByName<Entry>("reg_pw2");
-            MyDeltaSolar = this.FindByName<Label>("MyDeltaSolar");
-            WantToCloudPicker = this.FindByName<XLabs.Forms.Controls.BindableRadioGroup>("WantToCloudPicker");
-            plant_name_label = this.FindByName<Label>("plant_name_label");
-            plant_name = this.FindByName<Entry>("plant_name");
-            Plant_label = this.FindByName<Label>("Plant_label");
-            PlantTypePicker = this.FindByName<Picker>("PlantTypePicker");
-            TimeZone_Label = this.FindByName<Label>("TimeZone_Label");
-            TimeZone_picker = this.FindByName<Picker>("TimeZone_picker");
-            model_label = this.FindByName<Label>("model_label");
-            model_picker = this.FindByName<Picker>("model_picker");
-            country_label = this.FindByName<Label>("country_label");
-            country_picker = this.FindByName<Picker>("country_picker");
-            location1 = this.FindByName<Label>("location1");
-            LocationRadioGroup = this.FindByName<XLabs.Forms.Controls.BindableRadioGroup>("LocationRadioGroup");
-            Btn_Auto = this.FindByName<Button>("Btn_Auto");
-            Btn_Manual = this.FindByName<Button>("Btn_Manual");
-            lattext = this.FindByName<Label>("lattext");
-            latitude = this.FindByName<Entry>("latitude");
-            lontext = this.FindByName<Label>("lontext");
-            longitude = this.FindByName<Entry>("longitude");
-            Frame = this.FindByName<Frame>("Frame");
-            select_device = this.FindByName<Label>("select_device");
-            Choose_DC1_H3A_Picker = this.FindByName<XLabs.Forms.Controls.BindableRadioGroup>("Choose_DC1_H3A_Picker");
-            loading = this.FindByName<ActivityIndicator>("loading");
-            loading_text = this.FindByName<Label>("loading_text");
-            Btn_RegPost = this.FindByName<Button>("Btn_RegPost");
-            Btn_loginPost = this.FindByName<Button>("Btn_loginPost");
-        }
     }
 }

@@ -17,7 +17,6 @@ using Rg.Plugins.Popup.Pages;
 
 namespace Modbusbutton3
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class DC1_RegisterPage : ContentPage
     {
         /// <summary>
@@ -45,10 +44,9 @@ namespace Modbusbutton3
         /// </summary>
         Boolean btn_isRunning = false;
 
-        public DC1_RegisterPage()
+        /// <summary>Wires the registration (the email's Completed and the REGISTER button); the constructor calls it.</summary>
+        void Registration_Events()
         {
-            InitializeComponent();
-
             reg_email.Completed += (object sender, EventArgs e) =>
             {
                 // The action is async and nothing awaits it, so any exception must be handled by
@@ -128,7 +126,7 @@ namespace Modbusbutton3
                             throw ex3;
                         }
                         //---20181008 檢查 密碼正確性
-                        var pw_check_pass = await Check_Pwd_Validity(reg_pw.Text);
+                        var pw_check_pass = await Check_Password(reg_pw.Text);
                         // A rejected password shows Lang_Display[7], the same text used for a
                         // wrong length (ex3). This path returns directly instead of going through
                         // the catch, so it resets the busy state itself.
@@ -357,7 +355,7 @@ namespace Modbusbutton3
 
                                 Is_Press_By_Manual = false;
 
-                                if (await Check_Location_Info() == false)
+                                if (await Press() == false)
                                 {
                                     throw ex10;
                                 }
@@ -374,7 +372,7 @@ namespace Modbusbutton3
 
                                 Is_Press_By_Manual = false;
 
-                                if (await Check_Location_Info() == false)
+                                if (await Press() == false)
                                 {
                                     throw ex10;
                                 }
@@ -414,8 +412,8 @@ namespace Modbusbutton3
 
 
                         // There is no retry limit. The page stays in this loop, reopening the
-                        // popup with target 4, until test_internet returns 0.
-                        while (await test_internet() != 0)
+                        // popup with target 4, until test_internet returns 200 (online).
+                        while (await test_internet() != 200)
                         {
                             WiFi_Control_Center.Scan_Target = 4;
                             await Navigation.PushPopupAsync(new WiFi_Control_Center(), true);
@@ -568,7 +566,7 @@ namespace Modbusbutton3
 
                                         // When this returns true, the page is left in place, and
                                         // the spinner and button are not reset here.
-                                        if (await Need_Inv_CA_Upgrade())
+                                        if (await CheckNeedCAUpgrade())
                                         {
                                             return;
                                         }
@@ -576,11 +574,11 @@ namespace Modbusbutton3
                                         {
                                             Modbus ModbusPostclass = new Modbus();  //使用Modbus古法
                                             // A nonzero value read back leads to
-                                            // Skip_AllCountryPage. Zero opens AllCountryPage.
+                                            // Check_Reconnect (registration and clock into the inverter). Zero opens AllCountryPage.
                                             ModbusPostclass.RecieveAndCheck(1, 3, 797, 1);
                                             if (ModbusPostclass.bytetovalue(ModbusPostclass.recievedata, 1) != 0)
                                             {
-                                                Skip_AllCountryPage();
+                                                Check_Reconnect(this, EventArgs.Empty);
                                             }
                                             else
                                             {
@@ -738,7 +736,7 @@ namespace Modbusbutton3
         {
             Global.Is_Starting_DC1_Commission = true;  //For Choose_DC1_H3A_Picker Event
             
-            InitializeComponent_ReLoad();
+            Btn_qq(this, EventArgs.Empty);
         }
 
 

@@ -1,7 +1,6 @@
 using Android.Telephony;
 using System;
 using System.Threading.Tasks;
-using Android.Webkit;
 using Xamarin.Forms;
 using Plugin.Geolocator;
 using System.Net.Http;
@@ -9,17 +8,12 @@ using Newtonsoft.Json;
 using System.Collections.Generic;
 using Rg.Plugins.Popup.Services;
 using Rg.Plugins.Popup.Contracts;
-using Java.Net;
 
 namespace Modbusbutton3
 {
     public partial class DC1_RegisterPage : ContentPage
     {	
         //註冊
-        private async void Regsignup_Click(object sender, EventArgs e)
-        {
-			await Reg_SuccessTest_PostRequest("http://solarportal.example/includes/app_check_reg.php", "field_account@portal.example", "<PASSWORD>", "MultiH3A", "3");
-        }
 
         public async Task<String> Reg_SuccessTest_PostRequest(String URL, String gender, String username, String fanm, String eml, String pwd, String usecloud, String pltnm, String invtp, String country, String lat, String lon)
         {

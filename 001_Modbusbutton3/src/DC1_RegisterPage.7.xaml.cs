@@ -6,11 +6,9 @@ using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using System.Net.Http;
 using System.Threading;
-using Modbusbutton3.DependencyService3;
 
 namespace Modbusbutton3
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class DC1_RegisterPage : ContentPage
     {
 		/* new member registration */

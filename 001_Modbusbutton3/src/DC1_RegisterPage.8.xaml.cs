@@ -24,10 +24,10 @@ namespace Modbusbutton3
         }
 
         private async void AbortCodeTrigger() {
-            // The flag is true only while Check_Location_Info runs, so it can tell this call from
+            // The flag is true only while Press runs, so it can tell this call from
             // other callers.
             Is_Press_By_Manual = true;
-			await Check_Location_Info();
+			await Press();
 			Is_Press_By_Manual = false;
         }
         private async Task<String> HTTP_Message_Get(string gender, string username, string fanm, string eml, string pwd, string usecloud, string URL)
@@ -193,7 +193,7 @@ namespace Modbusbutton3
         //    
         //=======================================================================
 
-        private async void Choose_DC1_H3A_Picker_Changed(object sender, EventArgs e)
+        private async void Choose_DC1_H3A_Picker_Changed(object sender, int e)
         {
 
             // Global and Settings get the same value; any other index, such as -1 when nothing is

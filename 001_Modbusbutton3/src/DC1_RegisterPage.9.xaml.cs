@@ -7,6 +7,7 @@ using OxyPlot;
 using Plugin.Settings;
 using Newtonsoft.Json;
 using Rg.Plugins.Popup.Services;
+using Rg.Plugins.Popup.Extensions;
 using Plugin.Connectivity;
 using Plugin.Geolocator;
 using Plugin.Geolocator.Abstractions;

@@ -262,6 +262,42 @@ namespace Modbusbutton3
         private bool Need_Check_First_Installation = true;      //check first installation
         private List<char> Cloud_Invalid_Char = new List<char>() { '+', '&', '%' };
         private string gender_string = "";              //申請cloudacount 性別(空值代表用username)
+        string[] Lang_Output;
+        string[] Lang_Display;
+        bool Need_First_Installation;
+        bool Is_Press_By_Manual;
+
+        /// <summary>Puts the chosen language's texts (Lang_Output, by position) on the labels, entries and buttons.</summary>
+        void Change_Language()
+        {
+            register_username.Text = Lang_Output[0];
+            username.Placeholder = Lang_Output[1];
+            family_name.Placeholder = Lang_Output[2];
+            register_email.Text = Lang_Output[3];
+            reg_email.Placeholder = Lang_Output[4];
+            register_pw.Text = Lang_Output[5];
+            reg_pw.Placeholder = Lang_Output[6];
+            register_pw2.Text = Lang_Output[7];
+            reg_pw2.Placeholder = Lang_Output[8];
+            MyDeltaSolar.Text = Lang_Output[9];
+            plant_name_label.Text = Lang_Output[10];
+            plant_name.Placeholder = Lang_Output[11];
+            model_label.Text = Lang_Output[12];
+            country_label.Text = Lang_Output[13];
+            location1.Text = Lang_Output[14];
+            Btn_Auto.Text = Lang_Output[15];
+            Btn_Manual.Text = Lang_Output[16];
+            lattext.Text = Lang_Output[17];
+            latitude.Placeholder = Lang_Output[18];
+            lontext.Text = Lang_Output[19];
+            longitude.Placeholder = Lang_Output[20];
+            Title = Lang_Output[21];
+            Btn_RegPost.Text = Lang_Output[22];
+            country_picker.Title = Lang_Output[23];
+            select_device.Text = Lang_Output[26];
+            Plant_label.Text = Lang_Output[29];
+            TimeZone_Label.Text = Lang_Output[30];
+        }
         public DC1_RegisterPage()
         {
             // The picker and button fields used below exist only after InitializeComponent has
@@ -275,7 +311,7 @@ namespace Modbusbutton3
             // English.
             switch (Global.LanguageSet)
             {
-                case (int)Language.LANG_EN:
+                case 0:
                 default:
                     // The table pair chosen here backs Lang_Output and Lang_Display for the rest
                     // of the page, and every later index lookup reads them.
@@ -284,19 +320,19 @@ namespace Modbusbutton3
                     // picker shows that language's texts.
                     PlantTypePicker.ItemsSource = plant_types_EN;
                     break;
-                case (int)Language.LANG_TCH:
+                case 1:
                     FunctionTable.CopyString(Lang_CH, ref Lang_Output); FunctionTable.CopyString(Lang_CH_DisplayAlert, ref Lang_Display);
                     PlantTypePicker.ItemsSource = plant_types_CH;
                     break;
-                case (int)Language.LANG_DE:
+                case 2:
                     FunctionTable.CopyString(Lang_DE, ref Lang_Output); FunctionTable.CopyString(Lang_DE_DisplayAlert, ref Lang_Display);
                     PlantTypePicker.ItemsSource = plant_types_DE;
                     break;
-                case (int)Language.LANG_FR:
+                case 3:
                     FunctionTable.CopyString(Lang_FR, ref Lang_Output); FunctionTable.CopyString(Lang_FR_DisplayAlert, ref Lang_Display);
                     PlantTypePicker.ItemsSource = plant_types_FR;
                     break;
-                case (int)Language.LANG_JP:
+                case 4:
                     FunctionTable.CopyString(Lang_JP, ref Lang_Output); FunctionTable.CopyString(Lang_JP_DisplayAlert, ref Lang_Display);
                     PlantTypePicker.ItemsSource = plant_types_JP;
                     break;
@@ -416,6 +452,7 @@ namespace Modbusbutton3
             // The list ends at GMT+14, giving 36 entries from GMT-12 upward.
             TimeZone_picker.Items.Add("GMT+14");
             /************** Set Time_Zone picker contents *************/
+            Registration_Events();
 
         }
 
@@ -467,44 +504,6 @@ namespace Modbusbutton3
             {
                 DisplayAlert("", "Language loading complete" , "OK!");
             }
-        }
-        protected override async void OnAppearing()
-        {
-            
-
-            /******************* Check WiFi & Cloud service first ************************/
-            var isReachable = CrossConnectivity.Current.IsReachable("www.vendor.example", 1000);
-            // Being offline only raises an alert. The method goes on to the reachability test and
-            // the first-time check either way.
-            if (CrossConnectivity.Current.IsConnected == false)    //wifi handler
-                await DisplayAlert(Lang_Display[3], "Internet is not available on current network", "OK");
-
-            // Only status 200 counts as the cloud service being reachable.
-            int web_status = await test_internet();
-            // The cloud alert is shown only while a connection exists, so an offline device gets
-            // the network alert above and not this one as well.
-            if (web_status != 200 && CrossConnectivity.Current.IsConnected == true)    // //internet handler
-                await DisplayAlert(Lang_Display[3], "Cloud service is not available," + Environment.NewLine + "Please check the cloud service's situation.", "OK");
-            /******************* Check WiFi & Cloud service first ************************/
-
-            /************** ask user about Connected to which Device first time ***********/
-            if (Need_Check_First_Installation && First_Time_Open())
-            {
-                COM_Port.Port_Name = "COM3";
-
-                // The flag is cleared before the await on PushAsync. OnAppearing runs again when
-                // the user comes back from the pushed page, and the cleared flag keeps this block
-                // from pushing the device page a second time.
-                Need_Check_First_Installation = false;
-                // Index 1 of this picker pushes H3_InverterIP. Any other value, including -1 when
-                // nothing is selected, falls through to DC1_InverterIP.
-                if (Choose_DC1_H3A_Picker.SelectedIndex == 1)
-                    await Navigation.PushAsync(new H3_InverterIP());
-                else
-                    await Navigation.PushAsync(new DC1_InverterIP());
-            }
-            /************** ask user about Connected to which Device first time ***********/
-
         }
 
         private void TapHomePage(object sender, EventArgs args)
