@@ -68,10 +68,12 @@ namespace Modbusbutton3
 				Children.Add (new DC1_Network_SettingPage());
 				Children.Add (new DC1_Network_ScanPage());
 
-				// Other models add the time zone tab last, for permission 1 or 2 or installers.
+				// Other models add the time zone and serial number tabs last, for permission 1 or 2 or
+				// installers.
 				if(Global.permission == 1 || Global.permission == 2 || Global.Iaminstaller == 1)
 				{
 					Children.Add (new DC1_TimeZonePage ());
+					Children.Add (new DC1_Network_SnsetPage ());
 				}
 			}
 		}

@@ -34,8 +34,8 @@ namespace Devices
             return new { ACTION = 1 };
         }
 
-        /// <summary>With a router and an account, the collector reaches the portal; the portal's code, or -1.</summary>
-        int ReachPortal() => Router == null || Email == "" ? -1 : Portal.DataCollectorOnline(Serial, Email, CloudPassword, PlantName);
+        /// <summary>With a router (or its Ethernet cable) and an account, the collector reaches the portal; the portal's code, or -1.</summary>
+        int ReachPortal() => (Router == null && Interface != "Ethernet") || Email == "" ? -1 : Portal.DataCollectorOnline(Serial, Email, CloudPassword, PlantName);
 
         [Command("CheckCloudInfo")]
         object CheckCloudInfo(JsonObject r)
