@@ -588,7 +588,7 @@ namespace Modbusbutton3
                                     }
                                     else if (Settings.Choose_DC1_H3A == 1)
                                     {
-                                        Xamarin.Forms.Application.Current.MainPage = new NavigationPage(new DC1_Connection_TabbedPage());
+                                        Xamarin.Forms.Application.Current.MainPage = new NavigationPage(new DC1_Connection_InverterPage());
                                     }
 
 
@@ -605,7 +605,7 @@ namespace Modbusbutton3
                                     }
                                     else if (Settings.Choose_DC1_H3A == 1)
                                     {
-                                        Xamarin.Forms.Application.Current.MainPage = new NavigationPage(new DC1_Connection_TabbedPage());
+                                        Xamarin.Forms.Application.Current.MainPage = new NavigationPage(new DC1_Connection_InverterPage());
                                     }
 
                                 }
