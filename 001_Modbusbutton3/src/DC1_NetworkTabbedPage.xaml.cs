@@ -45,13 +45,14 @@ namespace Modbusbutton3
 					break;
 			}
 
-			// Models 2 and 3: installers get only the time zone tab, others only the four network
-			// tabs.
+			// Models 2 and 3: installers get only the time zone and serial number tabs, others only
+			// the four network tabs.
 			if(Global.DataCollector_Model == 2 || Global.DataCollector_Model == 3)
 			{
 				if(Global.Iaminstaller == 1)
 				{
 					Children.Add (new DC1_TimeZonePage ());
+					Children.Add (new DC1_Network_SnsetPage ());
 				}
 				else
 				{

@@ -90,8 +90,9 @@ namespace Devices
             return new { Action = 2, Cloud_Status = portal < 0 ? 30 : portal };
         }
 
+        /// <summary>The numbers the app reads: res 1 with an account, SSID 1 with a router.</summary>
         [Command("GET /CheckCloudInfo")]
-        object CheckCloudInfoGet(JsonObject r) => new { res = Email != "" ? 1 : 0, SSID = Router ?? "", value1 = 1, Email };
+        object CheckCloudInfoGet(JsonObject r) => new { res = Email != "" ? 1 : 0, SSID = Router != null ? 1 : 0, value1 = 1 };
 
         [Command("GET /awp")]
         object Awp(JsonObject r)

@@ -240,14 +240,18 @@ namespace Devices
             }
         }
 
-        /// <summary>A data collector with a router connection reaches the portal with the account stored in it.</summary>
+        /// <summary>A data collector with a router connection reaches the portal with the account stored in it
+        /// and joins that account's plant of the name stored with it: 0, or 16 when it already was in a plant.</summary>
         public int DataCollectorOnline(string serial, string email, string password, string plant)
         {
             lock (Accounts)
             {
-                if (Login(email, password) == null) return 6;
+                var account = Login(email, password);
+                if (account == null) return 6;
                 OnlineDataCollectors[serial] = (email, password, plant);
-                return Plants.Any(p => p.DataCollectors.Contains(serial)) ? 16 : 0;
+                if (Plants.Any(p => p.DataCollectors.Contains(serial))) return 16;
+                (Plants.FirstOrDefault(p => p.Uid == account.Uid && p.Name == plant) ?? AddPlant(account, plant, "", "0", "0", "none")).DataCollectors.Add(serial);
+                return 0;
             }
         }
     }
