@@ -17,7 +17,6 @@ using Xamarin.Forms.Xaml;
 
 namespace Modbusbutton3
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class DC1_Home_Without_Meter : ContentPage
     {     
         /// <summary>
@@ -208,6 +207,12 @@ namespace Modbusbutton3
             }
         }
 
+        /// <summary>0 when the Internet answers, 1 when it does not.</summary>
+        async Task<int> test_internet()
+        {
+            return await Plugin.Connectivity.CrossConnectivity.Current.IsRemoteReachable("www.google.com") ? 0 : 1;
+        }
+
         //GA function begin
         async void Switch_To_Cloud_By_Internet()
         {
@@ -242,6 +247,12 @@ namespace Modbusbutton3
             }
 
         }
+        /// <summary>The "Term of Service" link: the data collector's cloud terms.</summary>
+        async void Btn_TermsofService(object sender, EventArgs e)
+        {
+            await Navigation.PushAsync(new DC1_DeclarationPage2());
+        }
+
         async void Go_To_Using_Manual_Page()
         {
             try

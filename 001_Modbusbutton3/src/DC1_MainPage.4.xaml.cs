@@ -6,7 +6,6 @@ using Newtonsoft.Json.Linq;
 using OxyPlot;
 using OxyPlot.Axes;
 using OxyPlot.Series;
-using XLabs.Forms.Mvvm;
 using XLabs.Forms.Controls;
 using System.Threading.Tasks;
 using Plugin.Settings;
@@ -18,7 +17,6 @@ using Rg.Plugins.Popup.Extensions;
 
 namespace Modbusbutton3
 {
-    [XamlCompilation (XamlCompilationOptions.Compile)]
     public partial class DC1_MainPage : MasterDetailPage
     {
         public class inv_upgrade_get
@@ -182,10 +180,10 @@ namespace Modbusbutton3
                         }
                         else
                         {
-                            ChangeDetail(new DC1_Connection_TabbedPage());
+                            ChangeDetail(new DC1_Connection_InverterPage());
                         }
                         Global.fired = true;
-                        ChangeDetail(new DC1_Connection_TabbedPage());
+                        ChangeDetail(new DC1_Connection_InverterPage());
                         closeitem();
                     }
                 }
@@ -222,7 +220,7 @@ namespace Modbusbutton3
                         else
                         {
                             Global.permission = 0; // to set user as the dealer mode
-                            ChangeDetail(new DC1_GridSettingPage());
+                            ChangeDetail(new DC1_CountrySetPage());
                         }
                         closeitem();
                     }
@@ -495,7 +493,7 @@ namespace Modbusbutton3
             Is_Going_To_Cloud = true;
 
             var result = await Check_Internet();
-            if (result != 0)
+            if (result != 1)
             {
                 if (Want_To_Cancel_Go_To_Cloud)
                 {

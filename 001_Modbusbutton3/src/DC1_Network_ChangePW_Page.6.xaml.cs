@@ -98,7 +98,7 @@ namespace Modbusbutton3
                     await DisplayAlert("", Lang_Display[13], "ok");
                 }
 
-                await wifi.Try_Connect_To_DC1_Once();
+                await wifi.Wait_For_DC1_Connection();
                 WiFi_Control_Center.Is_Selecting_Device = false;
 
                 Global.RequestNetwork_Is_Working = false;
@@ -109,7 +109,7 @@ namespace Modbusbutton3
                 if (await TestPort() != 0)
                 {
                     Global.RequestNetwork_Is_Working = true;
-                    await wifi.Try_Connect_To_DC1_Once();
+                    await wifi.Wait_For_DC1_Connection();
                     WiFi_Control_Center.Is_Selecting_Device = false;
 
                     Global.RequestNetwork_Is_Working = false;

@@ -59,16 +59,13 @@ namespace Modbusbutton3
 		Label Modb1;
 		BoxView Modb2;
 
-		public DC1_MainPage()
-		{
-			InitializeComponent();
-		}
 
 		/// <summary>
 		/// Builds the whole menu in code. The order of the Children.Add calls is the on-screen
 		/// order: spinner, five icon rows, then the text entries, each followed by a separator.
 		/// Master gets a Title because MasterDetailPage rejects a master page without one. Detail
-		/// starts on HomePage, the same page the Home entry opens. menuTextColor has a green of
+		/// starts on DC1_HomePage, the page the Home entry opens for a collector with a meter. The
+		/// Network entry goes through the installer login popup (network_button_clicked). menuTextColor has a green of
 		/// 0.525, about (0, 134, 255) on a 0–255 scale.
 		/// </summary>
 		void InitializeComponent()
@@ -126,7 +123,7 @@ namespace Modbusbutton3
 			Sett2 = CreateSeparator();
 			layout.Children.Add(Sett2);
 
-			Net1 = CreateMenuLabel("Network", menuTextColor, OnbtnNetwork_Clicked);
+			Net1 = CreateMenuLabel("Network", menuTextColor, network_button_clicked);
 			layout.Children.Add(Net1);
 			Net2 = CreateSeparator();
 			layout.Children.Add(Net2);
@@ -181,7 +178,7 @@ namespace Modbusbutton3
 				Title = "Menu",
 				Content = new ScrollView { Content = layout }
 			};
-			Detail = new NavigationPage(new HomePage());
+			Detail = new NavigationPage(new DC1_HomePage());
 		}
 
 		/// <summary>
@@ -259,293 +256,6 @@ namespace Modbusbutton3
 			return label;
 		}
 
-		#region Menubar
-		/// <summary>
-		/// Shared pattern for the icon entries: paint the chosen button Blue and the rest Navy,
-		/// then replace Detail. The colors change at once. The Detail swap is queued to the UI
-		/// thread, so it lands after this handler returns. Every selection builds a new
-		/// NavigationPage, so the previous page's back stack is dropped and a re-selected page
-		/// starts fresh.
-		/// </summary>
-		void OnbtnHome_Clicked(object sender, EventArgs args)//Menubar의 HomeButton Click Event 
-		{
-			myMasterPage.btnHome.BackgroundColor = Color.Blue;
-			myMasterPage.btnConfig.BackgroundColor = Color.Navy;
-			myMasterPage.btnEnergy.BackgroundColor = Color.Navy;
-			myMasterPage.btnHistory.BackgroundColor = Color.Navy;
-			myMasterPage.btnModbus.BackgroundColor = Color.Navy;
-			myMasterPage.btnMonitor.BackgroundColor = Color.Navy;
-			myMasterPage.btnChat.BackgroundColor = Color.Navy;
-			myMasterPage.btnHomeKN.BackgroundColor = Color.Navy;
-            myMasterPage.btnHomeNetwork.BackgroundColor = Color.Navy;
-            myMasterPage.btnHomeService.BackgroundColor = Color.Navy;
-            myMasterPage.btnHomeSetting.BackgroundColor = Color.Navy;
-            myMasterPage.btnHomeUpdate.BackgroundColor = Color.Navy;
-			myMasterPage.btnInstall.BackgroundColor = Color.Navy;
-			myMasterPage.btnModbusRoot.BackgroundColor = Color.Navy;
-            myMasterPage.btnWebview.BackgroundColor = Color.Navy;
-            myMasterPage.btnCloud.BackgroundColor = Color.Navy;
-			myMasterPage.btnOther.BackgroundColor = Color.Navy;
-			myMasterPage.btnChatting.BackgroundColor = Color.Navy;
-			
-
-			Device.BeginInvokeOnMainThread(() => Detail = new NavigationPage(new HomePage()));
-		}
-
-		void OnbtnHistory_Clicked(object sender, EventArgs args)//Menubar의 History Button Click Event
-		{
-			myMasterPage.btnHome.BackgroundColor = Color.Navy;
-			myMasterPage.btnConfig.BackgroundColor = Color.Navy;
-			myMasterPage.btnEnergy.BackgroundColor = Color.Navy;
-			myMasterPage.btnHistory.BackgroundColor = Color.Blue;
-			myMasterPage.btnModbus.BackgroundColor = Color.Navy;
-			myMasterPage.btnMonitor.BackgroundColor = Color.Navy;
-			myMasterPage.btnChat.BackgroundColor = Color.Blue;
-			myMasterPage.btnHomeKN.BackgroundColor = Color.Navy;
-            myMasterPage.btnHomeNetwork.BackgroundColor = Color.Navy;
-            myMasterPage.btnHomeService.BackgroundColor = Color.Navy;
-            myMasterPage.btnHomeSetting.BackgroundColor = Color.Navy;
-			myMasterPage.btnHomeUpdate.BackgroundColor = Color.Navy;
-			myMasterPage.btnInstall.BackgroundColor = Color.Navy;
-			myMasterPage.btnModbusRoot.BackgroundColor = Color.Navy;
-            myMasterPage.btnWebview.BackgroundColor = Color.Navy;
-            myMasterPage.btnCloud.BackgroundColor = Color.Navy;
-			myMasterPage.btnOther.BackgroundColor = Color.Navy;
-			myMasterPage.btnChatting.BackgroundColor = Color.Navy;
-			
-
-			Device.BeginInvokeOnMainThread(() => Detail = new NavigationPage(new DG1_EnergyView()));
-		}
-
-		/// <summary>
-		/// The service row splits its taps. The left arrow only shows or hides ServiceStack, while
-		/// the icon and the right arrow (Clicked2, Clicked3) open ComService.
-		/// </summary>
-		void OnbtnService_Clicked1(object sender, EventArgs args)//Menubar의 Service Button Click Event
-		{
-            flag_sharp = false;
-            Device.BeginInvokeOnMainThread(() => myMasterPage.ServiceStack.IsVisible = !myMasterPage.ServiceStack.IsVisible);
-		}
-        void OnbtnService_Clicked2(object sender, EventArgs args)//Menubar의 Service Button Click Event
-        {
-			myMasterPage.btnHome.BackgroundColor = Color.Navy;
-			myMasterPage.btnConfig.BackgroundColor = Color.Navy;
-			myMasterPage.btnEnergy.BackgroundColor = Color.Navy;
-			myMasterPage.btnHistory.BackgroundColor = Color.Navy;
-			myMasterPage.btnModbus.BackgroundColor = Color.Navy;
-			myMasterPage.btnMonitor.BackgroundColor = Color.Navy;
-			myMasterPage.btnChat.BackgroundColor = Color.Navy;
-			myMasterPage.btnHomeKN.BackgroundColor = Color.Navy;
-            myMasterPage.btnHomeNetwork.BackgroundColor = Color.Navy;
-            myMasterPage.btnHomeService.BackgroundColor = Color.Blue;
-            myMasterPage.btnHomeSetting.BackgroundColor = Color.Navy;
-			myMasterPage.btnHomeUpdate.BackgroundColor = Color.Navy;
-			myMasterPage.btnInstall.BackgroundColor = Color.Navy;
-			myMasterPage.btnModbusRoot.BackgroundColor = Color.Navy;
-            myMasterPage.btnWebview.BackgroundColor = Color.Navy;
-            myMasterPage.btnCloud.BackgroundColor = Color.Navy;
-			myMasterPage.btnOther.BackgroundColor = Color.Navy;
-			myMasterPage.btnChatting.BackgroundColor = Color.Navy;
-
-			Device.BeginInvokeOnMainThread(() => Detail = new NavigationPage(new ComService()));
-
-            flag_sharp = false;
-        }
-        void OnbtnService_Clicked3(object sender, EventArgs args)//Menubar의 Service Button Click Event
-        {
-			myMasterPage.btnHome.BackgroundColor = Color.Navy;
-			myMasterPage.btnConfig.BackgroundColor = Color.Navy;
-			myMasterPage.btnEnergy.BackgroundColor = Color.Navy;
-			myMasterPage.btnHistory.BackgroundColor = Color.Navy;
-			myMasterPage.btnModbus.BackgroundColor = Color.Navy;
-			myMasterPage.btnMonitor.BackgroundColor = Color.Navy;
-			myMasterPage.btnChat.BackgroundColor = Color.Navy;
-			myMasterPage.btnHomeKN.BackgroundColor = Color.Navy;
-            myMasterPage.btnHomeNetwork.BackgroundColor = Color.Navy;
-            myMasterPage.btnHomeService.BackgroundColor = Color.Navy;
-            myMasterPage.btnHomeSetting.BackgroundColor = Color.Navy;
-			myMasterPage.btnHomeUpdate.BackgroundColor = Color.Navy;
-			myMasterPage.btnInstall.BackgroundColor = Color.Navy;
-			myMasterPage.btnModbusRoot.BackgroundColor = Color.Navy;
-            myMasterPage.btnWebview.BackgroundColor = Color.Navy;
-            myMasterPage.btnCloud.BackgroundColor = Color.Navy;
-			myMasterPage.btnOther.BackgroundColor = Color.Navy;
-			myMasterPage.btnChatting.BackgroundColor = Color.Navy;
-
-			Device.BeginInvokeOnMainThread(() => Detail = new NavigationPage(new ComService()));
-            flag_sharp = false;
-        }
-
-		void OnbtnMonitor_Clicked(object sender, EventArgs args)//Menubar의 MC1_Monitor Button Click Event 
-		{
-			myMasterPage.btnHome.BackgroundColor = Color.Navy;
-			myMasterPage.btnConfig.BackgroundColor = Color.Navy;
-			myMasterPage.btnEnergy.BackgroundColor = Color.Navy;
-			myMasterPage.btnHistory.BackgroundColor = Color.Navy;
-			myMasterPage.btnModbus.BackgroundColor = Color.Navy;
-			myMasterPage.btnMonitor.BackgroundColor = Color.Blue;
-			myMasterPage.btnChat.BackgroundColor = Color.Blue;
-			myMasterPage.btnHomeKN.BackgroundColor = Color.Navy;
-            myMasterPage.btnHomeNetwork.BackgroundColor = Color.Navy;
-            myMasterPage.btnHomeService.BackgroundColor = Color.Navy;
-            myMasterPage.btnHomeSetting.BackgroundColor = Color.Navy;
-			myMasterPage.btnHomeUpdate.BackgroundColor = Color.Navy;
-			myMasterPage.btnInstall.BackgroundColor = Color.Navy;
-			myMasterPage.btnModbusRoot.BackgroundColor = Color.Navy;
-            myMasterPage.btnWebview.BackgroundColor = Color.Navy;
-            myMasterPage.btnCloud.BackgroundColor = Color.Navy;
-			myMasterPage.btnOther.BackgroundColor = Color.Navy;
-			myMasterPage.btnChatting.BackgroundColor = Color.Navy;
-			
-
-			Device.BeginInvokeOnMainThread(() => Detail = new NavigationPage(new DG1_EnergyView()));
-		}
-
-		void OnbtnEnergy_Clicked(object sender, EventArgs args)//Menubar의 Energy Button Click Event 
-		{
-			myMasterPage.btnHome.BackgroundColor = Color.Navy;
-			myMasterPage.btnConfig.BackgroundColor = Color.Navy;
-			myMasterPage.btnEnergy.BackgroundColor = Color.Blue;
-			myMasterPage.btnHistory.BackgroundColor = Color.Navy;
-			myMasterPage.btnModbus.BackgroundColor = Color.Navy;
-			myMasterPage.btnMonitor.BackgroundColor = Color.Navy;
-			myMasterPage.btnChat.BackgroundColor = Color.Navy;
-			myMasterPage.btnHomeKN.BackgroundColor = Color.Navy;
-            myMasterPage.btnHomeNetwork.BackgroundColor = Color.Navy;
-            myMasterPage.btnHomeService.BackgroundColor = Color.Navy;
-            myMasterPage.btnHomeSetting.BackgroundColor = Color.Navy;
-			myMasterPage.btnHomeUpdate.BackgroundColor = Color.Navy;
-			myMasterPage.btnInstall.BackgroundColor = Color.Navy;
-			myMasterPage.btnModbusRoot.BackgroundColor = Color.Navy;
-            myMasterPage.btnWebview.BackgroundColor = Color.Navy;
-            myMasterPage.btnCloud.BackgroundColor = Color.Navy;
-			myMasterPage.btnOther.BackgroundColor = Color.Navy;
-			myMasterPage.btnChatting.BackgroundColor = Color.Navy;
-			Device.BeginInvokeOnMainThread(() => Detail = new NavigationPage(new DG1_EnergyView()));
-		}
-
-		/// <summary>
-		/// Shows or hides setting instead of navigating. Detail and button colors stay as they are.
-		/// </summary>
-		void OnbtnSetting_Clicked(object sender, EventArgs args)
-		{
-            flag_sharp = false;
-            Device.BeginInvokeOnMainThread(() => myMasterPage.setting.IsVisible = !myMasterPage.setting.IsVisible);
-		}
-
-		void OnbtnConfig_Clicked(object sender, EventArgs args)
-		{
-			myMasterPage.btnHome.BackgroundColor = Color.Navy;
-			myMasterPage.btnConfig.BackgroundColor = Color.Blue;
-			myMasterPage.btnEnergy.BackgroundColor = Color.Navy;
-			myMasterPage.btnHistory.BackgroundColor = Color.Navy;
-			myMasterPage.btnModbus.BackgroundColor = Color.Navy;
-			myMasterPage.btnMonitor.BackgroundColor = Color.Navy;
-			myMasterPage.btnChat.BackgroundColor = Color.Navy;
-			myMasterPage.btnHomeKN.BackgroundColor = Color.Navy;
-            myMasterPage.btnHomeNetwork.BackgroundColor = Color.Navy;
-            myMasterPage.btnHomeService.BackgroundColor = Color.Navy;
-            myMasterPage.btnHomeSetting.BackgroundColor = Color.Navy;
-			myMasterPage.btnHomeUpdate.BackgroundColor = Color.Navy;
-			myMasterPage.btnInstall.BackgroundColor = Color.Navy;
-			myMasterPage.btnModbusRoot.BackgroundColor = Color.Navy;
-            myMasterPage.btnWebview.BackgroundColor = Color.Navy;
-            myMasterPage.btnCloud.BackgroundColor = Color.Navy;
-			myMasterPage.btnOther.BackgroundColor = Color.Navy;
-			myMasterPage.btnChatting.BackgroundColor = Color.Navy;
-
-
-			Device.BeginInvokeOnMainThread(() => Detail = new NavigationPage(new CG1_StartPage()));
-		}
-
-		/// <summary>
-		/// Two-state toggle keyed on Net1 being exactly Navy. Any other value, including a label's
-		/// default background before its first tap, takes the else branch. So the first tap paints
-		/// Navy and the second paints Blue. Net2 always follows Net1.
-		/// </summary>
-		async void OnbtnNetwork_Clicked(object sender, EventArgs args)
-		{
-            if (myMasterPage.Net1.BackgroundColor == Color.Navy)
-            {
-                myMasterPage.Net1.BackgroundColor = Color.Blue;
-                myMasterPage.Net2.BackgroundColor = Color.Blue;
-            }
-            else
-            {
-                myMasterPage.Net1.BackgroundColor = Color.Navy;
-                myMasterPage.Net2.BackgroundColor = Color.Navy;
-            }
-        }
-
-        /// <summary>
-        /// Only paints the entry and its separator Blue. Detail stays as it is, and no handler in
-        /// this class sets these back, so the highlight remains once set. The handlers down to
-        /// Modbus work the same way.
-        /// </summary>
-        void OnbtnUpdate_Clicked(object sender, EventArgs args)
-        {
-            flag_sharp = false;
-            Device.BeginInvokeOnMainThread(() => myMasterPage.Upda1.BackgroundColor = Color.Blue);
-            Device.BeginInvokeOnMainThread(() => myMasterPage.Upda2.BackgroundColor = Color.Blue);
-        }
-
-        async void OnbtnOther_Clicked(object sender, EventArgs args)
-        {
-            flag_sharp = false;
-            Device.BeginInvokeOnMainThread(() => myMasterPage.Other1.BackgroundColor = Color.Blue);
-            Device.BeginInvokeOnMainThread(() => myMasterPage.Other2.BackgroundColor = Color.Blue);
-        }
-
-        async void OnbtnContactUs_Clicked(object sender, EventArgs args)
-        {
-            flag_sharp = false;
-            Device.BeginInvokeOnMainThread(() => myMasterPage.ContactUs1.BackgroundColor = Color.Blue);
-            Device.BeginInvokeOnMainThread(() => myMasterPage.ContactUs2.BackgroundColor = Color.Blue);
-        }
-
-        void OnbtnInstall_Clicked(object sender, EventArgs args)
-        {
-            flag_sharp = false;
-            Device.BeginInvokeOnMainThread(() => myMasterPage.Inst1.BackgroundColor = Color.Blue);
-            Device.BeginInvokeOnMainThread(() => myMasterPage.Inst2.BackgroundColor = Color.Blue);
-        }
-
-        async void OnbtnWebview_Clicked(object sender, EventArgs args)
-        {
-            flag_sharp = false;
-            Device.BeginInvokeOnMainThread(() => myMasterPage.Web1.BackgroundColor = Color.Blue);
-            Device.BeginInvokeOnMainThread(() => myMasterPage.Web2.BackgroundColor = Color.Blue);
-        }
-
-        void OnbtnCloud_Clicked(object sender, EventArgs args)
-        {
-            flag_sharp = false;
-            Device.BeginInvokeOnMainThread(() => myMasterPage.Clou1.BackgroundColor = Color.Blue);
-            Device.BeginInvokeOnMainThread(() => myMasterPage.Clou2.BackgroundColor = Color.Blue);
-        }
-
-        void OnbtnCA_Clicked(object sender, EventArgs args)
-        {
-            flag_sharp = false;
-            Device.BeginInvokeOnMainThread(() => myMasterPage.CA1.BackgroundColor = Color.Blue);
-            Device.BeginInvokeOnMainThread(() => myMasterPage.CA2.BackgroundColor = Color.Blue);
-        }
-
-        void OnbtnRoot_Clicked(object sender, EventArgs args)
-        {
-            flag_sharp = false;
-            Device.BeginInvokeOnMainThread(() => myMasterPage.Root1.BackgroundColor = Color.Blue);
-            Device.BeginInvokeOnMainThread(() => myMasterPage.Root2.BackgroundColor = Color.Blue);
-        }
-
-		void OnbtnModbus_Clicked(object sender, EventArgs args)
-		{
-            flag_sharp = false;
-            Device.BeginInvokeOnMainThread(() => myMasterPage.Modb1.BackgroundColor = Color.Blue);
-            Device.BeginInvokeOnMainThread(() => myMasterPage.Modb2.BackgroundColor = Color.Blue);
-        }
-
-		#endregion
 
 		#region ModbusPoll
 		public void ModbusPollCommand(string Pollarg)

@@ -403,8 +403,9 @@ namespace Modbusbutton3
                 
                 //////external_control_address
                 con.RecieveAndCheck(1, 3, DecToHexAddr(48158), 1);
-                // Bit 3 set selects index 0. Bit 3 clear selects index 1.
-                if ((bytetovalue(con.recievedata, 1) & 0x8) == 0x8)
+                // Bit 15 clear selects index 0, bit 15 set index 1: Grid_Setting_Connection_Set
+                // writes 0x0008 and 0x8008, both with bit 3.
+                if ((bytetovalue(con.recievedata, 1) & 0x8000) == 0)
                 {
                     external_control_picker.SelectedIndex = 0;
                 }
@@ -579,32 +580,6 @@ namespace Modbusbutton3
                 F_Low_Off_T_Single_JP_Val.IsEnabled = false;
 
                 uacset.IsVisible= facset.IsVisible=apset.IsVisible=rpset.IsVisible = false;
-            }
-        }
-        /// <summary>
-        /// Runs synchronously despite async, since nothing is awaited. Only the JP path can raise
-        /// into this catch, because the EU reader catches its own exceptions.
-        /// </summary>
-        public async void ReadAll()
-        {
-            try
-            {
-                // Every setting type other than 9 uses the full reader. Type 9 uses the reduced
-                // one, except with Country_Select 13 or 14.
-                if (((Setting_Type != 9) || (Country_Select == 13) || (Country_Select == 14))) //非單相JP
-                {
-                    Read_Single_Phase_EU_Model();
-                }
-                else //單相JP
-                {
-                    Read_Single_Phase_JP_Model();
-                }
-            }
-            catch (Exception ex)
-            {
-                Global_Class.ReportException = false;
-                BT_Check();
-
             }
         }
         /// <summary>
