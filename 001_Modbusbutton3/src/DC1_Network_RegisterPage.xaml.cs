@@ -59,8 +59,8 @@ namespace Modbusbutton3
         string sn = "";
 
         /// <summary>
-        /// '+' and '&amp;' are also the two characters Reg_SuccessTest_PostRequest percent-encodes
-        /// in email and password.
+        /// The characters Check_Pwd_Validity percent-encodes in the password sent to the collector
+        /// (%2B, %26, %25).
         /// </summary>
         List<char> Cloud_Invalid_Char = new List<char> { '+', '&', '%' }; //雲端註冊不支援的特殊字元        
 

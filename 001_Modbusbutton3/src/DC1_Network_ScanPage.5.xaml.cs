@@ -317,7 +317,7 @@ namespace Modbusbutton3
             {
                 Settings.Log_AU = Settings.Log_AU + "12-";
 
-                // The fallback sends its own request through PostRequest_Scan. It does not reuse
+                // The fallback sends its own request through NetWork_Scan. It does not reuse
                 // the first response.
                 list_str = await NetWork_Scan("scan", Global.DC1_IP);
 
