@@ -105,8 +105,7 @@ namespace Modbusbutton3
             {
               var res = await PostRequest_Register(email_Entry.Text, pw_check.Item2, PlantName_Entry.Text, Country_picker.Items[Country_picker.SelectedIndex],
                 TimeZone_picker.Items[TimeZone_picker.SelectedIndex]);
-              // ACTION 1 is the only success value. PostRequest_Register has already written to
-              // the logger for every other value.
+              // ACTION 1 is the only success value.
               if (res.ACTION == 1)  // success !
               {
                 {
