@@ -45,13 +45,14 @@ namespace Modbusbutton3
 					break;
 			}
 
-			// Models 2 and 3: installers get only the time zone tab, others only the four network
-			// tabs.
+			// Models 2 and 3: installers get only the time zone and serial number tabs, others only
+			// the four network tabs.
 			if(Global.DataCollector_Model == 2 || Global.DataCollector_Model == 3)
 			{
 				if(Global.Iaminstaller == 1)
 				{
 					Children.Add (new DC1_TimeZonePage ());
+					Children.Add (new DC1_Network_SnsetPage ());
 				}
 				else
 				{
@@ -68,10 +69,12 @@ namespace Modbusbutton3
 				Children.Add (new DC1_Network_SettingPage());
 				Children.Add (new DC1_Network_ScanPage());
 
-				// Other models add the time zone tab last, for permission 1 or 2 or installers.
+				// Other models add the time zone and serial number tabs last, for permission 1 or 2 or
+				// installers.
 				if(Global.permission == 1 || Global.permission == 2 || Global.Iaminstaller == 1)
 				{
 					Children.Add (new DC1_TimeZonePage ());
+					Children.Add (new DC1_Network_SnsetPage ());
 				}
 			}
 		}

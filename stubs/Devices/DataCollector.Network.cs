@@ -34,8 +34,8 @@ namespace Devices
             return new { ACTION = 1 };
         }
 
-        /// <summary>With a router and an account, the collector reaches the portal; the portal's code, or -1.</summary>
-        int ReachPortal() => Router == null || Email == "" ? -1 : Portal.DataCollectorOnline(Serial, Email, CloudPassword, PlantName);
+        /// <summary>With a router (or its Ethernet cable) and an account, the collector reaches the portal; the portal's code, or -1.</summary>
+        int ReachPortal() => (Router == null && Interface != "Ethernet") || Email == "" ? -1 : Portal.DataCollectorOnline(Serial, Email, CloudPassword, PlantName);
 
         [Command("CheckCloudInfo")]
         object CheckCloudInfo(JsonObject r)
@@ -90,8 +90,9 @@ namespace Devices
             return new { Action = 2, Cloud_Status = portal < 0 ? 30 : portal };
         }
 
+        /// <summary>The numbers the app reads: res 1 with an account, SSID 1 with a router.</summary>
         [Command("GET /CheckCloudInfo")]
-        object CheckCloudInfoGet(JsonObject r) => new { res = Email != "" ? 1 : 0, SSID = Router ?? "", value1 = 1, Email };
+        object CheckCloudInfoGet(JsonObject r) => new { res = Email != "" ? 1 : 0, SSID = Router != null ? 1 : 0, value1 = 1 };
 
         [Command("GET /awp")]
         object Awp(JsonObject r)
