@@ -47,6 +47,8 @@ namespace Modbusbutton3
             public int Action { get; set; }
         }
 
+        enum Language_Type { Language_EN_Type, Language_CH_Type, Language_DE_Type, Language_FR_Type, Language_JP_Type }
+
         public string[] Lang_EN = new string[] {
             "Downloading ...", "Sending file to DC1", "Download Status : ", "Update Status : ",
             "Start DC1 FW Update", "Download DC1 FW File", "DC1 Firmware Update", "DC1 FW : ",
@@ -189,7 +191,7 @@ namespace Modbusbutton3
             try
             {
                 Modbus modbus = new Modbus();
-                modbus.RecieveAndCheckd(modbus_id, 0x03, ReadAddress, 1);
+                modbus.RecieveAndCheckd((ushort)modbus_id, 0x03, (ushort)ReadAddress, 1);
                 int value = modbus.bytetovalue(modbus.recievedata, 1);
                 return 0;
             }
@@ -318,7 +320,7 @@ namespace Modbusbutton3
             send_status_label.Text = Lang_Output[3];
             DC1_file_send.Text = Lang_Output[4];
             DC1_file_download.Text = Lang_Output[5];
-            DC1_file_send.Text = Lang_Output[6];
+            Update_Part.Text = Lang_Output[6];
             DC1_FW_label.Text = Lang_Output[7];
             Label_File_Download_Access.Text = Lang_Output[11];
 
@@ -401,12 +403,12 @@ namespace Modbusbutton3
                 Modbus modbus = new Modbus();
                 int ReadAddress = Decimal.ToInt32(130);
 
-                modbus.RecieveAndCheckd(1, 0x03, ReadAddress, 1);
+                modbus.RecieveAndCheckd(1, 0x03, (ushort)ReadAddress, 1);
                 string Ver = modbus.recievedata[9].ToString("00") + "." + modbus.recievedata[10].ToString("00");
                 DC1_FW_Version.Text = Ver;
 
                 ReadAddress = Decimal.ToInt32(120);
-                modbus.RecieveAndCheckd(1, 0x03, ReadAddress, 10);
+                modbus.RecieveAndCheckd(1, 0x03, (ushort)ReadAddress, 10);
 
                 string str_SN = "";
 
@@ -709,6 +711,7 @@ namespace Modbusbutton3
                         if (upgrade_resp.Action != 1)
                         {
                             DC1_file_send.IsEnabled = true;
+                            loading_send.IsRunning = false;
                             return;
                         }
                     }

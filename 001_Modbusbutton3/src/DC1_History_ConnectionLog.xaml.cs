@@ -292,9 +292,9 @@ namespace Modbusbutton3
                     // and recievedata[9] = 0x01 set bits 0, 2 and 8, which adds the items "1", "3"
                     // and "9".
                     BitArray all_bit_idcheck = new BitArray(recievedata_connected_id);
-                    // Only bits 0–14 are tested, so at most IDs 1–15 can be listed. The top bit of
-                    // byte 1 and the other 30 zero bytes of the array are never read.
-                    for (int k = 0; k < 15; k++)
+                    // Bits 0–15 are tested, so IDs 1–16 can be listed. The other 30 zero bytes of
+                    // the array are never read.
+                    for (int k = 0; k < 16; k++)
                     {
                         if (all_bit_idcheck[k])
                         {
@@ -310,7 +310,7 @@ namespace Modbusbutton3
                 }
 
 
-                // Only "All" being present means either no bit among the first 15 was set or the
+                // Only "All" being present means either no bit among the first 16 was set or the
                 // type was 10. In that case the picker is locked and Lang_Output[3] is shown in an
                 // alert that is not awaited.
                 if (id_Picker.Items.Count == 1)
@@ -697,12 +697,11 @@ namespace Modbusbutton3
             try
             {
                 id_list = new List<int>();
-                // The request carries the picker position, not the ID text of the chosen item.
-                // Position 0 is the "All" entry, which matches the 0 the constructor puts in
-                // id_list. A SelectedIndex of -1 (nothing selected) makes Convert.ToByte throw
-                // OverflowException. The outer catch swallows that, so the list on screen stays as
-                // it was.
-                id_list.Add(Convert.ToByte(id_Picker.SelectedIndex));
+                // The request carries the ID text of the chosen item. Position 0 is the "All"
+                // entry, sent as 0, which matches the 0 the constructor puts in id_list. A
+                // SelectedIndex of -1 (nothing selected) makes the item lookup throw. The outer
+                // catch swallows that, so the list on screen stays as it was.
+                id_list.Add(Convert.ToByte(id_Picker.SelectedIndex == 0 ? "0" : id_Picker.Items[id_Picker.SelectedIndex]));
 
                 // Here the stack is cleared before the request, unlike in OnAppearing, so the list
                 // is empty while waiting.

@@ -11,7 +11,6 @@ using System.Linq;
 
 namespace Modbusbutton3
 {
-    [XamlFilePathAttribute("DC1_History_EventLogPage.xaml")]
     public partial class DC1_History_EventLogPage : ContentPage
     {
         bool Is_OnAppearing = false;

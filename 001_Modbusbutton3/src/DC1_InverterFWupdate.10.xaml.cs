@@ -23,7 +23,7 @@ namespace Modbusbutton3
 					if (await this.DisplayAlert("", Lang_Output[8], 
 							Lang_Output[15], Lang_Output[16]) == true)
 					{
-						if (await test_internet() != 0)
+						if (await Internet_Check() != 0)
 						{
 							await DisplayAlert("", Lang_Display[2], "ok");
 							WiFi_Control_Center.Scan_Target = 4;
@@ -54,11 +54,11 @@ namespace Modbusbutton3
 							// Set before the awaits so another selection during the download takes
 							// the "updating" branch. Both result branches clear it.
 							Global.updating = true;
-							if (await ProcessHex() == 0)
+							if (await TypeFW_Check() == 0)
 							{
 								// Shown as major.minor: SV values 3 and 12 give "3.12".
 								FV.Text = myHexInfo.SV[0] + "." + myHexInfo.SV[1];
-								if (await CalcuHex() == 0) //CalcuHex
+								if (await CRC_Check() == 0) //CalcuHex
 								{
 									download_status.TextColor = Color.Green;
 									download_status.Text = Lang_Output[13];

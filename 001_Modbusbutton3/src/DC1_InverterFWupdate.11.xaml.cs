@@ -36,7 +36,7 @@ namespace Modbusbutton3
             {
                 update_activicy.IsVisible = true;
                 loading_update.IsRunning = true;
-                if (await test_inverter() != 0)
+                if (await Inv_Alive_Check() != 0)
                 {
                     await DisplayAlert("", Lang_Display[0], "ok");
                     update_activicy.IsVisible = false;
@@ -74,22 +74,22 @@ namespace Modbusbutton3
                     }
                 }
 
-                string inv_data_string = await PostRequest_Get_InverterInfo();
+                string inv_data_string = await Get_Inverter_Info();
                 inv_data = JsonConvert.DeserializeObject<Inverter_Info>(inv_data_string);
 
                 string model = model_temp; //string
-                // Uses the first firmware version entry. An empty fw1v throws and lands in the
-                // outer catch.
-                int fw1 = inv_data.fw1v[0];
+                // Uses the firmware version entry of the first inverter to upgrade. An ID missing
+                // from the collector's list throws and lands in the outer catch.
+                int fw1 = inv_data.fw1v[inv_data.id_list.IndexOf(int.Parse(Set_ID_List[0]))];
                 // An ID label that is not a whole number makes int.Parse throw, which also ends in
                 // the outer catch.
                 List<int> inv_IDs = Enumerable.Select(Set_ID_List, int.Parse).ToList();
-                await PostRequest_Update("inv_upgrade", model, fw1, inv_IDs);
+                await Inv_Upgrade_Set("inv_upgrade", model, fw1, inv_IDs);
 
                 //send and run
-                await Upload_File_Async(ByteArrayFile, "test.hex");
+                await ModelCheck(ByteArrayFile, "test.hex");
 
-                await PostRequest_UpdateRun("inv_runupgrade");
+                await Inv_Upgrade_Run("inv_runupgrade");
 
                 //顯示進度
                 for (int i = 1; i <= Set_ID_List.Count; i++)
@@ -111,7 +111,7 @@ namespace Modbusbutton3
 
                     // Every device row re-reads the full status, and inv_id_burn_now picks that
                     // row's entry from the status arrays and Set_ID_List.
-                    for (int i = 1; i < countcheck; i++)
+                    for (int i = 1; i <= Set_ID_List.Count; i++)
                     {
                         Label readlabel;
                         readlabel = StackStart.FindByName<Label>(update_status + i);
@@ -120,12 +120,12 @@ namespace Modbusbutton3
 
                         try
                         {
-                            string get_status_message = await PostRequest_Get_UpdateStatus();
+                            string get_status_message = await Get_Upgrade_Status();
                             // A reply of "-1" or "-2" re-checks the connection, may reopen the
                             // device popup, then asks for the status once more.
                             if (string.Compare(get_status_message, "-1") == 0 || string.Compare(get_status_message, "-2") == 0)
                             {
-                                if (await test_inverter() != 0)
+                                if (await Inv_Alive_Check() != 0)
                                 {
                                     await DisplayAlert("", Lang_Display[0], "ok");
                                     update_activicy.IsVisible = false;
@@ -136,7 +136,7 @@ namespace Modbusbutton3
                                         await Task.Delay(TimeSpan.FromSeconds(1));
                                 }
 
-                                get_status_message = await PostRequest_Get_UpdateStatus();
+                                get_status_message = await Get_Upgrade_Status();
 
                             }
 

@@ -3,7 +3,6 @@ using Xamarin.Forms.Xaml;
 
 
 using Plugin.Connectivity;
-using Modbusbutton3.Resources;
 
 namespace Modbusbutton3
 {

@@ -21,13 +21,13 @@ namespace Modbusbutton3
             // 檢查有無在切換DC1或還在處理OnAppearing
             if (Global.Switching_To_Cloud == true || Is_OnAppearing == true)
                 return;
-            Is_OnAppearing = true;
 
             if (WiFi_Control_Center.Is_Selecting_Device)
                 return;
+            Is_OnAppearing = true;
 
             // 若讀到的DC1 Wi-Fi熱點為空list
-            while (await test_inverter() != 0)
+            while (await Inv_Alive_Check() != 0)
             {
                 // Set before the popup opens; the loop below waits until WiFi_Control_Center
                 // clears it, then tests the connection again.
@@ -82,12 +82,13 @@ namespace Modbusbutton3
 
                     Modbus modbus = new Modbus();
 
-                    string json_data = await PostRequest_GridSet_Get_Model();
+                    string json_data = await Get_Grid_Model();
                     // A response body of the literal text "null" means no model data came back, so
                     // the list is left empty.
                     if (string.Compare(json_data, "null") == 0)
                     {
                         await DisplayAlert("", Lang_Display[3], "OK");
+                        Is_OnAppearing = false;
                         return;
                     }
                     else
@@ -98,7 +99,7 @@ namespace Modbusbutton3
                         // keeps its own model name. The later lookups by index depend on that
                         // pairing.
                         for (int index_1 = 1; index_1 < model_data.id_list.Count; index_1++)
-                            for (int index_2 = 1; index_2 < model_data.id_list.Count - index_1; index_2++)
+                            for (int index_2 = 1; index_2 <= model_data.id_list.Count - index_1; index_2++)
                                 if (model_data.id_list[index_2] < model_data.id_list[index_2 - 1])
                                 {
                                     int tmp_id = model_data.id_list[index_2];
@@ -195,7 +196,7 @@ namespace Modbusbutton3
             {
                 // A non-zero result means there is no internet yet, so the user is asked to pick a
                 // network first.
-                if (await test_internet() != 0)
+                if (await Internet_Check() != 0)
                 {
                     await DisplayAlert("", Lang_Display[2], "ok");
                     WiFi_Control_Center.Scan_Target = 4;
@@ -206,7 +207,7 @@ namespace Modbusbutton3
                 // From here on, the phone is treated as on the internet rather than on the DC1
                 // hotspot.
                 Global.Is_Connected_To_DC1 = false;
-                GetTypeInfo();
+                ModelName_Update();
                 stack_FWtype.IsVisible = true;
                 Type_picker.IsVisible = true;
                 Download_invfw.IsEnabled = true;

@@ -34,7 +34,7 @@ namespace Modbusbutton3
 				inv_id_burn_now = 0;
 				// A nonzero result means the collector was not reached. The loop waits until the
 				// popup clears Is_Selecting_Device.
-				if (await test_inverter() != 0) {
+				if (await Inv_Alive_Check() != 0) {
 					await DisplayAlert("", Lang_Display[0], "ok");
 					update_activicy.IsVisible = false;
 					loading_update.IsRunning = false;
@@ -65,19 +65,19 @@ namespace Modbusbutton3
 					}
 				}
 				string result;
-				result = await PostRequest_Get_InverterInfo();
+				result = await Get_Inverter_Info();
 				inv_data = JsonConvert.DeserializeObject<Inverter_Info>(result);
 
 				string model = model_temp;
-				int firmvare_ver = inv_data.fw1v[0];
+				int firmvare_ver = inv_data.fw1v[inv_data.id_list.IndexOf(int.Parse(Set_ID_List[0]))];
 				// A non-numeric ID label makes int.Parse throw, which ends in the failure path
 				// below.
 				List<int> ids = Set_ID_List.Select(int.Parse).ToList();
 
 				// The order is: register the upgrade, then upload the image, then start it.
-				result = await PostRequest_Update("inv_upgrade", model, firmvare_ver, ids);
-				await Upload_File_Async(ByteArrayFile, "test.hex");
-				result = await PostRequest_UpdateRun("inv_runupgrade");
+				result = await Inv_Upgrade_Set("inv_upgrade", model, firmvare_ver, ids);
+				await ModelCheck(ByteArrayFile, "test.hex");
+				result = await Inv_Upgrade_Run("inv_runupgrade");
 
 				update_label1.IsVisible = true;
 				update_status1.Text = Lang_Output[1];
@@ -88,7 +88,7 @@ namespace Modbusbutton3
 				byte forcepercent = 5;
 				while (reapeatask == true) {
 					try {
-						result = await PostRequest_Get_UpdateStatus();
+						result = await Get_Upgrade_Status();
 						update_status_data = JsonConvert.DeserializeObject<Status_Info>(result);
 						if (update_status_data.status[inv_id_burn_now] == 3) {
 							update_status1.TextColor = Color.Red;

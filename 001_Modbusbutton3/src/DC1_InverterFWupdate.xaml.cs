@@ -214,6 +214,17 @@ namespace Modbusbutton3
         SortedHex[] sortHex = new SortedHex[10000];
         Inverter_Info inv_data = new Inverter_Info();
 
+        string[] Lang_Output;
+        string[] Lang_Display;
+        ushort id;
+        int countcheck, inv_id_burn_now, SortHexLen, HexSortLen;
+        bool Is_OnAppearing, Is_Running_GetTypeInfo;
+        Model_Info model_data;
+        string model_temp;
+        byte[] ByteArrayFile;
+        HexInfo myHexInfo;
+        Stream httpResponseFile;
+
         public DC1_InverterFWupdate()
         {
             InitializeComponent();
@@ -314,98 +325,6 @@ namespace Modbusbutton3
             }
         }
 
-        protected async override void OnAppearing()
-        {
-            try
-            {
-                var all_id = new List<string>();
-
-                ((Button)this.FindByName("Download_loc_filepath")).IsVisible = false;
-                ((Button)this.FindByName("Opendrop")).IsVisible = false;
-                send_count = 0;
-
-                // Global.all_id_data is read from index 1 to inv_count, so slot 0 is not used
-                // here.
-                for (int i = 1; i <= Global.inv_count; i++)
-                {
-                    all_id.Add(Global.all_id_data[i].ID.ToString());
-                }
-                if (Global.inv_connect == false)
-                {
-                    // Controls are numbered from 1, as in Id_btn1, checkbox1 and Modebar1, up to
-                    // inv_count.
-                    for (int i = 0; i < Global.inv_count; i++)
-                    {
-                        // FindByName gives null for a missing name. The resulting exception goes
-                        // to the empty catch, and the rest of the reset is skipped.
-                        Button btn = (Button)Xamarin.Forms.NameScopeExtensions.FindByName(this, "Id_btn" + (i + 1).ToString());
-                        btn.IsVisible = false;         
-                        //Page1
-                        Xamarin.Forms.CheckBox ch = (Xamarin.Forms.CheckBox)Xamarin.Forms.NameScopeExtensions.FindByName(this, checkbox + (i + 1).ToString());
-                        ch.IsChecked = false;
-                        Xamarin.Forms.Slider modebar = (Xamarin.Forms.Slider)Xamarin.Forms.NameScopeExtensions.FindByName(this, "Modebar" + (i + 1).ToString());
-                        modebar.Value = 0;
-                    }
-                }
-            }
-            catch
-            {
-            }
-        }
-
-        private async void Btn_Inv_file_download_Clicked(object sender, EventArgs e)
-        {
-            // A zero upgrade_inv_id only changes the alert title to "Error". Both branches show
-            // Lang_Output[2].
-            if (Global.upgrade_inv_id == 0)
-            {
-                await DisplayAlert("Error", Lang_Output[2], "OK");
-
-            }
-            else
-            {
-                await DisplayAlert("", Lang_Output[2], "OK");
-            }
-        }
-
-        private async void Btn_Inv_update_Clicked(object sender, EventArgs e)
-        {
-            if (Global.upgrade_inv_id == 0)
-            {
-                await DisplayAlert("Error", Lang_Output[2], "OK");
-
-            }
-            else
-            {
-                await DisplayAlert("", Lang_Output[2], "OK");
-            }
-        }
-
-        private async void Type_pickerchanged(object sender, EventArgs e)
-        {
-            if (Global.upgrade_inv_id == 0)
-            {
-                await DisplayAlert("Error", Lang_Output[2], "OK");
-
-            }
-            else
-            {
-                await DisplayAlert("", Lang_Output[2], "OK");
-            }
-        }
-
-        private async void Button_Multi_Upgrade_Clicked(object sender, EventArgs e)
-        {
-            if (Global.upgrade_inv_id == 0)
-            {
-                await DisplayAlert("Error", Lang_Output[2], "OK");
-
-            }
-            else
-            {
-                await DisplayAlert("", Lang_Output[2], "OK");
-            }
-        }
 
         private void checkbox1_chenged(object sender, EventArgs e)
         {
@@ -417,7 +336,7 @@ namespace Modbusbutton3
                 {
                     if (checkbox1.IsChecked)
                     {
-                        Xamarin.Forms.CheckBox cb = (Xamarin.Forms.CheckBox)Xamarin.Forms.NameScopeExtensions.FindByName(this, checkbox + i.ToString());
+                        Xamarin.Forms.CheckBox cb = Xamarin.Forms.NameScopeExtensions.FindByName<Xamarin.Forms.CheckBox>(this, checkbox + i.ToString());
                         if (cb != checkbox1)
                         {
                             cb.IsChecked = false;
@@ -437,7 +356,7 @@ namespace Modbusbutton3
                         // The ID comes from the ID_val label of the same row, and the ushort cast
                         // keeps its low 16 bits. A non-numeric label throws, and the empty catch
                         // ends the handler with no message.
-                        id = (ushort)int.Parse(((Xamarin.Forms.Label)Xamarin.Forms.NameScopeExtensions.FindByName(this, invid + i.ToString())).Text);
+                        id = (ushort)int.Parse(Xamarin.Forms.NameScopeExtensions.FindByName<Xamarin.Forms.Label>(this, invid + i.ToString()).Text);
 
                         // Function 3 reads one holding register. Registers 10123 to 10127 feed
                         // COMM, DSP, RED, ARC and CS, in that order.

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using XLabs.Forms.Controls;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using XLabs.Serialization;
 using XLabs.Ioc;
 using Rg.Plugins.Popup.Pages;
 using System.Net.Http;

@@ -1,4 +1,3 @@
-using log4net;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using Newtonsoft.Json.Serialization;
@@ -76,9 +75,10 @@ namespace Modbusbutton3
             try
             {
 
-                if (YearPicker.SelectedIndex == 0) //當年
+                // The year list runs oldest to newest, so this year is its last item.
+                if (YearPicker.SelectedIndex == YearPicker.Items.Count - 1) //當年
                 {
-                    if (MonthPicker.SelectedIndex == 0) // Jan
+                    if (MonthPicker.SelectedIndex == thismonth - 1) // this month
                     {
 
                         DrawModel MDraw = new DrawModel();
@@ -135,13 +135,12 @@ namespace Modbusbutton3
                         monthplt = null;
                     }
 
-                    else if ((MonthPicker.SelectedIndex > 0) && (MonthPicker.SelectedIndex < 12)) //
+                    else if ((MonthPicker.SelectedIndex >= 0) && (MonthPicker.SelectedIndex < 12)) //
                     {
-                        // Used only to get the day count through m_end. Example: thismonth 6 and
-                        // index 2 give April, so m_end is 30 April and 30 columns are drawn. If
-                        // SelectedIndex >= thismonth, the month falls to 0 or below, the
-                        // constructor throws, and the catch shows OFFLINE.
-                        var m_start = new DateTime(thisyear, thismonth - MonthPicker.SelectedIndex, 1);
+                        // Used only to get the day count through m_end: the month sent, index + 1.
+                        // Example: index 3 gives April, so m_end is 30 April and 30 columns are
+                        // drawn.
+                        var m_start = new DateTime(thisyear, MonthPicker.SelectedIndex + 1, 1);
                         // Moving to the first of the next month and back one day gives the month's
                         // last day. Example: 1 Apr → 1 May → 30 Apr.
                         var m_end = m_start.AddMonths(1).AddDays(-1);
@@ -189,15 +188,14 @@ namespace Modbusbutton3
                         monthplt = null;
                     }
                 }
-                else if (YearPicker.SelectedIndex >= 1)//
+                else if (YearPicker.SelectedIndex >= 0)//
                 {
 
                     if ((MonthPicker.SelectedIndex >= 0) && (MonthPicker.SelectedIndex < 12))
                     {
-                        // Index 0 maps to December and index 11 to January of thisyear - 1. Only
-                        // m_end.Day is used, as the column count. Example: index 10 gives
-                        // February, so 28 or 29 columns.
-                        var m_today = new DateTime(thisyear - 1, 12 - MonthPicker.SelectedIndex, 1);
+                        // The month sent, index + 1, of the chosen year. Only m_end.Day is used, as
+                        // the column count. Example: index 1 gives February, so 28 or 29 columns.
+                        var m_today = new DateTime(Convert.ToInt32(YearPicker.Items[YearPicker.SelectedIndex]), MonthPicker.SelectedIndex + 1, 1);
 
                         var m_start = m_today;
 

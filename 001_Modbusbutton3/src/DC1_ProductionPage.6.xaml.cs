@@ -18,7 +18,7 @@ namespace Modbusbutton3
         {
             try
             {
-                int Is_Inverter_Alive = await test_inverter();
+                int Is_Inverter_Alive = await modbus_lost_connection();
 
                 // A nonzero result sends the user to device selection. After that the method
                 // returns without exporting, so the export has to be started again.
@@ -194,24 +194,6 @@ namespace Modbusbutton3
             {
                 return "-1";
             }
-        }
-
-        /// <summary>
-        /// The property names are the JSON keys the inverter receives. Renaming any of them changes
-        /// the request body.
-        /// </summary>
-        public class app_home_req
-        {
-            public string request { get; set; }
-            public string y { get; set; }
-            public string m { get; set; }
-            public string d { get; set; }
-            public List<int> id { get; set; }
-        }
-
-        public class File_Info
-        {
-            public Int32 Status { get; set; }
         }
 
         /// <summary>

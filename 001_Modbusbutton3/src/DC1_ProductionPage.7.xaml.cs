@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Net.Http;
 using System.Text;
 using System.Threading.Tasks;
@@ -93,6 +94,54 @@ namespace Modbusbutton3
                 return RS485_Info_no_result;
             }
 
+        }
+
+        public async Task<Energy_Info> PostRequest_Energy_Info(string request, string y, string m, string d, List<int> id)
+        {
+            try
+            {
+                app_home_req register_req = new app_home_req { request = request, y = y, m = m, d = d, id = id };
+                string serializeJson = await Task.Run(() => JsonConvert.SerializeObject(register_req));
+                StringContent contentRegister = new StringContent(serializeJson, Encoding.UTF8, "application/json");
+                HttpClient client = new HttpClient { Timeout = TimeSpan.FromSeconds(30) };
+                HttpResponseMessage httpResponse = await client.PostAsync(Global.DC1_IP, contentRegister);
+                if (httpResponse.IsSuccessStatusCode)
+                {
+                    return JsonConvert.DeserializeObject<Energy_Info>(await httpResponse.Content.ReadAsStringAsync());
+                }
+                else
+                {
+                    return no_res;
+                }
+            }
+            catch (Exception)
+            {
+                return no_res;
+            }
+        }
+
+        public async Task<TimeRange_Info> PostRequest_TimeRange_Info(string request, List<int> id)
+        {
+            try
+            {
+                app_home_req register_req = new app_home_req { request = request, id = id };
+                string serializeJson = await Task.Run(() => JsonConvert.SerializeObject(register_req));
+                StringContent contentRegister = new StringContent(serializeJson, Encoding.UTF8, "application/json");
+                HttpClient client = new HttpClient { Timeout = TimeSpan.FromSeconds(10) };
+                HttpResponseMessage httpResponse = await client.PostAsync(Global.DC1_IP, contentRegister);
+                if (httpResponse.IsSuccessStatusCode)
+                {
+                    return JsonConvert.DeserializeObject<TimeRange_Info>(await httpResponse.Content.ReadAsStringAsync());
+                }
+                else
+                {
+                    return No_TimeRange_Info;
+                }
+            }
+            catch (Exception)
+            {
+                return No_TimeRange_Info;
+            }
         }
 
         public async Task<int> modbus_lost_connection()

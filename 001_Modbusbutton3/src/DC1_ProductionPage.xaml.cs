@@ -19,29 +19,6 @@ namespace Modbusbutton3
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class DC1_ProductionPage : ContentPage
     {
-        /// <summary>
-        /// Pack = 1 removes padding between fields. The fields take 18 bytes (7 ushorts and one
-        /// int), and Size stretches the marshalled struct to 66 bytes.
-        /// </summary>
-        [StructLayout(LayoutKind.Sequential, Pack = 1, Size = 66)]
-        public struct RS485_Info
-        {
-            public ushort Production, AC_Freq, Energy_Year, Energy_Month, Energy_Day, Energy_Today, Energy_Curve;
-            public int Total_Energy;
-        }
-
-        /// <summary>
-        /// The fields take 20 bytes, padded to the declared 34. The field order differs from
-        /// RS485_Info: AC_Freq is an int placed after Total_Energy, so the two layouts cannot be
-        /// read with each other's offsets.
-        /// </summary>
-        [StructLayout(LayoutKind.Sequential, Pack = 1, Size = 34)]
-        public struct WiFi_Info
-        {
-            public ushort Production, Energy_Year, Energy_Month, Energy_Day, Energy_Today, Energy_Curve;
-            public int Total_Energy, AC_Freq;
-        }
-
         private RS485_Info rs485_data;
         private WiFi_Info wifi_data;
 
@@ -53,15 +30,6 @@ namespace Modbusbutton3
         private WiFi_Info WiFi_Info_no_result = new WiFi_Info();
 
         private List<int> connectornot = new List<int>();
-        /// <summary>
-        /// Energy is an array reference, so a default instance holds null until an array is
-        /// assigned.
-        /// </summary>
-        [StructLayout(LayoutKind.Sequential, Pack = 1, Size = 76)]
-        public struct Energy_Info
-        {
-            public ushort[] Energy;
-        }
         Energy_Info E_data;
 
         [StructLayout(LayoutKind.Sequential, Pack = 1, Size = 76)]
@@ -171,10 +139,6 @@ namespace Modbusbutton3
         private double MaxEMonth = 10;
         private double MaxEYear = 10;
         
-        class File_Info
-        {
-            public string File_Path;
-        }
         private List<int> id_list = new List<int>();
         File_Info file_status = new File_Info();
         private ushort id = 1;
@@ -201,27 +165,27 @@ namespace Modbusbutton3
                 {
                     case 0:
                         FunctionTable.CopyString(Lang_EN, ref Lang_Output);
-                        FunctionTable.CopyString(lang.Lang_EN_DisplayAlert, ref Lang_Display);
+                        FunctionTable.CopyString(Lang_EN_DisplayAlert, ref Lang_Display);
                         break;
                     case 1:
                         FunctionTable.CopyString(Lang_CH, ref Lang_Output);
-                        FunctionTable.CopyString(lang.Lang_CH_DisplayAlert, ref Lang_Display);
+                        FunctionTable.CopyString(Lang_CH_DisplayAlert, ref Lang_Display);
                         break;
                     case 2:
                         FunctionTable.CopyString(Lang_DE, ref Lang_Output);
-                        FunctionTable.CopyString(lang.Lang_DE_DisplayAlert, ref Lang_Display);
+                        FunctionTable.CopyString(Lang_DE_DisplayAlert, ref Lang_Display);
                         break;
                     case 3:
                         FunctionTable.CopyString(Lang_FR, ref Lang_Output);
-                        FunctionTable.CopyString(lang.Lang_FR_DisplayAlert, ref Lang_Display);
+                        FunctionTable.CopyString(Lang_FR_DisplayAlert, ref Lang_Display);
                         break;
                     case 4:
                         FunctionTable.CopyString(Lang_JP, ref Lang_Output);
-                        FunctionTable.CopyString(lang.Lang_JP_DisplayAlert, ref Lang_Display);
+                        FunctionTable.CopyString(Lang_JP_DisplayAlert, ref Lang_Display);
                         break;
                     default:
                         FunctionTable.CopyString(Lang_EN, ref Lang_Output);
-                        FunctionTable.CopyString(lang.Lang_EN_DisplayAlert, ref Lang_Display);
+                        FunctionTable.CopyString(Lang_EN_DisplayAlert, ref Lang_Display);
                         break;
                 }
 
@@ -406,6 +370,39 @@ namespace Modbusbutton3
         protected override bool OnBackButtonPressed()
         {
             return true;
+        }
+
+        enum dev_case { DC1 = 1 }
+        enum connection_case { RC10 = 10 }
+        enum language { Italy = 5 }
+        /// <summary>Positions in the Lang_*_DisplayAlert tables.</summary>
+        enum ch_DC1_Production_page { nodevice = 8, noinverter = 9 }
+
+        protected override void OnAppearing()
+        {
+            base.OnAppearing();
+            loadpage();
+        }
+
+        // The pickers' handlers: the chosen inverter, month, day and year redraw their charts.
+        private void id_PickerChanged(object sender, EventArgs e)
+        {
+            AsyncPageLink(null, null);
+        }
+
+        private void MonthPickerChanged(object sender, EventArgs e)
+        {
+            Test_Month();
+        }
+
+        private void DayPickerChanged(object sender, EventArgs e)
+        {
+            Test_Day();
+        }
+
+        private void Year20PickerChanged(object sender, EventArgs e)
+        {
+            Year20Select_Change();
         }
     }
 }

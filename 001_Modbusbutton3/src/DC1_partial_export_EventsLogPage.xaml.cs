@@ -79,7 +79,8 @@ namespace Modbusbutton3
         int Signdotnum;
         int PVdotnum;
         int Buysellsum;
-        Connection_Info_Export_Set_Resp Info_Export_Set_No_Resp = new Connection_Info_Export_Set_Resp();
+        // A failed write answers res -1, which is not the collector's 0 for saved.
+        Connection_Info_Export_Set_Resp Info_Export_Set_No_Resp = new Connection_Info_Export_Set_Resp { res = -1 };
 
         Partial_Export_Info export_data;
         Partial_Export_Info no_res = new Partial_Export_Info();
@@ -236,7 +237,7 @@ namespace Modbusbutton3
             }
         }
 
-        public void Choose_DC1_partial_export_ONOFF_CheckedChanged(object sender, EventArgs e)
+        public void Choose_DC1_partial_export_ONOFF_CheckedChanged(object sender, int e)
         {
             // Same rule as Refresh_UI: under partial export the inputs follow On (index 0) or Off,
             // and under 4105 they are always enabled.
@@ -664,7 +665,7 @@ namespace Modbusbutton3
                 // format alert.
                 if (Signdotnum <= 1 && PVdotnum <= 1) //判斷小數數量
                 {
-                    Connection_Info_Export_Set_Resp result = await PostRequest_Write_Sum_Export(Global.DC1_IP, Response_Time, Selected_power, PV_Capacity, PV_Capacity);
+                    Connection_Info_Export_Set_Resp result = await PostRequest_Write_Sum_Export(Global.DC1_IP, Response_Time, Selected_power, Sign_Capacity, PV_Capacity);
                     if (result.res == 0)
                     {
                         if (Response_Time == 3)

@@ -26,7 +26,7 @@ namespace Modbusbutton3
                 // A nonzero result opens the device picker popup. The loop below waits, polling
                 // once a second, until the popup clears Is_Selecting_Device, and it never ends if
                 // the flag stays true.
-                if (await test_inverter() != 0)
+                if (await modbus_lost_connection() != 0)
                 {
                     WiFi_Control_Center.Is_Selecting_Device = true;
                     await DisplayAlert("", Lang_Display[0], "ok");
@@ -67,7 +67,7 @@ namespace Modbusbutton3
                     this.id_Picker.Items.Clear();
 
                     //取得可用機器代碼
-                    rs485_data = await PostRequest_all_info_rs485(Global.DC1_IP, "all_info_rs485");
+                    rs485_data = await request_connection_485("all_info_rs485", Global.DC1_IP);
 
                     for (int i = 0; i < rs485_data.id.Count; i++)
                     {
@@ -80,7 +80,7 @@ namespace Modbusbutton3
                         }
                     }
 
-                    wifi_data = await PostRequest_all_info_wifi(Global.DC1_IP, "all_info_wifi");
+                    wifi_data = await request_connection("all_info_wifi", Global.DC1_IP);
 
                     for (int i = 0; i < wifi_data.id.Count; i++)
                     {
@@ -422,8 +422,8 @@ namespace Modbusbutton3
                 //--------------------------------------------------更新資料--------------------------------------
                 MessagingCenter.Subscribe<DC1_MainPage, string>(this, "ProductionRefresh", (sender, arg) =>
                 {
-                    // A refresh reruns the whole load, device check included.
-                    loadpage();
+                    // A refresh reads the chosen inverter again and redraws its charts.
+                    AsyncPageLink(sender, arg);
                 });
                 //--------------------------------------------------更新資料--------------------------------------
 
@@ -441,7 +441,7 @@ namespace Modbusbutton3
                 // successful load subscribes again.
                 MessagingCenter.Unsubscribe<DC1_MainPage, string>(this, "ProductionRefresh");
                 //-------------------------------------------------------Check such inverter is exist or not-----------------------------------------
-                if (await test_inverter() != 0)
+                if (await modbus_lost_connection() != 0)
                 {
                     // Same device selection flow as at the start, here with the no-device message.
                     WiFi_Control_Center.Is_Selecting_Device = true;

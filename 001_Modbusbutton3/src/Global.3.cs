@@ -1629,5 +1629,8 @@ namespace Modbusbutton3
         public static int On_Cloud = 0; //在H3B30測試
         public static int On_Sub1G = 0;	//支援搜尋1GSSID
         public static int Choose_DC1_H3A = 0; // A 款 DC1.0 顯示H3 特定國家
+
+        // DC1 history pages (connection log): the values of LanguageSet.
+        public const int language_EN = 0, language_CH = 1, language_DE = 2, language_FR = 3, language_JP = 4;
     }
 }
