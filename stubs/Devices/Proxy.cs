@@ -24,7 +24,12 @@ namespace Devices
 
         readonly Portal portal;
         readonly Downloads downloads;
-        readonly X509Certificate2 ca;
+        /// <summary>
+        /// One CA per process, in a file that stays while the process runs: an in-process phone's TLS
+        /// reads SSL_CERT_FILE once, so later stand-ins keep the first CA and its file.
+        /// </summary>
+        static X509Certificate2 ca;
+        static readonly string caFile = Path.Combine(Path.GetTempPath(), "stand-in-ca-" + Environment.ProcessId + ".pem");
         readonly ConcurrentDictionary<string, X509Certificate2> certificates = new ConcurrentDictionary<string, X509Certificate2>();
         readonly Listener listener;
         public readonly string CaFile;
@@ -34,6 +39,7 @@ namespace Devices
         {
             this.portal = portal;
             this.downloads = downloads;
+            if (ca == null)
             using (var key = RSA.Create(2048))
             {
                 var request = new CertificateRequest("CN=Devices stand-in CA, O=Modbusbutton3 stand-ins", key, HashAlgorithmName.SHA256, RSASignaturePadding.Pkcs1);
@@ -42,7 +48,7 @@ namespace Devices
                 request.CertificateExtensions.Add(new X509SubjectKeyIdentifierExtension(request.PublicKey, false));
                 ca = request.CreateSelfSigned(DateTimeOffset.UtcNow.AddDays(-1), DateTimeOffset.UtcNow.AddYears(5));
             }
-            CaFile = Path.Combine(folder, "stand-in-ca.pem");
+            CaFile = caFile;
             File.WriteAllText(CaFile, ca.ExportCertificatePem() + "\n");
             listener = new Listener("127.0.0.1", 0, ServeAsync);
         }
