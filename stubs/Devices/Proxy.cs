@@ -24,14 +24,12 @@ namespace Devices
 
         readonly Portal portal;
         readonly Downloads downloads;
-        /// <summary>
-        /// One CA per process, in a file that stays while the process runs: an in-process phone's TLS
-        /// reads SSL_CERT_FILE once, so later stand-ins keep the first CA and its file.
-        /// </summary>
+        /// <summary>One CA per process: .NET reads the trusted CA file once, so later stand-ins keep it.</summary>
         static X509Certificate2 ca;
-        static readonly string caFile = Path.Combine(Path.GetTempPath(), "stand-in-ca-" + Environment.ProcessId + ".pem");
         readonly ConcurrentDictionary<string, X509Certificate2> certificates = new ConcurrentDictionary<string, X509Certificate2>();
         readonly Listener listener;
+        /// <summary>The CA's file, kept while the process runs (the phones' folders are deleted after each test).</summary>
+        static readonly string caFile = Path.Combine(Path.GetTempPath(), "stand-in-ca-" + Environment.ProcessId + ".pem");
         public readonly string CaFile;
         public string Url => "http://127.0.0.1:" + listener.EndPoint.Port;
 

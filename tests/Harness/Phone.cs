@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using System.Linq;
 using System.Threading;
 using Android.App;
 using Android.OS;
@@ -42,9 +41,6 @@ namespace Modbusbutton3.Tests
                 foreach (var pair in Devices.Environment)
                     Keep(pair.Key, pair.Value);
                 Devices.SetProcessEnvironment();
-                // .NET reads the proxy from the environment once per process: each phone's stand-ins have their own.
-                System.Net.Http.HttpClient.DefaultProxy = new System.Net.WebProxy(Devices.Proxy.Url, true,
-                    Devices.Environment["NO_PROXY"].Split(',').Select(System.Text.RegularExpressions.Regex.Escape).ToArray());
             }
             StandIn.Phone.Reset();
             screen = TextWriter.Synchronized(printed);
