@@ -735,7 +735,7 @@ namespace Modbusbutton3
                                 {
                                     Global.RequestNetwork_Is_Working = true;
                                     WiFi_Control_Center Wifi = new WiFi_Control_Center();
-                                    await Wifi.Connect_To_DC1();
+                                    await Wifi.Wait_For_DC1_Connection();
                                     Global.RequestNetwork_Is_Working = false;
                                     First_Time = 1;
                                 }
@@ -749,7 +749,7 @@ namespace Modbusbutton3
                                 {
                                     Global.RequestNetwork_Is_Working = true;
                                     WiFi_Control_Center Wifi = new WiFi_Control_Center();
-                                    await Wifi.Connect_To_DC1();
+                                    await Wifi.Wait_For_DC1_Connection();
                                     Global.RequestNetwork_Is_Working = false;
                                     First_Time = 2;
                                 }

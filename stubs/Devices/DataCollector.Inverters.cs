@@ -134,17 +134,17 @@ namespace Devices
             }).ToList(),
         };
 
-        /// <summary>The connected inverters, one entry each in every list: {model, id_list, type}.</summary>
+        /// <summary>The connected inverters by model: {model, id_list, type}.</summary>
         [Command("grid_setting_get", "model")]
         object GridModels(JsonObject r)
         {
-            var all = Connected;
-            if (all.Count == 0) return "null";
+            var groups = Connected.GroupBy(i => i.Model).ToList();
+            if (groups.Count == 0) return "null";
             return new
             {
-                model = all.Select(i => i.Model).ToList(),
-                id_list = all.Select(i => i.Id).ToList(),
-                type = all.Select(i => all.Count(j => j.Model == i.Model)).ToList(),
+                model = groups.Select(g => g.Key).ToList(),
+                id_list = groups.SelectMany(g => g.Select(i => i.Id)).ToList(),
+                type = groups.Select((g, k) => g.Count()).ToList(),
             };
         }
 
