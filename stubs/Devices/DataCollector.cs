@@ -24,7 +24,7 @@ using System.Text.Json.Nodes;
 
 namespace Devices
 {
-    [AttributeUsage(AttributeTargets.Method)]
+    [AttributeUsage(AttributeTargets.Method, AllowMultiple = true)]
     public sealed class CommandAttribute : Attribute
     {
         public readonly string Url, Request;
