@@ -1651,5 +1651,7 @@ namespace Modbusbutton3
         public const int Language_EN = 0, Language_CH = 1, Language_DE = 2, Language_FR = 3, Language_JP = 4; // LanguageSet 的值
         public static int Is_SELRARIA_OEM = 0; // 1 = SELRARIA OEM 版本
         public static int SELRARIA_OEM_No = 0; // SELRARIA OEM 的編號 (1..3)
+        // DC1 history pages (connection log): the values of LanguageSet.
+        public const int language_EN = 0, language_CH = 1, language_DE = 2, language_FR = 3, language_JP = 4;
     }
 }
