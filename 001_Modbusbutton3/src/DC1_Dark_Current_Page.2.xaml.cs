@@ -28,7 +28,7 @@ namespace Modbusbutton3
         private Label Label_ID;
         private Picker Picker_ID;
         private Label Label_Enable;
-        private Switch Switch_Enable;
+        private Xamarin.Forms.Switch Switch_Enable;
         private Label Label_Status;
         private Label Label_Status_Val;
         private Label Label_String_Select;
@@ -41,7 +41,7 @@ namespace Modbusbutton3
         private Label Label_Time_Of_Power_On_Unit;
         private Button Button_Set;
         private Label Label_Power_On_Off;
-        private Switch Switch_Power_On_Off;
+        private Xamarin.Forms.Switch Switch_Power_On_Off;
         private Button Btn_Power_On_Off_Set;
         private Label Label_String_Current_Title;
         private StackLayout StackStart;
@@ -67,11 +67,6 @@ namespace Modbusbutton3
         private Label Label_Runtime;
         private Label Label_Runtime_Val;
 
-        public DC1_Dark_Current_Page()
-        {
-            InitializeComponent();
-        }
-
         /// <summary>
         /// Builds the whole page in code; handlers are attached to pickers that are still empty, so
         /// none of them fire during construction.
@@ -85,7 +80,7 @@ namespace Modbusbutton3
             Picker_ID.SelectedIndexChanged += Picker_ID_SelectedIndexChanged;
 
             Label_Enable = MakeFieldLabel("Enable : ");
-            Switch_Enable = new Switch { WidthRequest = 60, VerticalOptions = LayoutOptions.EndAndExpand };
+            Switch_Enable = new Xamarin.Forms.Switch { WidthRequest = 60, VerticalOptions = LayoutOptions.EndAndExpand };
 
             Label_Status = MakeFieldLabel("Status : ");
             Label_Status_Val = MakeFieldLabel("N/A");
@@ -111,10 +106,10 @@ namespace Modbusbutton3
             Label_Time_Of_Power_On_Unit.WidthRequest = 50;
 
             Button_Set = MakeSetButton(190);
-            Button_Set.Clicked += Button_Set_Clicked;
+            Button_Set.Clicked += (sender, e) => Btn_Set_Async();
 
             Label_Power_On_Off = MakeFieldLabel("Power ON/OFF : ");
-            Switch_Power_On_Off = new Switch { WidthRequest = 60, VerticalOptions = LayoutOptions.EndAndExpand };
+            Switch_Power_On_Off = new Xamarin.Forms.Switch { WidthRequest = 60, VerticalOptions = LayoutOptions.EndAndExpand };
             Btn_Power_On_Off_Set = MakeSetButton(60);
             Btn_Power_On_Off_Set.Clicked += Btn_Power_On_Off_Set_Clicked;
 
@@ -176,6 +171,16 @@ namespace Modbusbutton3
                 MakeValueRow(Label_Runtime, Label_Runtime_Val)));
 
             Content = new ScrollView { Content = mainStack };
+
+            // Update_Current_String_Info finds the MPPT value labels by name.
+            Xamarin.Forms.Internals.NameScope names = new Xamarin.Forms.Internals.NameScope();
+            names.RegisterName("MPPT_Val1", MPPT_Val1);
+            names.RegisterName("MPPT_Val2", MPPT_Val2);
+            names.RegisterName("MPPT_Val3", MPPT_Val3);
+            names.RegisterName("MPPT_Val4", MPPT_Val4);
+            names.RegisterName("MPPT_Val5", MPPT_Val5);
+            names.RegisterName("MPPT_Val6", MPPT_Val6);
+            Xamarin.Forms.Internals.NameScope.SetNameScope(this, names);
         }
 
         private static Label MakeFieldLabel(string text)
@@ -267,129 +272,6 @@ namespace Modbusbutton3
             };
             foreach (View view in views) { row.Children.Add(view); }
             return row;
-        }
-
-        private void Picker_ID_SelectedIndexChanged(object sender, EventArgs e)
-        {
-            bool modbuson;
-            // The Modbus flag is read on every event, so turning it off takes effect without
-            // reopening the page.
-            modbuson = CrossSettings.Current.GetValueOrDefault("Modbus", false);
-            int ID_Number;
-            // If the item does not parse as an integer, ID_Number is left at 0 and 0 is stored as
-            // the register ID.
-            Int32.TryParse(Picker_ID.SelectedItem.ToString(), out ID_Number);
-            // The ID is saved before refreshing, and every Set handler reads it back from settings
-            // rather than from the picker.
-            CrossSettings.Current.AddOrUpdateValue(Current_Page.Setting_Register_ID, ID_Number);
-            Dot_Refresh();
-        }
-
-        private void Picker_Time_Of_Power_On_SelectedIndexChanged(object sender, EventArgs e)
-        {
-            bool modbuson;
-            // When Modbus is off, this handler reads and writes nothing on the device.
-            modbuson = CrossSettings.Current.GetValueOrDefault("Modbus", false);
-
-            int Reg_ID = 0;
-            // Falls back to address 1 when no ID has been picked yet.
-            Reg_ID = CrossSettings.Current.GetValueOrDefault(Current_Page.Setting_Register_ID, 1);
-
-            int Value;
-            byte[] addr;
-            // Only addr[0] is sent as the device address; on little-endian hosts that is the low
-            // byte of Reg_ID, so IDs are expected to stay within 0 to 255.
-            addr = BitConverter.GetBytes(Reg_ID);
-            if (modbuson == true) { Value = (Pass_Current.Read(addr[0])); } else { Value = 1; }   //ID must be correct
-
-            // SelectedItem is typed object, so == compares references; it matches because
-            // SelectedItem returns the same string instance that is held in Items.
-            if (Picker_Time_Of_Power_On.SelectedItem == Picker_Time_Of_Power_On.Items[0])
-            {
-                if (modbuson == true) { Pass_Current.Write(addr[0], 198, 0); } //MOV 198, 0 is set to 0 min
-            }
-            else if (Picker_Time_Of_Power_On.SelectedItem == Picker_Time_Of_Power_On.Items[1])
-            {
-                if (modbuson == true) { Pass_Current.Write(addr[0], 198, 1); } //MOV 198, 1 is set to 1 mins
-
-            }
-            else if (Picker_Time_Of_Power_On.SelectedItem == Picker_Time_Of_Power_On.Items[2])
-            {
-                if (modbuson == true) { Pass_Current.Write(addr[0], 198, 2); } //MOV 198, 2 is set to 2 mins
-            }
-            else if (Picker_Time_Of_Power_On.SelectedItem == Picker_Time_Of_Power_On.Items[3])
-            {
-                if (modbuson == true) { Pass_Current.Write(addr[0], 198, 3); } //MOV 198, 3 is set to 3 mins
-            }
-            else if (Picker_Time_Of_Power_On.SelectedItem == Picker_Time_Of_Power_On.Items[4])
-            {
-                // The index-to-minutes mapping is not linear: indexes 0 to 3 write 0 to 3, index 4
-                // writes 5, and each later index adds 5, up to 30 at index 9.
-                if (modbuson == true) { Pass_Current.Write(addr[0], 198, 5); } //MOV 198, 5 is set to 5 mins
-            }
-            else if (Picker_Time_Of_Power_On.SelectedItem == Picker_Time_Of_Power_On.Items[5])
-            {
-                if (modbuson == true) { Pass_Current.Write(addr[0], 198, 10); } //MOV 198, 10 is set to 10 mins
-            }
-            else if (Picker_Time_Of_Power_On.SelectedItem == Picker_Time_Of_Power_On.Items[6])
-            {
-                if (modbuson == true) { Pass_Current.Write(addr[0], 198, 15); } //MOV 198, 15 is set to 15 mins
-            }
-            else if (Picker_Time_Of_Power_On.SelectedItem == Picker_Time_Of_Power_On.Items[7])
-            {
-                if (modbuson == true) { Pass_Current.Write(addr[0], 198, 20); } //MOV 198, 20 is set to 20 mins
-            }
-            else if (Picker_Time_Of_Power_On.SelectedItem == Picker_Time_Of_Power_On.Items[8])
-            {
-                if (modbuson == true) { Pass_Current.Write(addr[0], 198, 25); } //MOV 198, 25 is set to 25 mins
-            }
-            else if (Picker_Time_Of_Power_On.SelectedItem == Picker_Time_Of_Power_On.Items[9])
-            {
-                if (modbuson == true) { Pass_Current.Write(addr[0], 198, 30); } //MOV 198, 30 is set to 30 mins
-            }
-
-        }
-        private void Button_Set_Clicked(object sender, EventArgs e)
-        {
-            bool modbuson;
-            modbuson = CrossSettings.Current.GetValueOrDefault("Modbus", false);
-
-            int Reg_ID = 0;
-            Reg_ID = CrossSettings.Current.GetValueOrDefault(Current_Page.Setting_Register_ID, 1);
-
-            int Value;
-            byte[] addr;
-            addr = BitConverter.GetBytes(Reg_ID);
-            if (modbuson == true) { Value = (Pass_Current.Read(addr[0])); } else { Value = 1; }   //ID must be correct
-
-            // Convert.ToSingle parses with the current culture and throws FormatException on
-            // non-numeric text, including the initial empty entry, so nothing is written to the
-            // device in that case.
-            byte[] valueconvert = BitConverter.GetBytes(Convert.ToSingle(Entry_String_Current.Text));
-            // Byte 1 of the single goes to register 18 and byte 0 to register 19, in that order;
-            // the other two bytes are never sent.
-            if (modbuson == true) { Pass_Current.Write(addr[0], 18, valueconvert[1]); }
-            if (modbuson == true) { Pass_Current.Write(addr[0], 19, valueconvert[0]); }
-
-        }
-        private void Btn_Power_On_Off_Set_Clicked(object sender, EventArgs e)
-        {
-            bool modbuson;
-            modbuson = CrossSettings.Current.GetValueOrDefault("Modbus", false);
-
-            int Reg_ID = 0;
-            Reg_ID = CrossSettings.Current.GetValueOrDefault(Current_Page.Setting_Register_ID, 1);
-
-            int Value;
-            byte[] addr;
-            addr = BitConverter.GetBytes(Reg_ID);
-            if (modbuson == true) { Value = (Pass_Current.Read(addr[0])); } else { Value = 1; }   //ID must be correct
-
-            // Register 197 follows the switch only when Set is pressed; toggling the switch alone
-            // writes nothing.
-            if (Switch_Power_On_Off.IsToggled) { if (modbuson == true) { Pass_Current.Write(addr[0], 197, 1); } } //MOV 197,1
-            else { if (modbuson == true) { Pass_Current.Write(addr[0], 197, 0); } } 
-
         }
     }
 }

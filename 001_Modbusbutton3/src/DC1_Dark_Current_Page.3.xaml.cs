@@ -93,7 +93,7 @@ namespace Modbusbutton3
         /// </summary>
         protected async override void OnAppearing()
         {
-            Global.nowpage = 22;
+            Global.nowpage = 18;
             // Is_OnAppearing stops a second load and makes the refresh handler skip while a load
             // is running.
             if (!Is_OnAppearing)
@@ -101,7 +101,7 @@ namespace Modbusbutton3
                 try
                 {
                     Is_OnAppearing = true;
-                    Check_Connection();//檢查是否已連上
+                    Start_Search_DC1();//檢查是否已連上
                     Build_Time_Of_Power_On_Picker();//計時器選項
                     await Build_ID_Picker();//ID
                     // Every read converts Picker_ID.SelectedItem, so nothing is read while there
@@ -222,7 +222,7 @@ namespace Modbusbutton3
                 }
 
                 id.Add(client_id);
-                await PostRequest_Grid_Get(grid_index, id);
+                await PostRequest_Grid(grid_index, id);
             }
             catch
             {
@@ -433,7 +433,7 @@ namespace Modbusbutton3
                     int OutputTime = Convert.ToInt32(Picker_Time_Of_Power_On.SelectedItem) * 60;
                     tempmodbus.RecieveAndCheckd(client_id, 6, 10248, (ushort)OutputTime);
 
-                    await DisplayAlert("", Lang_Output[1], "OK");
+                    await DisplayAlert("", Lang_Display[(int)Popup.Set_Ok], "OK");
                 }
             }
             catch

@@ -82,7 +82,7 @@ namespace Modbusbutton3
             catch
             { }
         }
-        private async Task Read_Dark_Current_Setting_Info()
+        private async Task Build_ID_Picker()
         {
             try
             {

@@ -155,24 +155,24 @@ namespace Modbusbutton3
 			InitializeComponent ();
 			switch (Global.LanguageSet)
 			{
-				case (int)Global.Language.EN:
+				case 0:
 					FunctionTable.CopyString (Lang_EN, ref Lang_Output);
                     FunctionTable.CopyString (Lang_EN_DisplayAlert, ref Lang_Display);
 					break;
-				case (int)Global.Language.CH:
+				case 1:
 					FunctionTable.CopyString (Lang_CH, ref Lang_Output);
                     FunctionTable.CopyString (Lang_CH_DisplayAlert, ref Lang_Display);
 					break;
-				case (int)Global.Language.DE:
+				case 2:
 					FunctionTable.CopyString (Lang_DE, ref Lang_Output);
                     FunctionTable.CopyString (Lang_DE_DisplayAlert, ref Lang_Display);
 					break;
-				case (int)Global.Language.FR:
+				case 3:
 					FunctionTable.CopyString (Lang_FR, ref Lang_Output);
                     FunctionTable.CopyString (Lang_FR_DisplayAlert, ref Lang_Display);
 					break;
 				
-				case (int)Global.Language.JP:
+				case 4:
 					FunctionTable.CopyString (Lang_JP, ref Lang_Output);
                     FunctionTable.CopyString (Lang_JP_DisplayAlert, ref Lang_Display);
 					break;
@@ -197,10 +197,10 @@ namespace Modbusbutton3
 			{
 				switch (Global.LanguageSet)
 				{
-				case (int)Global.Language.EN:
+				case 0:
 					Icon = "Dry_Contact_EN.png";
 					break;
-				case (int)Global.Language.JP:
+				case 4:
 					Icon = "Dry_Contact_JP.png";
 					break;
 				default :
@@ -407,7 +407,7 @@ namespace Modbusbutton3
                 Status_picker.Items.Clear();
 
                 var response = await PostRequest_id_info_DryContact(Global.DC1_IP, "get_drycontact_status");
-                if (Global.LanguageSet == (int)Global.Language.JP)
+                if (Global.LanguageSet == 4)
                 {
                     Status_picker.Items.Add("無効");
                     // Example: support = 0x05 (bits 0 and 2) gives the list Disable, On Grid,
@@ -588,7 +588,7 @@ namespace Modbusbutton3
 
         private void Status_pickerSelectedIndexChanged(object sender, EventArgs e)
         {
-            if (Global.LanguageSet == (int)Global.Language.JP)
+            if (Global.LanguageSet == 4)
             {
                 // Must stay in step with the label strings added in OnAppearing. An unmatched
                 // string, or null after Items.Clear, leaves status_choose unchanged.

@@ -325,10 +325,8 @@ namespace Modbusbutton3
         }
         async void Choose_FailSafe_ONOFF_CheckedChanged(object sender, int e)
         {
-            // Count always advances, even while Do_Nothing_flag is set, so the handler acts only
-            // on calls where Count was odd before the increment (the 2nd, 4th, …). With Count at
-            // 0, the first call is skipped and the second one acts.
-            if(Count++%2==0 || Do_Nothing_flag == 1)
+            // A selection made by this code (Do_Nothing_flag) is skipped; each user change acts.
+            if(Do_Nothing_flag == 1)
             {
                 // Do_Nothing_flag marks a selection change made by this code. The first ignored
                 // call clears it, so the next user change is handled normally.
@@ -383,10 +381,10 @@ namespace Modbusbutton3
                         else
                         {
                             await DisplayAlert("",Lang_Display[5],"OK");
-                            
+                            // A refused switch-off rolls the selection back to ON.
+                            Do_Nothing_flag = 1;
+                            Choose_FailSafe_ONOFF.SelectedIndex = 0;
                         }
-                        Do_Nothing_flag = 1;
-                        Choose_FailSafe_ONOFF.SelectedIndex = 0;
                     }
                     Update_Fail_Safe_Status();
                 }

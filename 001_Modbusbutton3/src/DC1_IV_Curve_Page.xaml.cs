@@ -325,9 +325,8 @@ namespace Modbusbutton3
                         break;
                     case 3:
                         await DisplayAlert("", Lang_Display[(int)Popup.IV_Curve_Done], "OK");
-                        // This call returns at its first await, so the main page below is replaced
-                        // without waiting for the internet check to finish.
-                        Check_Internet_Connection();
+                        // The cloud page opens once the phone reaches the Internet.
+                        await Check_Internet_Connection();
                         Global.Web_URL = WebURL.URL + "AAA";
                         // Replacing MainPage discards this page and its navigation stack, so no
                         // code on this page runs after this point.
@@ -395,7 +394,7 @@ namespace Modbusbutton3
             overlay_text.Text = Message;
         }
 
-        public async void Check_Internet_Connection()
+        public async Task Check_Internet_Connection()
         {
             // test_internet returns 0 when reachable and 1 otherwise. The router prompt repeats
             // until it returns 0.

@@ -14,7 +14,8 @@ namespace Modbusbutton3
 	[XamlCompilation(XamlCompilationOptions.Compile)]
 	public partial class DC1_PowerControl : ContentPage
 	{
-		string URL;
+		// The data collector's host and port: the helpers below put "http://" before it.
+		string URL = Global.DC1_IP.Replace("http://", "");
 		/// <summary>
 		/// Holds the result code from the latest mode change request.
 		/// </summary>
@@ -383,7 +384,7 @@ namespace Modbusbutton3
 				// Repeats until the check returns 0. Each failure shows the connect prompt, opens
 				// the selection popup, then waits in 1-second steps until Is_Selecting_Device is
 				// cleared.
-				while (await test_inverter() != 0)
+				while (await gabastart() != 0)
 				{
 					WiFi_Control_Center.Is_Selecting_Device = true;
 
@@ -697,6 +698,29 @@ namespace Modbusbutton3
 				System.Diagnostics.Debug.WriteLine("result: " + result);
 				wifi_setting_result = int.Parse(await Http_Post_Request(sfinfo_req.cmd, result));
 			}
+		}
+
+		/// <summary>
+		/// The index of the site in Site_picker whose server URL is url, or -1.
+		/// </summary>
+		private int Check_Site(string url)
+		{
+			return Site_picker.Items.IndexOf(url);
+		}
+
+		private bool Check_White_Space_Exist(string str)
+		{
+			bool flag = false;
+
+			for (int j = 0; j < str.Length; j++)
+			{
+				if (str[j] == ' ')//White Space exists
+				{
+					flag = true;
+					break;
+				}
+			}
+			return flag;
 		}
 	}
 }

@@ -7,34 +7,6 @@ namespace Modbusbutton3 {
     using Rg.Plugins.Popup;
     using Rg.Plugins.Popup.Services;
     public partial class DC1_PowerControl : ContentPage {
-        /// <summary>
-        /// Asks the collector for its clock with a "time_setting_get" post. A non-success status or
-        /// any exception returns Time_Info_no_result, and an exception also shows a connection
-        /// alert first.
-        /// </summary>
-        private async System.Threading.Tasks.Task<Time_Info> PostRequest_Get_Time_Info(string URL) {
-            Time_Info Returns;
-            try {
-                Time_Info_Get Time_Info_Get_data = new Time_Info_Get { url = "time_setting_get" };
-                var json = await System.Threading.Tasks.Task.Run(() => JsonConvert.SerializeObject(Time_Info_Get_data));
-                var httpContent = new StringContent(json, System.Text.Encoding.UTF8, "application/json");
-                // PostAsync timeout in 5 sec 
-                var httpClient = new HttpClient() { Timeout = TimeSpan.FromSeconds(5) };
-                var Response = await httpClient.PostAsync(URL, httpContent);
-                if (Response.IsSuccessStatusCode) {
-                    string Response_Content = await Response.Content.ReadAsStringAsync();
-                    Returns = JsonConvert.DeserializeObject<Time_Info>(Response.Content.ReadAsStringAsync().Result);
-                }
-                else Returns = Time_Info_no_result;
-            }
-            catch (Exception fk) {
-                await DisplayAlert("", "モバイル機器をデータコレクタに接続してください。 ", "ok");
-                {
-                    Returns = Time_Info_no_result;
-                }
-            }
-            return Returns;
-        }
 
         /// <summary>
         /// Returns true when at least one of the 48 slots holds 65535.

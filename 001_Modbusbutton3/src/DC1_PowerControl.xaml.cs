@@ -5,7 +5,6 @@ using System.Threading.Tasks;
 using Newtonsoft.Json;
 using System.Net.Http;
 using System.Collections.Generic;
-using XLabs.Platform.Device;
 using Xamarin.Forms.Xaml; 
 
 using System.Timers;
@@ -30,54 +29,12 @@ namespace Modbusbutton3
             public string url { get; set; }
         }
         /// <summary>
-        /// The property names are the JSON keys of the settings response, so renaming one breaks
-        /// the mapping from that key. Every value is held as a string.
-        /// </summary>
-        public class SFInfo_RES
-        {
-            public string PSenable { get; set; }
-            public string PSfile { get; set; }
-            public string PSmode { get; set; }
-            public string PSpid { get; set; }
-            public string PSpvcap { get; set; }
-            public string PSrate { get; set; }
-            public string PSsigncap { get; set; }
-            public string PSurl { get; set; }
-
-        }
-        /// <summary>
         /// ACTION is read as an int, so a response where ACTION is not an integer fails to
         /// deserialize.
         /// </summary>
         public class SFresult_RES
         {
             public int ACTION { get; set; }
-        }
-        /// <summary>
-        /// The property names are the JSON keys of the time settings response.
-        /// </summary>
-        public class Time_Info
-        {
-            public int time_rtc { get; set; }
-            public int time_sync_enable { get; set; }
-            public List<string> time_server_name { get; set; }
-            public string time_zone { get; set; }
-            public int time_period { get; set; }
-            /// <summary>
-            /// Builds a multi-line text of all fields. It throws NullReferenceException when
-            /// time_server_name is null.
-            /// </summary>
-            public override string ToString()
-            {
-                string server = "";
-                foreach (string name in time_server_name)
-                {
-                    // Every name is followed by a comma, including the last. For example, ["a",
-                    // "b"] gives "a,b," and an empty list gives "".
-                    server += (name) + ",";
-                }
-                return " time_rtc: " + time_rtc.ToString() + "\n time_sync_enable: " + time_sync_enable.ToString() + "\n time_server_name list: " + server + "\n time_zone: " + time_zone + "\n time_peroid: " + time_period.ToString() ;
-            }
         }
 
 

@@ -50,31 +50,31 @@ namespace Modbusbutton3
         {
             switch (Global.LanguageSet)
             {
-                case (int)Global.Language.EN:
+                case 0:
                     {
                         FunctionTable.CopyString(Lang_EN, ref Lang_Output);
                         FunctionTable.CopyString(Lang_EN_DisplayAlert, ref Lang_Display);
                         break;
                     }
-                case (int)Global.Language.TW:
+                case 1:
                     {
                         FunctionTable.CopyString(Lang_CH, ref Lang_Output);
                         FunctionTable.CopyString(Lang_CH_DisplayAlert, ref Lang_Display);
                         break;
                     }
-                case (int)Global.Language.DI:
+                case 2:
                     {
                         FunctionTable.CopyString(Lang_DE, ref Lang_Output);
                         FunctionTable.CopyString(Lang_DE_DisplayAlert, ref Lang_Display);
                         break;
                     }
-                case (int)Global.Language.FR:
+                case 3:
                     {
                         FunctionTable.CopyString(Lang_FR, ref Lang_Output);
                         FunctionTable.CopyString(Lang_FR_DisplayAlert, ref Lang_Display);
                         break;
                     }
-                case (int)Global.Language.JP:
+                case 4:
                     {
                         FunctionTable.CopyString(Lang_JP, ref Lang_Output);
                         FunctionTable.CopyString(Lang_JP_DisplayAlert, ref Lang_Display);

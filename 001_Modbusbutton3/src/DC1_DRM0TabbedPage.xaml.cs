@@ -1,0 +1,19 @@
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+
+namespace Modbusbutton3
+{
+	/// <summary>
+	/// The data collector's power control, opened from the DC1 main menu (DRM0): DRM0, partial
+	/// export, output suppression (PCS), dry contact, phase interlock, dark current and I-V curve as
+	/// tabs.
+	/// </summary>
+	[XamlCompilation(XamlCompilationOptions.Compile)]
+	public partial class DC1_DRM0TabbedPage : TabbedPage
+	{
+		public DC1_DRM0TabbedPage()
+		{
+			InitializeComponent();
+		}
+	}
+}
