@@ -173,7 +173,7 @@ namespace Modbusbutton3
             Content = new ScrollView { Content = mainStack };
 
             // Update_Current_String_Info finds the MPPT value labels by name.
-            Xamarin.Forms.Internals.NameScope names = new Xamarin.Forms.Internals.NameScope();
+            Xamarin.Forms.Internals.INameScope names = new Xamarin.Forms.Internals.NameScope();
             names.RegisterName("MPPT_Val1", MPPT_Val1);
             names.RegisterName("MPPT_Val2", MPPT_Val2);
             names.RegisterName("MPPT_Val3", MPPT_Val3);

@@ -1,6 +1,8 @@
 // Data collector commands sent by the power control and diagnostics part (P9; notes G section 1):
-// DRM0, zero and partial export, the dry contact, fail-safe, Modbus through the collector and the
-// third-party forwarding mode.
+// DRM0, zero and partial export, the dry contact, fail-safe, Modbus through the collector, the
+// third-party forwarding mode, output suppression (the PCS page's GET commands at the root), the
+// I-V curve and the inverters' dark-current registers (10244-10251) relayed by the collector.
+using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text.Json.Nodes;
@@ -70,8 +72,7 @@ namespace Devices
         object FailSafeOff(JsonObject r) { Registers[134] = 0; return new { res = 1 }; }
 
         /// <summary>Modbus through the collector: Send_Data [id, address, function, count or value]; res 1 taken.</summary>
-        [Command("APP_Modbus", "Read")]
-        [Command("APP_Modbus", "Write")]
+        [Command("APP_Modbus", "Read/Write")]
         object ModbusRequest(JsonObject r)
         {
             var data = Ints(r, "Send_Data");
@@ -103,5 +104,99 @@ namespace Devices
 
         [Command("GET /forward_mode_off")]
         object ForwardOff(JsonObject r) { Registers[508] = 0; return new { ACTION = 1 }; }
+
+        // ---- Output suppression (PCS): GET /?cmd=..., the settings as strings, the schedule of 48
+        // half hours in 601-648 (0xFFFF = none) ----
+        public string SuppressMode = "0", SuppressFile = "0", SuppressUrl = "", SuppressPlant = "", SuppressPvCapacity = "", SuppressSignCapacity = "", SuppressRate = "";
+
+        [Command("GET /")]
+        object Suppress(JsonObject r)
+        {
+            string cmd = Text(r, "cmd");
+            if (cmd == "GetCurrTime") return new { status = "OK", time_rtc = Seconds(Clock) };
+            if (cmd == "GetSuppressResult")
+                return new
+                {
+                    errorcode = Registers[699].ToString(), PSmode = SuppressMode, PSfile = SuppressFile, PSurl = SuppressUrl, PSpid = SuppressPlant,
+                    PSpvcap = SuppressPvCapacity, PSsigncap = SuppressSignCapacity, PSrate = SuppressRate,
+                    rtcyear = Clock.Year.ToString(), rtcmonth = Clock.Month.ToString(), rtcday = Clock.Day.ToString(),
+                    rtchour = Clock.Hour.ToString(), rtcminute = Clock.Minute.ToString(), rtcsecond = Clock.Second.ToString(),
+                };
+            // PowerSuppress?PSmode=N (the mode comes inside cmd) with the mode's fields: ACTION 1, or 0
+            // for an unknown mode or a file on a USB stick that is not there.
+            if (!cmd.StartsWith("PowerSuppress?PSmode=")) return new { ACTION = 0 };
+            string mode = cmd.Substring("PowerSuppress?PSmode=".Length), file = Text(r, "PSfile");
+            if (mode != "0" && mode != "1" && mode != "2" && mode != "3") return new { ACTION = 0 };
+            if ((mode == "1" || mode == "2") && file != "0" && !UsbStick) return new { ACTION = 0 };
+            SuppressMode = mode;
+            SuppressFile = mode == "1" || mode == "2" ? file : "0";
+            SuppressUrl = file == "0" ? Text(r, "PSurl") : "";
+            SuppressPlant = Text(r, "PSpid");
+            SuppressPvCapacity = Text(r, "PSpvcap");
+            SuppressSignCapacity = Text(r, "PSsigncap");
+            SuppressRate = Text(r, "PSrate");
+            int rate;
+            for (int slot = 0; slot < 48; slot++)
+                Registers[601 + slot] = mode == "3" && int.TryParse(SuppressRate, out rate) ? (ushort)rate : (ushort)0xFFFF;
+            return new { ACTION = 1 };
+        }
+
+        /// <summary>
+        /// The I-V curve of a string of a connected inverter (app_con_Change_Inverter with
+        /// String_Number and Max_Voltage): res 1 when its power is outside 30-80 % of its rating, 2
+        /// when the string's current is at 90 % of its maximum or more, 3 when the curve is taken; 0
+        /// for an unknown inverter or string.
+        /// </summary>
+        object IvCurve(JsonObject r)
+        {
+            var inverter = Connected.FirstOrDefault(i => i.Id == Int(r, "id"));
+            int strings = 2, number = Int(r, "String_Number");
+            if (inverter == null || number < 1 || number > strings || Int(r, "Max_Voltage") <= 0) return new { res = 0 };
+            double power = Power(inverter), share = power / inverter.RatedPower;
+            if (share < 0.3 || share > 0.8) return new { res = 1 };
+            double current = power / strings / 350, maximum = inverter.RatedPower / (double)strings / 350;
+            return new { res = current >= 0.9 * maximum ? 2 : 3 };
+        }
+
+        // ---- Dark current of each inverter: 10244 command (bit 0 enable, bit 1 power, bit 15 on),
+        // 10245 state (0 off, 1 enabled, 3 enabled and powered on), 10246 string mode, 10247
+        // current / scale, 10248 power-on delay in s; 10249-10250 today's energy (Wh, low word
+        // first), 10251 the runtime's high word ----
+        sealed class DarkCurrentState
+        {
+            public readonly RegisterStore Registers = new RegisterStore();
+            public bool Enabled, On;
+        }
+        readonly Dictionary<int, DarkCurrentState> darkCurrent = new Dictionary<int, DarkCurrentState>();
+
+        DarkCurrentState DarkCurrentOf(int id)
+        {
+            DarkCurrentState state;
+            if (!darkCurrent.TryGetValue(id, out state)) { state = new DarkCurrentState(); state.Registers[10248] = 600; darkCurrent[id] = state; }
+            return state;
+        }
+
+        ushort DarkCurrent(Inverter inverter, int address)
+        {
+            if (address == 10249 || address == 10250)
+            {
+                long today = (long)Energy(inverter, Clock.Date, Clock);
+                return (ushort)(address == 10249 ? today : today >> 16);
+            }
+            var state = DarkCurrentOf(inverter.Id);
+            if (address == 10245) return (ushort)(!state.Enabled ? 0 : state.On ? 3 : 1);
+            return state.Registers[address];
+        }
+
+        /// <summary>A write of an inverter's dark-current register; false for any other write.</summary>
+        bool DarkCurrentWrite(byte unit, int address, ushort value)
+        {
+            if (unit == 1 || address < 10244 || address > 10248 || !Connected.Any(i => i.Id == unit)) return false;
+            var state = DarkCurrentOf(unit);
+            state.Registers[address] = value;
+            if (address == 10244 && (value & 1) != 0) state.Enabled = (value & 0x8000) != 0;
+            if (address == 10244 && (value & 2) != 0) state.On = (value & 0x8000) != 0;
+            return true;
+        }
     }
 }

@@ -250,6 +250,7 @@ namespace Devices
         /// <summary>An inverter's registers as the collector relays them (notes D "slave = inverter id").</summary>
         ushort InverterRegister(Inverter inverter, int address)
         {
+            if (address >= 10244 && address <= 10251) return DarkCurrent(inverter, address);
             int power = Power(inverter);
             long today = (long)Energy(inverter, Clock.Date, Clock), total = 9_000_000 + today;
             var text = new RegisterStore();
@@ -284,7 +285,7 @@ namespace Devices
             return 0;
         }
 
-        public void Write(byte unit, int address, ushort value) { lock (Inverters) Registers[address] = value; }
+        public void Write(byte unit, int address, ushort value) { lock (Inverters) if (!DarkCurrentWrite(unit, address, value)) Registers[address] = value; }
         public bool ReadCoil(byte unit, int address) => Registers.Coil(address);
         public void WriteCoil(byte unit, int address, bool on) => Registers.SetCoil(address, on);
 
