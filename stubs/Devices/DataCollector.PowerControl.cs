@@ -142,8 +142,9 @@ namespace Devices
         }
 
         /// <summary>
-        /// The I-V curve of a string of a connected inverter (app_con_Change_Inverter with
-        /// String_Number and Max_Voltage): res 1 when its power is outside 30-80 % of its rating, 2
+        /// The I-V curve of a string of a connected inverter: app_con_Change_Inverter with
+        /// String_Number and Max_Voltage (the url the inverter change uses too; its handler hands
+        /// such requests here): res 1 when its power is outside 30-80 % of its rating, 2
         /// when the string's current is at 90 % of its maximum or more, 3 when the curve is taken; 0
         /// for an unknown inverter or string.
         /// </summary>
@@ -191,7 +192,7 @@ namespace Devices
         /// <summary>A write of an inverter's dark-current register; false for any other write.</summary>
         bool DarkCurrentWrite(byte unit, int address, ushort value)
         {
-            if (unit == 1 || address < 10244 || address > 10248 || !Connected.Any(i => i.Id == unit)) return false;
+            if (address < 10244 || address > 10248 || !Connected.Any(i => i.Id == unit)) return false;
             var state = DarkCurrentOf(unit);
             state.Registers[address] = value;
             if (address == 10244 && (value & 1) != 0) state.Enabled = (value & 0x8000) != 0;
