@@ -1,4 +1,3 @@
-using Modbusbutton3.Services;
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
@@ -12,11 +11,9 @@ using System.Net.Http;
 using Rg.Plugins.Popup.Extensions;
 using Plugin.Connectivity;
 using System.Net.NetworkInformation;
-using static Modbusbutton3.Storage_model;
 
 namespace Modbusbutton3
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class DC1_Home_Without_Meter : ContentPage
     {
         #region Download File
@@ -122,7 +119,7 @@ namespace Modbusbutton3
                         overlay_text.HorizontalOptions = LayoutOptions.Center;
                         loading.IsRunning = true;
 
-                        var result = await PostRequest_Download_File(url_cmd, year, month, day);
+                        var result = await PostRequest_Whole_Data_and_Health(url_cmd, year, month, day);
                         // "-1" and "-2" are the failure results checked for here. Anything else is
                         // parsed as File_Info JSON, and a parse failure goes to the catch below.
                         if (result == "-1" || result == "-2")
@@ -219,12 +216,14 @@ namespace Modbusbutton3
             {
                 try
                 {
-                    if (YearPicker.SelectedIndex == 0 && MonthPicker.SelectedIndex == 0)
+                    // The pickers list the years oldest first and the months from January (index 0),
+                    // as TimeRange_Fetch fills them: the current month is thisyear, index thismonth - 1.
+                    if (YearPicker.Items[YearPicker.SelectedIndex] == thisyear.ToString() && MonthPicker.SelectedIndex == thismonth - 1)
                     {
                         DrawModel m_draw_model = new DrawModel();
                         var m_plotModel = new PlotModel();
                         int Month_count = MonthPicker.Items.Count;
-                        Energy_Info temp = await PostRequest_Energy_Info("month", YearPicker.Items[YearPicker.SelectedIndex], (MonthPicker.SelectedIndex + 1).ToString());
+                        Energy_Info temp = await PostRequest_Energy_Info("month", YearPicker.Items[YearPicker.SelectedIndex], (MonthPicker.SelectedIndex + 1).ToString(), "");
                         E_data = temp;
                         // 10 is the lowest axis maximum. It is only raised by a larger day value,
                         // so 37.5 gives an axis of 37.5, while a month whose days all stay under
@@ -269,12 +268,10 @@ namespace Modbusbutton3
                         m_draw_model = null;
                         m_plotModel = null;
                     }
-                    else if (YearPicker.SelectedIndex == 0 && MonthPicker.SelectedIndex > 0 && MonthPicker.SelectedIndex < 12)
+                    else if (YearPicker.Items[YearPicker.SelectedIndex] == thisyear.ToString() && MonthPicker.SelectedIndex >= 0 && MonthPicker.SelectedIndex < 12)
                     {
-                        // This counts MonthPicker.SelectedIndex months back from thismonth. The
-                        // index must stay below thismonth, or the month argument drops below 1 and
-                        // the constructor throws into the catch.
-                        DateTime tempstart = new DateTime(thisyear, thismonth - MonthPicker.SelectedIndex, 1);
+                        // Another month of the current year: index 0 is January.
+                        DateTime tempstart = new DateTime(thisyear, MonthPicker.SelectedIndex + 1, 1);
                         // The last day of the month. For a start of 1 April, adding a month and
                         // taking away a day gives 30 April, so tempend.Day is 30.
                         DateTime tempend = tempstart.AddMonths(1).AddDays(-1);
@@ -286,7 +283,7 @@ namespace Modbusbutton3
                         DrawModel m_draw_model = new DrawModel();
                         var m_plotModel = new PlotModel();
                         int Month_count = MonthPicker.Items.Count;
-                        Energy_Info temp = await PostRequest_Energy_Info("month", YearPicker.Items[YearPicker.SelectedIndex], (MonthPicker.SelectedIndex + 1).ToString());
+                        Energy_Info temp = await PostRequest_Energy_Info("month", YearPicker.Items[YearPicker.SelectedIndex], (MonthPicker.SelectedIndex + 1).ToString(), "");
                         E_data = temp;
                         MaxEMonth = 10;
 
@@ -319,12 +316,11 @@ namespace Modbusbutton3
                         m_draw_model = null;
                         m_plotModel = null;
                     }
-                    else if (YearPicker.SelectedIndex >= 1 && MonthPicker.SelectedIndex >= 0 && MonthPicker.SelectedIndex < 12)
+                    else if (YearPicker.SelectedIndex >= 0 && MonthPicker.SelectedIndex >= 0 && MonthPicker.SelectedIndex < 12)
                     {
-                        // For earlier years the index counts back from December of last year.
-                        // Index 0 gives December, and index 3 gives September, which ends on day
-                        // 30.
-                        DateTime tempstart_p1 = new DateTime(thisyear - 1, 12 - MonthPicker.SelectedIndex, 1);
+                        // An earlier year: the month of the year chosen in YearPicker, index 0 is
+                        // January; index 3 gives April, which ends on day 30.
+                        DateTime tempstart_p1 = new DateTime(int.Parse(YearPicker.Items[YearPicker.SelectedIndex]), MonthPicker.SelectedIndex + 1, 1);
                         DateTime tempend_p1 = tempstart_p1.AddMonths(1).AddDays(-1);
 
                         TimeSpan timespan_p1 = NowDate - tempend_p1;
@@ -334,7 +330,7 @@ namespace Modbusbutton3
                         DrawModel m_draw_model = new DrawModel();
                         var m_plotModel = new PlotModel();
                         int Month_count = MonthPicker.Items.Count;
-                        Energy_Info temp = await PostRequest_Energy_Info("month", YearPicker.Items[YearPicker.SelectedIndex], (MonthPicker.SelectedIndex + 1).ToString());
+                        Energy_Info temp = await PostRequest_Energy_Info("month", YearPicker.Items[YearPicker.SelectedIndex], (MonthPicker.SelectedIndex + 1).ToString(), "");
                         E_data = temp;
                         MaxEMonth = 10;
 
