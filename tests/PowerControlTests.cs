@@ -18,6 +18,11 @@ namespace Modbusbutton3.Tests
         static void StartOnDataCollector(Phone phone)
         {
             Assert.True(StandIn.Phone.Join("DELTA-O9C2135000123", "MITEDEX1"));
+            // The app keeps its state in statics, as on the phone, where each start is a new process.
+            Global.Enable_Construct_Polling_DC1 = true;
+            Global.Is_Subscribe_Home = Global.Is_Subscribe_Home_Draw = false;
+            Global.buttonbusy = 0;
+            Global.permission = 0;
             phone.Launch<MainActivity>();
             phone.WaitFor("== LoginPage");
             phone.Send("type email owner@solarportal.example");
