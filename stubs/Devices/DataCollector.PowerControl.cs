@@ -144,19 +144,17 @@ namespace Devices
         /// <summary>
         /// The I-V curve of a string of a connected inverter: app_con_Change_Inverter with
         /// String_Number and Max_Voltage (the url the inverter change uses too; its handler hands
-        /// such requests here): res 1 when its power is outside 30-80 % of its rating, 2
-        /// when the string's current is at 90 % of its maximum or more, 3 when the curve is taken; 0
-        /// for an unknown inverter or string.
+        /// such requests here): res 1 when its power is outside 30-80 % of its rating, 3 when the
+        /// curve is taken (2, a string current at 90 % of its maximum, does not arise below 80 % of
+        /// the rating); 0 for an unknown inverter or string.
         /// </summary>
         object IvCurve(JsonObject r)
         {
             var inverter = Connected.FirstOrDefault(i => i.Id == Int(r, "id"));
-            int strings = 2, number = Int(r, "String_Number");
-            if (inverter == null || number < 1 || number > strings || Int(r, "Max_Voltage") <= 0) return new { res = 0 };
-            double power = Power(inverter), share = power / inverter.RatedPower;
-            if (share < 0.3 || share > 0.8) return new { res = 1 };
-            double current = power / strings / 350, maximum = inverter.RatedPower / (double)strings / 350;
-            return new { res = current >= 0.9 * maximum ? 2 : 3 };
+            int number = Int(r, "String_Number");
+            if (inverter == null || number < 1 || number > 2 || Int(r, "Max_Voltage") <= 0) return new { res = 0 };
+            double share = Power(inverter) / (double)inverter.RatedPower;
+            return new { res = share < 0.3 || share > 0.8 ? 1 : 3 };
         }
 
         // ---- Dark current of each inverter: 10244 command (bit 0 enable, bit 1 power, bit 15 on),
