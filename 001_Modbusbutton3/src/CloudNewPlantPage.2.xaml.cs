@@ -12,6 +12,11 @@ namespace Modbusbutton3
 {
     public partial class CloudNewPlantPage : ContentPage
     {
+        protected override void OnAppearing()
+        {
+            First_enter();
+        }
+
         async void First_enter()
         {
             // Log ============
@@ -136,7 +141,7 @@ namespace Modbusbutton3
                         Settings.Log_Ralletra += "-1";
                         // If an upgrade is needed, the flow stops here. Coming back with
                         // Back_From_Ca_Upgrade set skips the scan.
-                        if (await Need_Inv_CA_Upgrade())
+                        if (await test_wifi_setting())
                         {
                             loading.IsRunning = false;
                             return;
@@ -156,7 +161,7 @@ namespace Modbusbutton3
                     Global.RequestNetwork_Is_Working = false;
 
                     //User may have changed router/cloud, check internet again
-                    while (await test_internet() != 0)
+                    while (await check_internet_connection() != 0)
                     {
                         await DisplayAlert("", Lang_Display[9], "ok");
 

@@ -53,7 +53,7 @@ namespace Modbusbutton3
                     }
 
                 }
-                catch (System.Exception)
+                catch (System.Exception name_error) when (name_error != ex8 && name_error != ex12)
                 {
                     Settings.Log_Plant_Name = Settings.Log_Plant_Name + "3-";
                     Btn_SetPost.IsEnabled = true;
@@ -86,14 +86,14 @@ namespace Modbusbutton3
                     kk9 = 1;
                 }
 
-                // Text that failed to parse is not rejected outright. Check_Location_Info gets a
+                // Text that failed to parse is not rejected outright. check_gps_status gets a
                 // chance to supply it, and only a false result aborts with ex11.
                 if (kk9 == 1)
                 {
                     Settings.Log_Plant_Name = Settings.Log_Plant_Name + "7-";
                     latitude.TextColor = Color.Red;
                     Is_Press_By_Manual = false;
-                    if (!await Check_Location_Info())
+                    if (!await check_gps_status())
                     {
                         Btn_SetPost.IsEnabled = true;
                         loading.IsRunning = false;
@@ -117,7 +117,7 @@ namespace Modbusbutton3
                     Settings.Log_Plant_Name = Settings.Log_Plant_Name + "9-";
                     longitude.TextColor = Color.Red;
                     Is_Press_By_Manual = false;
-                    if (!await Check_Location_Info())
+                    if (!await check_gps_status())
                     {
                         Btn_SetPost.IsEnabled = true;
                         loading.IsRunning = false;
@@ -127,8 +127,8 @@ namespace Modbusbutton3
 
                 // There is no retry limit. Each pass alerts, opens WiFi_Control_Center with
                 // Scan_Target 4 and polls once a second until Is_Selecting_Device clears. The loop
-                // only exits when test_internet returns 0.
-                while (await test_internet() != 0)
+                // only exits when check_internet_connection returns 0.
+                while (await check_internet_connection() != 0)
                 {
                     Settings.Log_Plant_Name = Settings.Log_Plant_Name + "10-";
                     await DisplayAlert("", Lang_Display[9], "ok");
@@ -146,7 +146,7 @@ namespace Modbusbutton3
                 str_post = "none";
 
                 string Reg_result;
-                Reg_result = await Reg_PostRequest("https://solar-portal.example/rm_app_new_plant.php", Settings.Cloud_Email, Settings.Cloud_Pw, plant_name.Text, str_post, cloud_country, latitude.Text, longitude.Text);
+                Reg_result = await NewCloudPlantRegister(Settings.Cloud_Email, Settings.Cloud_Pw, plant_name.Text, str_post, cloud_country, latitude.Text, longitude.Text, "https://solar-portal.example/rm_app_new_plant.php");
 
                 // Only the exact string "0" counts as success. Any other result falls through to
                 // re-enable the button without an alert.
@@ -158,7 +158,7 @@ namespace Modbusbutton3
 
                     return_plant_name = "";
 
-                    return_plant_name = await AskPlantID_PostRequest(WebURL.URL + "/includes/app_get_plt_id.php", Settings.Cloud_Email, plant_name.Text);
+                    return_plant_name = await CloudRegister(Settings.Cloud_Email, plant_name.Text, WebURL.URL + "/includes/app_get_plt_id.php");
 
                     // A reply of "2" happens after the registration post has already returned "0".
                     // It only offers the Wi-Fi picker and returns, without setting any Global
@@ -242,7 +242,7 @@ namespace Modbusbutton3
                         if (read_country_id != 0)
                         {
                             Settings.Log_Plant_Name = Settings.Log_Plant_Name + "21-";
-                            Skip_AllCountryPage();
+                            Synchronize_Inverter_Time();
                         }
                         else
                         {

@@ -140,10 +140,10 @@ namespace Modbusbutton3
 
         public async void CreateNewPlant(object sender, EventArgs e)
         {
-            // True only while Check_Location_Info runs from this button.
+            // True only while check_gps_status runs from this button.
             Is_Press_By_Manual = true;
 
-            await Check_Location_Info();
+            await check_gps_status();
 
             Is_Press_By_Manual = false;
         }
@@ -221,7 +221,7 @@ namespace Modbusbutton3
 
                     m.RecieveAndCheck(1, 3, 784, 2);
 
-                    if (await Write_RegDATA() == true)
+                    if (await Write() == true)
                     {
                         Global.Main_Entry = 3;
                         Global.IsLogged = 1;
@@ -250,7 +250,7 @@ namespace Modbusbutton3
                     // A non-numeric cloud_inv_number throws and leads to the device picker.
                     m.RecieveAndCheck(1, 6, 48163, (ushort)Convert.ToInt32(Global.cloud_inv_number));
 
-                    if (await Write_RegDATA() == true)
+                    if (await Write() == true)
                     {
                         Global.Main_Entry = 3;
                         Global.IsLogged = 1;

@@ -13,7 +13,7 @@ namespace Modbusbutton3
 {
 	public partial class CloudPage : ContentPage
 	{
-		private async void Enter()
+		private async void Enter(object sender, EventArgs args)
 		{
 			if (Global.updating)
 

@@ -10,7 +10,6 @@ using Rg.Plugins.Popup.Extensions;
 namespace Modbusbutton3
 
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class CloudPage : ContentPage
     { 
 
@@ -140,10 +139,6 @@ namespace Modbusbutton3
             catch { }
 
         }
-        public CloudPage()
-        {
-            InitializeComponent();
-        }
 
         async public void Connection_Test()
             
@@ -224,7 +219,7 @@ namespace Modbusbutton3
             return true; 
         }
 
-        private async void get_info()
+        private async void get_info(object sender, EventArgs args)
 
         {
 

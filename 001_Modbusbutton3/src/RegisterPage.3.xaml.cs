@@ -352,7 +352,7 @@ namespace Modbusbutton3
             {
                 Text = "REGISTER"
             };
-            Btn_RegPost.Clicked += Btn_RegPostClicked;
+            Btn_RegPost.Clicked += OnButtonClicked;
             Btn_RegPost.TextColor = Color.White;
             Btn_RegPost.BackgroundColor = buttonColor;
             Btn_RegPost.HeightRequest = 39;
@@ -365,7 +365,6 @@ namespace Modbusbutton3
                 IsVisible = false,
                 Text = "TEST JSON PARSE"
             };
-            Btn_loginPost.Clicked += Btn_loginPostClicked;
             Btn_loginPost.TextColor = Color.White;
             Btn_loginPost.BackgroundColor = buttonColor;
             Btn_loginPost.HeightRequest = 39;

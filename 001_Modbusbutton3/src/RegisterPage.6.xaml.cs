@@ -1,5 +1,3 @@
-using Modbusbutton3.View;
-using Modbusbutton3.ViewModel;
 using Newtonsoft.Json;
 using Rg.Plugins.Popup;
 using Rg.Plugins.Popup.Extensions;
@@ -13,7 +11,6 @@ using Xamarin.Forms.Xaml;
 
 namespace Modbusbutton3
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class RegisterPage : ContentPage
     {
         /// <summary>

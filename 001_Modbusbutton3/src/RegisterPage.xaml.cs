@@ -415,200 +415,6 @@ namespace Modbusbutton3
             }
         }
 
-        public async void Btn_RegPostClicked(object sender, EventArgs e)
-        {
-             
-            string response = "-4";
-            string response_string = "";
-            int response_code = -1;
-
-            // btn_isRunning blocks a second tap while an earlier one is still awaiting the server.
-            // It is cleared only after the whole flow, so taps during that time do nothing.
-            if (btn_isRunning == false)
-            {
-                btn_isRunning = true;
-                if (await CheckInputDataValidity1())
-                {
-                    //2. Prepare & Send
-
-                    if(Global.isInternetConnection == true)
-                    {
-                        // 3. Post Request (Login)
-                        response = await LoginPostRequest(WebURL.Login_Root, Global.user_email, Global.user_password);
-
-                        // 4. Client Process /Interpretation
-                        try
-                        {
-
-                            // The reply is expected as "code:payload". Split(':') keeps only the
-                            // text up to any second colon in buff[1]. A reply with no colon at
-                            // all, such as the "404", "510" or "600" strings the request helpers
-                            // return, throws on buff[1] and ends in the empty catch below.
-                            string[] buff = response.Split(':');
-                            response_code = Convert.ToInt32(buff[0]);
-                            response_string = buff[1];
-
-                            if (response_code == 0)
-                            {
-
-                                string[] temp_data1 = response_string.Split(',');
-
-                                // The payload is comma-separated and must hold at least 18 fields,
-                                // since fields 16 and 17 are read. Field 16 equal to "2" leads to
-                                // the router prompt, and any other value takes the plant branch.
-                                if (temp_data1[16] == "2"){
-
-                                    // On OK, this page is popped and, unless a ProgramMode check
-                                    // holds, the top page of Global.navigation is replaced by
-                                    // RouterPage.
-                                    bool value = await DisplayAlert("", Lang_Display[16], "OK", "Cancel");
-                                    if (value == true)
-                                    {
-                                        await Navigation.PopAsync();
-                                        // Field 17 of the payload is kept as the device name for
-                                        // the router page.
-                                        Global.change_deviceName = temp_data1[17];
-
-                                        if ((Global.ProgramMode == 0))
-                                        {
-
-                                        }
-                                        else if((Global.ProgramMode == 1) && (Global.IsFromGlobalPage == 3))
-                                        {
-
-                                        }
-                                        else{
-                                            await Global.navigation.PopAsync();
-                                            await Global.navigation.PushAsync(new RouterPage());
-                                        }
-
-                                    }else{
-                                        // Removes the top entry of this page's navigation stack.
-                                        // The second removal below also takes the entry beneath
-                                        // it, unless one of the ProgramMode checks holds.
-                                        Navigation.RemovePage(Navigation.NavigationStack[Navigation.NavigationStack.Count - 1]);
-
-                                        if ((Global.ProgramMode == 0))
-                                        {
-
-                                        }
-                                        else if((Global.ProgramMode == 1) && (Global.IsFromGlobalPage == 3))
-                                        {
-
-                                        }
-                                        else{
-
-                                            Navigation.RemovePage(Navigation.NavigationStack[Navigation.NavigationStack.Count - 1]);
-
-
-                                        }
-                                    }
-
-                                }else{
-                                  
-                                    await Navigation.PopAsync();
-                                    // The count is read after PopAsync, so the removal takes
-                                    // whatever page is on top once the pop is done.
-                                    int a = Navigation.NavigationStack.Count-1;
-                                    Navigation.RemovePage(Navigation.NavigationStack[a]);
-
-
-                                    if (Global.need_show_createplant)
-                                    {
-
-                                        if ((Global.ProgramMode == 0) && (Global.IsFromGlobalPage == 2))
-                                        {
-
-                                        }
-                                        else if((Global.ProgramMode == 1) && (Global.IsFromGlobalPage == 3))
-                                        {
-
-                                        }
-                                        else{
-                                            // need_show_createplant is cleared only on this
-                                            // branch, so the other ProgramMode cases leave it set.
-                                            await Global.navigation.PopAsync();
-                                            await Global.navigation.PushAsync(new RouterPage());
-                                            Global.need_show_createplant = false;
-                                        }
-                                    }
-                                    else
-                                    {
-                                        if (!(Global.IsFromGlobalPage==3)){
-
-                                            // If from homepage but not globalpoge.
-                                        }
-
-                                    }
-                                }
-                            }
-
-                            else if (response_code == 3 || response_code == 2)
-                            {
-
-                                // Codes 2 and 3 replace the top page of Global.navigation with
-                                // Page_1 and pass it the comma-separated payload.
-                                await Global.navigation.PopAsync();
-
-                                await Global.navigation.PushAsync(new Page_1(response_string.Split(',')));
-                            }
-
-                            else
-                            {
-
-                                // Any other code clears the password and jumps to the empty catch.
-                                // No message is shown from here.
-                                reg_pw.Text = "";
-                                throw new Exception();
-                            }
-                        }
-                        catch (Exception ex)
-                        {
-                        }
-
-                    }
-                    else
-                    {
-                        // Offline path where the state comes from stored settings. world_logined
-                        // is reset first, so a missing key leaves it false.
-                        Global.world_logined = false;
-                        Global.world_logined = CrossSettings.Current.GetValueOrDefault("WorldLoginSuccess", false);
-
-                        Global.user_email = CrossSettings.Current.GetValueOrDefault("CloudUserEmail", ""); ;
-                        //In theory, Global.world_logined == true
-                        if (Global.world_logined == true)
-                        {
-                            // Both branches store LoginSuccess as true. The first reopens Page_1
-                            // from the saved home response, and the second goes to RouterPage.
-                            if (CrossSettings.Current.GetValueOrDefault("LoginSuccess", false))
-                            {
-                                CrossSettings.Current.AddOrUpdateValue("LoginSuccess", true);
-                                // With no stored "Home_Response_string", the default "" splits
-                                // into a one-element array holding an empty string, and that array
-                                // is what Page_1 receives.
-                                await Navigation.PushAsync(new Page_1(CrossSettings.Current.GetValueOrDefault("Home_Response_string", "").Split(',')));
-
-                            }
-                            else
-                            {
-                                // Not yet linked to any router
-                                CrossSettings.Current.AddOrUpdateValue("LoginSuccess", true);
-
-                                Global.navigation.PopAsync();
-                                Global.navigation.PushAsync(new RouterPage());
-                            }
-                        }
-                    }
-
-                }
-                btn_isRunning = false;
-                // Failure codes clear reg_pw, and this puts the stored CloudUserPassword back. A
-                // null Text is not equal to "" and is left as it is.
-                if (reg_pw.Text == "")
-                    reg_pw.Text = CrossSettings.Current.GetValueOrDefault("CloudUserPassword", "");
-            }
-        }
-
         /// <summary>
         /// Clears only the name, email and password entries. The plant and location inputs keep
         /// their values.
@@ -619,73 +425,6 @@ namespace Modbusbutton3
             reg_email.Text = "";
             reg_pw.Text = "";
             reg_pw2.Text = "";
-        }
-
-        public async void Btn_loginPostClicked(object sender, EventArgs e)
-        {
-            string response = "-4";
-            string response_string = "";
-            int response_code = -1;
-
-            // This runs before the btn_isRunning guard, so it runs on every tap. SelectedIndex
-            // must be a valid index: OnAppearing sets it to 0, and an empty gender list or an
-            // index of -1 throws here.
-            string gender_index = gender.Items[gender.SelectedIndex];
-            // Only the exact text "Mr." maps to "1". Every other item maps to "0".
-            if (gender_index == "Mr.")
-                gender_string = "1";
-            else
-                gender_string = "0";
-
-            if (btn_isRunning == false)
-            {
-                btn_isRunning = true;
-                if (await CheckInputDataValidity())
-                {
-                    //2. Prepare & Send
-
-                    // 3. Post Request (Login)
-                    response = await LoginPostRequest(WebURL.Login_Root, gender_string, username.Text, family_name.Text, reg_email.Text, reg_pw.Text, "0", "", "1", "Afghanistan", "0", "0");
-                    // 4. Client Process /Interpretation
-                    try
-                    {
-
-                        string[] buff = response.Split(':');
-                        response_code = Convert.ToInt32(buff[0]);
-                        response_string = buff[1];
-
-                        if (response_code == 0)
-                        {
-
-                            // Code 0 pushes Page_1 on top without popping, while codes 2 and 3 pop
-                            // first.
-                            await Global.navigation.PushAsync(new Page_1(response_string.Split(',')));
-
-                        }
-
-                        else if (response_code == 3 || response_code == 2)
-                        {
-
-                            await Global.navigation.PopAsync();
-
-                            await Global.navigation.PushAsync(new Page_1(response_string.Split(',')));
-                        }
-
-                        else
-                        {
-
-                            reg_pw.Text = "";
-                            throw new Exception();
-                        }
-                    }
-                    catch (Exception ex)
-                    {
-
-
-                    }
-                }
-                btn_isRunning = false;
-            }
         }
 
         /// <summary>
@@ -921,6 +660,14 @@ namespace Modbusbutton3
                 }
 
             }
+        }
+
+        /// <summary>
+        /// The values of Global.LanguageSet, used as case labels in the constructor.
+        /// </summary>
+        static class LanguageCode
+        {
+            public const int En = 0, Ch = 1, De = 2, Fr = 3, Jp = 4;
         }
     }
 }

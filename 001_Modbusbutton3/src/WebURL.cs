@@ -14,5 +14,9 @@ namespace  Modbusbutton3
 		/// URL starts as the live server address, and both addresses end with a slash.
 		/// </summary>
 		public static string URL = "https://solarportal.example/"; 
+		/// <summary>
+		/// Timeout of the portal's registration requests, in milliseconds.
+		/// </summary>
+		public static int Time_out = 10000;
 	}
 }

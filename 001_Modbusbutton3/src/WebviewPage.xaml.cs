@@ -398,6 +398,36 @@ namespace Modbusbutton3
             }
         }
 
+        /// <summary>
+        /// Values for Global.nowpage: MAIN is the home page of the main pages (0), WEBVIEW a value
+        /// that no page map refreshes.
+        /// </summary>
+        enum NOWPAGE { MAIN = 0, WEBVIEW = 17 }
+
+        /// <summary>
+        /// The values of Global.LanguageSet, used as case labels.
+        /// </summary>
+        static class LANGUAGE
+        {
+            public const int EN = 0, CH = 1, DE = 2, FR = 3, JP = 4;
+        }
+
+        /// <summary>
+        /// Global.On_Cloud: 1 while the portal is shown.
+        /// </summary>
+        enum MODE { OFFLINE_MODE = 0, CLOUD_MODE = 1 }
+
+        /// <summary>
+        /// WiFi_Control_Center.Scan_Target bits: 1 data collector, 2 inverter.
+        /// </summary>
+        enum WIFI_SCAN_TYPE { FOR_DATA_LOGGER_1 = 1, FOR_INVERTER = 2 }
+
+        /// <summary>
+        /// Global.Switch_To_Inv_DC1: the home pages of the other device skip their reads while it
+        /// names the device switched to (HomePage on 2, the data collector's home pages on 1).
+        /// </summary>
+        enum INVERTER_TYPE { INVERTER = 1, DC1 = 2 }
+
 
     }
 
