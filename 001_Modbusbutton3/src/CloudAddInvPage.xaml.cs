@@ -228,15 +228,15 @@ namespace Modbusbutton3
             "発電所または機器IDを選択してください。",//4
             "接続に失敗しました。",//5
             "あいさつエラー",//6
-            "苗字エラー",//7
-            "名前エラー",//8
+            "名前エラー",//7
+            "苗字エラー",//8
             "メールアドレス異常",//9
             "パスワード長エラー",//10
             "このメールアドレスは既に使われています",//11
             "発電所名エラー",//12
             "国設定エラー",//13
-            "軽度エラー",//14
-            "緯度エラー",//15
+            "緯度エラー",//14
+            "経度エラー",//15
             "発電所？が作成できません",//16
             "パスワードには1つ以上の文字含める必要があります",//17
             "パスワードには１つ以上の数字含める必要があります",//18
@@ -724,13 +724,13 @@ namespace Modbusbutton3
                 if (response.IsSuccessStatusCode)
                 {
                     var err_code = await response.Content.ReadAsStringAsync();
-                    var post_result = JsonConvert.DeserializeObject<Get_PLANT>(response.Content.ReadAsStringAsync().Result); //T is the type of your response object
                     if (string.Compare(err_code, "1") == 0)
                     {
                         re = no_result;
                     }
                     else
                     {
+                        var post_result = JsonConvert.DeserializeObject<Get_PLANT>(response.Content.ReadAsStringAsync().Result); //T is the type of your response object
                         re = post_result;
                     }
                     return re;
