@@ -537,7 +537,7 @@ namespace Modbusbutton3
         {
         }
 
-        public void LocationRadioGroup_CheckedChanged(object sender, EventArgs e)
+        public void LocationRadioGroup_CheckedChanged(object sender, int e)
         {
             if (LocationRadioGroup.SelectedIndex == 0)
             {

@@ -628,7 +628,7 @@ namespace Modbusbutton3
         /// Indices outside 0 to 2 keep the previous value. The field starts at "10", which matches
         /// index 0.
         /// </summary>
-        public void LocationRadioGroup_CheckedChanged(object sender, EventArgs e)
+        public void LocationRadioGroup_CheckedChanged(object sender, int e)
         {
             if (LocationRadioGroup.SelectedIndex == 0)
             {

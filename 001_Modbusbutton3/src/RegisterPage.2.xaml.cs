@@ -15,7 +15,7 @@ namespace Modbusbutton3
 {
 	public partial class RegisterPage : ContentPage
 	{
-        public void WantToCloudPicker_CheckedChanged(object sender, EventArgs e)
+        public void WantToCloudPicker_CheckedChanged(object sender, int e)
         {
             if (WantToCloudPicker.SelectedIndex == 1)
             {
@@ -58,7 +58,7 @@ namespace Modbusbutton3
         {
             gender_string = gender.Items[gender.SelectedIndex];
         }
-        public void LocationRadioGroup_CheckedChanged(object sender, EventArgs e)
+        public void LocationRadioGroup_CheckedChanged(object sender, int e)
         {
             if (LocationRadioGroup.SelectedIndex == 0)
             {

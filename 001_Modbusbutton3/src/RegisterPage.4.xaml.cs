@@ -6,7 +6,6 @@ using Xamarin.Forms;
 using XLabs.Forms.Controls;
 using System.Collections.Generic;
 using System.Threading.Tasks;
-using XLabs.Enums;
 
 
 using Xamarin.Forms.Xaml;
