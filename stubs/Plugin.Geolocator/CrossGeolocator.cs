@@ -26,8 +26,6 @@ namespace Plugin.Geolocator.Abstractions
         public DateTimeOffset Timestamp { get; set; }
         public double Latitude { get; set; }
         public double Longitude { get; set; }
-        /// <summary>Metres; the phone's fix is exact (0).</summary>
-        public double Accuracy { get; set; }
     }
 
     public class Address
