@@ -134,12 +134,14 @@ namespace StandIn
         public static string Gateway => Connected == null ? null : Connected.Subnet + ".1";
 
         /// <summary>The phone's routing: an address of the joined network's field plan (lan) reaches the
-        /// same host in its loopback subnet; any other address is left as it is.</summary>
+        /// same host in its loopback subnet; a loopback address is left as it is; any other has no
+        /// route (null): this machine's own network, which answers any address, is not the phone's.</summary>
         public static string Route(string address)
         {
             var network = Connected;
-            return network?.Lan != null && address != null && address.StartsWith(network.Lan + ".")
-                ? network.Subnet + address.Substring(network.Lan.Length) : address;
+            if (network?.Lan != null && address != null && address.StartsWith(network.Lan + "."))
+                return network.Subnet + address.Substring(network.Lan.Length);
+            return address != null && address.StartsWith("127.") ? address : null;
         }
 
         /// <summary>An IPv4 address as Android's little-endian int (0 for none).</summary>

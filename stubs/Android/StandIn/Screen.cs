@@ -173,7 +173,7 @@ namespace StandIn
                 text.AppendLine("tabs: " + string.Join(" | ", tabs.Children.Select(c => c == tabs.CurrentPage ? "[" + c.Title + "]" : c.Title)));
             var toolbar = pages.SelectMany(p => p.ToolbarItems).ToList();
             if (toolbar.Count > 0)
-                text.AppendLine("toolbar: " + string.Join(" ", toolbar.Select(t => "[" + t.Text + "]")));
+                text.AppendLine("toolbar: " + string.Join(" ", toolbar.Select(t => "[" + ToolText(t) + "]")));
             if (flyout != null)
             {
                 text.AppendLine(flyout.IsPresented ? "menu:" : "menu: (closed)");
@@ -219,7 +219,7 @@ namespace StandIn
             if (pages.Count > 0)
                 Describe(pages.Last(), pages.Last(), items, text);
             foreach (var tool in pages.SelectMany(p => p.ToolbarItems))
-                items.Add(new Item { Target = tool, Name = tool.StyleId, Kind = "ToolbarItem", Text = tool.Text });
+                items.Add(new Item { Target = tool, Name = tool.StyleId, Kind = "ToolbarItem", Text = ToolText(tool) });
             foreach (var tabs in pages.OfType<MultiPage<Page>>())
                 foreach (var tab in tabs.Children)
                     items.Add(new Item { Target = tab, Kind = "Tab", Text = tab.Title });
@@ -385,6 +385,9 @@ namespace StandIn
 
         /// <summary>The item named so, else the one whose text it is, else the only one whose text
         /// holds it, else the only one of that kind.</summary>
+        /// <summary>A toolbar item's text, or its icon's file where it shows only an icon.</summary>
+        static string ToolText(ToolbarItem tool) => string.IsNullOrEmpty(tool.Text) ? (tool.IconImageSource as FileImageSource)?.File : tool.Text;
+
         static Item Find(string key)
         {
             var items = Touchable();
