@@ -142,12 +142,11 @@ namespace Devices
             return HttpResponse.Text(plant == null ? "2" : "PIDis" + plant.Pid);
         }
 
-        /// <summary>E: installer sign-up: {user_id, uid}; "US=1" unknown agent; 1..8 field errors (8 email used).</summary>
+        /// <summary>E: installer sign-up: {user_id, uid}; "US=1" unknown agent; 2..8 field errors (8 email used); the app sends no user name.</summary>
         HttpResponse InstallerSignUp(Dictionary<string, string> form)
         {
             string email = Field(form, "email"), password = Field(form, "password"), agent = Field(form, "agent_sn");
             if (agent.Length > 0 && !Agents.Contains(agent)) return HttpResponse.Text("US=1");
-            if (Field(form, "username").Trim().Length == 0) return HttpResponse.Text("1");
             if (Field(form, "company").Trim().Length == 0) return HttpResponse.Text("2");
             if (Field(form, "region").Trim().Length == 0) return HttpResponse.Text("3");
             if (!ValidMail(email)) return HttpResponse.Text("4");

@@ -24,7 +24,8 @@ namespace Devices
 
         readonly Portal portal;
         readonly Downloads downloads;
-        readonly X509Certificate2 ca;
+        /// <summary>One CA per process: .NET reads the trusted CA file once, so later stand-ins keep it.</summary>
+        static X509Certificate2 ca;
         readonly ConcurrentDictionary<string, X509Certificate2> certificates = new ConcurrentDictionary<string, X509Certificate2>();
         readonly Listener listener;
         public readonly string CaFile;
@@ -34,6 +35,7 @@ namespace Devices
         {
             this.portal = portal;
             this.downloads = downloads;
+            if (ca == null)
             using (var key = RSA.Create(2048))
             {
                 var request = new CertificateRequest("CN=Devices stand-in CA, O=Modbusbutton3 stand-ins", key, HashAlgorithmName.SHA256, RSASignaturePadding.Pkcs1);

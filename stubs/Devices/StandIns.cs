@@ -72,6 +72,9 @@ namespace Devices
                 System.Environment.SetEnvironmentVariable(pair.Key, pair.Value);
                 setenv(pair.Key, pair.Value, 1);
             }
+            // .NET reads the proxy variables once per process: a later set of stand-ins gets its
+            // proxy here (loopback, the devices, bypasses it as NO_PROXY says).
+            System.Net.Http.HttpClient.DefaultProxy = new WebProxy(Proxy.Url, true);
         }
 
         [System.Runtime.InteropServices.DllImport("libc")]
