@@ -93,10 +93,9 @@ namespace Modbusbutton3.Tests
                 if (ssid == null)
                 {
                     phone.Send("tap Button_Cancel");
-                    for (var end = DateTime.UtcNow.AddSeconds(20); phone.Screen.Contains("popup"); Thread.Sleep(100))
+                    for (var end = DateTime.UtcNow.AddSeconds(20); phone.Screen.Contains("popup") || Global.WiFi_Control_Center_Cancel_By_Pressed; Thread.Sleep(100))
                         Assert.True(DateTime.UtcNow < end, "the centre stayed open");
                     Assert.Contains("== WebviewPage", phone.Screen);
-                    Assert.False(Global.WiFi_Control_Center_Cancel_By_Pressed);
                 }
             }
         }
@@ -142,6 +141,7 @@ namespace Modbusbutton3.Tests
             {
                 StandIn.Phone.LocationEnabled = true;
                 StandIn.Phone.Gps = new[] { 52.52, 13.405 };
+                Assert.True(StandIn.Phone.Join("HomeRouter", "router-pass"));
                 Start(phone);
                 phone.Send("tap Btn_Register");
                 phone.WaitFor("== RegisterPage");
@@ -158,7 +158,7 @@ namespace Modbusbutton3.Tests
                         Assert.True(DateTime.UtcNow < end, "no position");
                 }
                 else
-                    phone.Send("tap No");
+                    phone.Send("tap ( ) No");
                 phone.Send("tap Btn_RegPost");
                 phone.WaitFor(next, 30);
 
