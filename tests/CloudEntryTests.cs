@@ -219,8 +219,8 @@ namespace Modbusbutton3.Tests
                 ChooseInCentre(phone, "CheckBox_Inv_SSID_1", "CheckBox_Router_SSID_1", "pick Picker_Plant_Type 1");
                 AnswerPassword(phone, Inverter, InverterPassword);
                 AnswerPassword(phone, "HomeRouter", "router-pass");
-                var screen = phone.WaitFor("plant_picker Picker: [Rooftop]", 180);
-                Assert.Contains("id_picker Picker: [2] | 3", screen);
+                var screen = phone.WaitFor("id_picker Picker: [2] | 3", 180);
+                Assert.Contains("plant_picker Picker: [Rooftop]", screen);
 
                 phone.Send("tap Btn_SetPost");
                 phone.WaitFor("== MainPage", 180);
