@@ -188,7 +188,9 @@ namespace Modbusbutton3.Tests
                 ChooseInCentre(phone, "CheckBox_Inv_SSID_1", "CheckBox_Router_SSID_1", "pick Picker_Plant_Type 1");
                 AnswerPassword(phone, Inverter, InverterPassword);
                 AnswerPassword(phone, "HomeRouter", "router-pass");
-                phone.WaitFor("Btn_SetPost Button: SET\n", 180);
+                phone.WaitFor("Btn_SetPost Button: SET", 180);
+                for (var end = DateTime.UtcNow.AddSeconds(180); phone.Screen.Contains("SET (disabled)"); Thread.Sleep(200))
+                    Assert.True(DateTime.UtcNow < end, "SET stayed disabled");
 
                 phone.Send("type plant_name Carport");
                 phone.Send("pick country_picker Japan");
