@@ -12,91 +12,9 @@ using OxyPlot.Series;
 
 namespace Modbusbutton3
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class DC1_HomePage : ContentPage
     {
 
-        private async Task<Energy_Info> PostRequest_Energy_Info(
-            string request,
-            string y,
-            string m,
-            string d)
-        {
-            // This is returned as is on a non-200 status or any exception. Callers get an empty
-            // result, not an error, and must cope with whatever its energy holds.
-            Energy_Info RetEnergy = new Energy_Info();
-            try
-            {
-                MainPage.hc.Timeout = TimeSpan.FromSeconds(10);
-                app_home_req register_req = new app_home_req
-                {
-                    Access_key = Set_Page.Access_key,
-                    Msg_type = "request",
-                    Msg_id = "Energy_Info",
-                    Request = request,
-                    Year = y,
-                    Month = m,
-                    Day = d
-                };
-                // Serialization runs through Task.Run here, but inline in
-                // PostRequest_TimeRange_Info. Both produce the same JSON.
-                string serializeobject = await Task.Run(() => JsonConvert.SerializeObject(register_req));
-
-                var response_1 = await MainPage.hc.PostAsync(Set_Page.Http_Address + "/app/gettemp",
-                    new StringContent(serializeobject, Encoding.UTF8, "application/json"));
-
-                // Only a 200 reply is parsed. Any other status falls through without an exception
-                // and returns the default object.
-                if (response_1.StatusCode == System.Net.HttpStatusCode.OK)
-                {
-                    string jsonContent = await response_1.Content.ReadAsStringAsync();
-                    RetEnergy = JsonConvert.DeserializeObject<Energy_Info>(jsonContent);
-                    Debug.WriteLine("PostRequest_Energy_Info成功");
-                }
-            }
-            catch
-            {
-            }
-            return RetEnergy;
-        }
-
-
-        private async Task<TimeRange_Info> PostRequest_TimeRange_Info(
-            string request)        
-        {
-            TimeRange_Info RetEnergy = new TimeRange_Info();
-            try
-            {
-                MainPage.hc.Timeout = TimeSpan.FromSeconds(10);
-                // This uses the same Msg_id as the energy request, with zeros for the date fields,
-                // so only Request tells the server which reply to build.
-                app_home_req register_req = new app_home_req
-                {
-                    Access_key = Set_Page.Access_key,
-                    Msg_type = "request",
-                    Msg_id = "Energy_Info",
-                    Request = request,
-                    Year = "0",
-                    Month = "0",
-                    Day = "0"
-                };
-                string serializeobject = JsonConvert.SerializeObject(register_req);
-
-                var response_1 = await MainPage.hc.PostAsync(Set_Page.Http_Address + "/app/gettemp",
-                    new StringContent(serializeobject, Encoding.UTF8, "application/json"));
-
-                if (response_1.StatusCode == System.Net.HttpStatusCode.OK)
-                {
-                    string jsonContent = await response_1.Content.ReadAsStringAsync();
-                    RetEnergy = JsonConvert.DeserializeObject<TimeRange_Info>(jsonContent);
-                    Debug.WriteLine("PostRequest_Energy_Info成功");
-                }
-            }
-            catch
-            {
-            }
-            return RetEnergy;
-        }
 
 
 
@@ -143,9 +61,11 @@ namespace Modbusbutton3
             {
                 Energy_Info Retdata;
 
-                if (YearPicker.SelectedIndex == 0)
+                // The pickers list the years oldest first and the months from January (index 0), as
+                // First_HomePage_Initial fills them: the current month is thisyear, index thismonth - 1.
+                if (YearPicker.Items[YearPicker.SelectedIndex] == thisyear.ToString())
                 {
-                    if (MonthPicker.SelectedIndex == 0)
+                    if (MonthPicker.SelectedIndex == thismonth - 1)
                     {
                         DrawModel drawingModel = new DrawModel();
                         PlotModel energyPlotModel = new PlotModel();
@@ -203,10 +123,10 @@ namespace Modbusbutton3
                         energyPlotModel = null;
                         return;
                     }
-                    if (MonthPicker.SelectedIndex > 0 && MonthPicker.SelectedIndex < 12)
+                    if (MonthPicker.SelectedIndex >= 0 && MonthPicker.SelectedIndex < 12)
                     {
                         //判斷今年月份1~10==================================================================
-                        DateTime time_end = new DateTime(thisyear, thismonth - MonthPicker.SelectedIndex, 1);
+                        DateTime time_end = new DateTime(thisyear, MonthPicker.SelectedIndex + 1, 1);
                         // Adding a month and subtracting a day gives the last day of that month.
                         // For example, 1 March becomes 1 April and then 31 March, so the loop
                         // covers 31 days.
@@ -255,10 +175,10 @@ namespace Modbusbutton3
                     return;
                 }
 
-                if (YearPicker.SelectedIndex >= 1 && MonthPicker.SelectedIndex >= 0 && MonthPicker.SelectedIndex < 12)
+                if (YearPicker.SelectedIndex >= 0 && MonthPicker.SelectedIndex >= 0 && MonthPicker.SelectedIndex < 12)
                 {
                     //判斷小於今年==================================================================
-                    DateTime time_end = new DateTime(thisyear - 1, 12 - (MonthPicker.SelectedIndex), 1);
+                    DateTime time_end = new DateTime(int.Parse(YearPicker.Items[YearPicker.SelectedIndex]), MonthPicker.SelectedIndex + 1, 1);
                     DateTime monthEnd = time_end.AddMonths(1).AddDays(-1);
 
                     TimeSpan sp = NowDate - monthEnd;
@@ -556,28 +476,12 @@ namespace Modbusbutton3
                             "5",
                             "1");
 
-            await PostRequest_TimeRange_Info("time_range");
+            await get_home_time_range_info();
 
             return;
 
         }
 
-
-
-        /// <summary>
-        /// There are no JsonProperty attributes, so Newtonsoft writes these property names as
-        /// declared. The server must accept Access_key as a number and the date fields as strings.
-        /// </summary>
-        public class app_home_req
-        {
-            public int Access_key { get; set; }
-            public string Msg_type { get; set; }
-            public string Msg_id { get; set; }
-            public string Request { get; set; }
-            public string Year { get; set; }
-            public string Month { get; set; }
-            public string Day { get; set; }
-        }
 
     }
 
