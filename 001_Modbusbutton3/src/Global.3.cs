@@ -1653,5 +1653,8 @@ namespace Modbusbutton3
         public static int SELRARIA_OEM_No = 0; // SELRARIA OEM 的編號 (1..3)
         // DC1 history pages (connection log): the values of LanguageSet.
         public const int language_EN = 0, language_CH = 1, language_DE = 2, language_FR = 3, language_JP = 4;
+        // The inverter link of the main page's test_inverter and of MonitorPage's reset.
+        public static Modbus TCPManager;
+        public static Modbus Connect;
     }
 }

@@ -283,10 +283,12 @@ namespace Devices
         [Command("app_con_req", "New_SSID_info")]
         object NewSsids(JsonObject r) => new { newssid = foundNew.Select(i => i.Ssid).ToList() };
 
-        /// <summary>Replaces the inverter with the id by the new one (newsn on RS485; newssid and newpw over Wi-Fi).</summary>
+        /// <summary>Replaces the inverter with the id by the new one (newsn on RS485; newssid and newpw over Wi-Fi);
+        /// the I-V curve page sends the same url with String_Number.</summary>
         [Command("app_con_Change_Inverter")]
         object ChangeInverter(JsonObject r)
         {
+            if (r.ContainsKey("String_Number")) return IvCurve(r);
             int id = Int(r, "id");
             bool wifi = Text(r, "type") == "Wifi";
             string serial = wifi ? Text(r, "newssid") : Text(r, "newsn");
