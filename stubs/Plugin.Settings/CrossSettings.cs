@@ -55,7 +55,13 @@ namespace Plugin.Settings
                 all[key] = value == null ? JValue.CreateNull() : JToken.FromObject(value);
                 var path = FilePath;
                 Directory.CreateDirectory(Path.GetDirectoryName(path));
-                File.WriteAllText(path, all.ToString(Formatting.Indented));
+                // Written whole, then put in place, so a stop mid-write leaves the old file.
+                var temp = path + ".tmp";
+                File.WriteAllText(temp, all.ToString(Formatting.Indented));
+                if (File.Exists(path))
+                    File.Replace(temp, path, null);
+                else
+                    File.Move(temp, path);
                 return true;
             }
         }
