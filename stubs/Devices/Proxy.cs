@@ -24,8 +24,13 @@ namespace Devices
 
         readonly Portal portal;
         readonly Downloads downloads;
-        /// <summary>One CA per process: .NET reads the trusted CA file once, so later stand-ins keep it.</summary>
+        /// <summary>
+        /// One CA and one CA file per process: .NET keeps the path of the trusted CA file it first
+        /// reads and reads that file again later, so every set of stand-ins in a process (the tests
+        /// start one each) names the same file, kept until the process ends.
+        /// </summary>
         static X509Certificate2 ca;
+        static string caFile;
         readonly ConcurrentDictionary<string, X509Certificate2> certificates = new ConcurrentDictionary<string, X509Certificate2>();
         readonly Listener listener;
         public readonly string CaFile;
@@ -36,16 +41,20 @@ namespace Devices
             this.portal = portal;
             this.downloads = downloads;
             if (ca == null)
-            using (var key = RSA.Create(2048))
             {
-                var request = new CertificateRequest("CN=Devices stand-in CA, O=Modbusbutton3 stand-ins", key, HashAlgorithmName.SHA256, RSASignaturePadding.Pkcs1);
-                request.CertificateExtensions.Add(new X509BasicConstraintsExtension(true, false, 0, true));
-                request.CertificateExtensions.Add(new X509KeyUsageExtension(X509KeyUsageFlags.KeyCertSign | X509KeyUsageFlags.CrlSign, true));
-                request.CertificateExtensions.Add(new X509SubjectKeyIdentifierExtension(request.PublicKey, false));
-                ca = request.CreateSelfSigned(DateTimeOffset.UtcNow.AddDays(-1), DateTimeOffset.UtcNow.AddYears(5));
+                using (var key = RSA.Create(2048))
+                {
+                    var request = new CertificateRequest("CN=Devices stand-in CA, O=Modbusbutton3 stand-ins", key, HashAlgorithmName.SHA256, RSASignaturePadding.Pkcs1);
+                    request.CertificateExtensions.Add(new X509BasicConstraintsExtension(true, false, 0, true));
+                    request.CertificateExtensions.Add(new X509KeyUsageExtension(X509KeyUsageFlags.KeyCertSign | X509KeyUsageFlags.CrlSign, true));
+                    request.CertificateExtensions.Add(new X509SubjectKeyIdentifierExtension(request.PublicKey, false));
+                    ca = request.CreateSelfSigned(DateTimeOffset.UtcNow.AddDays(-1), DateTimeOffset.UtcNow.AddYears(5));
+                }
+                caFile = Path.Combine(Path.GetTempPath(), "stand-in-ca-" + Environment.ProcessId + ".pem");
+                File.WriteAllText(caFile, ca.ExportCertificatePem() + "\n");
+                AppDomain.CurrentDomain.ProcessExit += (sender, e) => File.Delete(caFile);
             }
-            CaFile = Path.Combine(folder, "stand-in-ca.pem");
-            File.WriteAllText(CaFile, ca.ExportCertificatePem() + "\n");
+            CaFile = caFile;
             listener = new Listener("127.0.0.1", 0, ServeAsync);
         }
 
