@@ -242,9 +242,14 @@ namespace Modbusbutton3.Tests
                 Start(phone);
                 LogIn(phone);
                 phone.Send("tap switch_app.png");
-                phone.WaitFor("== MainPage", 60);
+                phone.WaitFor("menu: (closed)", 60);
+                for (int i = 0; i < 50 && Global.buttonbusy != 0; i++)
+                    Thread.Sleep(100);
                 phone.Send("menu");
-                phone.Send("tap CLOUD");
+                phone.WaitFor("setting.png");
+                phone.Send("tap setting.png");
+                phone.WaitFor("Network");
+                phone.Send("tap Network");
                 phone.WaitFor("== CloudPage", 30);
                 var inverter = phone.Devices.Inverters.Last(i => i.Serial == "H5A2229000001A1");
 
