@@ -126,6 +126,11 @@ namespace Modbusbutton3.Tests
                     }
                 }
                 phone.WaitFor("The Email is already registered", 20);
+                phone.Send("answer ok");
+                phone.WaitFor("Can't connect to ObroLix Cloud server");
+                phone.Send("answer ok");
+                phone.WaitFor("popup WiFi_Control_Center", 30);
+                phone.Send("tap Button_Cancel");
                 var account = phone.Devices.Portal.Accounts.Single(a => a.Email == "fitter@roofs.example");
                 Assert.True(account.Installer);
                 Assert.Equal("Japan", account.Region);
