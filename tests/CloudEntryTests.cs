@@ -41,6 +41,17 @@ namespace Modbusbutton3.Tests
             phone.Send("tap Button_Next");
         }
 
+        /// <summary>Cancels the Wi-Fi centre once its buttons take taps, and waits until it has closed.</summary>
+        static void CancelCentre(Phone phone)
+        {
+            phone.WaitFor("Button_Cancel Button: Cancel", 60);
+            for (var end = DateTime.UtcNow.AddSeconds(60); phone.Screen.Contains("Cancel (disabled)"); Thread.Sleep(200))
+                Assert.True(DateTime.UtcNow < end, "the centre kept its buttons off");
+            phone.Send("tap Button_Cancel");
+            for (var end = DateTime.UtcNow.AddSeconds(20); phone.Screen.Contains("popup") || Global.WiFi_Control_Center_Cancel_By_Pressed; Thread.Sleep(100))
+                Assert.True(DateTime.UtcNow < end, "the centre stayed open");
+        }
+
         static void AnswerPassword(Phone phone, string ssid, string password, int seconds = 120)
         {
             phone.WaitFor("Please enter the password from:" + ssid, seconds);
@@ -92,9 +103,7 @@ namespace Modbusbutton3.Tests
                 phone.WaitFor(shown, 60);
                 if (ssid == null)
                 {
-                    phone.Send("tap Button_Cancel");
-                    for (var end = DateTime.UtcNow.AddSeconds(20); phone.Screen.Contains("popup") || Global.WiFi_Control_Center_Cancel_By_Pressed; Thread.Sleep(100))
-                        Assert.True(DateTime.UtcNow < end, "the centre stayed open");
+                    CancelCentre(phone);
                     Assert.Contains("== WebviewPage", phone.Screen);
                 }
             }
@@ -130,7 +139,7 @@ namespace Modbusbutton3.Tests
                 phone.WaitFor("Can't connect to ObroLix Cloud server");
                 phone.Send("answer ok");
                 phone.WaitFor("popup WiFi_Control_Center", 30);
-                phone.Send("tap Button_Cancel");
+                CancelCentre(phone);
                 var account = phone.Devices.Portal.Accounts.Single(a => a.Email == "fitter@roofs.example");
                 Assert.True(account.Installer);
                 Assert.Equal("Japan", account.Region);
