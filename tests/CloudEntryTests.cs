@@ -41,6 +41,17 @@ namespace Modbusbutton3.Tests
             phone.Send("tap Button_Next");
         }
 
+        /// <summary>Cancels the Wi-Fi centre once its buttons take taps, and waits until it has closed.</summary>
+        static void CancelCentre(Phone phone)
+        {
+            phone.WaitFor("Button_Cancel Button: Cancel", 60);
+            for (var end = DateTime.UtcNow.AddSeconds(60); phone.Screen.Contains("Cancel (disabled)"); Thread.Sleep(200))
+                Assert.True(DateTime.UtcNow < end, "the centre kept its buttons off");
+            phone.Send("tap Button_Cancel");
+            for (var end = DateTime.UtcNow.AddSeconds(20); phone.Screen.Contains("popup") || Global.WiFi_Control_Center_Cancel_By_Pressed; Thread.Sleep(100))
+                Assert.True(DateTime.UtcNow < end, "the centre stayed open");
+        }
+
         static void AnswerPassword(Phone phone, string ssid, string password, int seconds = 120)
         {
             phone.WaitFor("Please enter the password from:" + ssid, seconds);
@@ -92,9 +103,7 @@ namespace Modbusbutton3.Tests
                 phone.WaitFor(shown, 60);
                 if (ssid == null)
                 {
-                    phone.Send("tap Button_Cancel");
-                    for (var end = DateTime.UtcNow.AddSeconds(20); phone.Screen.Contains("popup") || Global.WiFi_Control_Center_Cancel_By_Pressed; Thread.Sleep(100))
-                        Assert.True(DateTime.UtcNow < end, "the centre stayed open");
+                    CancelCentre(phone);
                     Assert.Contains("== WebviewPage", phone.Screen);
                 }
             }
@@ -126,6 +135,16 @@ namespace Modbusbutton3.Tests
                     }
                 }
                 phone.WaitFor("The Email is already registered", 20);
+                phone.Send("answer ok");
+                phone.WaitFor("Can't connect to ObroLix Cloud server");
+                phone.Send("answer ok");
+                phone.WaitFor("popup WiFi_Control_Center", 30);
+                // This search offers no cancel; it is closed so that the next test's phone starts without it.
+                StandIn.UiThread.Invoke(() =>
+                {
+                    Rg.Plugins.Popup.Services.PopupNavigation.RemovePageAsync(Rg.Plugins.Popup.Services.PopupNavigation.PopupStack.Last());
+                    return WiFi_Control_Center.Is_Selecting_Device = false;
+                });
                 var account = phone.Devices.Portal.Accounts.Single(a => a.Email == "fitter@roofs.example");
                 Assert.True(account.Installer);
                 Assert.Equal("Japan", account.Region);
@@ -242,9 +261,14 @@ namespace Modbusbutton3.Tests
                 Start(phone);
                 LogIn(phone);
                 phone.Send("tap switch_app.png");
-                phone.WaitFor("== MainPage", 60);
+                phone.WaitFor("menu: (closed)", 60);
+                for (int i = 0; i < 50 && Global.buttonbusy != 0; i++)
+                    Thread.Sleep(100);
                 phone.Send("menu");
-                phone.Send("tap CLOUD");
+                phone.WaitFor("setting.png");
+                phone.Send("tap setting.png");
+                phone.WaitFor("Network");
+                phone.Send("tap Network");
                 phone.WaitFor("== CloudPage", 30);
                 var inverter = phone.Devices.Inverters.Last(i => i.Serial == "H5A2229000001A1");
 
