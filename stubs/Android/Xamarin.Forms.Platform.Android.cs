@@ -124,12 +124,17 @@ namespace StandIn
         public SizeRequest GetNativeSize(VisualElement view, double widthConstraint, double heightConstraint) => new SizeRequest(Size.Zero);
     }
 
-    /// <summary>Forms' animation clock: a tick on the UI thread every 16 ms while animations run.</summary>
+    /// <summary>Forms' animation clock: a tick on the UI thread every 16 ms while animations run. Forms
+    /// keeps one clock per process, so it ticks on the UI thread of the app running now.</summary>
     class PhoneTicker : Ticker
     {
         Timer timer;
 
-        protected override void EnableTimer() => timer = new Timer(_ => UiThread.Post(() => SendSignals()), null, 16, 16);
+        protected override void EnableTimer()
+        {
+            using (ExecutionContext.SuppressFlow())
+                timer = new Timer(_ => UiThread.Post(() => SendSignals()), null, 16, 16);
+        }
 
         protected override void DisableTimer()
         {

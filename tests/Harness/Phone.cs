@@ -1,6 +1,10 @@
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Runtime.CompilerServices;
 using System.Threading;
 using Android.App;
 using Android.OS;
@@ -12,7 +16,8 @@ namespace Modbusbutton3.Tests
     /// <summary>
     /// The stand-in phone in this process, for a test: a fresh app folder (PHONE_HOME), the phone as
     /// switched on, optionally the device stand-ins with their environment, its UI thread running, and
-    /// its screen to send commands to and read.
+    /// its screen to send commands to and read. Each phone starts the app as a new process would (see
+    /// NewProcess), however many apps ran in this process before.
     /// </summary>
     public sealed class Phone : IDisposable
     {
@@ -42,10 +47,59 @@ namespace Modbusbutton3.Tests
                     Keep(pair.Key, pair.Value);
                 Devices.SetProcessEnvironment();
             }
-            StandIn.Phone.Reset();
             screen = TextWriter.Synchronized(printed);
             StandIn.Screen.Out = screen;
+            NewProcess();
+        }
+
+        static List<(FieldInfo field, object value)> statics;
+
+        /// <summary>As a new process: a UI loop of its own (what the app before still sends to its loop
+        /// is dropped), no application, message subscribers or popups, the phone as switched on, .NET's
+        /// proxy for the stand-ins now in the environment, and the static fields of the app's assemblies
+        /// as they are at the process's start (read once, before the first app).</summary>
+        static void NewProcess()
+        {
             StandIn.UiThread.Start();
+            Xamarin.Forms.Application.Current = null;
+            var clear = typeof(MessagingCenter).GetMethod("ClearSubscribers", BindingFlags.Static | BindingFlags.Instance | BindingFlags.NonPublic);
+            clear.Invoke(clear.IsStatic ? null : MessagingCenter.Instance, null);
+            var popups = Rg.Plugins.Popup.Services.PopupNavigation.Instance;
+            ((IList)popups.GetType().GetField("stack", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(popups)).Clear();
+            StandIn.Phone.Reset();
+            System.Net.WebRequest.DefaultWebProxy = System.Net.Http.HttpClient.DefaultProxy;
+            if (statics == null)
+                statics = StandIn.UiThread.Invoke(() =>
+                {
+                    Forms.Init(null, null);
+                    var start = new List<(FieldInfo, object)>();
+                    foreach (var type in typeof(App).Assembly.GetTypes().Concat(typeof(Droid.MainActivity).Assembly.GetTypes()))
+                        if (!type.ContainsGenericParameters)
+                        {
+                            RuntimeHelpers.RunClassConstructor(type.TypeHandle);
+                            foreach (var field in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                                if (!field.IsLiteral && !field.IsInitOnly)
+                                    start.Add((field, Copy(field.GetValue(null))));
+                        }
+                    return start;
+                });
+            else
+                foreach (var (field, value) in statics)
+                    field.SetValue(null, Copy(value));
+        }
+
+        /// <summary>A start value for the app: arrays and lists copied, Forms elements (the toolbar items)
+        /// and HTTP clients made anew as their initialisers make them, the rest as it is.</summary>
+        static object Copy(object value)
+        {
+            var type = value?.GetType();
+            if (value is Array array)
+                return array.Clone();
+            if (type != null && type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>))
+                return Activator.CreateInstance(type, value);
+            if (value is BindableObject || value is System.Net.Http.HttpClient)
+                return Activator.CreateInstance(type);
+            return value;
         }
 
         void Keep(string name, string value)
@@ -114,6 +168,7 @@ namespace Modbusbutton3.Tests
 
         public void Dispose()
         {
+            StandIn.UiThread.Quit();
             Devices?.Stop();
             StandIn.Screen.Out = Console.Out;
             foreach (var pair in saved)

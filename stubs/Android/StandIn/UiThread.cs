@@ -2,6 +2,9 @@
 // Forms' BeginInvokeOnMainThread, its timers and the continuations of `await` on that thread (through
 // the SynchronizationContext it installs) all come here. An exception that escapes a piece of work
 // crashes the app, as on Android: the screen shows it and the loop ends.
+// Each start of the app in a process (tests start one per phone) gets a loop of its own, as a new
+// process would: work comes back to the loop it came from (the tasks, timers and threads started from
+// a loop carry it with them), and a loop that has stopped drops what it is given.
 using System;
 using System.Collections.Concurrent;
 using System.Threading;
@@ -10,8 +13,12 @@ namespace StandIn
 {
     public sealed class UiThread : SynchronizationContext
     {
-        static readonly BlockingCollection<Action> queue = new BlockingCollection<Action>();
-        static Thread thread;
+        /// <summary>The loop the running code came from, carried along by its tasks, timers and threads.</summary>
+        static readonly AsyncLocal<UiThread> origin = new AsyncLocal<UiThread>();
+        static UiThread current = new UiThread();
+        readonly BlockingCollection<Action> queue = new BlockingCollection<Action>();
+        readonly CancellationTokenSource stopped = new CancellationTokenSource();
+        Thread thread;
 
         /// <summary>Raised on the UI thread after each piece of work.</summary>
         public static event Action Idle;
@@ -19,22 +26,41 @@ namespace StandIn
         /// <summary>Raised on the UI thread when the app crashes.</summary>
         public static event Action<Exception> Crashed;
 
-        public static bool IsCurrent => Thread.CurrentThread == thread;
+        /// <summary>The loop of the calling code: the one it came from, else the phone's loop now.</summary>
+        static UiThread Own => origin.Value ?? current;
 
-        public static bool IsRunning => thread != null && thread.IsAlive;
+        public static bool IsCurrent => Thread.CurrentThread == current.thread;
 
-        public static void Post(Action action) => queue.Add(action);
+        public static bool IsRunning => current.Alive;
+
+        bool Alive => thread != null && thread.IsAlive && !stopped.IsCancellationRequested;
+
+        public static void Post(Action action) => Own.Add(action);
+
+        void Add(Action action)
+        {
+            try
+            {
+                queue.Add(action);
+            }
+            catch (InvalidOperationException)
+            {
+                // The loop has stopped: its app has ended.
+            }
+        }
 
         /// <summary>Runs the function on the UI thread and waits for its result.</summary>
-        public static T Invoke<T>(Func<T> function)
+        public static T Invoke<T>(Func<T> function) => Own.Run(function);
+
+        T Run<T>(Func<T> function)
         {
-            if (IsCurrent)
+            if (Thread.CurrentThread == thread)
                 return function();
             T result = default(T);
             Exception error = null;
             using (var done = new ManualResetEventSlim())
             {
-                Post(() =>
+                Add(() =>
                 {
                     try
                     {
@@ -47,7 +73,7 @@ namespace StandIn
                     done.Set();
                 });
                 while (!done.Wait(100))
-                    if (!IsRunning)
+                    if (!Alive)
                         throw new InvalidOperationException("The phone's UI thread has stopped");
             }
             if (error != null)
@@ -56,46 +82,67 @@ namespace StandIn
         }
 
         /// <summary>Runs the loop on the calling thread until Quit or a crash.</summary>
-        public static void Loop()
+        public static void Loop() => current.Run();
+
+        void Run()
         {
             thread = Thread.CurrentThread;
-            SetSynchronizationContext(new UiThread());
-            foreach (var action in queue.GetConsumingEnumerable())
+            origin.Value = this;
+            SetSynchronizationContext(this);
+            try
             {
-                try
+                foreach (var action in queue.GetConsumingEnumerable(stopped.Token))
                 {
-                    action();
-                    Idle?.Invoke();
+                    try
+                    {
+                        action();
+                        if (this == current)
+                            Idle?.Invoke();
+                    }
+                    catch (Exception e)
+                    {
+                        if (this == current)
+                            Crashed?.Invoke(e);
+                        return;
+                    }
                 }
-                catch (Exception e)
-                {
-                    Crashed?.Invoke(e);
-                    return;
-                }
+            }
+            catch (OperationCanceledException)
+            {
             }
         }
 
-        /// <summary>Runs the loop on a thread of its own, if it is not running yet.</summary>
+        /// <summary>Starts a new loop on a thread of its own, as a new start of the app: the loop
+        /// before it stops, and the work still coming to it is dropped.</summary>
         public static void Start()
         {
-            if (IsRunning)
-                return;
+            var loop = new UiThread();
             var started = new ManualResetEventSlim();
-            var loop = new Thread(() =>
-            {
-                thread = Thread.CurrentThread;
-                started.Set();
-                Loop();
-            }) { IsBackground = true, Name = "phone UI" };
-            loop.Start();
+            var previous = current;
+            current = loop;
+            previous.Stop();
+            previous.thread?.Join(TimeSpan.FromSeconds(10));   // the piece of work it was running ends
+            using (ExecutionContext.SuppressFlow())
+                new Thread(() =>
+                {
+                    loop.thread = Thread.CurrentThread;
+                    started.Set();
+                    loop.Run();
+                }) { IsBackground = true, Name = "phone UI" }.Start();
             started.Wait();
         }
 
-        public static void Quit() => queue.CompleteAdding();
+        void Stop()
+        {
+            stopped.Cancel();
+            queue.CompleteAdding();
+        }
 
-        public override void Post(SendOrPostCallback d, object state) => Post(() => d(state));
+        public static void Quit() => current.Stop();
 
-        public override void Send(SendOrPostCallback d, object state) => Invoke(() =>
+        public override void Post(SendOrPostCallback d, object state) => Add(() => d(state));
+
+        public override void Send(SendOrPostCallback d, object state) => Run(() =>
         {
             d(state);
             return true;
