@@ -44,9 +44,6 @@ namespace StandIn
 
         static Screen()
         {
-            MessagingCenter.Subscribe<Page, AlertArguments>(subscriber, Page.AlertSignalName, (page, args) => Open(args));
-            MessagingCenter.Subscribe<Page, ActionSheetArguments>(subscriber, Page.ActionSheetSignalName, (page, args) => Open(args));
-            MessagingCenter.Subscribe<Page, PromptArguments>(subscriber, Page.PromptSignalName, (page, args) => Open(args));
             UiThread.Idle += Sync;
             UiThread.Crashed += e => Print("[crash] " + e);
             Phone.Notice += Print;
@@ -82,6 +79,13 @@ namespace StandIn
             shown = new List<Page>();
             dialogs.Clear();
             signature = null;
+            // The dialogs of the app's pages come to the screen (again, when a test cleared the messages).
+            MessagingCenter.Unsubscribe<Page, AlertArguments>(subscriber, Page.AlertSignalName);
+            MessagingCenter.Unsubscribe<Page, ActionSheetArguments>(subscriber, Page.ActionSheetSignalName);
+            MessagingCenter.Unsubscribe<Page, PromptArguments>(subscriber, Page.PromptSignalName);
+            MessagingCenter.Subscribe<Page, AlertArguments>(subscriber, Page.AlertSignalName, (page, args) => Open(args));
+            MessagingCenter.Subscribe<Page, ActionSheetArguments>(subscriber, Page.ActionSheetSignalName, (page, args) => Open(args));
+            MessagingCenter.Subscribe<Page, PromptArguments>(subscriber, Page.PromptSignalName, (page, args) => Open(args));
             application.SendStart();
         }
 
@@ -256,7 +260,7 @@ namespace StandIn
         /// <summary>Adds a line for each visible element under element, and it to the touchable items.</summary>
         static void Describe(Element element, Page page, List<Item> items, StringBuilder text, string indent = "  ")
         {
-            if (element is VisualElement visual && !visual.IsVisible)
+            if (element == null || element is VisualElement visual && !visual.IsVisible)
                 return;
             var item = new Item { Target = element, Name = NameOf(element, page), Kind = element.GetType().Name };
             bool tappable = element is View view && view.GestureRecognizers.OfType<TapGestureRecognizer>().Any();
