@@ -1,12 +1,15 @@
 // Stand-in for the Internet as the phone reaches it: an HTTP and HTTPS proxy on 127.0.0.1 with a CA
 // of its own. Plain requests come with an absolute URI; https comes as CONNECT host:443, answered
 // with a certificate for that host signed by the CA, then the requests inside the tunnel. Each
-// request goes by host to the Internet checks, the download server or the portal; any other host
-// gets 502.
+// request goes by host to the Internet checks, the download server or the portal. A plain request
+// to an address of the field plan of the network the phone has joined (which the phone names in the
+// file PHONE_AIR + ".joined") goes on to the device at that address in the network's loopback subnet,
+// as the phone's Wi-Fi would carry it. Any other host gets 502.
 using System;
 using System.Collections.Concurrent;
 using System.IO;
 using System.Linq;
+using System.Net.Http;
 using System.Net.Security;
 using System.Net.Sockets;
 using System.Security.Cryptography;
@@ -24,6 +27,8 @@ namespace Devices
 
         readonly Portal portal;
         readonly Downloads downloads;
+        readonly Air air;
+        static readonly HttpClient devices = new HttpClient(new SocketsHttpHandler { UseProxy = false });
         /// <summary>
         /// One CA and one CA file per process: .NET keeps the path of the trusted CA file it first
         /// reads and reads that file again later, so every set of stand-ins in a process (the tests
@@ -36,10 +41,11 @@ namespace Devices
         public readonly string CaFile;
         public string Url => "http://127.0.0.1:" + listener.EndPoint.Port;
 
-        public Proxy(string folder, Portal portal, Downloads downloads)
+        public Proxy(string folder, Portal portal, Downloads downloads, Air air)
         {
             this.portal = portal;
             this.downloads = downloads;
+            this.air = air;
             if (ca == null)
             {
                 using (var key = RSA.Create(2048))
@@ -104,7 +110,39 @@ namespace Devices
                      : HttpResponse.Html("<html><head><title>" + host + "</title></head><body>" + host + "</body></html>");
             if (Downloads.Hosts.Contains(host) && request.Path.StartsWith("/upgrade/")) return downloads.Handle(request);
             if (Portal.Hosts.Contains(host)) return portal.Handle(request);
+            var device = InJoinedNetwork(request);
+            if (device != null) return Forward(request, device);
             return HttpResponse.Text("stand-in Internet: no host " + host, 502);
+        }
+
+        /// <summary>The address of a plain request in the loopback subnet of the joined network, when
+        /// its host is of that network's field plan; else null.</summary>
+        Uri InJoinedNetwork(HttpRequest request)
+        {
+            string file = air.File + ".joined", joined = File.Exists(file) ? File.ReadAllText(file) : "";
+            WifiNetwork network;
+            lock (air.Networks) network = air.Networks.FirstOrDefault(n => n.Ssid == joined && n.Lan != null);
+            if (network == null || !request.Host.StartsWith(network.Lan + ".") || !request.Target.StartsWith("http://")) return null;
+            return new UriBuilder(request.Target) { Host = network.Subnet + request.Host.Substring(network.Lan.Length) }.Uri;
+        }
+
+        static HttpResponse Forward(HttpRequest request, Uri address)
+        {
+            var message = new HttpRequestMessage(new HttpMethod(request.Method), address);
+            if (request.Body.Length > 0)
+            {
+                message.Content = new ByteArrayContent(request.Body);
+                if (request.Headers.TryGetValue("Content-Type", out var type)) message.Content.Headers.TryAddWithoutValidation("Content-Type", type);
+            }
+            try
+            {
+                using (var answer = devices.Send(message))
+                    return new HttpResponse { Status = (int)answer.StatusCode, ContentType = answer.Content.Headers.ContentType?.ToString() ?? "text/plain", Body = answer.Content.ReadAsByteArrayAsync().Result };
+            }
+            catch (HttpRequestException e)
+            {
+                return HttpResponse.Text("stand-in Wi-Fi: no answer from " + address.Authority + ": " + e.Message, 502);
+            }
         }
 
         public void Dispose() => listener.Dispose();

@@ -10,6 +10,7 @@ using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
+using System.Threading.Tasks;
 
 namespace Devices
 {
@@ -29,7 +30,7 @@ namespace Devices
         {
             Directory.CreateDirectory(folder);
             Air = new Air(Path.Combine(folder, "phone-air.json"));
-            Proxy = new Proxy(folder, Portal, Downloads);
+            Proxy = new Proxy(folder, Portal, Downloads, Air);
             held.Add(Proxy);
 
             var dc = Join("DELTA-O9C2135000123", "02:00:00:00:32:64", -48, network =>
@@ -47,6 +48,7 @@ namespace Devices
             AddInverter("M10A120900002B7", "M10A_120", 4352, 10000, 3, 0x0120, 0, "Sun10000pw", -71, "02:00:00:00:32:02");
             Join("HomeRouter", "02:00:00:00:00:01", -40, Router("router-pass"));
             Join("Office-5G", "02:00:00:00:00:02", -79, Router(""));
+            DataCollector.Router = "HomeRouter";   // a working plant's collector is on the home Wi-Fi
             Air.Write();
 
             var devices = new List<string> { "localhost", "127.0.0.1" };
@@ -99,12 +101,21 @@ namespace Devices
             });
         }
 
+        /// <summary>A router with the field plan of the collector's network; the data collector answers
+        /// at its .100 while it has joined that router.</summary>
         Func<WifiNetwork, IDisposable[]> Router(string password) => network =>
         {
             network.Password = password;
+            network.Lan = "192.168.2";
             var socket = new Socket(AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp);
             socket.Bind(new IPEndPoint(IPAddress.Parse(network.Address(1)), 502));
-            return new IDisposable[] { socket };
+            Func<NetworkStream, Task> Joined(Func<NetworkStream, Task> serve) => s => DataCollector.Router == network.Ssid ? serve(s) : Task.CompletedTask;
+            return new IDisposable[]
+            {
+                socket,
+                new Listener(network.Address(100), 81, Joined(s => HttpResponse.ServeAsync(s, DataCollector.Handle))),
+                new Listener(network.Address(100), 502, Joined(s => ModbusServer.ServeAsync(s, DataCollector))),
+            };
         };
 
         /// <summary>Puts a network in the air at the first subnet where its devices can bind.</summary>

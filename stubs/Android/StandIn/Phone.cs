@@ -60,6 +60,7 @@ namespace StandIn
                 Connected = null;
                 Bound = null;
                 airRead = null;
+                Tell();
                 var gps = Environment.GetEnvironmentVariable("PHONE_GPS");
                 Gps = string.IsNullOrEmpty(gps) ? null
                     : gps.Split(',').Select(v => double.Parse(v.Trim(), System.Globalization.CultureInfo.InvariantCulture)).ToArray();
@@ -114,6 +115,7 @@ namespace StandIn
                 if (network == null || (network.Password != "" && network.Password != password))
                     return false;
                 Connected = network;
+                Tell();
                 return true;
             }
         }
@@ -124,7 +126,22 @@ namespace StandIn
             {
                 Connected = null;
                 Bound = null;
+                Tell();
             }
+        }
+
+        /// <summary>Tells the devices which network the phone has joined: its SSID ("" for none) in the
+        /// file PHONE_AIR + ".joined", by which the Internet stand-in reaches that network's devices.</summary>
+        static void Tell()
+        {
+            var path = Environment.GetEnvironmentVariable("PHONE_AIR");
+            if (path == null || !File.Exists(path))
+                return;
+            File.WriteAllText(path + ".joined.tmp", Connected?.Ssid ?? "");
+            if (File.Exists(path + ".joined"))
+                File.Replace(path + ".joined.tmp", path + ".joined", null);
+            else
+                File.Move(path + ".joined.tmp", path + ".joined");
         }
 
         /// <summary>The phone's address in the joined network (&lt;subnet&gt;.2), or null.</summary>
