@@ -10,6 +10,7 @@ namespace Modbusbutton3.Droid
         {
             base.OnCreate(bundle);
             global::Xamarin.Forms.Forms.Init(this, bundle);
+            App.ScreenWidth = (int)global::Xamarin.Forms.Device.Info.ScaledScreenSize.Width;
             XLabs.Forms.Services.ServiceContainer.Register<XLabs.Platform.Services.IDeviceService>(new DeviceService_Android());
             LoadApplication(new App());
         }
