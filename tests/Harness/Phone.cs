@@ -57,7 +57,7 @@ namespace Modbusbutton3.Tests
         /// <summary>As a new process: a UI loop of its own (what the app before still sends to its loop
         /// is dropped), no application, message subscribers or popups, the phone as switched on, .NET's
         /// proxy for the stand-ins now in the environment, and the static fields of the app's assemblies
-        /// as they are at the process's start (read once, before the first app).</summary>
+        /// as they are at the process's start.</summary>
         static void NewProcess()
         {
             StandIn.UiThread.Start();
@@ -68,24 +68,32 @@ namespace Modbusbutton3.Tests
             ((IList)popups.GetType().GetField("stack", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(popups)).Clear();
             StandIn.Phone.Reset();
             System.Net.WebRequest.DefaultWebProxy = System.Net.Http.HttpClient.DefaultProxy;
-            if (statics == null)
-                statics = StandIn.UiThread.Invoke(() =>
+            foreach (var (field, value) in statics)
+                field.SetValue(null, Copy(value));
+        }
+
+        /// <summary>Reads the static fields of the app's assemblies as a process starts them, once, when
+        /// the tests are loaded (before a test sets any): Forms initialised, the settings of a fresh app
+        /// folder, every class initialised.</summary>
+        [ModuleInitializer]
+        internal static void ReadStatics()
+        {
+            var home = Path.Combine(Path.GetTempPath(), "phone-" + Guid.NewGuid().ToString("N"));
+            var saved = Environment.GetEnvironmentVariable("PHONE_HOME");
+            Environment.SetEnvironmentVariable("PHONE_HOME", home);
+            Forms.Init(null, null);
+            statics = new List<(FieldInfo, object)>();
+            foreach (var type in typeof(App).Assembly.GetTypes().Concat(typeof(Droid.MainActivity).Assembly.GetTypes()))
+                if (!type.ContainsGenericParameters)
                 {
-                    Forms.Init(null, null);
-                    var start = new List<(FieldInfo, object)>();
-                    foreach (var type in typeof(App).Assembly.GetTypes().Concat(typeof(Droid.MainActivity).Assembly.GetTypes()))
-                        if (!type.ContainsGenericParameters)
-                        {
-                            RuntimeHelpers.RunClassConstructor(type.TypeHandle);
-                            foreach (var field in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-                                if (!field.IsLiteral && !field.IsInitOnly)
-                                    start.Add((field, Copy(field.GetValue(null))));
-                        }
-                    return start;
-                });
-            else
-                foreach (var (field, value) in statics)
-                    field.SetValue(null, Copy(value));
+                    RuntimeHelpers.RunClassConstructor(type.TypeHandle);
+                    foreach (var field in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                        if (!field.IsLiteral && !field.IsInitOnly)
+                            statics.Add((field, Copy(field.GetValue(null))));
+                }
+            Environment.SetEnvironmentVariable("PHONE_HOME", saved);
+            if (Directory.Exists(home))
+                Directory.Delete(home, true);
         }
 
         /// <summary>A start value for the app: arrays and lists copied, Forms elements (the toolbar items)
