@@ -1,6 +1,7 @@
 // Stand-in for the phone's screen and touch: a text screen. On every change of page, popup, dialog or
-// menu it prints what is shown: the page (type, title), each visible element with its x:Name, kind and
-// text or value, the menu of a flyout page, the top popup (Rg.Plugins.Popup's PopupStack) and the dialog.
+// menu it prints what is shown: the page (type, title; a menu or tabbed page, then the page shown in
+// it), each visible element with its x:Name, kind and text or value, the menu of a flyout page, the
+// top popup (Rg.Plugins.Popup's PopupStack) and the dialog.
 // Toasts and screens opened over the app are printed as notices. It takes the commands
 //   show | tap NAME|TEXT | type NAME TEXT | pick NAME INDEX|TEXT | check NAME | toggle NAME | back | menu
 //   | answer BUTTON [TEXT] | quit
@@ -198,6 +199,8 @@ namespace StandIn
             var leaf = pages.LastOrDefault();
             if (leaf == null)
                 return "(no page)";
+            foreach (var page in pages.Where(p => p != leaf && (p is FlyoutPage || p is MultiPage<Page>)))
+                text.AppendLine("== " + page.GetType().Name + (string.IsNullOrEmpty(page.Title) ? "" : " \"" + page.Title + "\""));
             text.AppendLine("== " + leaf.GetType().Name + (string.IsNullOrEmpty(leaf.Title) ? "" : " \"" + leaf.Title + "\""));
             var tabs = pages.OfType<MultiPage<Page>>().FirstOrDefault();
             if (tabs != null)
