@@ -139,12 +139,6 @@ namespace Modbusbutton3.Tests
                 phone.WaitFor("Can't connect to ObroLix Cloud server");
                 phone.Send("answer ok");
                 phone.WaitFor("popup WiFi_Control_Center", 30);
-                // This search offers no cancel; it is closed so that the next test's phone starts without it.
-                StandIn.UiThread.Invoke(() =>
-                {
-                    Rg.Plugins.Popup.Services.PopupNavigation.RemovePageAsync(Rg.Plugins.Popup.Services.PopupNavigation.PopupStack.Last());
-                    return WiFi_Control_Center.Is_Selecting_Device = false;
-                });
                 var account = phone.Devices.Portal.Accounts.Single(a => a.Email == "fitter@roofs.example");
                 Assert.True(account.Installer);
                 Assert.Equal("Japan", account.Region);

@@ -225,7 +225,7 @@ namespace Modbusbutton3.Tests
                 phone.WaitFor("data mismatch", 20);
                 phone.Send("answer ok");
                 // The collector goes away: nothing answers at the address the page posts to.
-                Global.DC1_IP = "http://" + phone.Devices.Air.Networks.First(n => n.Ssid == "HomeRouter").Address(100) + ":81";
+                Global.DC1_IP = "http://" + phone.Devices.Air.Networks.First(n => n.Ssid == "Office-5G").Address(100) + ":81";
                 phone.Send("tap Btn_set");
                 phone.WaitFor("Data Collector connection", 20);
                 phone.Send("answer ok");

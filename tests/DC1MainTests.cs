@@ -23,11 +23,6 @@ namespace Modbusbutton3.Tests
             collector = phone.Devices.DataCollector;
             collector.Registers[107] = (ushort)model;
             Assert.True(StandIn.Phone.Join(collector.Network.Ssid, collector.WifiPassword));
-            // The app keeps its state in statics, as on the phone, where each start is a new process.
-            Global.Enable_Construct_Polling_DC1 = true;
-            Global.Is_Subscribe_Home = Global.Is_Subscribe_Home_Draw = false;
-            Global.buttonbusy = 0;
-            Global.DataCollector_Model = 1;
             phone.Launch<Droid.MainActivity>();
             phone.WaitFor("LoginPage");
             phone.Send("type email installer@mail.example");

@@ -89,6 +89,7 @@ namespace Modbusbutton3.Tests
             using (var phone = new Phone(devices: true))
             {
                 StartOnInverter(phone);
+                Menu(phone, "home.png", "== HomePage");   // the watchdog runs while a page of the app, not the portal, is shown
                 var network = StandIn.Phone.Connected;
                 StandIn.Phone.Leave();
                 for (int i = 0; i < 60 && Icon != "off_line.png"; i++)
@@ -192,11 +193,8 @@ namespace Modbusbutton3.Tests
         {
             using (var phone = new Phone(devices: true))
             {
-                // The main page's pollers start once a process (a start of the app); this test's
-                // main page is to run them, as the first main page of a start does.
-                foreach (var flag in new[] { "Build_pooling_1", "Build_polling_2" })
-                    typeof(MainPage).GetField(flag, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, true);
                 StartOnInverter(phone);
+                Menu(phone, "home.png", "== HomePage");   // the sequence counts while a page of the app, not the portal, is shown
                 phone.Send("menu");
                 phone.WaitFor("setting.png");
                 // The service row's hidden sequence: left arrow, right arrow twice, left arrow.
@@ -226,9 +224,8 @@ namespace Modbusbutton3.Tests
         {
             using (var phone = new Phone(devices: true))
             {
-                foreach (var flag in new[] { "Build_pooling_1", "Build_polling_2" })
-                    typeof(MainPage).GetField(flag, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, true);
                 StartOnInverter(phone);
+                Menu(phone, "home.png", "== HomePage");   // the country is checked while a page of the app, not the portal, is shown
                 Assert.True(StandIn.Phone.Join("Delta-M10A120900002B7", "Sun10000pw"));
                 phone.WaitFor("== InstallPage", 30);
                 Assert.Equal(0, Global.countrystate);

@@ -14,16 +14,6 @@ namespace Modbusbutton3.Tests
         static Phone Start(System.Action<Devices.DataCollector> setup = null)
         {
             var phone = new Phone(devices: true);
-            // As at the app's start in a fresh process: this start's proxy, the collector at its field
-            // address, no popup left open by an earlier test, no device selection or menu action under way.
-            System.Net.WebRequest.DefaultWebProxy = System.Net.Http.HttpClient.DefaultProxy;   // read once per process, as this start's proxy
-            Global.DC1_IP = "http://192.168.2.100:81";
-            Global.DC1_IP_For_Modbus = "192.168.2.100";
-            while (Rg.Plugins.Popup.Services.PopupNavigation.PopupStack.Count > 0)
-                Rg.Plugins.Popup.Services.PopupNavigation.PopAsync(false).Wait();
-            WiFi_Control_Center.Is_Selecting_Device = false;
-            Global.RequestNetwork_Is_Working = false;
-            Global.buttonbusy = 0;
             setup?.Invoke(phone.Devices.DataCollector);
             StandIn.Phone.Join(Collector, CollectorPassword);
             phone.Launch<Droid.MainActivity>();
@@ -282,30 +272,22 @@ namespace Modbusbutton3.Tests
         [Fact]
         public void SerialNumberIsWrittenFromItsTab()
         {
-            Global.Iaminstaller = 1;   // as an installer: the time zone and serial number tabs
-            try
+            using (var phone = Start(c => Global.Iaminstaller = 1))   // as an installer: the time zone and serial number tabs
             {
-                using (var phone = Start())
-                {
-                    phone.Send("menu");
-                    phone.Send("tap setting.png");
-                    phone.Send("tap Network");
-                    phone.WaitFor("== DC1_TimeZonePage", 30);
-                    Tab(phone, "SN set", "Btn_Sn_set Button");
-                    phone.Send("type SN_Entry O9C2135009999123456789");
-                    phone.Send("tap Btn_Sn_set");
-                    phone.WaitFor("Serial Number Length Can't > 20");
-                    phone.Send("answer ok");
+                phone.Send("menu");
+                phone.Send("tap setting.png");
+                phone.Send("tap Network");
+                phone.WaitFor("== DC1_TimeZonePage", 30);
+                Tab(phone, "SN set", "Btn_Sn_set Button");
+                phone.Send("type SN_Entry O9C2135009999123456789");
+                phone.Send("tap Btn_Sn_set");
+                phone.WaitFor("Serial Number Length Can't > 20");
+                phone.Send("answer ok");
 
-                    phone.Send("type SN_Entry O9C2135009999");
-                    phone.Send("tap Btn_Sn_set");
-                    phone.WaitFor("Set Success", 20);
-                    Assert.Equal("O9C2135009999", phone.Devices.DataCollector.Serial);
-                }
-            }
-            finally
-            {
-                Global.Iaminstaller = 0;
+                phone.Send("type SN_Entry O9C2135009999");
+                phone.Send("tap Btn_Sn_set");
+                phone.WaitFor("Set Success", 20);
+                Assert.Equal("O9C2135009999", phone.Devices.DataCollector.Serial);
             }
         }
 

@@ -18,11 +18,6 @@ namespace Modbusbutton3.Tests
         static void StartOnDataCollector(Phone phone)
         {
             Assert.True(StandIn.Phone.Join("DELTA-O9C2135000123", "MITEDEX1"));
-            // The app keeps its state in statics, as on the phone, where each start is a new process.
-            Global.Enable_Construct_Polling_DC1 = true;
-            Global.Is_Subscribe_Home = Global.Is_Subscribe_Home_Draw = false;
-            Global.buttonbusy = 0;
-            Global.permission = 0;
             phone.Launch<MainActivity>();
             phone.WaitFor("== LoginPage");
             phone.Send("type email owner@solarportal.example");
@@ -32,9 +27,6 @@ namespace Modbusbutton3.Tests
             phone.Send("check ConfirmCheckBox");
             phone.Send("tap Btn_save");
             phone.WaitFor("switch_app.png", 20);
-            // A DC1 main page left by an earlier test keeps deriving the collector's address from
-            // the phone's Wi-Fi, which is off between tests (0.0.0.100): wait till it is back.
-            Until(() => Global.DC1_IP_For_Modbus != "0.0.0.100");
             phone.Send("tap switch_app.png");
             phone.WaitFor("== DC1_HomePage", 30);
         }
