@@ -127,7 +127,7 @@ namespace Modbusbutton3.Tests
         [Fact]
         public void WrongRouterPasswordLeavesTheCollectorWithoutCloud()
         {
-            using (var phone = OpenNetwork())
+            using (var phone = OpenNetwork(c => c.Router = null))   // a collector on no router yet
             {
                 var collector = phone.Devices.DataCollector;
                 collector.Email = "owner@solarportal.example";
