@@ -278,6 +278,8 @@ namespace Modbusbutton3.Tests
                 phone.Send("tap setting.png");
                 phone.Send("tap Network");
                 phone.WaitFor("== DC1_TimeZonePage", 30);
+                phone.WaitFor("data mismatch", 20);   // the time tab's warning as it opens
+                phone.Send("answer ok");
                 Tab(phone, "SN set", "Btn_Sn_set Button");
                 phone.Send("type SN_Entry O9C2135009999123456789");
                 phone.Send("tap Btn_Sn_set");
