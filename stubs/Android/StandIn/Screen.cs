@@ -1,6 +1,7 @@
 // Stand-in for the phone's screen and touch: a text screen. On every change of page, popup, dialog or
-// menu it prints what is shown: the page (type, title), each visible element with its x:Name, kind and
-// text or value, the menu of a flyout page, the top popup (Rg.Plugins.Popup's PopupStack) and the dialog.
+// menu it prints what is shown: the page (type, title; a menu or tabbed page, then the page shown in
+// it), each visible element with its x:Name, kind and text or value, the menu of a flyout page, the
+// top popup (Rg.Plugins.Popup's PopupStack) and the dialog.
 // Toasts and screens opened over the app are printed as notices. It takes the commands
 //   show | tap NAME|TEXT | type NAME TEXT | pick NAME INDEX|TEXT | check NAME | toggle NAME | back | menu
 //   | answer BUTTON [TEXT] | quit
@@ -44,9 +45,6 @@ namespace StandIn
 
         static Screen()
         {
-            MessagingCenter.Subscribe<Page, AlertArguments>(subscriber, Page.AlertSignalName, (page, args) => Open(args));
-            MessagingCenter.Subscribe<Page, ActionSheetArguments>(subscriber, Page.ActionSheetSignalName, (page, args) => Open(args));
-            MessagingCenter.Subscribe<Page, PromptArguments>(subscriber, Page.PromptSignalName, (page, args) => Open(args));
             UiThread.Idle += Sync;
             UiThread.Crashed += e => Print("[crash] " + e);
             Phone.Notice += Print;
@@ -82,6 +80,13 @@ namespace StandIn
             shown = new List<Page>();
             dialogs.Clear();
             signature = null;
+            // The dialogs of the app's pages come to the screen (again, when a test cleared the messages).
+            MessagingCenter.Unsubscribe<Page, AlertArguments>(subscriber, Page.AlertSignalName);
+            MessagingCenter.Unsubscribe<Page, ActionSheetArguments>(subscriber, Page.ActionSheetSignalName);
+            MessagingCenter.Unsubscribe<Page, PromptArguments>(subscriber, Page.PromptSignalName);
+            MessagingCenter.Subscribe<Page, AlertArguments>(subscriber, Page.AlertSignalName, (page, args) => Open(args));
+            MessagingCenter.Subscribe<Page, ActionSheetArguments>(subscriber, Page.ActionSheetSignalName, (page, args) => Open(args));
+            MessagingCenter.Subscribe<Page, PromptArguments>(subscriber, Page.PromptSignalName, (page, args) => Open(args));
             application.SendStart();
         }
 
@@ -194,6 +199,8 @@ namespace StandIn
             var leaf = pages.LastOrDefault();
             if (leaf == null)
                 return "(no page)";
+            foreach (var page in pages.Where(p => p != leaf && (p is FlyoutPage || p is MultiPage<Page>)))
+                text.AppendLine("== " + page.GetType().Name + (string.IsNullOrEmpty(page.Title) ? "" : " \"" + page.Title + "\""));
             text.AppendLine("== " + leaf.GetType().Name + (string.IsNullOrEmpty(leaf.Title) ? "" : " \"" + leaf.Title + "\""));
             var tabs = pages.OfType<MultiPage<Page>>().FirstOrDefault();
             if (tabs != null)
@@ -256,7 +263,7 @@ namespace StandIn
         /// <summary>Adds a line for each visible element under element, and it to the touchable items.</summary>
         static void Describe(Element element, Page page, List<Item> items, StringBuilder text, string indent = "  ")
         {
-            if (element is VisualElement visual && !visual.IsVisible)
+            if (element == null || element is VisualElement visual && !visual.IsVisible)
                 return;
             var item = new Item { Target = element, Name = NameOf(element, page), Kind = element.GetType().Name };
             bool tappable = element is View view && view.GestureRecognizers.OfType<TapGestureRecognizer>().Any();
