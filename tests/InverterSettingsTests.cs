@@ -1,40 +1,71 @@
 using System;
+using System.Threading;
 using Xamarin.Forms;
 using Xunit;
 
 namespace Modbusbutton3.Tests
 {
     /// <summary>
-    /// The inverter settings pages (P3) on the stand-in phone, joined to a stand-in inverter's Wi-Fi:
-    /// grid protection, install, cloud registration, DRM / partial export / dry contact, initial setting.
+    /// The inverter settings pages (P3) from the app's start on the stand-in phone, joined to a stand-in
+    /// inverter's Wi-Fi: grid protection, install, cloud registration, DRM / partial export / dry contact,
+    /// initial setting.
     /// </summary>
     public class InverterSettingsTests
     {
-        /// <summary>The phone with the device stand-ins, joined to inverter n's network.</summary>
-        static Phone Joined(int n, out Devices.Inverter inverter)
+        /// <summary>The phone with the device stand-ins, joined to inverter n's network, the app started.</summary>
+        static Phone Launched(int n, out Devices.Inverter inverter)
         {
             var phone = new Phone(devices: true);
             inverter = phone.Devices.Inverters[n];
             Assert.True(StandIn.Phone.Join(inverter.Network.Ssid, inverter.Network.Password));
-            // As after the main page's start: its first-disconnect notice seen, its texts chosen.
-            Global.firstopen = false;
-            lang.Lang_Display = lang.Lang_EN_DisplayAlert;
+            phone.Launch<Droid.MainActivity>();
+            phone.WaitFor("== LoginPage", 30);
             return phone;
+        }
+
+        /// <summary>From the start to the inverter's main page: the login, the terms, the portal's switch to the app.</summary>
+        static Phone Started(out Devices.Inverter inverter)
+        {
+            var phone = Launched(0, out inverter);
+            phone.Send("type email owner@solarportal.example");
+            phone.Send("type password Owner1234");
+            phone.Send("tap Btn_Login");
+            phone.WaitFor("== DeclarationPage2", 30);
+            phone.Send("check ConfirmCheckBox");
+            phone.Send("tap Btn_save");
+            phone.WaitFor("switch_app.png", 30);
+            phone.Send("tap switch_app.png");
+            phone.WaitFor("menu: (closed)", 30);
+            Open(phone, "home.png", "== HomePage", false);   // the main page polls the inverter while its own pages are shown
+            return phone;
+        }
+
+        /// <summary>Taps an entry of the main menu's settings, once the menu takes taps again.</summary>
+        static string Open(Phone phone, string entry, string shows, bool setting = true)
+        {
+            for (int i = 0; i < 100 && Global.buttonbusy != 0; i++)
+                Thread.Sleep(100);
+            phone.Send("menu");
+            phone.WaitFor("setting.png");
+            if (setting)
+                phone.Send("tap setting.png");
+            phone.WaitFor(entry);
+            phone.Send("tap " + entry);
+            return phone.WaitFor(shows, 30);
         }
 
         static void Answer(Phone phone, string alert, string button)
         {
-            phone.WaitFor(alert);
+            phone.WaitFor(alert, 30);
             phone.Send("answer " + button);
         }
 
         [Fact]
-        public void GridProtectionIsSetAndReadBack()
+        public void GridProtectionIsSetAndReadBackAndTheWiFiResetWipesTheRegistration()
         {
-            using (var phone = Joined(0, out var inverter))
+            using (var phone = Started(out var inverter))
             {
-                phone.Show(() => new NavigationPage(new SettingPage()));
-                phone.WaitFor("RP_MODE_picker Picker: [Disabled]");
+                Open(phone, "Grid Setting", "RP_MODE_picker Picker: [Disabled]");
                 phone.Send("type U_High_Off_Val 253.5");
                 phone.Send("type U_High_Off_T_Val 0.2");
                 phone.Send("tap uacset");
@@ -55,25 +86,15 @@ namespace Modbusbutton3.Tests
                 phone.Send("tap grid_setting_connection_set");
                 Answer(phone, "Set process done", "OK");
 
-                phone.Show(() => new NavigationPage(new SettingPage()));
-                var screen = phone.WaitFor("U_High_Off_Val Entry: 253.5");
+                var screen = Open(phone, "Grid Setting", "U_High_Off_Val Entry: 253.5");
                 Assert.Contains("RP_MODE_picker Picker: Disabled | Constant cos phi | [Cos phi via Active Power]", screen);
                 Assert.Contains("cosP_Upper_picker Picker: [-] | +", screen);
                 Assert.Contains("Upper_Val Entry: 90", screen);
                 Assert.Contains("external_control_picker Picker: 0 | [1]", screen);
                 Assert.Contains("ReconnectionTime_Val Entry: 60", screen);
-            }
-        }
 
-        [Fact]
-        public void WiFiResetWipesTheCloudRegistration()
-        {
-            using (var phone = Joined(0, out var inverter))
-            {
                 inverter.Write(1, 0xEC96, 6);
                 inverter.Write(1, 0xEC97, 0x6162);
-                phone.Show(() => new NavigationPage(new SettingPage()));
-                phone.WaitFor("RP_MODE_picker Picker: [Disabled]");
                 phone.Send("tap Btn_WiFiReset");
                 Answer(phone, "Set process done", "OK");
                 Assert.Equal("", inverter.CloudField(6));
@@ -83,16 +104,22 @@ namespace Modbusbutton3.Tests
         [Fact]
         public void InstallSetsCountryIdAndClock()
         {
-            using (var phone = Joined(0, out var inverter))
+            using (var phone = Started(out var inverter))
             {
                 inverter.Clock = new DateTime(2020, 1, 1);
-                phone.Show(() => new NavigationPage(new InstallPage()));
-                phone.WaitFor("invtime Label: Inverter Time : 2020/01/01");
+                Open(phone, "Initial Setting", "invtime Label: Inverter Time : 2020/01/01");
+                phone.Send("pick CountryPicker BELGIUM");
+                phone.Send("tap countryset");
+                Answer(phone, "First Disconnect Detected", "OK");   // the app's first-set notice
+                Answer(phone, "Please Recheck URL", "Yes");
+                phone.WaitFor("invtime");
+                Assert.Equal(Array.IndexOf(Global.all_country_table, "BELGIUM"), inverter.Registers[48161]);
+
                 phone.Send("pick CountryPicker NL_400V_NEN_5492_19");
                 phone.Send("pick ID_Val 4");
                 phone.Send("tap SET");
                 Answer(phone, "Install Setting Success", "OK");
-                phone.WaitFor("== MainPage");
+                phone.WaitFor("== WebviewPage", 30);   // a new main page, at its first page
                 Assert.Equal(Array.IndexOf(Global.all_country_table, "NL_400V_NEN_5492_19"), inverter.Registers[48161]);
                 Assert.Equal(5, inverter.Registers[48163]);
                 Assert.True(Math.Abs((inverter.Clock - DateTime.Now).TotalSeconds) < 10);
@@ -100,27 +127,16 @@ namespace Modbusbutton3.Tests
         }
 
         [Fact]
-        public void CountrySetWritesTheChosenCountry()
-        {
-            using (var phone = Joined(0, out var inverter))
-            {
-                phone.Show(() => new NavigationPage(new InstallPage()));
-                phone.WaitFor("invtime Label: Inverter Time : 20");
-                phone.Send("pick CountryPicker NL_400V_NEN_5492_19");
-                phone.Send("tap countryset");
-                Answer(phone, "-- alert", "Yes");
-                phone.WaitFor("invtime");
-                Assert.Equal(Array.IndexOf(Global.all_country_table, "NL_400V_NEN_5492_19"), inverter.Registers[48161]);
-            }
-        }
-
-        [Fact]
         public void CloudRegistrationIsValidatedAndWritten()
         {
-            using (var phone = Joined(0, out var inverter))
+            using (var phone = new Phone(devices: true))
             {
-                // The registration's hidden fields hold what the cloud page kept.
-                Settings.cloud_tariff = "0.25";
+                var inverter = phone.Devices.Inverters[0];
+                Assert.True(StandIn.Phone.Join(inverter.Network.Ssid, inverter.Network.Password));
+                // Shown direct: its menu entry (Add Inverter) shows only under CLOUD, which the main page never shows.
+                Global.firstopen = false;
+                lang.Lang_Display = lang.Lang_EN_DisplayAlert;
+                Settings.cloud_tariff = "0.25";   // the registration's hidden fields hold what the cloud page kept
                 phone.Show(() => new NavigationPage(new InverterPage()));
                 phone.WaitFor("username Entry");
                 phone.Send("type username owner@mail.example");
@@ -153,19 +169,18 @@ namespace Modbusbutton3.Tests
         [Fact]
         public void DrmPartialExportAndDryContactAreSetAndReadBack()
         {
-            using (var phone = Joined(0, out var inverter))
+            using (var phone = Started(out var inverter))
             {
-                phone.Show(() => new NavigationPage(new DRM_Page()));
-                phone.WaitFor("DRM Status: ---");
+                for (int i = 0; i < 300 && Global.Inv_Model_Name == ""; i++)   // the main page's poller reads the model, which picks the tabs
+                    Thread.Sleep(100);
+                Open(phone, "Other", "DRM Status: ---");
                 phone.Send("pick Choose_DC1_DRM0_ONOFF 0");
                 phone.Send("tap Btn_mode_set");
                 Answer(phone, "Changes saved", "ok");
                 Assert.Equal(0x8010, inverter.Registers[48159]);
-                phone.Show(() => new NavigationPage(new DRM_Page()));
-                phone.WaitFor("(x) ON");
 
-                phone.Show(() => new NavigationPage(new PartialExport_Page()));
-                phone.WaitFor("inv_nowpowertotal_Val Label: ");
+                phone.Send("tap Partial/zero export");
+                phone.WaitFor("inv_nowpowertotal_Val Label: ", 30);
                 phone.Send("pick Choose_DC1_partial_export_ONOFF 0");
                 phone.Send("pick Picker_Rate 60");
                 phone.Send("type Entry_SignCapacity 3000");
@@ -174,29 +189,41 @@ namespace Modbusbutton3.Tests
                 Assert.Equal(new ushort[] { 1, 60, 3000 }, new[] { inverter.Registers[48496], inverter.Registers[48497], inverter.Registers[48498] });
                 Assert.Equal(1, inverter.Registers[25367]);
 
-                phone.Show(() => new NavigationPage(new DryContact_Page()));
-                phone.WaitFor("Status_picker Picker: [Disable]");
+                phone.Send("tap Dry Contact");
+                phone.WaitFor("Status_picker Picker: [Disable]", 30);
                 phone.Send("pick Status_picker Alarm");
                 phone.Send("tap Btn_status_set");
                 Answer(phone, "Changes saved", "ok");
                 Assert.Equal(4, inverter.Registers[0xBC2D]);
-                phone.Show(() => new NavigationPage(new DryContact_Page()));
-                phone.WaitFor("[Alarm]");
+
+                Open(phone, "Other", "(x) ON");
+                phone.Send("tap Dry Contact");
+                phone.WaitFor("[Alarm]", 30);
             }
         }
 
         [Fact]
         public void InitialSettingWritesIdGridCodeClockAndRegistration()
         {
-            using (var phone = Joined(1, out var inverter))
+            using (var phone = Launched(1, out var inverter))
             {
-                Global.Main_Entry = 3;
-                Global.cloud_country = "Germany";
-                Settings.Cloud_Email = "owner@mail.example";
-                Settings.Cloud_Pw = "abc12345";
                 inverter.Clock = new DateTime(2020, 1, 1);
-                phone.Show(() => new NavigationPage(new AllCountryPage()));
-                phone.WaitFor("Country_picker Picker: ");
+                // A new account that the cloud monitors goes on to the initial setting.
+                phone.Send("tap Btn_Register");
+                phone.WaitFor("== RegisterPage");
+                phone.Send("type reg_email owner@mail.example");
+                phone.Send("type reg_pw abc12345");
+                phone.Send("type reg_pw2 abc12345");
+                phone.Send("type plant_name Garage");
+                phone.Send("pick country_picker Germany");
+                StandIn.Phone.LocationEnabled = true;
+                StandIn.Phone.Gps = new[] { 52.52, 13.405 };
+                phone.Send("tap Btn_Auto");
+                phone.WaitFor("popup Running_UI", 30);
+                for (var end = DateTime.UtcNow.AddSeconds(30); phone.Screen.Contains("popup"); Thread.Sleep(100))
+                    Assert.True(DateTime.UtcNow < end, "no position");
+                phone.Send("tap Btn_RegPost");
+                phone.WaitFor("Country_picker Picker: ", 30);
                 phone.Send("pick id_picker 2");
                 phone.Send("pick GridCode_picker 0");
                 phone.Send("tap Btn_SetPost");
@@ -211,13 +238,16 @@ namespace Modbusbutton3.Tests
         [Fact]
         public void UlListsItsOwnGridCodes()
         {
-            using (var phone = Joined(1, out var inverter))
+            using (var phone = new Phone(devices: true))
             {
+                var inverter = phone.Devices.Inverters[1];
+                Assert.True(StandIn.Phone.Join(inverter.Network.Ssid, inverter.Network.Password));
+                // Direct: the country comes from the sign-up, whose path the initial setting's test takes.
                 Global.cloud_country = "UL";
                 for (int i = 10; i < 13; i++)
                     inverter.Registers[0xA135 + i] = 0xFFFF;
                 phone.Show(() => new NavigationPage(new AllCountryPage()));
-                var screen = phone.WaitFor("Country_picker Picker: ");
+                var screen = phone.WaitFor("Country_picker Picker: ", 30);
                 Assert.Contains("[UL]", screen);
                 Assert.Contains("GridCode_picker Picker: [" + Global.all_country_table[174] + "] | ", screen);
             }
