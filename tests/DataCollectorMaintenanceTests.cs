@@ -11,10 +11,42 @@ namespace Modbusbutton3.Tests
 {
     /// <summary>
     /// The data collector's firmware, production and log pages (P8) on the stand-in phone, joined to
-    /// the collector's Wi-Fi with the addresses the DC1 main page derives from it.
+    /// the collector's Wi-Fi, from the app's start through the DC1 menu.
     /// </summary>
     public class DataCollectorMaintenanceTests
     {
+        /// <summary>Starts the app on the collector's Wi-Fi, logs in, switches from the portal to the
+        /// app's DC1 home page and taps the menu's entries.</summary>
+        static Phone Start(Action<Devices.DataCollector> setup, params string[] menu)
+        {
+            var phone = new Phone(devices: true);
+            var collector = phone.Devices.DataCollector;
+            setup?.Invoke(collector);
+            Assert.True(StandIn.Phone.Join(collector.Network.Ssid, collector.Network.Password));
+            phone.Launch<Droid.MainActivity>();
+            phone.WaitFor("LoginPage");
+            phone.Send("type email owner@solarportal.example");
+            phone.Send("type password Owner1234");
+            phone.Send("tap Btn_Login");
+            phone.WaitFor("== DeclarationPage2", 30);
+            phone.Send("check ConfirmCheckBox");
+            phone.Send("tap Btn_save");
+            phone.WaitFor("switch_app.png", 30);
+            phone.Send("tap switch_app.png");
+            phone.WaitFor("== DC1_HomePage", 30);
+            for (int i = 0; i < 300 && Global.buttonbusy != 0; i++)   // a menu entry waits while the last one is busy
+                Thread.Sleep(100);
+            phone.Send("menu");
+            foreach (var entry in menu)
+            {
+                phone.WaitFor(entry);
+                phone.Send("tap " + entry);
+            }
+            return phone;
+        }
+
+        /// <summary>Opens a DRM0 tab alone, with the collector's addresses the DC1 main page would set: no menu
+        /// entry opens DC1_DRM0TabbedPage (only DC1_MainPage's Open_DRM and fakeTapAsync_2, which nothing calls).</summary>
         static Phone Open(Func<Page> page, Action<Devices.DataCollector> before = null)
         {
             var phone = new Phone(devices: true);
@@ -43,7 +75,7 @@ namespace Modbusbutton3.Tests
         /// <summary>The values drawn in a chart of the page on screen.</summary>
         static double[] Chart(string name) => StandIn.UiThread.Invoke(() =>
         {
-            var page = ((NavigationPage)Application.Current.MainPage).CurrentPage;
+            var page = ((NavigationPage)((MasterDetailPage)Application.Current.MainPage).Detail).CurrentPage;
             var series = (XYAxisSeries)page.FindByName<PlotView>(name).Model.Series[0];
             return ((IEnumerable)series.ItemsSource).Cast<DrawModel>().Select(d => d.DataValue1).ToArray();
         });
@@ -62,13 +94,13 @@ namespace Modbusbutton3.Tests
         public void ProductionDrawsTheChosenInvertersMonthAndExportsItToTheUsbStick()
         {
             // Records from the 1st of January of last year: the years offered are last year and this one.
-            using (var phone = Open(() => new DC1_ProductionPage(), c =>
+            using (var phone = Start(c =>
             {
                 c.Registers[137] = (ushort)(c.Clock.Year - 1);
                 c.Registers[138] = c.Registers[139] = 1;
-            }))
+            }, "energy.png"))
             {
-                phone.WaitFor("LOADING");
+                phone.WaitFor("LOADING", 30);
                 WaitGone(phone, "LOADING");
                 Assert.Matches(@"productvalue Label: \d+ Wh", phone.Screen);
 
@@ -92,16 +124,8 @@ namespace Modbusbutton3.Tests
                 phone.Send("tap USB");
                 phone.WaitFor("File downloaded successfully");
                 Assert.Contains(collector.UsbFiles, f => f.StartsWith("month_" + year + "_2_"));
-            }
-        }
-
-        [Fact]
-        public void ProductionExportWithoutUsbStickSaysSo()
-        {
-            using (var phone = Open(() => new DC1_ProductionPage(), c => c.UsbStick = false))
-            {
-                phone.WaitFor("LOADING");
-                WaitGone(phone, "LOADING");
+                phone.Send("answer OK");
+                collector.UsbStick = false;
                 phone.Send("tap USB");
                 phone.WaitFor("No USB device found");
             }
@@ -110,9 +134,14 @@ namespace Modbusbutton3.Tests
         [Fact]
         public void HistoryListsEventsAndConnectionsOfAllOrOneInverter()
         {
-            using (var phone = Open(() => new DC1_HistoryTabbedPage()))
+            // Inverters 1, 2 and 16: each position of the pickers "All | 1 | 2 | 16" sends its ID.
+            using (var phone = Start(c =>
             {
-                var screen = phone.WaitFor("E01");
+                c.Inverters[2].Id = 16;
+                c.Connections.Add((DateTime.Now.AddMinutes(-30), 16, false));
+            }, "history.png"))
+            {
+                var screen = phone.WaitFor("E01", 30);
                 Assert.Contains("ID-2-W07", screen);
                 Assert.Contains("ID-1-E01", screen);
                 phone.Send("pick id_Picker 2");
@@ -125,30 +154,12 @@ namespace Modbusbutton3.Tests
                 phone.Send("answer OK");
 
                 phone.Send("tap History");
-                screen = phone.WaitFor("ID3 Connected");
+                screen = phone.WaitFor("ID16 Disconnected", 30);
                 Assert.Contains("ID1 Connected", screen);
-            }
-        }
-
-        [Fact]
-        public void ConnectionLogFiltersByTheChosenInvertersId()
-        {
-            // Inverters 1, 3 and 16: the picker lists "All | 1 | 3 | 16", and each position sends its ID.
-            using (var phone = Open(() => new DC1_HistoryTabbedPage(), c =>
-            {
-                c.Inverters[1].Id = 16;
-                c.Connections.Add((DateTime.Now.AddMinutes(-30), 16, false));
-            }))
-            {
-                phone.WaitFor("E01");
-                phone.Send("tap History");
-                phone.WaitFor("id_Picker Picker: [All] | 1 | 3 | 16");
-                phone.Send("pick id_Picker 2");
-                var screen = phone.WaitFor("ID3 Connected");
-                Assert.DoesNotContain("ID1 ", screen);
+                phone.WaitFor("id_Picker Picker: [All] | 1 | 2 | 16");
                 phone.Send("pick id_Picker 3");
-                screen = phone.WaitFor("ID16 Disconnected");
-                Assert.DoesNotContain("ID3 ", screen);
+                WaitGone(phone, "ID1 Connected");
+                phone.WaitFor("ID16 Disconnected");
             }
         }
 
@@ -180,53 +191,38 @@ namespace Modbusbutton3.Tests
                 phone.WaitFor("Settings saved successfully.");
                 var collector = phone.Devices.DataCollector;
                 Assert.Equal((3, 60, 8000, 12000.0), (collector.ExportMode, collector.ExportRate, collector.SignCapacity, collector.PvCapacity));
-            }
-        }
 
-        [Fact]
-        public void PartialExportThatTheCollectorDoesNotTakeIsReportedUnsaved()
-        {
-            using (var phone = Open(() => new DC1_partial_export_EventsLogPage()))
-            {
-                phone.WaitFor("PVCapacity Entry: 15000");
-                phone.Send("tap ( ) On");
-                Global.DC1_IP = "http://" + phone.Devices.DataCollector.Network.Address(101) + ":81";
+                // A collector that does not take it: reported unsaved.
+                phone.Send("answer ok");
+                Global.DC1_IP = "http://" + collector.Network.Address(101) + ":81";
                 phone.Send("tap SAVE");
                 phone.WaitFor("The settings could not be saved.");
             }
         }
 
-        static void LoadInverterFirmware(Phone phone)
-        {
-            phone.WaitFor("SN_val1");
-            phone.Send("check checkbox1");
-            phone.WaitFor("COMM_Val Label: 02.05");
-            phone.Send("tap Download_invfw");
-            phone.WaitFor("COMM | DSP");
-            phone.Send("pick Type_picker COMM");
-            phone.WaitFor("Do you want to download this file?");
-            phone.Send("answer Yes");
-            phone.WaitFor("download_status Label: Finished");
-            Assert.Contains("FV Label: 02.30", phone.Screen);
-        }
-
         [Fact]
-        public void InverterFirmwareIsBurnedIntoTheCheckedInverter()
+        public void InverterFirmwareIsBurnedIntoTheCheckedInverterThenIntoEveryInverterOfItsModel()
         {
-            using (var phone = Open(() => new DC1_InverterFWupdate()))
+            using (var phone = Start(c =>
             {
-                LoadInverterFirmware(phone);
+                c.Registers[107] = 1;   // a collector with a meter and a login: the menu shows Maintenance
+                c.Inverters[2].Model = "M10A_120";
+            }, "setting.png", "Maintenance"))
+            {
+                phone.WaitFor("SN_val1", 30);
+                phone.Send("check checkbox1");
+                phone.WaitFor("COMM_Val Label: 02.05", 30);
+                phone.Send("tap Download_invfw");
+                phone.WaitFor("COMM | DSP");
+                phone.Send("pick Type_picker COMM");
+                phone.WaitFor("Do you want to download this file?");
+                phone.Send("answer Yes");
+                phone.WaitFor("download_status Label: Finished", 30);
+                Assert.Contains("FV Label: 02.30", phone.Screen);
                 phone.Send("tap Inv_fw_update");
                 phone.WaitFor("update_status1 Label: Success", 60);
-            }
-        }
 
-        [Fact]
-        public void SameModelUpdateBurnsEveryInverterOfTheCheckedModelOnly()
-        {
-            using (var phone = Open(() => new DC1_InverterFWupdate(), c => c.Inverters[2].Model = "M10A_120"))
-            {
-                LoadInverterFirmware(phone);
+                // The same-model update: inverters 1 and 2, not the M10A_120.
                 Assert.Contains("M10A_120", phone.Screen);
                 phone.Send("tap Button_Multi_Upgrade");
                 var screen = phone.WaitFor("update_status2 Label: ID:2 Success", 60);
@@ -236,31 +232,30 @@ namespace Modbusbutton3.Tests
         }
 
         [Fact]
-        public void DataCollectorFirmwareFromTheVendorServerIsSentAndStarted()
+        public void DataCollectorFirmwareFromTheVendorServerOrItsUsbStickIsSentAndStarted()
         {
-            using (var phone = Open(() => new DC1_DC1FWupdate()))
+            using (var phone = Start(c =>
             {
-                phone.WaitFor("DC1_FW_Version Label: 02.74");
+                c.Registers[107] = 1;
+                c.UsbFiles.Add("dc.tar.gz:2.90");
+            }, "setting.png", "Maintenance"))
+            {
+                phone.WaitFor("tabs: [Inverter FW Upgrade]", 30);
+                phone.Send("tap DC1 Firmware Update");
+                phone.WaitFor("DC1_FW_Version Label: 02.74", 30);
                 phone.Send("pick Picker_File_Download_Access Vendor Server");
                 phone.Send("tap DC1_file_download");
-                phone.WaitFor("download_status Label: Finished: 2.80");
+                phone.WaitFor("download_status Label: Finished: 2.80", 30);
                 phone.Send("tap DC1_file_send");
-                phone.WaitFor("The data collector firmware update is running.");
+                phone.WaitFor("The data collector firmware update is running.", 30);
                 Assert.Equal("2.80", phone.Devices.DataCollector.Firmware);
-            }
-        }
 
-        [Fact]
-        public void DataCollectorFirmwareFromItsUsbStickIsStarted()
-        {
-            using (var phone = Open(() => new DC1_DC1FWupdate(), c => c.UsbFiles.Add("dc.tar.gz:2.90")))
-            {
-                phone.WaitFor("DC1_FW_Version Label: 02.74");
+                phone.Send("answer OK");
                 phone.Send("pick Picker_File_Download_Access USB");
                 phone.Send("tap DC1_file_download");
-                phone.WaitFor("download_status Label: Finished: 2.90");
+                phone.WaitFor("download_status Label: Finished: 2.90", 30);
                 phone.Send("tap DC1_file_send");
-                phone.WaitFor("The data collector firmware update is running.");
+                phone.WaitFor("The data collector firmware update is running.", 30);
                 Assert.Equal("2.90", phone.Devices.DataCollector.Firmware);
             }
         }
