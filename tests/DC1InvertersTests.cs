@@ -8,40 +8,65 @@ namespace Modbusbutton3.Tests
 {
     /// <summary>
     /// The data collector's inverters (issue 10): connecting them over RS485 and Wi-Fi, retrofit and
-    /// the time sync, their country, replacing one, the collector's clock and its backup, each run on
-    /// the stand-in phone against the device stand-ins.
+    /// the time sync, their country, replacing one, the collector's clock and its backup, each from
+    /// the app's start on the stand-in phone in the collector's Wi-Fi, against the device stand-ins.
     /// </summary>
     public class DC1InvertersTests
     {
-        /// <summary>The phone joined to the data collector's Wi-Fi, with the page open on it.</summary>
-        static Devices.DataCollector Open(Phone phone, Func<Page> page, Action<Devices.DataCollector> before = null)
+        /// <summary>
+        /// The app from its start on the collector's Wi-Fi: login, terms, the portal's switch to the
+        /// app, the DC1 home page. The collector is of model 1 (register 107) unless the setup says
+        /// otherwise: the model whose menu offers the connection modes, retrofit and maintenance.
+        /// </summary>
+        static Phone Start(Action<Devices.DataCollector> setup = null)
         {
+            var phone = new Phone(devices: true);
             var dc = phone.Devices.DataCollector;
-            before?.Invoke(dc);
+            dc.Registers[107] = 1;
+            setup?.Invoke(dc);
             Assert.True(StandIn.Phone.Join(dc.Network.Ssid, dc.Network.Password));
-            Global.DC1_IP = "http://" + dc.Network.Address(100) + ":81";
-            Global.DC1_IP_For_Modbus = dc.Network.Address(100);
-            Global.DataCollector_Model = 1;
-            Global.Selected_RetroFit = false;
-            Settings.Connection_Page_State = 0;
-            phone.Show(() => new NavigationPage(page()));
-            return dc;
+            phone.Launch<Droid.MainActivity>();
+            phone.WaitFor("== LoginPage");
+            phone.Send("type email owner@solarportal.example");
+            phone.Send("type password Owner1234");
+            phone.Send("tap Btn_Login");
+            phone.WaitFor("== DeclarationPage2", 20);
+            phone.Send("check ConfirmCheckBox");
+            phone.Send("tap Btn_save");
+            phone.WaitFor("switch_app.png", 20);
+            phone.Send("tap switch_app.png");
+            phone.WaitFor("== DC1_HomePage", 30);
+            return phone;
         }
 
-        /// <summary>The connection page reads the collector's state as it opens (about 3 s).</summary>
-        static void Loaded(Phone phone)
+        /// <summary>An entry of the menu's settings row, once the main page has read the model and is idle.</summary>
+        static void Menu(Phone phone, string entry, string shows)
         {
-            phone.WaitFor("Btn_Next", 20);
+            int model = phone.Devices.DataCollector.Registers[107];
+            for (int i = 0; i < 300 && !(Global.DataCollector_Model == model && Global.buttonbusy == 0); i++)
+                Thread.Sleep(100);
+            phone.Send("menu");
+            phone.WaitFor("setting.png");
+            phone.Send("tap setting.png");
+            phone.WaitFor(entry);
+            phone.Send("tap " + entry);
+            phone.WaitFor(shows, 30);
+        }
+
+        /// <summary>The connection page, once it has read the collector's state (about 3 s).</summary>
+        static Devices.DataCollector Connection(Phone phone)
+        {
+            Menu(phone, "Connection", "Btn_Next");
             Thread.Sleep(4000);
+            return phone.Devices.DataCollector;
         }
 
         [Fact]
         public void Rs485SearchListsTheBusAndSetWritesIt()
         {
-            using (var phone = new Phone(devices: true))
+            using (var phone = Start())
             {
-                var dc = Open(phone, () => new DC1_Connection_InverterPage());
-                Loaded(phone);
+                var dc = Connection(phone);
                 phone.Send("tap Btn_Search_485");
                 phone.WaitFor("sn4 Label: H5A2229000199B4", 30);
                 phone.Send("tap Btn_set_rs485");
@@ -51,12 +76,18 @@ namespace Modbusbutton3.Tests
         }
 
         [Fact]
-        public void AutoIdNumbersTheBusWhenTheQuantityMatches()
+        public void AutoIdNumbersTheBusOnlyWhenTheQuantityMatches()
         {
-            using (var phone = new Phone(devices: true))
+            using (var phone = Start())
             {
-                var dc = Open(phone, () => new DC1_Connection_InverterPage());
-                Loaded(phone);
+                var dc = Connection(phone);
+                phone.Send("pick AutoID_picker 6");
+                phone.Send("tap Btn_AutoID_rs485");
+                phone.WaitFor("Auto ID Fail!", 20);
+                phone.Send("answer ok");
+                phone.Send("answer ok");   // the "processing" alert under it
+                Assert.DoesNotContain(dc.Inverters, i => i.Serial == "H5A2229000199B4");
+
                 phone.Send("pick AutoID_picker 3");
                 phone.Send("tap Btn_AutoID_rs485");
                 phone.WaitFor("Auto ID processing", 10);
@@ -69,50 +100,18 @@ namespace Modbusbutton3.Tests
         }
 
         [Fact]
-        public void AutoIdFailsWhenTheQuantityDiffers()
+        public void WifiSearchListsInverterNetworksAndSetJoinsOneWithAnIdOfItsOwn()
         {
-            using (var phone = new Phone(devices: true))
+            using (var phone = Start())
             {
-                var dc = Open(phone, () => new DC1_Connection_InverterPage());
-                Loaded(phone);
-                phone.Send("pick AutoID_picker 6");
-                phone.Send("tap Btn_AutoID_rs485");
-                phone.WaitFor("Auto ID Fail!", 20);
-                Assert.DoesNotContain(dc.Inverters, i => i.Serial == "H5A2229000199B4");
-            }
-        }
-
-        [Fact]
-        public void WifiSearchListsInverterNetworksAndSetJoinsOne()
-        {
-            using (var phone = new Phone(devices: true))
-            {
-                var dc = Open(phone, () => new DC1_Connection_InverterPage());
-                Loaded(phone);
+                var dc = Connection(phone);
                 phone.Send("check CheckBox_WiFi");
                 phone.Send("tap Btn_Search_WiFi");
                 phone.WaitFor("Wifi_sn2 Label: Delta-M10A120900002B7", 30);
                 // The RS485 inverters' ids 1-3 are not offered, so the first choice is 4.
                 phone.WaitFor("Wifi_sn_picker1 Picker: () 4 | 5", 1);
-                phone.Send("check Wifi_CheckBox1");
-                phone.Send("type Wifi_sn_pw1 Sun5000pw");
-                phone.Send("pick Wifi_sn_picker1 0");
-                phone.Send("tap Btn_set_WiFi");
-                phone.WaitFor("Connect_Status Label: connect success", 60);
-                Assert.Contains(dc.Inverters, i => i.Serial == "H5A2229000001A1" && i.Link == "Wifi" && i.Id == 4 && i.Connected);
-            }
-        }
 
-        [Fact]
-        public void WifiSetRefusesAnIdTakenTwice()
-        {
-            using (var phone = new Phone(devices: true))
-            {
-                var dc = Open(phone, () => new DC1_Connection_InverterPage());
-                Loaded(phone);
-                phone.Send("check CheckBox_WiFi");
-                phone.Send("tap Btn_Search_WiFi");
-                phone.WaitFor("Wifi_sn2 Label: Delta-M10A120900002B7", 30);
+                // One id taken twice is refused before anything is written.
                 phone.Send("check Wifi_CheckBox1");
                 phone.Send("check Wifi_CheckBox2");
                 phone.Send("pick Wifi_sn_picker1 2");
@@ -123,17 +122,23 @@ namespace Modbusbutton3.Tests
                 phone.WaitFor("Btn_set_WiFi Button: Set", 10);
                 Assert.DoesNotContain("-- popup", phone.Screen);
                 Assert.DoesNotContain(dc.Inverters, i => i.Link == "Wifi");
+
+                phone.Send("check Wifi_CheckBox2");
+                phone.Send("type Wifi_sn_pw1 Sun5000pw");
+                phone.Send("pick Wifi_sn_picker1 0");
+                phone.Send("tap Btn_set_WiFi");
+                phone.WaitFor("Connect_Status Label: connect success", 60);
+                Assert.Contains(dc.Inverters, i => i.Serial == "H5A2229000001A1" && i.Link == "Wifi" && i.Id == 4 && i.Connected);
             }
         }
 
         [Fact]
-        public void RetrofitJoinsWifiInvertersSyncsTheClockAndGoesOnToTheCountry()
+        public void RetrofitJoinsWifiInvertersSyncsTheClockAndSetsTheirCountry()
         {
-            using (var phone = new Phone(devices: true))
+            // A new collector, no inverter yet.
+            using (var phone = Start(d => d.Inverters.Clear()))
             {
-                // A new collector of the model with retrofit, no inverter yet.
-                var dc = Open(phone, () => new DC1_Connection_InverterPage(), d => { d.Registers[107] = 1; d.Inverters.Clear(); });
-                Loaded(phone);
+                var dc = Connection(phone);
                 phone.Send("check CheckBox_RetroFit");
                 phone.WaitFor("RetroFit_mode", 10);
                 phone.Send("tap On");
@@ -145,37 +150,41 @@ namespace Modbusbutton3.Tests
                 phone.Send("pick Wifi_sn_picker1 0");
                 phone.Send("tap Btn_set_WiFi");
                 phone.WaitFor("== DC1_CountrySetPage", 90);
-                Assert.True(Global.Selected_RetroFit);
                 Assert.Equal(0, dc.TimeSyncEnable);
                 Assert.Contains(dc.Inverters, i => i.Link == "Wifi" && i.Id == 1 && i.Connected);
-            }
-        }
 
-        [Fact]
-        public void CountryIsReadAndSetForEachInverterOfTheModel()
-        {
-            using (var phone = new Phone(devices: true))
-            {
-                var dc = Open(phone, () => new DC1_CountrySetPage(), d => Global.DC1_Connection_Inv_Num = 3);
+                // The app goes on to the grid setting of the inverters it has just connected.
                 phone.WaitFor("Model_Name_1 Label: H5A_222", 60);
                 phone.WaitFor("[SPAIN_RD661]", 60);
                 phone.Send("pick Country_picker_1 ITALY");
                 phone.Send("tap IntallSettings_btn");
-                phone.WaitFor("== DC1_Network_ChangePW_Page", 90);
+                phone.WaitFor("Retrofit mode has been successfully activated", 90);
+                phone.Send("answer ok");
+                phone.WaitFor("== DC1_MainPage", 20);
                 Assert.All(dc.Connected, i => Assert.Equal(30, i.GridIndex));
+                Assert.Equal(10, dc.Registers[101]);   // the retrofit monitor is on
             }
         }
 
         [Fact]
         public void AMissingRs485InverterIsReplacedByTheNewOne()
         {
-            using (var phone = new Phone(devices: true))
+            using (var phone = Start(d => d.Inverters.First(i => i.Id == 2).Connected = false))
             {
-                var dc = Open(phone, () => new DC1_Change_Inverter(), d => d.Inverters.First(i => i.Id == 2).Connected = false);
+                var dc = phone.Devices.DataCollector;
+                Menu(phone, "Maintenance", "tabs: [Inverter FW Upgrade]");
+                phone.Send("tap Change Inverter");
+                phone.WaitFor("CheckBox_rs485", 20);
                 phone.Send("check CheckBox_rs485");
                 phone.Send("tap Btn_Search");
                 phone.WaitFor("Label_New_Inv_SN_1 Label: H5A2229000199B4", 30);
                 phone.Send("check CheckBox_Cur_Inv_2");
+                // One current and one new inverter are needed.
+                phone.Send("tap Btn_Change");
+                phone.WaitFor("Choose one current inverter and one new inverter", 20);
+                phone.Send("answer ok");
+                Assert.Contains(dc.Inverters, i => i.Serial == "H5A2229000102A2" && i.Listed);
+
                 phone.Send("check CheckBox_New_Inv_1");
                 phone.Send("tap Btn_Change");
                 phone.WaitFor("The inverter was replaced", 60);
@@ -185,47 +194,26 @@ namespace Modbusbutton3.Tests
         }
 
         [Fact]
-        public void ReplacingNeedsOneCurrentAndOneNewInverter()
+        public void TimeZoneAndClockAreReadAndSetAndAFailedSetIsReported()
         {
-            using (var phone = new Phone(devices: true))
+            // The time zone is a tab of the network section for an installer of a collector of model 2
+            // or 3 (for model 1 its login popup opens the home page again); nothing in the app sets
+            // Global.Iaminstaller, so the test does, as the network tests do.
+            using (var phone = Start(d => { d.Registers[107] = 3; Global.Iaminstaller = 1; }))
             {
-                var dc = Open(phone, () => new DC1_Change_Inverter(), d => d.Inverters.First(i => i.Id == 2).Connected = false);
-                phone.Send("check CheckBox_rs485");
-                phone.Send("tap Btn_Search");
-                phone.WaitFor("Label_New_Inv_SN_1 Label: H5A2229000199B4", 30);
-                phone.Send("check CheckBox_Cur_Inv_2");
-                phone.Send("tap Btn_Change");
-                phone.WaitFor("Choose one current inverter and one new inverter", 20);
-                Assert.Contains(dc.Inverters, i => i.Serial == "H5A2229000102A2" && i.Listed);
-            }
-        }
-
-        [Fact]
-        public void TimeZoneAndClockAreReadAndSet()
-        {
-            using (var phone = new Phone(devices: true))
-            {
-                var dc = Open(phone, () => new DC1_TimeZonePage());
+                var dc = phone.Devices.DataCollector;
+                Menu(phone, "Network", "== DC1_TimeZonePage");
                 phone.WaitFor("data mismatch", 20);
                 phone.Send("answer ok");
                 phone.WaitFor("[GMT+1]", 10);
                 phone.Send("pick TimeZone_picker GMT+2");
                 phone.Send("tap Btn_set");
                 phone.WaitFor("Date and time set successfully.", 20);
-                Assert.Equal("GMT+2", dc.TimeZone);
-            }
-        }
-
-        [Fact]
-        public void ATimeSetTheCollectorDoesNotAnswerIsReportedAsFailed()
-        {
-            using (var phone = new Phone(devices: true))
-            {
-                Open(phone, () => new DC1_TimeZonePage());
-                phone.WaitFor("data mismatch", 20);
                 phone.Send("answer ok");
-                // The collector goes away: nothing answers at the address the page posts to.
-                Global.DC1_IP = "http://" + phone.Devices.Air.Networks.First(n => n.Ssid == "Office-5G").Address(100) + ":81";
+                Assert.Equal("GMT+2", dc.TimeZone);
+
+                // The collector goes away: each of the five writes is reported as failed.
+                phone.Devices.Stop();
                 phone.Send("tap Btn_set");
                 phone.WaitFor("Data Collector connection", 20);
                 phone.Send("answer ok");
@@ -242,9 +230,24 @@ namespace Modbusbutton3.Tests
         [Fact]
         public void ABackupIsListedAndRestored()
         {
-            using (var phone = new Phone(devices: true))
+            using (var phone = Start())
             {
-                var dc = Open(phone, () => new DC1_BackupRestore());
+                var dc = phone.Devices.DataCollector;
+                Menu(phone, "Maintenance", "tabs: [Inverter FW Upgrade]");
+                // The backup page's view (built in code) gives it no title: its blank tab, the third, is chosen by its place.
+                StandIn.UiThread.Invoke(() =>
+                {
+                    var tabs = (TabbedPage)((NavigationPage)((FlyoutPage)Application.Current.MainPage).Detail).CurrentPage;
+                    return tabs.CurrentPage = tabs.Children[2];
+                });
+                phone.WaitFor("== DC1_BackupRestore", 20);
+                // With no backup yet, restore lists nothing.
+                phone.Send("tap Restore");
+                phone.WaitFor("-- alert \"\": Failed", 20);
+                Assert.DoesNotContain("action sheet", phone.Screen);
+                phone.Send("answer OK");
+                phone.WaitFor("Backup Button: Backup\n");   // enabled again
+
                 phone.Send("tap Backup");
                 phone.WaitFor("Backup completed", 20);
                 phone.Send("answer OK");
@@ -260,18 +263,6 @@ namespace Modbusbutton3.Tests
                 phone.Send("answer OK");
                 phone.WaitFor("Restore completed", 90);
                 Assert.Equal("GMT+1", dc.TimeZone);
-            }
-        }
-
-        [Fact]
-        public void WithNoBackupRestoreListsNothing()
-        {
-            using (var phone = new Phone(devices: true))
-            {
-                Open(phone, () => new DC1_BackupRestore());
-                phone.Send("tap Restore");
-                phone.WaitFor("-- alert \"\": Failed", 20);
-                Assert.DoesNotContain("action sheet", phone.Screen);
             }
         }
     }
