@@ -61,6 +61,14 @@ namespace Modbusbutton3.Tests
             return phone.Devices.DataCollector;
         }
 
+        /// <summary>Waits for the text, then for the popup of the running search over the page to close.</summary>
+        static void Found(Phone phone, string text)
+        {
+            phone.WaitFor(text, 30);
+            for (int i = 0; i < 300 && phone.Screen.Contains("-- popup"); i++)
+                Thread.Sleep(100);
+        }
+
         [Fact]
         public void Rs485SearchListsTheBusAndSetWritesIt()
         {
@@ -68,7 +76,7 @@ namespace Modbusbutton3.Tests
             {
                 var dc = Connection(phone);
                 phone.Send("tap Btn_Search_485");
-                phone.WaitFor("sn4 Label: H5A2229000199B4", 30);
+                Found(phone, "sn4 Label: H5A2229000199B4");
                 phone.Send("tap Btn_set_rs485");
                 phone.WaitFor("Connect success!", 60);
                 Assert.Contains(dc.Inverters, i => i.Serial == "H5A2229000199B4" && i.Id == 4 && i.Listed && i.Link == "RS485");
@@ -107,7 +115,7 @@ namespace Modbusbutton3.Tests
                 var dc = Connection(phone);
                 phone.Send("check CheckBox_WiFi");
                 phone.Send("tap Btn_Search_WiFi");
-                phone.WaitFor("Wifi_sn2 Label: Delta-M10A120900002B7", 30);
+                Found(phone, "Wifi_sn2 Label: Delta-M10A120900002B7");
                 // The RS485 inverters' ids 1-3 are not offered, so the first choice is 4.
                 phone.WaitFor("Wifi_sn_picker1 Picker: () 4 | 5", 1);
 
@@ -144,7 +152,7 @@ namespace Modbusbutton3.Tests
                 phone.Send("tap On");
                 phone.WaitFor("Btn_Search_WiFi", 10);
                 phone.Send("tap Btn_Search_WiFi");
-                phone.WaitFor("Wifi_sn1 Label: Delta-H5A2229000001A1", 30);
+                Found(phone, "Wifi_sn1 Label: Delta-H5A2229000001A1");
                 phone.Send("check Wifi_CheckBox1");
                 phone.Send("type Wifi_sn_pw1 Sun5000pw");
                 phone.Send("pick Wifi_sn_picker1 0");
@@ -177,7 +185,7 @@ namespace Modbusbutton3.Tests
                 phone.WaitFor("CheckBox_rs485", 20);
                 phone.Send("check CheckBox_rs485");
                 phone.Send("tap Btn_Search");
-                phone.WaitFor("Label_New_Inv_SN_1 Label: H5A2229000199B4", 30);
+                Found(phone, "Label_New_Inv_SN_1 Label: H5A2229000199B4");
                 phone.Send("check CheckBox_Cur_Inv_2");
                 // One current and one new inverter are needed.
                 phone.Send("tap Btn_Change");
