@@ -10,7 +10,7 @@ namespace Modbusbutton3.Tests
 {
     /// <summary>
     /// The inverter's main menu and its live-data pages (part P2), from the app's start on the
-    /// stand-in phone in an inverter's Wi-Fi.
+    /// stand-in phone in an inverter's Wi-Fi (the meter page: in the data collector's).
     /// </summary>
     public class InverterMainTests
     {
@@ -18,9 +18,11 @@ namespace Modbusbutton3.Tests
         /// Joins the inverter's Wi-Fi, starts the app and goes from its first page to the inverter's
         /// main menu: cloud login, the terms, the portal's switch to the app.
         /// </summary>
-        static void StartOnInverter(Phone phone)
+        static void StartOnInverter(Phone phone) => Start(phone, "Delta-H5A2229000001A1", "Sun5000pw", "menu: (closed)");
+
+        static void Start(Phone phone, string ssid, string password, string shows)
         {
-            Assert.True(StandIn.Phone.Join("Delta-H5A2229000001A1", "Sun5000pw"));
+            Assert.True(StandIn.Phone.Join(ssid, password));
             phone.Launch<MainActivity>();
             phone.WaitFor("== LoginPage");
             phone.Send("type email owner@solarportal.example");
@@ -31,7 +33,7 @@ namespace Modbusbutton3.Tests
             phone.Send("tap Btn_save");
             phone.WaitFor("switch_app.png", 20);
             phone.Send("tap switch_app.png");
-            phone.WaitFor("menu: (closed)", 20);
+            phone.WaitFor(shows, 30);
         }
 
         /// <summary>
@@ -45,13 +47,28 @@ namespace Modbusbutton3.Tests
         }
 
         /// <summary>Opens the menu and taps an entry.</summary>
-        static string Menu(Phone phone, string entry, string shows)
+        static string Menu(Phone phone, string entry, string shows, int seconds = 20)
         {
             Idle();
             phone.Send("menu");
             phone.WaitFor(entry);
             phone.Send("tap " + entry);
-            return phone.WaitFor(shows, 20);
+            return phone.WaitFor(shows, seconds);
+        }
+
+        /// <summary>Waits until the Wi-Fi centre has scanned and takes taps.</summary>
+        static void CentreReady(Phone phone)
+        {
+            phone.WaitFor("Label_Inv_SSID_1 Label: Delta-H5A2229000001A1", 60);
+            for (int i = 0; i < 600 && phone.Screen.Contains("Next (disabled)"); i++)
+                Thread.Sleep(100);
+        }
+
+        static void AnswerPassword(Phone phone, string ssid, string password)
+        {
+            phone.WaitFor("Please enter the password from:" + ssid, 120);
+            phone.Send("type Entry_Password " + password);
+            phone.Send("tap Button_Next");
         }
 
         static long Number(string screen, string name) =>
@@ -142,7 +159,7 @@ namespace Modbusbutton3.Tests
             using (var phone = new Phone(devices: true))
             {
                 StartOnInverter(phone);
-                Global.authority = 2;   // engineer: only this level sees the MODBUS entry
+                Global.authority = 2;   // set by hand: nothing in the app writes it, and only level 2 sees the MODBUS entry
                 phone.Send("menu");
                 phone.WaitFor("setting.png");
                 phone.Send("tap setting.png");
@@ -153,7 +170,6 @@ namespace Modbusbutton3.Tests
                 Assert.InRange(Number(energy, "etodayvalue"), Inverter(phone).TodayEnergy - 500, Inverter(phone).TodayEnergy);
                 phone.Send("pick Year20Picker 1");
                 phone.WaitFor("Year20Picker Picker: " + DateTime.Now.Year + " | [");
-                Global.authority = 0;
             }
         }
 
@@ -208,7 +224,7 @@ namespace Modbusbutton3.Tests
                         return true;
                     });
                 phone.WaitFor("-- popup PopupView", 20);
-                Global.Main_Entry = 5;
+                Global.Main_Entry = 5;   // set by hand: only MainPage.5's Show*Page, which nothing calls, set 5-8; the start leaves 1, under which any code logs in as viewer
                 phone.Send("type ins_pw 1234");
                 phone.Send("tap login");
                 phone.WaitFor("permission_status Label");
@@ -232,14 +248,30 @@ namespace Modbusbutton3.Tests
             }
         }
 
+        /// <summary>
+        /// After a cloud set-up (here adding the inverter to the owner's plant from the login page),
+        /// the home page asks for the terms.
+        /// </summary>
         [Fact]
-        public void DeclarationIsAcceptedOnlyWithTheBoxTicked()
+        public void DeclarationIsAcceptedOnlyWithTheBoxTickedAfterACloudSetUp()
         {
             using (var phone = new Phone(devices: true))
             {
-                StartOnInverter(phone);
-                Global.Main_Entry = 3;   // after a cloud set-up, home asks for the terms
-                Menu(phone, "home.png", "== DeclarationPage");
+                StandIn.Phone.MobileData = false;
+                phone.Launch<MainActivity>();
+                phone.WaitFor("== LoginPage");
+                phone.Send("type email owner@solarportal.example");
+                phone.Send("type password Owner1234");
+                phone.Send("tap Btn_AddInv");
+                CentreReady(phone);
+                foreach (var command in new[] { "check CheckBox_Inv_SSID_1", "check CheckBox_Router_SSID_1", "pick Picker_Plant_Type 1", "tap Button_Next" })
+                    phone.Send(command);
+                AnswerPassword(phone, "Delta-H5A2229000001A1", "Sun5000pw");
+                AnswerPassword(phone, "HomeRouter", "router-pass");
+                phone.WaitFor("id_picker Picker: [", 180);
+                phone.Send("tap Btn_SetPost");
+                phone.WaitFor("menu: (closed)", 180);
+                Menu(phone, "home.png", "== DeclarationPage", 30);
                 phone.WaitFor("Label1 Label: Use a strong password");
                 phone.Send("tap Btn_save");
                 phone.WaitFor("Please confirm that you have read");
@@ -251,14 +283,45 @@ namespace Modbusbutton3.Tests
             }
         }
 
+        /// <summary>
+        /// The meter page follows the collector's first installation with a plant type that has a
+        /// meter: the collector's terms, the registration, the Wi-Fi centre, the inverters' page's
+        /// Next; then it has the phone join the inverter.
+        /// </summary>
         [Fact]
-        public void MeterIsSwitchedOffAndOn()
+        public void MeterIsSwitchedOffAndOnAfterTheCollectorsFirstInstallation()
         {
             using (var phone = new Phone(devices: true))
             {
-                Assert.True(StandIn.Phone.Join("Delta-H5A2229000001A1", "Sun5000pw"));
-                phone.Show(() => new NavigationPage(new MeterStatusPage()));
-                phone.WaitFor("(x) ON");
+                StandIn.Phone.MobileData = false;
+                Start(phone, "DELTA-O9C2135000123", "MITEDEX1", "DC1_HomePage");
+                phone.Send("tap TermsofService");
+                phone.WaitFor("== DC1_DeclarationPage2", 20);
+                phone.Send("check ConfirmCheckBox");
+                phone.Send("tap Btn_save");
+                phone.WaitFor("guide you through the initial installation", 20);
+                phone.Send("answer Yes");
+                phone.WaitFor("Choose_DC1_H3A_Picker");
+                foreach (var command in new[] { "type reg_email newowner@solarportal.example", "type reg_pw Sunny2024x", "type reg_pw2 Sunny2024x",
+                    "type plant_name Garage", "pick PlantTypePicker 2", "pick TimeZone_picker GMT+1", "pick country_picker Germany",
+                    "pick LocationRadioGroup 0", "pick Choose_DC1_H3A_Picker 1", "tap Btn_RegPost" })
+                    phone.Send(command);
+                CentreReady(phone);
+                foreach (var command in new[] { "pick Picker_Plant_Type 2", "check CheckBox_DC1_SSID_1", "check Checkbox_AutoProcess_Wifi",
+                    "check CheckBox_Inv_SSID_1", "check CheckBox_WiFiRouter", "check CheckBox_Router_SSID_1", "tap Button_Next" })
+                    phone.Send(command);
+                AnswerPassword(phone, "DELTA-O9C2135000123", "MITEDEX1");
+                AnswerPassword(phone, "Delta-H5A2229000001A1", "Sun5000pw");
+                AnswerPassword(phone, "HomeRouter", "router-pass");
+                phone.WaitFor("Inverter -- WiFi", 120);
+                phone.Send("tap Btn_Next");
+                phone.WaitFor("== MeterStatusPage");
+                phone.WaitFor("The APP will automatically direct you", 30);
+                phone.Send("answer ok");
+                CentreReady(phone);
+                phone.Send("check CheckBox_Inv_SSID_1");
+                phone.Send("tap Button_Next");
+                phone.WaitFor("(x) ON", 60);
                 phone.Send("tap OFF");
                 phone.Send("tap Btn_mode_set");
                 phone.WaitFor("Settings successfully saved.");
