@@ -26,15 +26,7 @@ namespace Modbusbutton3.Tests
             setup?.Invoke(dc);
             Assert.True(StandIn.Phone.Join(dc.Network.Ssid, dc.Network.Password));
             phone.Launch<Droid.MainActivity>();
-            phone.WaitFor("== LoginPage");
-            phone.Send("type email owner@solarportal.example");
-            phone.Send("type password Owner1234");
-            phone.Send("tap Btn_Login");
-            phone.WaitFor("== DeclarationPage2", 20);
-            phone.Send("check ConfirmCheckBox");
-            phone.Send("tap Btn_save");
-            phone.WaitFor("switch_app.png", 20);
-            phone.Send("tap switch_app.png");
+            phone.SwitchToTheApp();
             phone.WaitFor("== DC1_HomePage", 30);
             return phone;
         }

@@ -24,15 +24,7 @@ namespace Modbusbutton3.Tests
             setup?.Invoke(collector);
             Assert.True(StandIn.Phone.Join(collector.Network.Ssid, collector.Network.Password));
             phone.Launch<Droid.MainActivity>();
-            phone.WaitFor("LoginPage");
-            phone.Send("type email owner@solarportal.example");
-            phone.Send("type password Owner1234");
-            phone.Send("tap Btn_Login");
-            phone.WaitFor("== DeclarationPage2", 30);
-            phone.Send("check ConfirmCheckBox");
-            phone.Send("tap Btn_save");
-            phone.WaitFor("switch_app.png", 30);
-            phone.Send("tap switch_app.png");
+            phone.SwitchToTheApp();
             phone.WaitFor("== DC1_HomePage", 30);
             for (int i = 0; i < 300 && Global.buttonbusy != 0; i++)   // a menu entry waits while the last one is busy
                 Thread.Sleep(100);

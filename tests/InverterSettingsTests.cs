@@ -27,14 +27,7 @@ namespace Modbusbutton3.Tests
         static Phone Started(out Devices.Inverter inverter)
         {
             var phone = Launched(0, out inverter);
-            phone.Send("type email owner@solarportal.example");
-            phone.Send("type password Owner1234");
-            phone.Send("tap Btn_Login");
-            phone.WaitFor("== DeclarationPage2", 30);
-            phone.Send("check ConfirmCheckBox");
-            phone.Send("tap Btn_save");
-            phone.WaitFor("switch_app.png", 30);
-            phone.Send("tap switch_app.png");
+            phone.SwitchToTheApp();
             phone.WaitFor("menu: (closed)", 30);
             Open(phone, "home.png", "== HomePage", false);   // the main page polls the inverter while its own pages are shown
             return phone;

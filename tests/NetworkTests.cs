@@ -17,31 +17,9 @@ namespace Modbusbutton3.Tests
             setup?.Invoke(phone.Devices.DataCollector);
             StandIn.Phone.Join(Collector, CollectorPassword);
             phone.Launch<Droid.MainActivity>();
-            phone.WaitFor("LoginPage");
-            phone.Send("type email owner@solarportal.example");
-            phone.Send("type password Owner1234");
-            phone.Send("tap Btn_Login");
-            if (WaitForEither(phone, "== DeclarationPage2", "== WebviewPage") == 0)
-            {
-                phone.Send("check ConfirmCheckBox");
-                phone.Send("tap Btn_save");
-                phone.WaitFor("== WebviewPage", 20);
-            }
-            phone.Send("tap switch_app.png");
+            phone.SwitchToTheApp();
             phone.WaitFor("DC1_HomePage", 30);
             return phone;
-        }
-
-        /// <summary>Which of the two texts came on the screen first.</summary>
-        static int WaitForEither(Phone phone, string first, string second, int seconds = 20)
-        {
-            for (var end = System.DateTime.UtcNow.AddSeconds(seconds); System.DateTime.UtcNow < end; System.Threading.Thread.Sleep(50))
-            {
-                var screen = phone.Screen;
-                if (screen.Contains(first)) return 0;
-                if (screen.Contains(second)) return 1;
-            }
-            throw new System.TimeoutException(first + " or " + second + " did not come on the screen:\n" + phone.Screen);
         }
 
         /// <summary>Opens the network section at its first tab.</summary>

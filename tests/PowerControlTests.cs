@@ -19,15 +19,7 @@ namespace Modbusbutton3.Tests
         {
             Assert.True(StandIn.Phone.Join("DELTA-O9C2135000123", "MITEDEX1"));
             phone.Launch<MainActivity>();
-            phone.WaitFor("== LoginPage");
-            phone.Send("type email owner@solarportal.example");
-            phone.Send("type password Owner1234");
-            phone.Send("tap Btn_Login");
-            phone.WaitFor("== DeclarationPage2");
-            phone.Send("check ConfirmCheckBox");
-            phone.Send("tap Btn_save");
-            phone.WaitFor("switch_app.png", 20);
-            phone.Send("tap switch_app.png");
+            phone.SwitchToTheApp();
             phone.WaitFor("== DC1_HomePage", 30);
         }
 

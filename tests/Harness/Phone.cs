@@ -119,6 +119,21 @@ namespace Modbusbutton3.Tests
         /// <summary>Launches the activity, as the phone's launcher does.</summary>
         public void Launch<T>() where T : Activity, new() => StandIn.Screen.Launch<T>();
 
+        /// <summary>From the login page to the app's own pages: the portal's owner logs in, accepts the
+        /// terms, and the portal's switch opens the app.</summary>
+        public void SwitchToTheApp()
+        {
+            WaitFor("== LoginPage", 30);
+            Send("type email owner@solarportal.example");
+            Send("type password Owner1234");
+            Send("tap Btn_Login");
+            WaitFor("== DeclarationPage2", 30);
+            Send("check ConfirmCheckBox");
+            Send("tap Btn_save");
+            WaitFor("switch_app.png", 30);
+            Send("tap switch_app.png");
+        }
+
         /// <summary>Shows the page, made on the UI thread, as the main page of an application
         /// started through Forms.Init by an activity like the main one.</summary>
         public void Show(Func<Page> page)
