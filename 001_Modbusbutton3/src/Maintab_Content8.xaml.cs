@@ -139,6 +139,7 @@ namespace Modbusbutton3
             Loading_Downloading.IsRunning = false;
             loadhex.IsEnabled = true;
             Btn_Scan_Inverter.IsVisible = true;
+            Btn_Scan_Inverter.IsEnabled = true;
             updateinv.IsEnabled = true;
         }
 
