@@ -9,9 +9,9 @@ namespace Modbusbutton3.Tests
     /// The inverter firmware update (P4, UpdatePage) from the app's start on the stand-in phone, joined
     /// to a stand-in inverter's Wi-Fi: the model and type lists and the hex file from the download
     /// server, the inverters' Wi-Fi scan, the upgrade through the socket protocol.
-    /// J23 (CA_Upgrade_Page) has no test: no tap of the inverter's main menu opens it (MainPage.5's
-    /// btnC1_Clicked, which does, is wired to nothing); the cloud pages open it only when the
-    /// inverter's firmware is old.
+    /// J23 (CA_Upgrade_Page) has no test yet: no entry of the inverter's main menu opens it directly
+    /// (MainPage.5's btnC1_Clicked, which does, is wired to nothing); CloudAddInvPage and
+    /// CloudNewPlantPage open it when the inverter's COMM version (0xA003) is below its model's bound.
     /// </summary>
     public class FirmwareUpgradeTests
     {
