@@ -308,11 +308,16 @@ namespace Modbusbutton3.Tests
                 phone.WaitFor("Inverter -- WiFi", 120);
                 phone.Send("tap Btn_Next");
                 phone.WaitFor("== MeterStatusPage");
-                phone.WaitFor("The APP will automatically direct you", 30);
-                phone.Send("answer ok");
-                CentreReady(phone);
-                phone.Send("check CheckBox_Inv_SSID_1");
-                phone.Send("tap Button_Next");
+                // It asks for the inverter unless the phone is still on the inverter's Wi-Fi from the inverters' page.
+                for (var end = DateTime.UtcNow.AddSeconds(30); DateTime.UtcNow < end && !phone.Screen.Contains("(x) ON"); Thread.Sleep(100))
+                    if (phone.Screen.Contains("The APP will automatically direct you"))
+                    {
+                        phone.Send("answer ok");
+                        CentreReady(phone);
+                        phone.Send("check CheckBox_Inv_SSID_1");
+                        phone.Send("tap Button_Next");
+                        break;
+                    }
                 phone.WaitFor("(x) ON", 60);
                 phone.Send("tap OFF");
                 phone.Send("tap Btn_mode_set");
