@@ -157,6 +157,7 @@ namespace Modbusbutton3.Tests
         {
             using (var phone = Start(2, out var collector))
             {
+                collector.Clock = System.DateTime.Today.AddHours(13);   // the sun at its height: over 10 kW
                 Thread.Sleep(2500);
                 phone.Send("menu");
                 phone.Send("tap home.png");
