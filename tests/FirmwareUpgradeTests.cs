@@ -9,9 +9,10 @@ namespace Modbusbutton3.Tests
     /// The inverter firmware update (P4, UpdatePage) from the app's start on the stand-in phone, joined
     /// to a stand-in inverter's Wi-Fi: the model and type lists and the hex file from the download
     /// server, the inverters' Wi-Fi scan, the upgrade through the socket protocol.
-    /// J23 (CA_Upgrade_Page) has no test yet: no entry of the inverter's main menu opens it directly
-    /// (MainPage.5's btnC1_Clicked, which does, is wired to nothing); CloudAddInvPage and
-    /// CloudNewPlantPage open it when the inverter's COMM version (0xA003) is below its model's bound.
+    /// The Wi-Fi module upgrade (J23, CA_Upgrade_Page) is reached from the login page's "add inverter":
+    /// no entry of the inverter's main menu opens it (MainPage.5's btnC1_Clicked is wired to nothing);
+    /// CloudAddInvPage and CloudNewPlantPage open it when the inverter's COMM version (0xA003) is below
+    /// its model's bound.
     /// </summary>
     public class FirmwareUpgradeTests
     {
@@ -100,6 +101,67 @@ namespace Modbusbutton3.Tests
                 var screen = Upgraded(phone, inverter.Network.Password, "Status_1 Label: Success");
                 Assert.Contains("Exceptshow4 Label: InternalProcTCP_final done", screen);
                 Assert.Equal(2 << 8 | 30, inverter.Registers[Devices.Inverter.COMM_VERSION]);
+                Assert.Equal(other, phone.Devices.Inverters[1].Registers[Devices.Inverter.COMM_VERSION]);
+            }
+        }
+
+        /// <summary>The add-inverter page (from the login page) finds the inverter's COMM below its model's
+        /// bound and sends the user to the CA page, whose one checked row is joined and burned with the
+        /// embedded image; the upgrade ends back on the add-inverter page.</summary>
+        [Fact]
+        public void TheWiFiModuleIsUpgradedFromTheCloudAddInverterPage()
+        {
+            using (var phone = new Phone(devices: true))
+            {
+                var inverter = phone.Devices.Inverters[0];
+                inverter.Registers[Devices.Inverter.COMM_VERSION] = 0x0200;   // the H5A_222 (257) is upgraded below 516
+                int other = phone.Devices.Inverters[1].Registers[Devices.Inverter.COMM_VERSION];
+                StandIn.Phone.MobileData = false;
+                phone.Launch<Droid.MainActivity>();
+                phone.WaitFor("== LoginPage");
+                phone.Send("type email owner@solarportal.example");
+                phone.Send("type password Owner1234");
+                phone.Send("tap Btn_AddInv");
+                phone.WaitFor("Label_Inv_SSID_1 Label: " + inverter.Network.Ssid, 60);
+                for (int i = 0; i < 600 && phone.Screen.Contains("Next (disabled)"); i++)
+                    Thread.Sleep(100);
+                foreach (var command in new[] { "check CheckBox_Inv_SSID_1", "check CheckBox_Router_SSID_1", "pick Picker_Plant_Type 1", "tap Button_Next" })
+                    phone.Send(command);
+                foreach (var (ssid, password) in new[] { (inverter.Network.Ssid, inverter.Network.Password), ("HomeRouter", "router-pass") })
+                {
+                    phone.WaitFor("Please enter the password from:" + ssid, 120);
+                    phone.Send("type Entry_Password " + password);
+                    phone.Send("tap Button_Next");
+                }
+                phone.WaitFor("the firmware of this inverter needs to be upgraded", 120);
+                phone.Send("answer OK");
+                phone.WaitFor("== CA_Upgrade_Page", 30);
+                phone.Send("tap Btn_Select_Target");
+                phone.WaitFor("Lb_SN_2 Label: Delta-M10A120900002B7", 60);
+                Assert.Contains("Lb_SN_1 Label: " + inverter.Network.Ssid, phone.Screen);
+                phone.Send("check Checkbox_2");   // only the first inverter is upgraded
+                phone.Send("tap Btn_Start_Upgrade");
+                var shown = new System.Collections.Generic.HashSet<string>();
+                var clock = Stopwatch.StartNew();
+                while (clock.Elapsed < TimeSpan.FromMinutes(4) && !phone.Screen.Contains("== CloudAddInvPage"))
+                {
+                    var screen = phone.Screen;
+                    shown.UnionWith(screen.Split('\n'));
+                    if (screen.Contains("Entry_Password Entry: ()"))
+                    {
+                        phone.Send("type Entry_Password " + inverter.Network.Password);
+                        phone.Send("tap Button_Next");
+                    }
+                    Thread.Sleep(200);
+                }
+                Assert.Contains("  Status_1 Label: Upgrading", shown);
+                Assert.Contains("  Status_2 Label: ", shown);
+                Assert.DoesNotContain("  Status_2 Label: Upgrading", shown);
+                Assert.Contains("  Exceptshow3 Label: BurnDoneProcTCP done", shown);
+                for (int i = 0; i < 100 && !System.Text.RegularExpressions.Regex.IsMatch(phone.Screen, "Btn_SetPost Button: SAVE\r?$", System.Text.RegularExpressions.RegexOptions.Multiline); i++)
+                    Thread.Sleep(100);
+                Assert.Matches("(?m)== CloudAddInvPage[^=]*Btn_SetPost Button: SAVE\r?$", phone.Screen);   // back from the upgrade, SAVE is enabled
+                Assert.Equal(2 << 8 | 4, inverter.Registers[Devices.Inverter.COMM_VERSION]);   // the embedded image's version, 02.04
                 Assert.Equal(other, phone.Devices.Inverters[1].Registers[Devices.Inverter.COMM_VERSION]);
             }
         }
