@@ -16,37 +16,10 @@ namespace Modbusbutton3.Tests
     /// </summary>
     public class FirmwareUpgradeTests
     {
-        /// <summary>From the start to the inverter's main page: the login, the terms, the portal's switch to the app.</summary>
-        static Phone Started(out Devices.Inverter inverter)
-        {
-            var phone = new Phone(devices: true);
-            inverter = phone.Devices.Inverters[0];
-            Assert.True(StandIn.Phone.Join(inverter.Network.Ssid, inverter.Network.Password));
-            phone.Launch<Droid.MainActivity>();
-            phone.SwitchToTheApp();
-            phone.WaitFor("menu: (closed)", 30);
-            Open(phone, "home.png", "== HomePage", false);   // the main page polls the inverter while its own pages are shown
-            return phone;
-        }
-
-        /// <summary>Taps an entry of the main menu's settings, once the menu takes taps again.</summary>
-        static string Open(Phone phone, string entry, string shows, bool setting = true)
-        {
-            for (int i = 0; i < 100 && Global.buttonbusy != 0; i++)
-                Thread.Sleep(100);
-            phone.Send("menu");
-            phone.WaitFor("setting.png");
-            if (setting)
-                phone.Send("tap setting.png");
-            phone.WaitFor(entry);
-            phone.Send("tap " + entry);
-            return phone.WaitFor(shows, 30);
-        }
-
         /// <summary>The update page with the model's firmware type loaded from the download server and checked.</summary>
         static void HexLoaded(Phone phone, string model, string type)
         {
-            Open(phone, "Update", "Model_picker Picker: () H3A_220 | H5A_220 | H5A_221 | H5A_222 | M10A_120");
+            InverterSettingsTests.Open(phone, "Update", "Model_picker Picker: () H3A_220 | H5A_220 | H5A_221 | H5A_222 | M10A_120");
             phone.Send("pick Model_picker " + model);
             phone.WaitFor("Type_picker Picker: () COMM | DSP", 30);
             phone.Send("pick Type_picker " + type);
@@ -81,7 +54,7 @@ namespace Modbusbutton3.Tests
         [Fact]
         public void TheCheckedInverterIsUpgradedWithTheDownloadedFirmware()
         {
-            using (var phone = Started(out var inverter))
+            using (var phone = InverterSettingsTests.Started(out var inverter))
             {
                 HexLoaded(phone, "H5A_222", "COMM");
                 Assert.Contains("FV Label: 02.30", phone.Screen);

@@ -24,7 +24,7 @@ namespace Modbusbutton3.Tests
         }
 
         /// <summary>From the start to the inverter's main page: the login, the terms, the portal's switch to the app.</summary>
-        static Phone Started(out Devices.Inverter inverter)
+        internal static Phone Started(out Devices.Inverter inverter)
         {
             var phone = Launched(0, out inverter);
             phone.SwitchToTheApp();
@@ -34,7 +34,7 @@ namespace Modbusbutton3.Tests
         }
 
         /// <summary>Taps an entry of the main menu's settings, once the menu takes taps again.</summary>
-        static string Open(Phone phone, string entry, string shows, bool setting = true)
+        internal static string Open(Phone phone, string entry, string shows, bool setting = true)
         {
             for (int i = 0; i < 100 && Global.buttonbusy != 0; i++)
                 Thread.Sleep(100);
