@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using System.Threading;
-using Xamarin.Forms;
 using Xunit;
 
 namespace Modbusbutton3.Tests
@@ -233,13 +232,9 @@ namespace Modbusbutton3.Tests
             using (var phone = Start())
             {
                 var dc = phone.Devices.DataCollector;
+                // The backup page's view (built in code) gives it no title: the screen names its tab by the page's class.
                 Menu(phone, "Maintenance", "tabs: [Inverter FW Upgrade]");
-                // The backup page's view (built in code) gives it no title: its blank tab, the third, is chosen by its place.
-                StandIn.UiThread.Invoke(() =>
-                {
-                    var tabs = (TabbedPage)((NavigationPage)((FlyoutPage)Application.Current.MainPage).Detail).CurrentPage;
-                    return tabs.CurrentPage = tabs.Children[2];
-                });
+                phone.Send("tap DC1_BackupRestore");
                 phone.WaitFor("== DC1_BackupRestore", 20);
                 // With no backup yet, restore lists nothing.
                 phone.Send("tap Restore");

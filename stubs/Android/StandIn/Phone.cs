@@ -1,6 +1,7 @@
 // Stand-in for the phone itself: its Wi-Fi radio and the air it hears (the networks in the JSON
-// file named by PHONE_AIR), its SIM and mobile data, its system settings, its location and its
-// position (PHONE_GPS="lat,lon"). The Android and plug-in stand-ins answer from this state.
+// file named by PHONE_AIR), the network it starts joined to (PHONE_WIFI="ssid:password"), its SIM and
+// mobile data, its system settings, its location and its position (PHONE_GPS="lat,lon"). The Android
+// and plug-in stand-ins answer from this state.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -45,8 +46,9 @@ namespace StandIn
 
         static Phone() => Reset();
 
-        /// <summary>The phone as it is switched on: Wi-Fi on and joined to nothing, a SIM with mobile
-        /// data, location on, Android 10, and the position in PHONE_GPS.</summary>
+        /// <summary>The phone as it is switched on: Wi-Fi on and joined to the network in PHONE_WIFI
+        /// (as in the phone's own settings; else to nothing), a SIM with mobile data, location on,
+        /// Android 10, and the position in PHONE_GPS.</summary>
         public static void Reset()
         {
             lock (gate)
@@ -66,6 +68,9 @@ namespace StandIn
                     : gps.Split(',').Select(v => double.Parse(v.Trim(), System.Globalization.CultureInfo.InvariantCulture)).ToArray();
             }
             Android.Net.Wifi.WifiManager.Forget();
+            var wifi = Environment.GetEnvironmentVariable("PHONE_WIFI")?.Split(new[] { ':' }, 2);
+            if (!string.IsNullOrEmpty(wifi?[0]))
+                Join(wifi[0], wifi.Length > 1 ? wifi[1] : "");
         }
 
         public static bool MobileData

@@ -1,7 +1,7 @@
 // Stand-in for the phone's screen and touch: a text screen. On every change of page, popup, dialog or
 // menu it prints what is shown: the page (type, title; a menu or tabbed page, then the page shown in
-// it), each visible element with its x:Name, kind and text or value, the menu of a flyout page, the
-// top popup (Rg.Plugins.Popup's PopupStack) and the dialog.
+// it; a tab by its title, else its page's class), each visible element with its x:Name, kind and text
+// or value, the menu of a flyout page, the top popup (Rg.Plugins.Popup's PopupStack) and the dialog.
 // Toasts and screens opened over the app are printed as notices. It takes the commands
 //   show | tap NAME|TEXT | type NAME TEXT | pick NAME INDEX|TEXT | check NAME | toggle NAME | back | menu
 //   | answer BUTTON [TEXT] | quit
@@ -204,7 +204,7 @@ namespace StandIn
             text.AppendLine("== " + leaf.GetType().Name + (string.IsNullOrEmpty(leaf.Title) ? "" : " \"" + leaf.Title + "\""));
             var tabs = pages.OfType<MultiPage<Page>>().FirstOrDefault();
             if (tabs != null)
-                text.AppendLine("tabs: " + string.Join(" | ", tabs.Children.Select(c => c == tabs.CurrentPage ? "[" + c.Title + "]" : c.Title)));
+                text.AppendLine("tabs: " + string.Join(" | ", tabs.Children.Select(c => c == tabs.CurrentPage ? "[" + TabText(c) + "]" : TabText(c))));
             var toolbar = pages.SelectMany(p => p.ToolbarItems).ToList();
             if (toolbar.Count > 0)
                 text.AppendLine("toolbar: " + string.Join(" ", toolbar.Select(t => "[" + ToolText(t) + "]")));
@@ -232,6 +232,9 @@ namespace StandIn
             return text.ToString().TrimEnd();
         }
 
+        /// <summary>A tab's text: its page's title, or the page's class where it has none.</summary>
+        static string TabText(Page tab) => string.IsNullOrEmpty(tab.Title) ? tab.GetType().Name : tab.Title;
+
         static string Buttons(params string[] buttons) => string.Join(" ", buttons.Where(b => b != null).Select(b => "[" + b + "]"));
 
         /// <summary>The elements the user can touch now: the dialog's buttons aside, the top popup's,
@@ -256,7 +259,7 @@ namespace StandIn
                 items.Add(new Item { Target = tool, Name = tool.StyleId, Kind = "ToolbarItem", Text = ToolText(tool) });
             foreach (var tabs in pages.OfType<MultiPage<Page>>())
                 foreach (var tab in tabs.Children)
-                    items.Add(new Item { Target = tab, Kind = "Tab", Text = tab.Title });
+                    items.Add(new Item { Target = tab, Kind = "Tab", Text = TabText(tab) });
             return items;
         }
 
