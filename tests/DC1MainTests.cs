@@ -65,7 +65,7 @@ namespace Modbusbutton3.Tests
                 phone.WaitFor("== DC1_CountrySetPage");
                 OpenSettingsMenu(phone);
                 phone.Send("tap Other");
-                phone.WaitFor("== DC1_PlantType");
+                phone.WaitFor("tabs: [PlantType] | PCS | Dry Contact (Relay) | Phase Interlock | Dark Current | I-V Curve");
                 Thread.Sleep(2500);
                 phone.Send("menu");
                 phone.Send("tap info.png");
@@ -136,6 +136,10 @@ namespace Modbusbutton3.Tests
                 phone.Send("pick TimeSelectPicker 20Y");
                 phone.WaitFor("E20Year PlotView");
                 WaitForChart(Home, "E20Year");
+
+                // The help symbol opens the help page.
+                phone.Send("tap Q_symbol");
+                phone.WaitFor("== UsingPage");
             }
         }
 

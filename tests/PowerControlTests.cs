@@ -8,9 +8,9 @@ namespace Modbusbutton3.Tests
 {
     /// <summary>
     /// The data collector's power control and diagnostics (part P9), from the app's start on the
-    /// stand-in phone in the data collector's Wi-Fi: the DRM0 tabs (DRM0, partial export, PCS, dry
-    /// contact, phase interlock, dark current, I-V curve) and the maintenance tabs (forwarding
-    /// mode, Modbus TCP).
+    /// stand-in phone in the data collector's Wi-Fi: the DRM0 tabs (DRM0, partial export), the
+    /// menu's Other tabs (PCS, dry contact, phase interlock, dark current, I-V curve) and the
+    /// maintenance tabs (forwarding mode, Modbus TCP).
     /// </summary>
     public class PowerControlTests
     {
@@ -48,18 +48,23 @@ namespace Modbusbutton3.Tests
             return phone.WaitFor(shows, 20);
         }
 
-        /// <summary>The DC1 main menu's Maintenance entry (shown for a collector of model 1).</summary>
-        static string Maintenance(Phone phone, string tab, string shows)
+        /// <summary>An entry of the DC1 main menu's settings (Maintenance and Other are shown for a
+        /// collector of model 1), which opens tabs with this first tab.</summary>
+        static string Menu(Phone phone, string entry, string first, string tab, string shows)
         {
             Until(() => Global.DataCollector_Model == 1 && Global.buttonbusy == 0);
             phone.Send("menu");
             phone.WaitFor("setting.png");
             phone.Send("tap setting.png");
-            phone.WaitFor("Maintenance");
-            phone.Send("tap Maintenance");
-            phone.WaitFor("tabs: [Inverter FW Upgrade]", 20);
+            phone.WaitFor(entry);
+            phone.Send("tap " + entry);
+            phone.WaitFor("tabs: [" + first + "]", 20);
             return Tab(phone, tab, shows);
         }
+
+        static string Maintenance(Phone phone, string tab, string shows) => Menu(phone, "Maintenance", "Inverter FW Upgrade", tab, shows);
+
+        static string Other(Phone phone, string tab, string shows) => Menu(phone, "Other", "PlantType", tab, shows);
 
         /// <summary>Waits for an alert and answers it.</summary>
         static void Answer(Phone phone, string text, string button = "OK")
@@ -75,8 +80,9 @@ namespace Modbusbutton3.Tests
             {
                 var collector = phone.Devices.DataCollector;
                 collector.Clock = DateTime.Today.AddHours(23);
+                collector.Registers[107] = 1;
                 StartOnDataCollector(phone);
-                var page = Open(phone, "Dark Current", "Picker_ID Picker: [1] | 2 | 3");
+                var page = Other(phone, "Dark Current", "Picker_ID Picker: [1] | 2 | 3");
                 page = phone.WaitFor("InputVoltage_Val Label: 350 / 362 V");
                 Assert.Contains("Label_Status_Val Label: 0", page);
                 phone.Send("toggle Switch_Enable");
@@ -122,7 +128,7 @@ namespace Modbusbutton3.Tests
         }
 
         [Fact]
-        public void Drm0ExportAndOutputSuppressionAreSetOnTheCollector()
+        public void Drm0AndExportAreSetOnTheCollector()
         {
             using (var phone = new Phone(devices: true))
             {
@@ -145,10 +151,21 @@ namespace Modbusbutton3.Tests
                 Assert.Equal(3, collector.ExportMode);
                 Assert.Equal(60, collector.ExportRate);
                 Assert.Equal(12, collector.PvCapacity);
+            }
+        }
 
+        [Fact]
+        public void OutputSuppressionDryContactAndPhaseInterlock()
+        {
+            using (var phone = new Phone(devices: true))
+            {
+                var collector = phone.Devices.DataCollector;
+                collector.DryContactSupport = 0x05;
+                collector.Registers[107] = 1;
+                StartOnDataCollector(phone);
                 // Output suppression: the date is written to the collector, a mode from a missing
                 // USB stick is refused, mode 3 sets the schedule's rate.
-                var page = Tab(phone, "PCS", "psmode_picker Picker: [0]");
+                var page = Other(phone, "PCS", "psmode_picker Picker: [0]");
                 Assert.Contains("PCS_Schedule_1 Label: 0%", page);
                 Assert.Equal(collector.Clock.Year, collector.Read(1, 598));
                 collector.UsbStick = false;
@@ -170,18 +187,8 @@ namespace Modbusbutton3.Tests
                 phone.Send("tap Btn_Update_Schedule");
                 Answer(phone, "更新完了!", "ok");
                 Assert.Contains("PCS_Schedule_1 Label: 70%", phone.Screen);
-            }
-        }
 
-        [Fact]
-        public void DryContactAndPhaseInterlock()
-        {
-            using (var phone = new Phone(devices: true))
-            {
-                var collector = phone.Devices.DataCollector;
-                collector.DryContactSupport = 0x05;
-                StartOnDataCollector(phone);
-                var page = Open(phone, "Dry Contact (Relay)", "Status_picker Picker: [Disable]");
+                page = Tab(phone, "Dry Contact (Relay)", "Status_picker Picker: [Disable]");
                 Assert.Contains("Status_picker Picker: [Disable] | On Grid | Insulation\n", page);
                 phone.Send("pick Status_picker Insulation");
                 phone.Send("tap Btn_status_set");

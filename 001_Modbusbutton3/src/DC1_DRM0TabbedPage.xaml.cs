@@ -5,8 +5,7 @@ namespace Modbusbutton3
 {
 	/// <summary>
 	/// The data collector's power control, opened from the DC1 main menu (DRM0): DRM0, partial
-	/// export, output suppression (PCS), dry contact, phase interlock, dark current and I-V curve as
-	/// tabs.
+	/// export and output suppression (PCS) as tabs.
 	/// </summary>
 	[XamlCompilation(XamlCompilationOptions.Compile)]
 	public partial class DC1_DRM0TabbedPage : TabbedPage

@@ -245,6 +245,9 @@ namespace Modbusbutton3
             mainStack.Children.Add(footerStack);
 
             Q_symbol = new Image { Source = ImageSource.FromFile("Q_symbol.png") };
+            var symbolTap = new TapGestureRecognizer { NumberOfTapsRequired = 1 };
+            symbolTap.Tapped += Open_ComponentPage;
+            Q_symbol.GestureRecognizers.Add(symbolTap);
             mainStack.Children.Add(Q_symbol);
 
             Btn_Download = new Button

@@ -1029,15 +1029,11 @@ namespace Modbusbutton3
             else
                 throw new Exception("Not internet");
         }
-        // from DC1_HomePage.xaml.cs (lines 267-270)
+        // from DC1_HomePage.xaml.cs (lines 267-270): the Q symbol's first tap, which opens the popup of
+        // another app (Frist_Page, defined nowhere); DC1_HomePage.cs joins the symbol to Open_ComponentPage
         private async void TapQ_symbol(object sender, EventArgs args)
         {
             await PopupNavigation.PushAsync(new Frist_Page());
         }
-        // from DC1_HomePage.cs (lines 231-233): the tap on the Q symbol (in InitializeComponent), which
-        // opens the popup of another app (Frist_Page, defined nowhere; no Q_symbol image in the Android resources)
-            var symbolTap = new TapGestureRecognizer { NumberOfTapsRequired = 1 };
-            symbolTap.Tapped += TapQ_symbol;
-            Q_symbol.GestureRecognizers.Add(symbolTap);
     }
 }

@@ -1124,7 +1124,7 @@ namespace Modbusbutton3
                     }
                     else
                     {
-                        ChangeDetail(new DC1_PlantType());
+                        ChangeDetail(new DC1_OtherSettingPage());
                     }
                     closeitem();
                 }
