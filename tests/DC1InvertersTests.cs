@@ -196,21 +196,29 @@ namespace Modbusbutton3.Tests
         [Fact]
         public void TimeZoneAndClockAreReadAndSetAndAFailedSetIsReported()
         {
-            // The time zone is a tab of the network section for an installer of a collector of model 2
-            // or 3 (for model 1 its login popup opens the home page again); nothing in the app sets
-            // Global.Iaminstaller, so the test does, as the network tests do.
-            using (var phone = Start(d => { d.Registers[107] = 3; Global.Iaminstaller = 1; }))
+            // On a collector of model 1 the network section asks for the installer's passcode; the
+            // level-2 code opens it with the time zone and serial number tabs.
+            using (var phone = Start(d => d.Clock = new DateTime(2024, 3, 18, 9, 30, 0)))
             {
                 var dc = phone.Devices.DataCollector;
-                Menu(phone, "Network", "== DC1_TimeZonePage");
+                Menu(phone, "Network", "-- popup DC1_PopupView");
+                for (int i = 0; i < 30 && Global.buttonbusy != 0; i++)   // typing the code takes a user a while
+                    Thread.Sleep(100);
+                phone.Send("type ins_pw <LEVEL2_PASSCODE>");
+                phone.Send("tap login");
+                phone.WaitFor("| INTERNET CONNECTION | TIME | SN set", 20);
+                phone.Send("tap TIME");
+                phone.WaitFor("== DC1_TimeZonePage", 20);
                 phone.WaitFor("data mismatch", 20);
                 phone.Send("answer ok");
                 phone.WaitFor("[GMT+1]", 10);
+                phone.Send("pick Time_hour_picker 14");
                 phone.Send("pick TimeZone_picker GMT+2");
                 phone.Send("tap Btn_set");
                 phone.WaitFor("Date and time set successfully.", 20);
                 phone.Send("answer ok");
                 Assert.Equal("GMT+2", dc.TimeZone);
+                Assert.InRange(dc.Clock, new DateTime(2024, 3, 18, 14, 30, 0), new DateTime(2024, 3, 18, 14, 32, 0));
 
                 // The collector goes away: each of the five writes is reported as failed.
                 phone.Devices.Stop();

@@ -86,15 +86,18 @@ namespace Modbusbutton3.Tests
         [Fact]
         public void NetworkSectionAsksForTheInstallerLogin()
         {
+            // Any other code than the installer's opens the section to a viewer, without the time
+            // zone and serial number tabs.
             using (var phone = Start(1, out var collector))
             {
                 OpenSettingsMenu(phone);
                 phone.Send("tap Network");
                 phone.WaitFor("-- popup DC1_PopupView");
-                phone.Send("type ins_pw <LEVEL2_PASSCODE>");
+                Thread.Sleep(2000);   // typing the code takes a user a while
+                phone.Send("type ins_pw 1234");
                 phone.Send("tap login");
-                phone.WaitFor("kWh", 20);
-                Assert.Equal(2, Global.permission);
+                phone.WaitFor("| Change Password | Network Setting | INTERNET CONNECTION\n", 20);
+                Assert.Equal(0, Global.permission);
             }
             // A collector that needs no login (model 3) opens the section at once.
             using (var phone = Start(3, out var collector))

@@ -88,7 +88,7 @@ namespace Modbusbutton3
 					login.IsEnabled = false;
 					if (PopupNavigation.PopupStack.Count > 0)   //如果popnavigation還有頁面則繼續關閉
 						await PopupNavigation.PopAsync(false);
-					App.Current.MainPage = new DC1_MainPage();  //將主畫面換成Mainpage
+					Open_Main_Page();  //將主畫面換成Mainpage
 					break;
 
 				case "<LEVEL4_PASSCODE>":
@@ -97,7 +97,7 @@ namespace Modbusbutton3
 					login.IsEnabled = false;
 					if (PopupNavigation.PopupStack.Count > 0)
 						await PopupNavigation.PopAsync(false);
-					App.Current.MainPage = new DC1_MainPage();
+					Open_Main_Page();
 					break;
 
 				case "<LEVEL3_PASSCODE>":
@@ -108,7 +108,7 @@ namespace Modbusbutton3
 						login.IsEnabled = false;
 						if (PopupNavigation.PopupStack.Count > 0)
 							await PopupNavigation.PopAsync(false);
-						App.Current.MainPage = new DC1_MainPage();
+						Open_Main_Page();
 					}
 					else permission_status.IsVisible = true;
 					break;
@@ -122,7 +122,7 @@ namespace Modbusbutton3
 						Global.permission = 1;
 						if (PopupNavigation.PopupStack.Count > 0)
 							await PopupNavigation.PopAsync(false);
-						App.Current.MainPage = new DC1_MainPage();
+						Open_Main_Page();
 					}
 					break;
 
@@ -137,10 +137,27 @@ namespace Modbusbutton3
 						Global.permission = 0;
 						if (PopupNavigation.PopupStack.Count > 0)
 							await PopupNavigation.PopAsync(false);
-						App.Current.MainPage = new DC1_MainPage();
+						Open_Main_Page();
 					}
 					break;
 			}
+		}
+
+		/// <summary>
+		/// Replaces the main page with a new DC1_MainPage, which reopens the page of Global.nowpage: the
+		/// section of the entry that opened this popup (Global.Main_Entry 2 network, 3 maintenance, 4 DRM0,
+		/// 6 grid setting).
+		/// </summary>
+		static void Open_Main_Page()
+		{
+			switch (Global.Main_Entry)
+			{
+				case 2: Global.nowpage = 4; break;
+				case 3: Global.nowpage = 7; break;
+				case 4: Global.nowpage = 12; break;
+				case 6: Global.nowpage = 6; break;
+			}
+			App.Current.MainPage = new DC1_MainPage();
 		}
 
 		protected override bool OnBackButtonPressed()           //按下手機返回鍵動作
