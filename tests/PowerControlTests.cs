@@ -48,9 +48,16 @@ namespace Modbusbutton3.Tests
             return phone.WaitFor(shows, 20);
         }
 
-        /// <summary>An entry of the DC1 main menu's settings (Maintenance and Other are shown for a
-        /// collector of model 1), which opens tabs with this first tab.</summary>
+        /// <summary>An entry of the DC1 main menu's settings that opens tabs with this first tab.</summary>
         static string Menu(Phone phone, string entry, string first, string tab, string shows)
+        {
+            Entry(phone, entry, "tabs: [" + first + "]");
+            return Tab(phone, tab, shows);
+        }
+
+        /// <summary>An entry of the DC1 main menu's settings (Maintenance and Other are shown for a
+        /// collector of model 1), once the main page knows the model and is idle.</summary>
+        static void Entry(Phone phone, string entry, string shows)
         {
             Until(() => Global.DataCollector_Model == 1 && Global.buttonbusy == 0);
             phone.Send("menu");
@@ -58,8 +65,7 @@ namespace Modbusbutton3.Tests
             phone.Send("tap setting.png");
             phone.WaitFor(entry);
             phone.Send("tap " + entry);
-            phone.WaitFor("tabs: [" + first + "]", 20);
-            return Tab(phone, tab, shows);
+            phone.WaitFor(shows, 20);
         }
 
         static string Maintenance(Phone phone, string tab, string shows) => Menu(phone, "Maintenance", "Inverter FW Upgrade", tab, shows);
@@ -230,13 +236,13 @@ namespace Modbusbutton3.Tests
                 phone.WaitFor("Lb_Mode_Status_Val Label: ON");
                 Assert.Equal(1, collector.Registers[508]);
 
-                // Modbus TCP is a tab for the installer of level 4 (the login popup the main page
-                // opens for this collector model).
-                StandIn.UiThread.Post(() => ((DC1_MainPage)Application.Current.MainPage).fakeTapAsync_2());
-                phone.WaitFor("ins_pw", 20);
+                // Modbus TCP is a tab for the installer of level 4: the login popup that the menu's
+                // Network opens for this collector model, which then opens the network tabs.
+                Entry(phone, "Network", "ins_pw");
+                Until(() => Global.buttonbusy == 0);   // typing the code takes a user a while
                 phone.Send("type ins_pw <LEVEL4_PASSCODE>");
                 phone.Send("tap login");
-                phone.WaitFor("== DC1_HomePage", 20);
+                phone.WaitFor("| INTERNET CONNECTION", 20);
                 Maintenance(phone, "ModbusTCP", "id_picker Picker: [1] | 2 | 3");
                 phone.Send("pick Modbus_function_radioGroup 2");
                 phone.Send("type Modbus_addr 10108");
