@@ -218,6 +218,7 @@ namespace Modbusbutton3.Tests
                 Assert.Equal("Japan", plant.Country);
                 Assert.Equal("PIDis" + plant.Pid, inverter.CloudField(8));
                 Assert.Equal(Owner, inverter.CloudField(6));
+                Assert.Equal(new[] { inverter.Serial }, plant.Inverters.Values);   // the inverter reported what was written
             }
         }
 
@@ -243,6 +244,7 @@ namespace Modbusbutton3.Tests
                 var rooftop = phone.Devices.Portal.Plants.Single(p => p.Name == "Rooftop");
                 Assert.Equal(("PIDis" + rooftop.Pid, Owner), (inverter.CloudField(8), inverter.CloudField(6)));
                 Assert.Equal(2, inverter.Read(1, 48163));
+                Assert.Equal(inverter.Serial, rooftop.Inverters[2]);   // the portal took the new id from the inverter
             }
         }
 

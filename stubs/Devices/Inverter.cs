@@ -52,6 +52,7 @@ namespace Devices
         // Cloud registration fields, each selected by writing its number to 0xEC96 (60566).
         readonly Dictionary<int, ushort[]> cloudFields = new Dictionary<int, ushort[]>();
         int cloudSelector = -1;
+        bool registering;   // 0xEC00 = 0x8800 was written: the fields written next are reported
 
         // Grid codes the inverter offers: (index, name); 0xECE0 selects one.
         readonly List<(int index, string name)> countries = new List<(int, string)>
@@ -192,10 +193,11 @@ namespace Devices
                     ushort[] field;
                     if (!cloudFields.TryGetValue(cloudSelector, out field)) cloudFields[cloudSelector] = field = new ushort[32];
                     field[address - CLOUD_DATA] = value;
+                    if (registering) ReportRegistration();
                     return;
                 }
                 if (address == COUNTRY_SELECT) { countrySelector = value; return; }
-                if (address == CLOUD_CONTROL && value == 0x8800) ReportRegistration();
+                if (address == CLOUD_CONTROL && value == 0x8800) registering = true;
             }
             foreach (var part in Parts(address, 2))
                 part.Invoke(this, new object[] { address, value });
@@ -218,7 +220,8 @@ namespace Devices
             }
         }
 
-        /// <summary>Closing the cloud window (0xEC00 = 0x8800) sends the registration to the portal.</summary>
+        /// <summary>Once the cloud window is opened for registration (0xEC00 = 0x8800, before the fields), each field
+        /// word written sends the registration as it then stands to the portal; the last is what the app wrote.</summary>
         void ReportRegistration()
         {
             portal?.InverterRegistered(Serial, CloudField(6), CloudField(7), CloudField(8), Registers[MODBUS_ID]);
