@@ -103,13 +103,13 @@ namespace Modbusbutton3.Tests
         }
 
         [Fact]
-        public void WrongRouterPasswordLeavesTheCollectorWithoutCloud()
+        public void WrongRouterPasswordOrCloudLoginLeavesTheCollectorWithoutCloud()
         {
             using (var phone = OpenNetwork(c => c.Router = null))   // a collector on no router yet
             {
                 var collector = phone.Devices.DataCollector;
                 collector.Email = "owner@solarportal.example";
-                collector.CloudPassword = "Owner1234";
+                collector.CloudPassword = "Owner4321";   // not the account's
                 collector.PlantName = "Rooftop";
                 collector.Country = "Germany";
                 collector.RegistrationTimeZone = "GMT+1";
@@ -120,6 +120,13 @@ namespace Modbusbutton3.Tests
                 phone.Send("tap connectbtn");
                 phone.WaitFor("No information is available for this data collector.", 60);
                 Assert.Null(collector.Router);
+
+                phone.Send("answer ok");
+                phone.Send("tap HomeRouter");
+                phone.Send("type connectpw router-pass");
+                phone.Send("tap connectbtn");
+                phone.WaitFor("Error in e-mail address and/or password", 60);
+                Assert.Equal("HomeRouter", collector.Router);
             }
         }
 

@@ -191,13 +191,13 @@ namespace Devices
         /// <summary>
         /// The data collector's registration as the app polls it: "0" when the collector has reached
         /// the portal with this account and is now in the plant, "16" when it already was, "1"
-        /// while it has not reached the portal, "6" for a wrong login.
+        /// while it has not reached the portal, "17" for a wrong login (the app's Register_Message table).
         /// </summary>
         HttpResponse DataCollectorRegistration(Dictionary<string, string> form)
         {
             string sn = Field(form, "sn");
             var account = Login(Field(form, "email"), Field(form, "password"));
-            if (account == null) return HttpResponse.Text("6");
+            if (account == null) return HttpResponse.Text("17");
             (string email, string password, string plant) seen;
             if (!OnlineDataCollectors.TryGetValue(sn, out seen) || !string.Equals(seen.email, account.Email, StringComparison.OrdinalIgnoreCase)) return HttpResponse.Text("1");
             string name = Field(form, "pltnm");
@@ -240,13 +240,14 @@ namespace Devices
         }
 
         /// <summary>A data collector with a router connection reaches the portal with the account stored in it
-        /// and joins that account's plant of the name stored with it: 0, or 16 when it already was in a plant.</summary>
+        /// and joins that account's plant of the name stored with it: 0, or 16 when it already was in a plant,
+        /// 17 for a wrong login.</summary>
         public int DataCollectorOnline(string serial, string email, string password, string plant)
         {
             lock (Accounts)
             {
                 var account = Login(email, password);
-                if (account == null) return 6;
+                if (account == null) return 17;
                 OnlineDataCollectors[serial] = (email, password, plant);
                 if (Plants.Any(p => p.DataCollectors.Contains(serial))) return 16;
                 (Plants.FirstOrDefault(p => p.Uid == account.Uid && p.Name == plant) ?? AddPlant(account, plant, "", "0", "0", "none")).DataCollectors.Add(serial);
