@@ -144,17 +144,17 @@ namespace Modbusbutton3.Tests
                 phone.Send("tap On");
                 phone.WaitFor("Btn_Search_WiFi", 10);
                 phone.Send("tap Btn_Search_WiFi");
-                Found(phone, "Wifi_sn1 Label: Delta-H5A2229000001A1");
-                phone.Send("check Wifi_CheckBox1");
-                phone.Send("type Wifi_sn_pw1 Sun5000pw");
-                phone.Send("pick Wifi_sn_picker1 0");
+                Found(phone, "Wifi_sn2 Label: Delta-M10A120900002B7");
+                phone.Send("check Wifi_CheckBox2");
+                phone.Send("type Wifi_sn_pw2 Sun10000pw");
+                phone.Send("pick Wifi_sn_picker2 0");
                 phone.Send("tap Btn_set_WiFi");
                 phone.WaitFor("== DC1_CountrySetPage", 90);
                 Assert.Equal(0, dc.TimeSyncEnable);
                 Assert.Contains(dc.Inverters, i => i.Link == "Wifi" && i.Id == 1 && i.Connected);
 
-                // The app goes on to the grid setting of the inverters it has just connected.
-                phone.WaitFor("Model_Name_1 Label: H5A_222", 60);
+                // The app goes on to the grid setting of the inverters it has just connected, each as its model.
+                phone.WaitFor("Model_Name_1 Label: M10A_120", 60);
                 phone.WaitFor("[SPAIN_RD661]", 60);
                 phone.Send("pick Country_picker_1 ITALY");
                 phone.Send("tap IntallSettings_btn");

@@ -12,6 +12,8 @@ namespace Devices
     {
         public string Ssid, Bssid, Password, Subnet, Lan;
         public int Level;
+        /// <summary>The inverter whose network this is; null for the data collector's and the routers'.</summary>
+        public Inverter Inverter;
 
         /// <summary>The address of a host in this network: Address(1) is the gateway.</summary>
         public string Address(int host) => Subnet + "." + host;

@@ -96,7 +96,8 @@ namespace Devices
 
         /// <summary>
         /// Writes the Wi-Fi list: each checked row (an inverter SSID or serial) joins with its id and
-        /// password; it comes back (wifi_status) when the password opens that inverter's network.
+        /// password; it comes back (wifi_status) when the password opens that inverter's network, as
+        /// the model of the inverter there.
         /// </summary>
         [Command("app_con_wifi_write")]
         object WifiWrite(JsonObject r)
@@ -118,6 +119,7 @@ namespace Devices
                 lock (Air.Networks) network = Air.Networks.FirstOrDefault(n => n.Ssid == "Delta-" + serial);
                 inverter.Listed = true;
                 inverter.Connected = network == null || network.Password == inverter.Password;
+                if (inverter.Connected && network?.Inverter != null) inverter.Model = network.Inverter.Model;
                 if (inverter.Connected) Connections.Add((Clock, inverter.Id, true));
                 result.Add(inverter.Connected ? "0" : "1");
             }

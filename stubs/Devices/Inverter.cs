@@ -73,7 +73,7 @@ namespace Devices
         public Inverter(WifiNetwork network, string serial, string model, int modelCode, int productId, int ratedPower,
                         int phases, int commVersion, int country, Portal portal)
         {
-            Network = network; Serial = serial; Model = model; ModelCode = modelCode; ProductId = productId;
+            Network = network; network.Inverter = this; Serial = serial; Model = model; ModelCode = modelCode; ProductId = productId;
             RatedPower = ratedPower; Phases = phases; this.portal = portal;
             Clock = DateTime.Now;
             var r = Registers;
