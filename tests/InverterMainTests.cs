@@ -172,6 +172,7 @@ namespace Modbusbutton3.Tests
             {
                 StartOnInverter(phone);
                 var monitor = Menu(phone, "info.png", "O4L16A Label: H5A2229000001A1");
+                Assert.Contains("TAIWAN Label: GERMANY_LV", monitor);   // its country, as 797 holds it too
                 Assert.Contains("STANDBY Label: ON GRID", monitor);
                 Assert.Matches("VV Label: 230.0 V", monitor);
                 Assert.Matches("VVA Label: [0-9.]+ / [0-9.]+ V", monitor);

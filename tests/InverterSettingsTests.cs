@@ -108,12 +108,12 @@ namespace Modbusbutton3.Tests
                 phone.WaitFor("invtime");
                 Assert.Equal(Array.IndexOf(Global.all_country_table, "BELGIUM"), inverter.Registers[48161]);
 
-                phone.Send("pick CountryPicker NL_400V_NEN_5492_19");
+                phone.Send("pick CountryPicker NETHERLANDS");
                 phone.Send("pick ID_Val 4");
                 phone.Send("tap SET");
                 Answer(phone, "Install Setting Success", "OK");
                 phone.WaitFor("== WebviewPage", 30);   // a new main page, at its first page
-                Assert.Equal(Array.IndexOf(Global.all_country_table, "NL_400V_NEN_5492_19"), inverter.Registers[48161]);
+                Assert.Equal(Array.IndexOf(Global.all_country_table, "NETHERLANDS"), inverter.Registers[48161]);
                 Assert.Equal(5, inverter.Registers[48163]);
                 Assert.True(Math.Abs((inverter.Clock - DateTime.Now).TotalSeconds) < 10);
             }
@@ -222,7 +222,8 @@ namespace Modbusbutton3.Tests
                 phone.Send("tap Btn_SetPost");
                 phone.WaitFor("== MainPage", 30);
                 Assert.Equal(3, inverter.Registers[48163]);
-                Assert.Equal(65, inverter.Registers[48161]);
+                Assert.Equal(0x1C, inverter.Read(1, 797));   // the country set, which the main page checks
+                Assert.Equal(67, inverter.Read(1, 48161));   // GERMANY_LV, the inverter's first of Germany
                 Assert.Equal("owner@mail.example", inverter.CloudField(6));
                 Assert.True(Math.Abs((inverter.Clock - DateTime.Now).TotalSeconds) < 10);
             }

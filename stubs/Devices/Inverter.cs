@@ -54,13 +54,16 @@ namespace Devices
         int cloudSelector = -1;
         bool registering;   // 0xEC00 = 0x8800 was written: the fields written next are reported
 
-        // Grid codes the inverter offers: (index, name); 0xECE0 selects one.
-        readonly List<(int index, string name)> countries = new List<(int, string)>
+        // Grid codes the inverter offers: (index, grid, name); index is its code in 797 and in the name
+        // table that 0xECE0 selects from, grid its number in the new country logic (48161 and the bitmap
+        // 0xA135). The country set is one of them (Inverter.Settings.cs).
+        readonly List<(int index, int grid, string name)> countries = new List<(int, int, string)>
         {
-            (0x1C, "GERMANY_LV"), (0x1D, "GERMANY_MV"), (0x6E, "DE_400V_4105_18"), (0x02, "NETHERLANDS"),
-            (0x03, "BELGIUM"), (0x08, "AUSTRIA"), (0x0B, "UK G59-3 230"), (0x3F, "AU_2015"), (0x10, "TAIWAN"), (0x01, "CUSTOM"),
+            (0x1C, 67, "GERMANY_LV"), (0x1D, 69, "GERMANY_MV"), (0x6E, 77, "DE_400V_4105_18"), (0x02, 2, "NETHERLANDS"),
+            (0x03, 6, "BELGIUM"), (0x08, 42, "AUSTRIA"), (0x0B, 91, "UK G59-3 230"), (0x3F, 50, "AU_2015"), (0x10, 103, "TAIWAN"), (0x01, 1, "CUSTOM"),
         };
         int countrySelector;
+        int country;   // the position in countries of the country set, -1 for none
 
         public const int CLOCK = 784, COUNTRY = 797, METER_POWER = 560, TODAY_ENERGY = 1072, SERIAL = 1136,
             COMM_VERSION = 0xA003, DC_COUNT = 0xA01B, AC_COUNT = 0xA01C, SCALE = 0xA023, LOGIC_COUNTRY = 0xA130,
@@ -84,11 +87,10 @@ namespace Devices
             r[COMM_VERSION + 1] = 0x0100;
             r[COMM_VERSION + 2] = 0x0108;                     // DSP firmware
             r[WIFI_VERSION] = 0x0123;
-            r[COUNTRY] = (ushort)country;
-            r[COUNTRY_INDEX] = (ushort)(country == 0 ? 0 : 16);
+            this.country = countries.FindIndex(c => c.index == country);
             r[MODBUS_ID] = 1;
             r[LOGIC_COUNTRY] = 1;
-            for (int i = 0; i < 8; i++) r[COUNTRY_BITMAP + i] = 0xFFFF;   // grid codes 0..127 offered
+            foreach (var c in countries) r[COUNTRY_BITMAP + c.grid / 16] |= (ushort)(1 << c.grid % 16);
             r[AC_COUNT] = (ushort)phases;
             r[DC_COUNT] = 2;
             r[SCALE] = 0x2512;                                // V 0.1, Iac 0.01, Wh 1, W 1, Idc 0.01
