@@ -119,6 +119,7 @@ namespace Modbusbutton3.Tests
             using (var phone = new Phone(devices: true))
             {
                 StartOnInverter(phone);
+                Inverter(phone).Clock = DateTime.Today.AddHours(12);   // on grid while the sun is up
                 var home = Menu(phone, "home.png", "ON GRID");
                 var inverter = Inverter(phone);
                 Assert.InRange(Number(home, "energyvalue"), inverter.TodayEnergy - 500, inverter.TodayEnergy);
@@ -171,6 +172,7 @@ namespace Modbusbutton3.Tests
             using (var phone = new Phone(devices: true))
             {
                 StartOnInverter(phone);
+                Inverter(phone).Clock = DateTime.Today.AddHours(12);
                 var monitor = Menu(phone, "info.png", "O4L16A Label: H5A2229000001A1");
                 Assert.Contains("TAIWAN Label: GERMANY_LV", monitor);   // its country, as 797 holds it too
                 Assert.Contains("STANDBY Label: ON GRID", monitor);
