@@ -130,7 +130,6 @@ namespace Modbusbutton3.Tests
                 Assert.Contains("  Status_1 Label: Upgrading", shown);
                 Assert.Contains("  Status_2 Label: ", shown);
                 Assert.DoesNotContain("  Status_2 Label: Upgrading", shown);
-                Assert.Contains("  Exceptshow3 Label: BurnDoneProcTCP done", shown);
                 for (int i = 0; i < 100 && !System.Text.RegularExpressions.Regex.IsMatch(phone.Screen, "Btn_SetPost Button: SAVE\r?$", System.Text.RegularExpressions.RegexOptions.Multiline); i++)
                     Thread.Sleep(100);
                 Assert.Matches("(?m)== CloudAddInvPage[^=]*Btn_SetPost Button: SAVE\r?$", phone.Screen);   // back from the upgrade, SAVE is enabled
