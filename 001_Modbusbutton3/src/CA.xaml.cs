@@ -703,16 +703,16 @@ namespace Modbusbutton3
 
 
                
-                // Sends one block per timer tick. Returning true keeps the timer running, and
-                // false stops it. The returned task completes as soon as the timer is started, not
-                // when burning ends.
-                Device.StartTimer(TimeSpan.FromMilliseconds(1), () =>
+                // Sends one block per call. Returning true sends the next block, and false stops.
+                // The calls run on a background task started from a one-shot timer. The returned
+                // task completes as soon as the timer is started, not when burning ends.
+                Func<bool> tick = () =>
                 {
 
 
                    
 
-                    if (GetThisLine(col, out BurnSt, myHexInfo.ProgSize, stopaddr) == 1)
+                    if (GetThisLine(col, out BurnSt, BurnSt.dataLen, stopaddr) == 1)
                     {
                         // The closing sequence runs only if the bytes sent equal TotalLength20.
                         // Any other total ends the timer without closing the bank.
@@ -770,7 +770,7 @@ namespace Modbusbutton3
                                                         Device.BeginInvokeOnMainThread(() =>
                                                         {
 
-                                                            DisplayAlert(Lang_Output[10], Lang_Output[11], "ok");
+                                                            DisplayAlert(Lang_Output[(int)UI.Status_Fail], Lang_Output[(int)UI.Check_Inverter], "ok");
 
                                                             Global.updating = false;
                                                         });
@@ -898,6 +898,11 @@ namespace Modbusbutton3
                     return true;
                   
 
+                };
+                Device.StartTimer(TimeSpan.FromMilliseconds(1), () =>
+                {
+                    System.Threading.Tasks.Task.Run(() => { while (tick()) { } });
+                    return false;
                 });
 
             return 0;
@@ -1337,8 +1342,7 @@ namespace Modbusbutton3
                     {
                         counter++;
                     }
-
-                    if (ModbusData[0] == 0xFF && ModbusData[1] == 0xff && ModbusData[4] == 0x01
+                    else if (ModbusData[0] == 0xFF && ModbusData[1] == 0xff && ModbusData[4] == 0x01
                         && ModbusData[5] == 0x90 && ModbusData[2] == thisid + 1)
                     {
 
@@ -1530,7 +1534,7 @@ namespace Modbusbutton3
                         // request.
                         int check_len = (ModbusData[7]) + (ModbusData[6] * GetHex);
                         int check_svc = (ModbusData[9]) + (ModbusData[8] * GetHex);
-                        if (check_len == (total_lenth) && check_svc == Total_CRC)
+                        if (check_len == (Total_len) && check_svc == Total_CRC)
                         {
                             return 0;
                         }
@@ -1880,11 +1884,11 @@ namespace Modbusbutton3
                     if (temp >= StartAddr && temp <= stopaddr)
                     {
                        
-                        DataSpaceLen = hexst[i].dataLen;
+                        int recLen = hexst[i].dataLen;
                         // This is the byte offset of the record in HexArray. For example, a record
                         // at StartAddr + 0x10 with FillTimes 2 lands at byte 32.
                         int position = (temp - StartAddr) * FillTimes;
-                        for (int j = 0; j < DataSpaceLen; j++)
+                        for (int j = 0; j < recLen; j++)
                         {
                     
                             HexArray[position + j].data = hexst[i].data[j];
@@ -1897,7 +1901,7 @@ namespace Modbusbutton3
                 // This is the address span one sizemax-byte block covers. The division happens
                 // before the multiplication. For example, sizemax 32, DataSpaceLen 16 and
                 // DataSpace 8 give 32 / 16 * 8 = 16 address units per block. DataSpaceLen here
-                // holds the value last set in the copy loop above.
+                // holds the record length found together with DataSpace in the spacing loop.
                 int len = sizemax / DataSpaceLen * DataSpace;
 
                 FillVal = HexToInt(myHexInfo.FillVal.ToCharArray(), 0, 2);
@@ -1940,7 +1944,7 @@ namespace Modbusbutton3
                 if (BlockSize < 128) BlockSize = 128;
                 HexSortLen = 0;
 
-                // A block is flagged as an erase block once BlockSize - 1 bytes in a row, counted
+                // A block is flagged as an erase block once BlockSize bytes in a row, counted
                 // from its start, read 0xFF. The scan runs past the end of one block into the
                 // following entries, using j + i / sizemax and i % sizemax. The zero-filled
                 // terminator entry ends the run, because its bytes are not 0xFF.
@@ -1955,7 +1959,7 @@ namespace Modbusbutton3
 
                         if (sortHex[j + i / sizemax].data[i % sizemax] != 0xff) break;
                         page++;
-                        if (page == BlockSize - 1)
+                        if (page == BlockSize)
                         {
                             sortHex[j].EraseBlock = true;
                         }
@@ -1972,14 +1976,14 @@ namespace Modbusbutton3
                     // The order matters: read the product ID, send both boot requests, wait 2 s,
                     // choose the processor and bank, then poll until the device reports 100 before
                     // burning.
-                    await TCPGetPIDCmd(0);
+                    if (await TCPGetPIDCmd(0) != 0) throw updatefail;
 
-                    await ReqBoot1Tcp(0);
+                    if (await ReqBoot1Tcp(0) != 0) throw updatefail;
 
-                    await ReqBoot2Tcp(0);
+                    if (await ReqBoot2Tcp(0) != 0) throw updatefail;
                     System.Threading.Tasks.Task.Delay(2000).Wait();
-                    await ProcessorSelectTCP(0);
-                    await BankSelectTCP(0);
+                    if (await ProcessorSelectTCP(0) != 0) throw updatefail;
+                    if (await BankSelectTCP(0) != 0) throw updatefail;
                     await System.Threading.Tasks.Task.Run(async () =>
                     {
                         int updatecounter = 0;
