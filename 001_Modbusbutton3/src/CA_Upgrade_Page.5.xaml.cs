@@ -28,6 +28,7 @@ namespace Modbusbutton3
 				{
 					Btn_Select_Target.IsEnabled = true;
 					Btn_Start_Upgrade.IsEnabled = true;
+					return;
 				}
 			}
 			catch
@@ -89,8 +90,8 @@ namespace Modbusbutton3
 			{
 			}
 
-			// Each step writes its own Exceptshow label before throwing. The empty catch swallows
-			// the exception, so that label is the only sign of which step failed.
+			// Each step writes its own Exceptshow label before throwing. The catch ends the busy
+			// state, so that label is the only sign of which step failed.
 			try
 			{
 				new Modbus().RecieveAndCheck(1, 4, 1136, 8);
@@ -169,6 +170,10 @@ namespace Modbusbutton3
 			}
 			catch (Exception)
 			{
+				Global.updating = false;
+				loading.IsRunning = false;
+				Btn_Select_Target.IsEnabled = true;
+				Btn_Start_Upgrade.IsEnabled = true;
 			}
 		}
 	}
