@@ -268,9 +268,8 @@ namespace Modbusbutton3
                 ++HexSortLen;
                 sortHex[iTemp].EraseBlock = false;
                 // A block is flagged EraseBlock when the EraseLen bytes starting at it, read on
-                // into the following blocks, are 0xFF. The flag is set once EraseLen - 1 of them
-                // have matched, e.g. 127 of 128 when two 64-byte blocks are checked. Cleared
-                // entries past the last block hold zeros, so the check stops there.
+                // into the following blocks, are 0xFF, e.g. all 128 when two 64-byte blocks are
+                // checked. Cleared entries past the last block hold zeros, so the check stops there.
                 for (int jTemp = 0; jTemp < EraseLen; jTemp++)
                     {
                     int wtemp = jTemp / burnsize;
@@ -281,7 +280,7 @@ namespace Modbusbutton3
                         break;
                         }
                     batn++;
-                    if (batn == EraseLen -1)
+                    if (batn == EraseLen)
                         {
                         sortHex[iTemp].EraseBlock = true;
                         }
@@ -381,6 +380,8 @@ namespace Modbusbutton3
                     if (totalTxLen == myHexInfo.TotalLength20)
                         {
                         Device.BeginInvokeOnMainThread(() => { Exceptshow1.Text = Lang_Display[19]; });
+                        Task.Run(() =>
+                        {
                         Task.Delay(3000).Wait();
                         
                         try
@@ -395,7 +396,7 @@ namespace Modbusbutton3
                                         {
                                         Device.BeginInvokeOnMainThread(() => { Exceptshow3.Text = Lang_Display[21]; });
                                         Task.Delay(5000).Wait();
-                                        Update.Text = Lang_Display[8];
+                                        Device.BeginInvokeOnMainThread(() => { Update.Text = Lang_Display[8]; });
                                         bool Is_updating = true;
                                         Action updatesuccess = () =>
                                         {
@@ -473,34 +474,47 @@ namespace Modbusbutton3
                                     }
                                     else
                                         {
+                                        Device.BeginInvokeOnMainThread(() =>
+                                        {
                                         Settings.Log_CA = Settings.Log_CA + DateTime.Now.ToString() + "4 ||" + Exceptshow3.Text + "\n";
                                         Exceptshow3.Text = Lang_Display[24];
                                         Update.Text = Lang_Display[4];
                                         Global.updating = false;
+                                        });
                                         }
                                     }
                                 catch (Exception e)
                                     {
                                     Settings.Log_CA = Settings.Log_CA + DateTime.Now.ToString() + "5 ||" + e.ToString() + "\n";
+                                    Device.BeginInvokeOnMainThread(() =>
+                                    {
                                     Exceptshow3.Text = e.ToString();
                                     Update.Text = Lang_Display[4];
                                     Global.updating = false;
+                                    });
                                     }
                                 }
                             else
                                 {
+                                Device.BeginInvokeOnMainThread(() =>
+                                {
                                 Exceptshow2.Text = Lang_Display[25];
                                 Update.Text = Lang_Display[4];
                                 Global.updating = false;
+                                });
                                 }
                             }
                         catch (Exception e)
                             {
                             Settings.Log_CA = Settings.Log_CA + DateTime.Now.ToString() + "6 ||" + e.ToString() + "\n";
+                            Device.BeginInvokeOnMainThread(() =>
+                            {
                             Exceptshow2.Text = e.ToString();
                             Update.Text = Lang_Display[4];
                             Global.updating = false;
+                            });
                             }
+                        });
                         }
                     else
                         {
