@@ -165,6 +165,10 @@ namespace Modbusbutton3
                             {
                                 await UpgradeProcedureTCP();
                             }
+                            else
+                            {
+                                throw updatefail;
+                            }
                         }
                         catch
                         {
@@ -418,14 +422,14 @@ namespace Modbusbutton3
                             Upgradeprecenttoint = 100;
                         }
                         md.UpGradeProgress(2, 10);
-                        Exceptshow6.Text = Upgradeprecenttoint.ToString() + "%";
+                        Device.BeginInvokeOnMainThread(() => { Exceptshow6.Text = Upgradeprecenttoint.ToString() + "%"; });
                         break;
                     }
                 } while (Upgradeint < (Global.uploadlength + 1));
-                Exceptshow6.Text = "100%";
+                Device.BeginInvokeOnMainThread(() => { Exceptshow6.Text = "100%"; });
                 if (Upgradeint >= Global.uploadlength)
                 {
-                    Exceptshow6.Text = "100%";
+                    Device.BeginInvokeOnMainThread(() => { Exceptshow6.Text = "100%"; });
                     md.UpGradeProgress(2, 10);
                     // Only a zero result from the verification query ends the upgrade as a
                     // success; any other value shows the failure alert.
@@ -435,18 +439,24 @@ namespace Modbusbutton3
                     }
                     else
                     {
-                        await DisplayAlert(Lang_Display[16], Lang_Display[17], "OK");
-                        Update.Text = Lang_Display[2];
-                        Update.TextColor = Color.Red;
-                        loading.IsRunning = false;
+                        Device.BeginInvokeOnMainThread(async () =>
+                        {
+                            await DisplayAlert(Lang_Display[16], Lang_Display[17], "OK");
+                            Update.Text = Lang_Display[2];
+                            Update.TextColor = Color.Red;
+                            loading.IsRunning = false;
+                        });
                     }
                 }
                 else
                 {
-                    await DisplayAlert(Lang_Display[16], Lang_Display[17], "OK");
-                    Update.Text = Lang_Display[2];
-                    Update.TextColor = Color.Red;
-                    loading.IsRunning = false;
+                    Device.BeginInvokeOnMainThread(async () =>
+                    {
+                        await DisplayAlert(Lang_Display[16], Lang_Display[17], "OK");
+                        Update.Text = Lang_Display[2];
+                        Update.TextColor = Color.Red;
+                        loading.IsRunning = false;
+                    });
                 }
             }
             catch (Exception ex)
