@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Linq;
 using System.Net.Http;
 using Xamarin.Forms;
@@ -60,7 +61,7 @@ namespace Modbusbutton3
                     {
                         try
                         {
-                            this.latitude.Text = System.Math.Round(Convert.ToDouble(latitude.Text), 6).ToString("0.000000");
+                            this.latitude.Text = System.Math.Round(Convert.ToDouble(latitude.Text, CultureInfo.InvariantCulture), 6).ToString("0.000000", CultureInfo.InvariantCulture);
                         }
                         catch
                         {
@@ -72,7 +73,7 @@ namespace Modbusbutton3
                      {
                          try
                          {
-                             this.longitude.Text = System.Math.Round(Convert.ToDouble(longitude.Text), 6).ToString("0.000000");
+                             this.longitude.Text = System.Math.Round(Convert.ToDouble(longitude.Text, CultureInfo.InvariantCulture), 6).ToString("0.000000", CultureInfo.InvariantCulture);
                          }
                          catch
                          {
@@ -183,6 +184,7 @@ namespace Modbusbutton3
                 {
                     // Any exception still re-enables the post button and stops the spinner, so the
                     // page stays usable.
+                    Global.RequestNetwork_Is_Working = false;
                     Btn_SetPost.IsEnabled = true;
                     loading.IsRunning = false;
                 }
@@ -197,7 +199,7 @@ namespace Modbusbutton3
         {
             try
             {
-                this.latitude.Text = System.Math.Round(Convert.ToDouble(latitude.Text), 6).ToString("0.000000");
+                this.latitude.Text = System.Math.Round(Convert.ToDouble(latitude.Text, CultureInfo.InvariantCulture), 6).ToString("0.000000", CultureInfo.InvariantCulture);
             }
             catch
             {
@@ -209,7 +211,7 @@ namespace Modbusbutton3
          {
              try
              {
-                 this.longitude.Text = System.Math.Round(Convert.ToDouble(longitude.Text), 6).ToString("0.000000");
+                 this.longitude.Text = System.Math.Round(Convert.ToDouble(longitude.Text, CultureInfo.InvariantCulture), 6).ToString("0.000000", CultureInfo.InvariantCulture);
              }
              catch
              {
