@@ -1,6 +1,7 @@
 using Newtonsoft.Json;
 using Rg.Plugins.Popup.Extensions;
 using System;
+using System.Globalization;
 using System.Net.Http;
 using System.Threading.Tasks;
 using Xamarin.Forms;
@@ -79,7 +80,7 @@ namespace Modbusbutton3
                 try
                 {
                     Settings.Log_Plant_Name = Settings.Log_Plant_Name + "6-";
-                    latitude.Text = String.Format("{0:0.000000}", Math.Round(Convert.ToDouble(latitude.Text), 6));
+                    latitude.Text = String.Format(CultureInfo.InvariantCulture, "{0:0.000000}", Math.Round(Convert.ToDouble(latitude.Text, CultureInfo.InvariantCulture), 6));
                 }
                 catch
                 {
@@ -105,7 +106,7 @@ namespace Modbusbutton3
                 try
                 {
                     Settings.Log_Plant_Name = Settings.Log_Plant_Name + "8-";
-                    longitude.Text = String.Format("{0:0.000000}", Math.Round(Convert.ToDouble(longitude.Text), 6));
+                    longitude.Text = String.Format(CultureInfo.InvariantCulture, "{0:0.000000}", Math.Round(Convert.ToDouble(longitude.Text, CultureInfo.InvariantCulture), 6));
                 }
                 catch
                 {
@@ -210,9 +211,15 @@ namespace Modbusbutton3
                         Global.RequestNetwork_Is_Working = true;
 
                         WiFi_Control_Center w = new WiFi_Control_Center();
-                        await w.Connect_To_Inv();
-                        WiFi_Control_Center.Is_Selecting_Device = false;
-                        Global.RequestNetwork_Is_Working = false;
+                        try
+                        {
+                            await w.Connect_To_Inv();
+                            WiFi_Control_Center.Is_Selecting_Device = false;
+                        }
+                        finally
+                        {
+                            Global.RequestNetwork_Is_Working = false;
+                        }
 
                         Settings.Log_Plant_Name = Settings.Log_Plant_Name + "18-";
                         if (Device.RuntimePlatform == Device.iOS)
