@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using System.Threading.Tasks;
@@ -82,6 +83,7 @@ namespace Modbusbutton3
 						throw ex3;
 					}
 
+					checkurl = ASCII.ASC(cloudurl.Text);
 					for (int i = 0; i < checkurl.Length; i++)
 					{
 						if (!ASCII.IsValidPw(checkurl[i]))
@@ -151,14 +153,15 @@ namespace Modbusbutton3
 					throw ex3;
 				}
 
-				if (password.Text.Length % 2 == 1)
+				string pwText = password.Text;
+				if (pwText.Length % 2 == 1)
 
 				{
-					password.Text += Convert.ToChar(0).ToString();
+					pwText += Convert.ToChar(0).ToString();
 				}
 
-				checkpassword = ASCII.ASC(password.Text);
-				for (int i = 0; i < checkpassword.Length; i++)
+				checkpassword = ASCII.ASC(pwText);
+				for (int i = 0; i < password.Text.Length; i++)
 
 				{
 					if (!ASCII.IsValidCharAndSymbol(checkpassword[i]))
@@ -262,13 +265,13 @@ namespace Modbusbutton3
 
 				try
 				{
-					double temp1 = Math.Round(Convert.ToDouble(latitude.Text), 6);
+					double temp1 = Math.Round(Convert.ToDouble(latitude.Text, CultureInfo.InvariantCulture), 6);
 					if (temp1 < -90 || temp1 > 90)
 					{
 						throw ex6;
 					}
 
-					latitude.Text = temp1.ToString("0.000000");
+					latitude.Text = temp1.ToString("0.000000", CultureInfo.InvariantCulture);
 				}
 				catch
 				{
@@ -300,13 +303,13 @@ namespace Modbusbutton3
 
 				try
 				{
-					double temp2 = Math.Round(Convert.ToDouble(longitude.Text), 6);
+					double temp2 = Math.Round(Convert.ToDouble(longitude.Text, CultureInfo.InvariantCulture), 6);
 					if (temp2< -180 || temp2 > 180)
 					{
 						throw ex6;
 					}
 
-					longitude.Text = temp2.ToString("0.000000");
+					longitude.Text = temp2.ToString("0.000000", CultureInfo.InvariantCulture);
 				}
 				catch
 				{
