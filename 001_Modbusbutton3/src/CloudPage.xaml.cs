@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
@@ -35,9 +36,12 @@ namespace Modbusbutton3
                         // appearing handler see the selection as in progress. The loop polls once
                         // a second until the popup clears it.
                         WiFi_Control_Center.Is_Selecting_Device = true;
-                        await DisplayAlert("", Lang_Display[13], "ok");
-                        WiFi_Control_Center.Scan_Target = 2;
-                        await Navigation.PushPopupAsync(new WiFi_Control_Center());
+                        Device.BeginInvokeOnMainThread(async () =>
+                        {
+                            await DisplayAlert("", Lang_Display[13], "ok");
+                            WiFi_Control_Center.Scan_Target = 2;
+                            await Navigation.PushPopupAsync(new WiFi_Control_Center());
+                        });
                         while (WiFi_Control_Center.Is_Selecting_Device)
 
                         {
@@ -97,7 +101,7 @@ namespace Modbusbutton3
                 try
                 {
                     // Six decimals, for example "35.1" becomes "35.100000".
-                    latitude.Text = Math.Round(Convert.ToDouble(latitude.Text), 6).ToString("0.000000");
+                    latitude.Text = Math.Round(Convert.ToDouble(latitude.Text, CultureInfo.InvariantCulture), 6).ToString("0.000000", CultureInfo.InvariantCulture);
                 }
                 catch
                 {
@@ -110,7 +114,7 @@ namespace Modbusbutton3
             {
                 try
                 {
-                    longitude.Text = Math.Round(Convert.ToDouble(longitude.Text), 6).ToString("0.000000");
+                    longitude.Text = Math.Round(Convert.ToDouble(longitude.Text, CultureInfo.InvariantCulture), 6).ToString("0.000000", CultureInfo.InvariantCulture);
                 }
                 catch
                 {
