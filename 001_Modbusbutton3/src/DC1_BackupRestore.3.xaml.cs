@@ -22,6 +22,7 @@ namespace Modbusbutton3
             // Cleared before each run so per-item statuses from an earlier restore are not read
             // below.
             temp_status_list = null;
+            paste_res = 0;
             await pasteData(Restore_File.Text);
             paste_count++;
             while (paste_res == -2)
