@@ -80,9 +80,9 @@ namespace Modbusbutton3
                             Btn_Search_485.IsEnabled = true;
                             return;
                         }
-                        Task.Delay(1000).Wait();
+                        await Task.Delay(1000);
                     }
-                    Task.Delay(10000).Wait();
+                    await Task.Delay(10000);
                     // When i reaches 80 the loop gives up before reading that poll's status, so at
                     // most 79 results count and passes 81 to 125 never run. Worst case: about 15 +
                     // 10 + 79 seconds before the timeout message.
@@ -101,7 +101,7 @@ namespace Modbusbutton3
                         {
                             break;
                         }
-                        Task.Delay(1000).Wait();
+                        await Task.Delay(1000);
                     }
                     // Data is only read if the auto-id command itself returned result 0.
                     if (recv.res[0] == 0)
