@@ -81,10 +81,14 @@ namespace Modbusbutton3
                 Dtest.RecieveAndCheckd(1, 6, (int)Modbusbutton3.SetData.Language, (ushort)(Block_picker.SelectedIndex + 1));   //Set 中英文-------------
 
                 // A spinner that is still running at this point is reported as a connection
-                // timeout, and nothing else happens.
+                // timeout, and the buttons and path flag are restored.
                 if (loading.IsRunning == true)
                 {
                     await this.DisplayAlert(Lang_Display[0], "", "ok");   //-------------連線逾時
+
+                    Settings.Connection_Page_State = 0;
+                    Btn_Search_WiFi.IsEnabled = true;
+                    Btn_set_WiFi.IsEnabled = true;
                 }
                 else
                 {
