@@ -31,6 +31,7 @@ namespace Modbusbutton3
         async void SLAVE_NEXT(object sender, EventArgs args)
         {
             //security checl
+            newpw_DC1.Text = newpw_DC1.Text ?? "";
             if ((newpw_DC1.Text.Length>=8 ) &&(newpw_DC1.Text.Length <= 16) && (string.Compare(newpw_DC1.Text, confirmpw_DC1.Text) == 0))
             {
                 //step1: get the SN code
@@ -51,6 +52,7 @@ namespace Modbusbutton3
                         Retrofit_SN_code += ASCII.Chr(obj_retrofit_pw_check.recievedata[i + 9]).ToString();
                     }
                 }
+                bool Running_UI_Shown = false;
                 try
                 {
                     //step2: check the wifi is connect to dc1's wifi, otherwise scan wifi
@@ -73,6 +75,7 @@ namespace Modbusbutton3
 
                     Running_UI.Is_Running_Text = Lang_Output[38];
                     await Navigation.PushPopupAsync(new Running_UI());
+                    Running_UI_Shown = true;
                     //step5. changed pw
                     String set = await PostRequest_pw_info("dc1_change_pw", newpw_DC1.Text, Global.DC1_IP);
                     //等待60sec
@@ -188,6 +191,12 @@ namespace Modbusbutton3
                 {
                     // Any failure in the steps above shows a general alert and leaves the password
                     // fields visible.
+                    Global.RequestNetwork_Is_Working = false;
+                    loading.IsRunning = false;
+                    if (Running_UI_Shown && Rg.Plugins.Popup.Services.PopupNavigation.PopupStack.Count > 0)
+                    {
+                        await Rg.Plugins.Popup.Services.PopupNavigation.PopAsync(false);
+                    }
                     DisplayAlert(Lang_Display[21], Lang_Display[22], "ok");
                 }
                 Retrofit_SN_code = null;
