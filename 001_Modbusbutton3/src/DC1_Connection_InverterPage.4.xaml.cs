@@ -133,13 +133,19 @@ namespace Modbusbutton3
                         // in that time returns at the first check.
                         Global.RequestNetwork_Is_Working = true;
 
-                        WiFi_Control_Center MyTest = new WiFi_Control_Center();
-                        await MyTest.Connect_To_DC1();
-                        WiFi_Control_Center.Is_Selecting_Device = false;
-                        Global.RequestNetwork_Is_Working = false;
-                        Settings.Log_Item_8 = Settings.Log_Item_8 + "10\n";
-                        this.loading.IsRunning = false;
-                        this.loading.IsVisible = false;
+                        try
+                        {
+                            WiFi_Control_Center MyTest = new WiFi_Control_Center();
+                            await MyTest.Connect_To_DC1();
+                            WiFi_Control_Center.Is_Selecting_Device = false;
+                            Settings.Log_Item_8 = Settings.Log_Item_8 + "10\n";
+                        }
+                        finally
+                        {
+                            Global.RequestNetwork_Is_Working = false;
+                            this.loading.IsRunning = false;
+                            this.loading.IsVisible = false;
+                        }
                     }
                     // test_inverter is re-run on every pass. The loop runs only while
                     // Connect_CountDown is zero and no cloud switch is under way. Each pass closes
