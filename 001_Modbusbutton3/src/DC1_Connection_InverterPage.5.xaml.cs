@@ -180,6 +180,10 @@ namespace Modbusbutton3
                                 Application.Current.MainPage = new NavigationPage(new DC1_CountrySetPage());
                             }
                         }
+                    }
+
+                    if (!CheckBox_WiFi.IsChecked)
+                    {
                         loading.IsRunning = false;
                     }
 
@@ -284,6 +288,7 @@ namespace Modbusbutton3
                                       Lang_Display[8], "ok");
                                     break;
                             }
+                            loading.IsRunning = false;
                         }
                         else
                         {
