@@ -405,7 +405,7 @@ namespace Modbusbutton3
             byte[] array657_use = array657_9.Skip(0).Take(2).ToArray();
 
             string value2;
-            value2 = (data << 8).ToString("X").PadLeft(4, '0'); //把16進位轉字串，再補回滿4位
+            value2 = ((data << 8) & 0xFFFF).ToString("X").PadLeft(4, '0'); //把16進位轉字串，再補回滿4位
 
             byte[] data_array = StringToByteArray(value2); //把值轉成byte陣列
 
@@ -490,6 +490,7 @@ namespace Modbusbutton3
                 Task s382 = Ser382();
                 await s382;
                 Disconnect_Modbus();                
+                trigger_wifi = 0;
             }
         }
 
@@ -706,7 +707,8 @@ namespace Modbusbutton3
                     get_SN = get_SN + Convert.ToChar(Convert.ToInt32(sublist[0][j]));
                     get_SSID = get_SSID + Convert.ToChar(Convert.ToInt32(sublist[1][j]));
                     get_PW = get_PW + Convert.ToChar(Convert.ToInt32(sublist[2][j]));
-                    get_Mac = get_Mac + Convert.ToChar(Convert.ToInt32(sublist[3][j]));
+                    if (j < sublist[3].Length)
+                        get_Mac = get_Mac + Convert.ToChar(Convert.ToInt32(sublist[3][j]));
                 }
 
                 character_string = true;
