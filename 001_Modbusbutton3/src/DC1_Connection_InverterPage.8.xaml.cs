@@ -107,7 +107,7 @@ namespace Modbusbutton3
                         if ((await Reconnectioninfo("wifi_search_status", Global.DC1_IP)).res[0] == 0)
                             break;
 
-                        Task.Delay(5000).Wait();
+                        await Task.Delay(5000);
                     } 
                    
 
@@ -180,6 +180,7 @@ namespace Modbusbutton3
             catch (Exception)
             {
                 Btn_Search_WiFi.IsEnabled = true;
+                Btn_set_WiFi.IsEnabled = true;
                 loading.IsRunning = false;
                 // Any failure shows the same message as a scan timeout.
                 Connect_Status.Text = Lang_Display[4];
