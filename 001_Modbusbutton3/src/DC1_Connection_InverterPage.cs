@@ -61,7 +61,7 @@ namespace Modbusbutton3
                                 break;
                             }
 
-                            Task.Delay(5000).Wait();
+                            await Task.Delay(5000);
                         }
 
                         {
@@ -179,7 +179,7 @@ namespace Modbusbutton3
                             {
                                 break;
                             }
-                            Task.Delay(5000).Wait();
+                            await Task.Delay(5000);
                         }
 
                         WiFi_Info_Search wifi_info = await Get_Request_WiFi_Info_Search("all_info_wifi_search", Global.DC1_IP);
