@@ -165,7 +165,7 @@ namespace Modbusbutton3
                 int Sel_Index = 0;
                 int model_Index = 0;
                 bool tmpbool2 = false;
-                while (tmpbool)
+                while (tmpbool && model_name_list.Count > 0)
                 {
                 for (int i = 0; i < model_name_list.Count; i++)
                     {
@@ -259,7 +259,7 @@ namespace Modbusbutton3
                                 // Global.all_country_table.
                                 country_bits = new System.Collections.BitArray(all_country_BitMap);
 
-                                Task.Delay(3000).Wait();
+                                await Task.Delay(3000);
 
                                 Loading_Country_Label.IsVisible = true;
 
