@@ -374,7 +374,7 @@ namespace Modbusbutton3
                 Label_Energy_Val.Text = energy.ToString();
 
                 //請求累積發電時間              
-                tempmodbus.RecieveAndCheckd(client_id, 3, 10250, 2);
+                tempmodbus.RecieveAndCheckd(client_id, 3, 10251, 2);
                 double Generaltime = (tempmodbus.TCP_bytetovalue(tempmodbus.recievedata, 2) * 65536) + tempmodbus.TCP_bytetovalue(tempmodbus.recievedata, 1);
                 // Only the time of day is shown, so whole days are dropped, e.g. 90000 seconds
                 // shows 01:00:00.
