@@ -223,7 +223,7 @@ namespace Modbusbutton3.Tests
                 phone.Send("check ConfirmCheckBox");
                 phone.Send("tap Btn_save");
                 phone.WaitFor("== DC1_RegisterPage");
-                Assert.Contains("includes/app_login.php?email=installer@mail.example", Global.Web_URL);
+                Assert.Contains("includes/app_login.php?email=installer%40mail.example", Global.Web_URL);
             }
         }
     }
