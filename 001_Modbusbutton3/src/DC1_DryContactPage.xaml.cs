@@ -83,7 +83,7 @@ namespace Modbusbutton3
                                                     "Laden fehlgeschlagen",
                                                     "Lädt...",
                                                     "Einstellungen erfolgreich",
-                                                    "Einstellungen erfolgreich gespeichert.",
+                                                    "Speichern fehlgeschlagen. Bitte versuchen Sie es erneut.",
                                                     "Bitte versuchen Sie es erneut."
                                                 };
         public string[] Lang_FR_DisplayAlert = {
