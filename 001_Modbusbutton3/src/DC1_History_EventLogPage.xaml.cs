@@ -422,8 +422,8 @@ namespace Modbusbutton3
                             {
                                 char[] spara = { ',' };
                                 String[] complexlist = mergeevent[i].Split(spara);
-                                eventlist[i] = complexlist[0];
-                                eventlist2[i] = complexlist[1];
+                                eventlist[i - 30 + numtemp] = complexlist[0];
+                                eventlist2[i - 30 + numtemp] = complexlist[1];
                             }
                             for (int i = 0; i < real_size; i++)
                             {
