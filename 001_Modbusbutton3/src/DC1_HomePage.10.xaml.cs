@@ -49,7 +49,7 @@ namespace Modbusbutton3
                         // still gets an axis of at least 10.
                         double maxData = 10;//应该要去读取PLC的最大值，这里我们去写个最大值方便点
 
-                        Task.Delay(1000).Wait();
+                        await Task.Delay(1000);
                         E_data = await PostRequest_Energy_Info("daily", thisyear.ToString(), thismonth.ToString(), today.ToString());
                         Test_Day_Draw_Data();
                         //绘制能耗曲线图
@@ -182,7 +182,7 @@ namespace Modbusbutton3
                         EMonth.WidthRequest = ScreenWidth - 5;
 
 
-                        Task.Delay(1000).Wait();
+                        await Task.Delay(1000);
                         Energy_Info yearData = await PostRequest_Energy_Info("year", thisyear.ToString(), "0", "0");
 
 
