@@ -56,7 +56,7 @@ namespace Modbusbutton3
             // for the user to finish picking a device, and a further 3 s passes before the next
             // check.
             while ((await test_internet()) != 0)
-                Task.Delay(3000).Wait();
+                await Task.Delay(3000);
             try
             {
                 Device.OpenUri(new System.Uri("https://vendor-portal.example/index.php?p=contact")); 
