@@ -38,7 +38,7 @@ namespace Modbusbutton3
             {
                 await DisplayAlert("", Lang_Display[19], "ok");
                 new Modbus().gosetting();
-                Task.Delay(3000).Wait();
+                await Task.Delay(3000);
                 await DisplayAlert("", Lang_Display[19], "ok");
             }
 
@@ -193,7 +193,7 @@ namespace Modbusbutton3
                     DrawModel dayModel = new DrawModel();
                     PlotModel dayPlot = new PlotModel();
                     dayModel.RetList = new List<DrawModel>();
-                    Task.Delay(1000).Wait();
+                    await Task.Delay(1000);
 
                     E_data = await PostRequest_Energy_Info("daily", thisyear.ToString(), thismonth.ToString(), today.ToString());
                     Test_Day_Draw_Data();
@@ -305,7 +305,7 @@ namespace Modbusbutton3
                     Drawing.drawColumnPic(monthModel, monthPlot, Lang_Output[14], "XValue", "XLabel", Lang_Output[15], "DataValue1", MaxEMonth, 1);
                     EMonth.Model = monthPlot;
                     EMonth.WidthRequest = ScreenWidth - 5;
-                    Task.Delay(1000).Wait();
+                    await Task.Delay(1000);
 
                     Energy_Info yearData = await PostRequest_Energy_Info("year", thisyear.ToString(), "0", "0");
                     // Setting the index to 0 makes the check below always take the year chart
