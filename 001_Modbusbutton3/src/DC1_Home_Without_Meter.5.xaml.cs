@@ -181,11 +181,14 @@ namespace Modbusbutton3
             {
                 //init day picker
                 DayPicker.Items.Clear();
-                // MonthPicker index 1 gets 28 days. Indexes 0, 2, 4, 6, 7, 9 and 11 get 31, and
-                // all others get 30.
+                // MonthPicker index 1 gets 28 days, or 29 in a leap year. Indexes 0, 2, 4, 6, 7,
+                // 9 and 11 get 31, and all others get 30.
                 if (MonthPicker.SelectedIndex == 1)
                 {
-                    for (int i = 1; i < 29; i++)
+                    int feb_days = 28;
+                    if (YearPicker.SelectedIndex != -1 && int.TryParse(YearPicker.SelectedItem.ToString(), out int feb_year) && DateTime.IsLeapYear(feb_year))
+                        feb_days = 29;
+                    for (int i = 1; i <= feb_days; i++)
                     {
                         DayPicker.Items.Add(i.ToString());
                     }
