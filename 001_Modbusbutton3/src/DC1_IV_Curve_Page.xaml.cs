@@ -49,8 +49,9 @@ namespace Modbusbutton3
         private DC1_IV_Curve_Page.WiFi_Info wifi_data;
 
         /// <summary>
-        /// Set on the first appearance only. Coming back from the WiFi_Control_Center popup
-        /// therefore neither rebuilds the picker nor repeats the connection check.
+        /// Set on the first appearance, and cleared again if building the picker fails. Otherwise
+        /// coming back from the WiFi_Control_Center popup neither rebuilds the picker nor repeats
+        /// the connection check.
         /// </summary>
         private bool Is_OnAppearing;//準備連線的畫面
 
@@ -250,7 +251,7 @@ namespace Modbusbutton3
                 }
                 catch
                 {
-
+                    Is_OnAppearing = false;
                 }
             }
 
