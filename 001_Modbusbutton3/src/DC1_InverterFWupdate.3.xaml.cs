@@ -25,7 +25,7 @@ namespace Modbusbutton3
 					if (checkbox9.IsChecked == true)//체크가 입력되면
 					{
 						// If no CheckBox has this name, FindByName returns null and ch.IsChecked
-						// throws. The empty catch then skips the rest of the handler, so nothing
+						// throws. The catch then skips the rest of the handler, so nothing
 						// is read.
 						CheckBox ch = StackStart.FindByName<CheckBox>(checkbox + i);//다른 체크를 해제해준다
 						if (ch != checkbox9)
@@ -41,8 +41,8 @@ namespace Modbusbutton3
 				{
 					if (StackStart.FindByName<CheckBox>(checkbox + i).IsChecked == true)
 					{
-						// Set before any read, so a read or format that throws leaves the button
-						// enabled with only the rows reached so far updated.
+						// Set before any read; a read or format that throws is handled in the
+						// catch below, which disables the button and hides the rows again.
 						Download_invfw.IsEnabled = true;
 						// The label text must parse as an int; otherwise the exception ends the
 						// handler in the catch below. The ushort cast keeps only the low 16 bits,
@@ -141,7 +141,22 @@ namespace Modbusbutton3
 				}
 
 			}
-			catch{ }
+			catch { Version_Read_Failed(); }
+		}
+
+		/// <summary>
+		/// Ends a checkbox handler whose lookup, parse or read threw: hides the version rows, turns
+		/// download off and tells the user.
+		/// </summary>
+		void Version_Read_Failed()
+		{
+			stack_ver1.IsVisible = false;
+			stack_ver2.IsVisible = false;
+			stack_ver3.IsVisible = false;
+			stack_ver4.IsVisible = false;
+			stack_ver5.IsVisible = false;
+			Download_invfw.IsEnabled = false;
+			DisplayAlert("", Lang_Output[5], "ok");
 		}
 
 			/// <summary>
@@ -250,7 +265,7 @@ namespace Modbusbutton3
 				}
 
 			}
-			catch { }
+			catch { Version_Read_Failed(); }
 		}
 
 
@@ -360,7 +375,7 @@ namespace Modbusbutton3
 				}
 
 			}
-			catch { }
+			catch { Version_Read_Failed(); }
 		}
 
 
@@ -470,7 +485,7 @@ namespace Modbusbutton3
 				}
 
 			}
-			catch { }
+			catch { Version_Read_Failed(); }
 		}
 
 
@@ -580,7 +595,7 @@ namespace Modbusbutton3
 				}
 
 			}
-			catch { }
+			catch { Version_Read_Failed(); }
 		}
 
 
@@ -690,7 +705,7 @@ namespace Modbusbutton3
 				}
 
 			}
-			catch { }
+			catch { Version_Read_Failed(); }
 		}
 
 		
@@ -800,7 +815,7 @@ namespace Modbusbutton3
 				}
 
 			}
-			catch { }
+			catch { Version_Read_Failed(); }
 		}
 
 		
