@@ -18,8 +18,8 @@ namespace Modbusbutton3
 		/// </summary>
 		void checkbox16_chenged(object sender, EventArgs e)
         {
-			// Every exception is swallowed here, whether from a lookup, a parse or a Modbus read.
-			// The rows and the button keep whatever state was set before the throw.
+			// Every exception is caught here, whether from a lookup, a parse or a Modbus read.
+			// On a throw the rows are hidden, the download button is turned off and the user is told.
 			try
             {
                 // This loop keeps the selection single: while this box is checked, every other box
@@ -52,7 +52,7 @@ namespace Modbusbutton3
                     if (StackStart.FindByName<CheckBox>(checkbox+i.ToString()).IsChecked == true)
                     {
 						// The button is enabled before any read. If a read below throws, the
-						// button stays enabled and the rows show a mix of old and new values.
+						// catch turns the button off again and hides the rows.
 						Download_invfw.IsEnabled = true;
 						// The label text is parsed as an int and then cast to UInt16 with no
 						// checked context, so values above 65535 wrap around. For example, 65537
@@ -151,6 +151,7 @@ namespace Modbusbutton3
 			}
 			catch
 			{
+				Version_Read_Failed();
 			}
 		}
 		
@@ -260,6 +261,7 @@ namespace Modbusbutton3
 			}
 			catch
 			{
+				Version_Read_Failed();
 			}
 		}
 		
@@ -366,6 +368,7 @@ namespace Modbusbutton3
 			}
 			catch
 			{
+				Version_Read_Failed();
 			}
 		}
 		
@@ -472,6 +475,7 @@ namespace Modbusbutton3
 			}
 			catch
 			{
+				Version_Read_Failed();
 			}
 		}
 		
@@ -578,6 +582,7 @@ namespace Modbusbutton3
 			}
 			catch
 			{
+				Version_Read_Failed();
 			}
 		}
 		
@@ -684,6 +689,7 @@ namespace Modbusbutton3
 			}
 			catch
 			{
+				Version_Read_Failed();
 			}
 		}
 		
@@ -790,6 +796,7 @@ namespace Modbusbutton3
 			}
 			catch
 			{
+				Version_Read_Failed();
 			}
 		}
     }
