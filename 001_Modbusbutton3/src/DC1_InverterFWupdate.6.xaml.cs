@@ -23,8 +23,8 @@ namespace Modbusbutton3
         /// </summary>
         private void checkbox30_chenged(object sender, EventArgs e)  // Inverter #1 checkbox
         {
-            // Any exception from a lookup, a parse or a Modbus read ends the handler with no
-            // message. Rows already set keep their state, and Download_invfw may stay enabled.
+            // Any exception from a lookup, a parse or a Modbus read ends the handler in the
+            // catch, which hides the version rows, disables Download_invfw and tells the user.
             try
             {
                 // A fresh Modbus instance is made per change. recievedata holds only the reply to
@@ -144,6 +144,7 @@ namespace Modbusbutton3
             }
             catch
             {
+                Version_Read_Failed();
             }
         }
 
@@ -253,6 +254,7 @@ namespace Modbusbutton3
             }
             catch
             {
+                Version_Read_Failed();
             }
         }
 
@@ -362,6 +364,7 @@ namespace Modbusbutton3
             }
             catch
             {
+                Version_Read_Failed();
             }
         }
         /// <summary>
