@@ -85,6 +85,7 @@ namespace Modbusbutton3
 
 				int progress_count = 0;
 				bool isDownStop = false;
+				bool isPollFailed = false;
 				byte forcepercent = 5;
 				while (reapeatask == true) {
 					try {
@@ -131,6 +132,7 @@ namespace Modbusbutton3
 							break;
 						}
 
+						isPollFailed = false;
 						await Task.Delay(TimeSpan.FromSeconds(2));//重要
 					} catch (Exception ex) {
 						await DisplayAlert("", Lang_Display[0], "ok");
@@ -139,6 +141,13 @@ namespace Modbusbutton3
 						while (WiFi_Control_Center.Is_Selecting_Device) {
 							await Task.Delay(TimeSpan.FromSeconds(1));
 						};
+						// One more poll after the reconnection; a second failure in a row ends it.
+						if (isPollFailed) {
+							update_status1.TextColor = Color.Red;
+							update_status1.Text = Lang_Output[11];
+							reapeatask = false;
+						}
+						isPollFailed = true;
 					}
 				}
 				update_activicy.IsVisible = false;
