@@ -153,7 +153,7 @@ namespace Modbusbutton3
 						// Values are split evenly over labels MPPT_Val1, MPPT_Val2 and so on. With
 						// 12 inputs and 2 parts, each label gets 6 values, and label 2 shows
 						// indices 6 to 11. A remainder from the division is not shown.
-						var each_row_count = mppt_input / mppt_part_count;
+						var each_row_count = mppt_part_count == 0 ? 0 : mppt_input / mppt_part_count;
 
 // MPPT
 						for (int j = 1; j <= mppt_part_count; j++)
