@@ -653,8 +653,8 @@ namespace Modbusbutton3
                 }
                 else//no connector connected
                 {
-                    // Only these labels are reset. RED_Val, ARC_Val, CS_Val, Warning_Val and
-                    // MPPT_Val3 to MPPT_Val6 keep their previous text.
+                    // Every value label is reset, including RED_Val, ARC_Val, CS_Val, Warning_Val
+                    // and MPPT_Val1 to MPPT_Val6.
                     Model_Name_Val.Text = "---";
                     Serial_Number_Val.Text = "---";
                     Status_Val.Text = "---";
@@ -678,6 +678,14 @@ namespace Modbusbutton3
                     Over_Temperature_Val.Text = "---";
                     COMM_Val.Text = "--.--";
                     DSP_Val.Text = "--.--";
+                    RED_Val.Text = "--.--";
+                    ARC_Val.Text = "--.--";
+                    CS_Val.Text = "--.--";
+                    Warning_Val.Text = "---";
+                    MPPT_Val3.Text = "---";
+                    MPPT_Val4.Text = "---";
+                    MPPT_Val5.Text = "---";
+                    MPPT_Val6.Text = "---";
                 }
             }
             catch (Exception)
