@@ -27,12 +27,19 @@ namespace Modbusbutton3
             {
                 string action = "load_image";
 
-                var response = await request_Http_connection(action);
+                try
+                {
+                    var response = await request_Http_connection(action);
 
-                statusLabel.Text = "2";
+                    statusLabel.Text = "2";
 
-                // The response text must form an absolute URI, or System.Uri throws.
-                Photo_request.Source = ImageSource.FromUri(new System.Uri(response.ToString()));
+                    // The response text must form an absolute URI, or System.Uri throws.
+                    Photo_request.Source = ImageSource.FromUri(new System.Uri(response.ToString()));
+                }
+                catch (Exception)
+                {
+                    return;
+                }
 
                 await Task.Delay(5000);
 
