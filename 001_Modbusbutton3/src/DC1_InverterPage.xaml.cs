@@ -39,9 +39,14 @@ namespace Modbusbutton3
                 Running_UI.Is_Running_Text = Lang_Display[38];
                 await Navigation.PushPopupAsync(new Running_UI(), true);
 
-                // If the read fails, this is Time_Info_no_result, so null server names and a null
-                // time zone are sent back below.
+                // If the read fails, this is Time_Info_no_result, and nothing is sent back to the
+                // device.
                 Time_Info get_time = await PostRequest_Get_Time_Info(Global.DC1_IP);
+                if (get_time == Time_Info_no_result)
+                {
+                    if (PopupNavigation.PopupStack.Count > 0) { await PopupNavigation.PopAsync(false); }
+                    return;
+                }
 
                 DateTime Datetime_now = DateTime.Now;
                 // send_rtc counts seconds from 1970-01-01 to the phone's local wall-clock time,
