@@ -777,11 +777,13 @@ namespace Modbusbutton3
                 }
                 else
                 {
+                    no_status_response.Status = 1;
                     return no_status_response;
                 }
             }
             catch (Exception ex)
             {
+                no_status_response.Status = 1;
                 return no_status_response;
             }
         }
