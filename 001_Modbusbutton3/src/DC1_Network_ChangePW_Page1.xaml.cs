@@ -175,8 +175,9 @@ namespace Modbusbutton3
                 Modbus wifi_Modbus = new Modbus();
                 String dummy;
 
-                // wifi_data must already be loaded by OnAppearing. Ids equal to 0 are left out.
-                for (int i = 0; i < wifi_data.id.Count; i++)
+                // wifi_data is loaded by OnAppearing; if loading failed, no ids are listed. Ids equal
+                // to 0 are left out.
+                for (int i = 0; wifi_data != null && wifi_data.id != null && i < wifi_data.id.Count; i++)
                 {
                     if (wifi_data.id[i] != 0)
                     {
