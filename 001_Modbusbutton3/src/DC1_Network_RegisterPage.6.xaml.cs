@@ -92,6 +92,7 @@ namespace Modbusbutton3
               // registers from address 120. The text starts at byte 9 of the reply and ends at the
               // first zero byte.
               dcoutadapter.RecieveAndCheckd(1, 3, 120, 10);
+              sn = "";
               for (int i = 0; i < 22; i++)
               {
                 if ((dcoutadapter.recievedata[i + 9]) == 0)
