@@ -93,7 +93,7 @@ namespace Modbusbutton3
 				var definition1 = new { value1 = 0 };
 				var ParentControllCLevel = JsonConvert.DeserializeAnonymousType(resstring, definition1);
 
-				var definition2 = new { Email = 0 };
+				var definition2 = new { Email = "" };
 				var Email = JsonConvert.DeserializeAnonymousType(resstring, definition2);
 			}
 			catch (Exception ex)
