@@ -129,9 +129,16 @@ namespace Modbusbutton3
 			string response = await Http_Get_Request ("ReqRegisterStatus");
 			byte retry_count = 0;
 			WiFi_Control_Center.Target_DC1_SSID = "DELTA-" + sn;
-			// The first status read sits outside the try, so only later polls fall back to
-			// Cloud_Register_Status_No_resp.
-			Cloud_Register_Status status = JsonConvert.DeserializeObject<Cloud_Register_Status> (response);
+			// An unparsable status read falls back to Cloud_Register_Status_No_resp.
+			Cloud_Register_Status status;
+			try
+			{
+				status = JsonConvert.DeserializeObject<Cloud_Register_Status> (response);
+			}
+			catch (Exception)
+			{
+				status = Cloud_Register_Status_No_resp;
+			}
 			WiFi_Control_Center wifi_control = new WiFi_Control_Center ();
 			string current_ssid = WiFi_Control_Center.Get_Current_Connected_SSID (1);
 
@@ -141,13 +148,18 @@ namespace Modbusbutton3
 			{
 				retry_count++;
 				// Reconnects until the inverter answers and the phone is back on the SSID captured
-				// before polling. The flag marks the reconnect as in progress for the rest of the
-				// app.
-				while (await test_inverter () != 0 || current_ssid != WiFi_Control_Center.Get_Current_Connected_SSID (1))
+				// before polling, each further attempt counting as a round. The flag marks the
+				// reconnect as in progress for the rest of the app.
+				while (retry_count <= 90 && (await test_inverter () != 0 || current_ssid != WiFi_Control_Center.Get_Current_Connected_SSID (1)))
 				{
+					retry_count++;
 					Global.RequestNetwork_Is_Working = true;
 					await wifi_control.Wait_For_DC1_Connection ();
 					Global.RequestNetwork_Is_Working = false;
+				}
+				if (retry_count > 90)
+				{
+					break;
 				}
 				try
 				{
