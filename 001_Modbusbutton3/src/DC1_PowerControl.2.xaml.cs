@@ -432,9 +432,12 @@ namespace Modbusbutton3
 
 				// Each value sent is its picker index turned back into the date, so the collector
 				// gets the same year, month and day its clock reported.
-				modbus.RecieveAndCheckd(1, 6, 598, (ushort)(Year_picker.SelectedIndex + 1950));
-				modbus.RecieveAndCheckd(1, 6, 599, (ushort)(Month_picker.SelectedIndex + 1));
-				modbus.RecieveAndCheckd(1, 6, 600, (ushort)(Day_picker.SelectedIndex + 1));
+				if (time_info.status != "Error...")
+				{
+					modbus.RecieveAndCheckd(1, 6, 598, (ushort)(Year_picker.SelectedIndex + 1950));
+					modbus.RecieveAndCheckd(1, 6, 599, (ushort)(Month_picker.SelectedIndex + 1));
+					modbus.RecieveAndCheckd(1, 6, 600, (ushort)(Day_picker.SelectedIndex + 1));
+				}
 
 				string infomation = await Http_Get_Request("GetSuppressResult");
 				// A failed request returns "", which deserializes to null. Reading PSmode then
@@ -630,7 +633,7 @@ namespace Modbusbutton3
 
 		private async void SaveOptionalSetting_mode0()
 		{
-			if (this.psmode_picker.SelectedIndex != 0)
+			if (this.psmode_picker.SelectedIndex == 0)
 			{
 				var confirmResult = await DisplayAlert("", "モバイル機器からサーバー・PLLモードの機能はWi-Fi Settingの設定へ導入されます。\r設定してよろしいでしょうか？", "はい", "いいえ");
 				if (confirmResult == true)
@@ -640,7 +643,7 @@ namespace Modbusbutton3
 
 					var result = JsonConvert.SerializeObject(sfinfo_req);
 					System.Diagnostics.Debug.WriteLine("result: " + result);
-					wifi_setting_result = int.Parse(await Http_Post_Request(sfinfo_req.cmd, result));
+					int.TryParse(await Http_Post_Request(sfinfo_req.cmd, result), out wifi_setting_result);
 				}
 			}
 		}
@@ -662,7 +665,7 @@ namespace Modbusbutton3
 				var result = JsonConvert.SerializeObject(sfinfo_req);
 				System.Diagnostics.Debug.WriteLine("result: " + result);
 				// The collector's reply is parsed as an integer result code.
-				wifi_setting_result = int.Parse(await Http_Post_Request(sfinfo_req.cmd, result));
+				int.TryParse(await Http_Post_Request(sfinfo_req.cmd, result), out wifi_setting_result);
 			}
 		}
 
@@ -682,7 +685,7 @@ namespace Modbusbutton3
 
 				var result = JsonConvert.SerializeObject(sfinfo_req);
 				System.Diagnostics.Debug.WriteLine("result: " + result);
-				wifi_setting_result = int.Parse(await Http_Post_Request(sfinfo_req.cmd, result));
+				int.TryParse(await Http_Post_Request(sfinfo_req.cmd, result), out wifi_setting_result);
 			}
 		}
 
@@ -696,7 +699,7 @@ namespace Modbusbutton3
 
 				var result = JsonConvert.SerializeObject(sfinfo_req);
 				System.Diagnostics.Debug.WriteLine("result: " + result);
-				wifi_setting_result = int.Parse(await Http_Post_Request(sfinfo_req.cmd, result));
+				int.TryParse(await Http_Post_Request(sfinfo_req.cmd, result), out wifi_setting_result);
 			}
 		}
 
