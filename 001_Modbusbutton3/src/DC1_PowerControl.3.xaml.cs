@@ -9,7 +9,7 @@ namespace Modbusbutton3 {
     public partial class DC1_PowerControl : ContentPage {
 
         /// <summary>
-        /// Returns true when at least one of the 48 slots holds 65535.
+        /// Returns true when at least one of the 48 slots holds 65535, or when the update fails.
         /// </summary>
         private async System.Threading.Tasks.Task<bool> Update_Date_Time() {
             bool is_not_read_all = false;
@@ -52,6 +52,7 @@ namespace Modbusbutton3 {
                 }
             }
             catch {
+                is_not_read_all = true;
             }
             return is_not_read_all;
         }
