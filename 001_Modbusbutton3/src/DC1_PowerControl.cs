@@ -173,7 +173,7 @@ namespace Modbusbutton3
 
                     // Mode 3 sends the panel capacity, contracted capacity and rate. The URL,
                     // plant ID and file choice are not sent.
-                    if (pspvcap_entry.Text != String.Empty && pssigncap_entry.Text != String.Empty && psrate_entry.Text != String.Empty)
+                    if (pspvcap_entry.Text != null && pspvcap_entry.Text != String.Empty && pssigncap_entry.Text != null && pssigncap_entry.Text != String.Empty && psrate_entry.Text != null && psrate_entry.Text != String.Empty)
                     {
 
 
