@@ -104,9 +104,6 @@ namespace Modbusbutton3
 					YearPicker.Items.Add(year + "");
 				}
 				YearPicker.SelectedIndex = 2;
-				// From here on, selection changes made below reach the handlers and can start
-				// loads.
-				autocompleteflag = true;
 
 				// Months are zero-padded to "01".."12". The SelectedItem lookup below only matches
 				// because it pads the same way.
@@ -130,6 +127,9 @@ namespace Modbusbutton3
 
 					DayPicker.Items.Add(DayList);
 				}
+				// From here on, selection changes made below reach the handlers and can start
+				// loads.
+				autocompleteflag = true;
 				DayPicker.SelectedItem = DateTime.Now.Day < 10 ? "0" + DateTime.Now.Day : "" + DateTime.Now.Day;
 
 				// The 20-year list starts at 2001, so its last index is always the current year.
@@ -474,7 +474,7 @@ namespace Modbusbutton3
 
 				// The latest reading is fetched in day view, and in year view only when dateday
 				// equals today's date built from DateTime.Now.
-				if (((TimeSelectPicker.SelectedIndex == 2) && (dateday.Equals(DateTime.Now.Year + "-" + DateTime.Now.Month + "-" + DateTime.Now.Day))) || (TimeSelectPicker.SelectedIndex == 0))
+				if (((TimeSelectPicker.SelectedIndex == 2) && (dateday.Equals(DateTime.Now.Year + "-" + DateTime.Now.Month.ToString("00") + "-" + DateTime.Now.Day.ToString("00")))) || (TimeSelectPicker.SelectedIndex == 0))
 				{
 					try
 					{
@@ -715,7 +715,7 @@ namespace Modbusbutton3
 		/// </summary>
 		public async void DayPickerChanged(object sender, EventArgs e)
 		{
-			if (autocompleteflag)
+			if (autocompleteflag && DayPicker.SelectedIndex >= 0)
 			{
 				var days = 0;
 				if (MonthPicker.SelectedItem == null) { }
@@ -763,7 +763,7 @@ namespace Modbusbutton3
 							if (whoDay.Length == 1) whoDay = "0" + whoDay;
 							DayPicker.Items.Add(whoDay);
 						}
-						String day2 = DayPicker.SelectedItem.ToString();
+						String day2 = days.ToString();
 						if (day2.Length == 1) day2 = "0" + day2;
 						DayPicker.SelectedItem = day2;
 					}
