@@ -206,8 +206,8 @@ namespace Modbusbutton3
                 TimeSelectPicker.SelectedIndex = 0;
 
                 YearPicker.Items.Clear();
-                // This gives 21 entries, 1998 through 2018. Index 0 is 1998.
-                for (int i = 1998; i <= 2018; i++)
+                // This gives one entry per year, 1998 through the current year. Index 0 is 1998.
+                for (int i = 1998; i <= DateTime.Now.Year; i++)
                 {
                     YearPicker.Items.Add(i.ToString());
                 }
@@ -229,7 +229,7 @@ namespace Modbusbutton3
                 DayPicker.SelectedIndex = 0;
 
                 Year20Picker.Items.Clear();
-                // This gives 23 entries, 1998 through 2020, a wider span than YearPicker.
+                // This gives 23 entries, 1998 through 2020.
                 for (int i = 1998; i <= 2020; i++)
                 {
                     Year20Picker.Items.Add(i.ToString());
