@@ -15,7 +15,7 @@ namespace Modbusbutton3
             try
             {
                 // Navigation errors are only logged, so the page stays where it is.
-                await Navigation.PushAsync(new DC1_RegisterPage());
+                await Navigation.PopAsync();
             }
             catch (Exception e)
             {
