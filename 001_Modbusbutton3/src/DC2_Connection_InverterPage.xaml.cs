@@ -122,6 +122,7 @@ namespace Modbusbutton3
                             {
                                 Show_485_Bar();
                                 Disable_All_485_UI();
+                                trigger_485 = 0;
                                 return;
                             }
                         }
@@ -466,7 +467,7 @@ namespace Modbusbutton3
             string value2;
             // Shifting left by 8 moves the value into the high byte, so 3 gives 0x0300, then
             // "0300", then 03 00.
-            value2 = (data << 8).ToString("X").PadLeft(4, '0'); //把16進位轉字串，再補回滿4位
+            value2 = ((data << 8) & 0xFFFF).ToString("X").PadLeft(4, '0'); //把16進位轉字串，再補回滿4位
 
             byte[] data_array = StringToByteArray(value2); //把值轉成byte陣列
 
