@@ -132,9 +132,7 @@ namespace Modbusbutton3
             {
                 // Clears the choice before the inverter's value has been read.
                 Choose_DC1_DRM0_ONOFF.SelectedIndex = -1;
-                // This call is not awaited, so Read_DRM_Info starts before the reconnect loop has
-                // finished.
-                Check_Inverter_Connection();
+                await Check_Inverter_Connection();
                 Read_DRM_Info();
                 // Unsubscribing first keeps repeated appearances from stacking duplicate refresh
                 // handlers.
@@ -266,7 +264,7 @@ namespace Modbusbutton3
         {
             try
             {
-                Check_Inverter_Connection();
+                await Check_Inverter_Connection();
                 Modbus modbus = new Modbus();
                 // This write goes before the mode write to 48159.
                 modbus.RecieveAndCheck(1, 6, 60515, 21930); //Unlock
@@ -308,7 +306,7 @@ namespace Modbusbutton3
             throw new System.Exception("Data transmission error");
         }
 
-        public async void Check_Inverter_Connection()
+        public async Task Check_Inverter_Connection()
         {
             // Keeps looping until a test read succeeds. Each failure shows the reconnect alert,
             // opens the device popup and polls every second until the popup clears the flag.
