@@ -65,6 +65,7 @@ namespace Modbusbutton3
                 else
                 {
                     this.id_Picker.Items.Clear();
+                    this.connectornot.Clear();
 
                     //取得可用機器代碼
                     rs485_data = await request_connection_485("all_info_rs485", Global.DC1_IP);
@@ -235,8 +236,8 @@ namespace Modbusbutton3
 
                 EDay_Mdel.RetList = new List<DrawModel>();
 
-                // Wait blocks the current thread for the full second before the next request.
-                Task.Delay(1000).Wait();
+                // Waits a full second before the next request.
+                await Task.Delay(1000);
 
                 //繪圖-日報表
                 Energy_Info Energy_day = await PostRequest_Energy_Info("daily", thisyear.ToString(), thismonth.ToString(), today.ToString(), id_list);
@@ -303,7 +304,7 @@ namespace Modbusbutton3
                     this.EDay.WidthRequest = (ScreenWidth - 5);
                 }
 
-                Task.Delay(1000).Wait();
+                await Task.Delay(1000);
 
                 //繪圖-月報表
                 Energy_Info Energy_month = await PostRequest_Energy_Info("month", thisyear.ToString(), thismonth.ToString(), "0", id_list);
@@ -420,6 +421,7 @@ namespace Modbusbutton3
                     this.DayPicker.IsEnabled = false;
                 }
                 //--------------------------------------------------更新資料--------------------------------------
+                MessagingCenter.Unsubscribe<DC1_MainPage, string>(this, "ProductionRefresh");
                 MessagingCenter.Subscribe<DC1_MainPage, string>(this, "ProductionRefresh", (sender, arg) =>
                 {
                     // A refresh reads the chosen inverter again and redraws its charts.
