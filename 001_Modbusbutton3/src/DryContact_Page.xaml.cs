@@ -133,7 +133,7 @@ namespace Modbusbutton3
                 ushort ActSetData = 0;
 
 
-                Check_Inverter_Connection();
+                await Check_Inverter_Connection();
                 Modbus Md = new Modbus();
                 // Runs before the 0xBC2D write. If it throws, the relay setting is not written and
                 // the failure alert is shown.
@@ -187,7 +187,7 @@ namespace Modbusbutton3
             try
             {
                 int Dry;
-                Check_Inverter_Connection();
+                await Check_Inverter_Connection();
 
 
                 Modbus Md = new Modbus();
@@ -261,7 +261,7 @@ namespace Modbusbutton3
 
         }
 
-        public async void Check_Inverter_Connection()
+        public async Task Check_Inverter_Connection()
         {
             // Repeats until the test read succeeds. Each failure shows the reconnect prompt and
             // opens the device popup.
