@@ -320,6 +320,7 @@ namespace Modbusbutton3
                         //================= Picture
                         //---------------------------- E-Day
                         MaxEDay = 10;
+                        EDayArea.RetList.Clear();
                         connect.RecieveAndCheck(1, 6, 808, 0);         // 昨日發電量開始時間5天
                         connect.RecieveAndCheck(1, 4, 2176, 65);       // 發電量  5天
                         //------------ Range
