@@ -42,10 +42,10 @@ namespace Modbusbutton3.Tests
         public void EventMessageOutsideTheTableNamesTheRawId()
         {
             Assert.Equal("F0 - Reserved", InLanguage(0, 0));
-            Assert.Equal("W229 - Reserved", InLanguage(0, 229));
-            Assert.Equal("W240 - Reserved", InLanguage(2, 240));
+            Assert.Equal("W241 - Reserved", InLanguage(0, 241));
+            Assert.Equal("W300 - Reserved", InLanguage(2, 300));
             Assert.Equal("F-3 - 予約済み", InLanguage(4, -3));
-            Assert.Equal("W229 - 予約済み", InLanguage(4, 229));
+            Assert.Equal("W241 - 予約済み", InLanguage(4, 241));
         }
 
         [Fact]

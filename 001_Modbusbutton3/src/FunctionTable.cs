@@ -262,7 +262,7 @@ namespace Modbusbutton3
         {
             // These five tables are parallel arrays read with one shared index. Inserting,
             // removing or reordering an entry in any one of them shifts every later id for that
-            // language only. Each table must also keep at least 228 entries, or the lookup below
+            // language only. Each table must also keep at least 240 entries, or the lookup below
             // throws IndexOutOfRangeException. The tables are built anew on every call, so nothing
             // here is cached between calls.
             string[] ENGEV_NAME = {"F01 - DC Injection", "F02 - DC Injection", "F03 - DC Injection", "F04 - DC Injection", "F05 - Temperature High", "F06 - Amb Temp Fault", "F07 - Temperature Low", "F08 - Boost Temp Fault", "F09 - Bidir. Temp Fault", "F10 - Inveter Temp Fault", "F11 - Choke Temp High", "F12 - Load RLY Fault", "F13 - AC RLY Fault", "F14 - FW Unmatch", "F15 - AC Sensor Fault", "F16 - Vdc Sensor Fault", "F17 - Idc Sensor Fault", "F18 - AC Sensor Fault", "F19 - Idc Sensor Fault", "F20 - Eff. Abnormal", "F21 - Fan Fail", "F22 - Red COMM Fault", "F23 - DSP COMM Fault", "F24 - Ground Cur. High", "F25 - Insulation", "F26 -Iac Unbalance", "F27 - RCMU Fault", "F28 - AC RLY Short", "F29 - AC RLY Open", "F30 - Bus Unbalance", "F31 - Bus Voltage High", "F32 - Bus Voltage Low", "F33 - Bus Voltage High", "F34 - Bus Voltage Low", "F35 - Bus Voltage High", "F36 - AC Current High", "F37 - AC Current High", "F38 - AC Current High", "F39 - AC Current High", "F40 - AC Current High", "F41 - AC Current High", "F42 - AC CT Fault", "F43 - AC CT Fault", "F44 - AC CT Fault", "F45 - AC Current High", "F46 - Reserved", "F47 - SA Voltage High", "F48 - SA Over Load", "F49 - Reserved", "F50 - ZC Circuit Fault", "F51 - Inv Circuit Fault", "F52 - Boost Circuit Fault", "F53 - Reserved", "F54 - Reserved", "F55 - Thermal Fuse Fault", "F56 - HW Ver. Unmatch", "F57 - AC Aux Fault", "F58 - Arc Circuit Fault", "F59 - Arc Fault", "F60 - DC Current High", "F61 - DC Current High", "F62 - DC Current High", "F63 - DC Current High", "F64 - DC Current High", "F65 - DC Current High", "F66 - Reserved", "F67 - Reserved", "F68 - Reserved", "F69 - Reserved", "F70 - DC Current High", "F71 - DC Current High", "F72 - DC Current High", "F73 - DC Current High", "F74 - Ext COMM. Fault", "F75 - SA Fuse Abnormal", "F76 - DC RLY Fault", "F77 - Grid CT Fault", "F78 - Reserved", "F79 - Reserved", "F80 - DC RLY Short", "F81 - DC RLY Open", "F82 - BT RLY Fault", "F83 - BT RLY Short", "F84 - BT RLY Open", "F85 - ATS Grid RLY Fault","F86 - ATS Grid RLY Short", "F87 - ATS Grid RLY Open","F88 - ATS Load RLY Fault", "F89 - ATS Load RLY Short", "F90 - ATS Load RLY Open", "F91 - ATS AC Current High", "F92 - ATS Temperature High", "F93 - ATS Temperature Low", "F94 - Temp. Sensor Fault", "F95 - ATS AC Sensor Fault", "F96 - ATS COMM. Fault","F97 - Battery Over Voltage", "F98 - Battery Under Voltage", "F99 - Battery Over Temperature", "F100 - Battery Under Temperature", "F101 - Battery Over Current", "F102 - Battery Cell Voltage Imbalancing" , "F103 - Battery Temporary Failure", "F104 - Battery Permanent Failure", "F105 - BMS Vdc Sensor Fault", "F106 - BMS HW Ver. Unmatch", "F107 - Reserved", "F108 - Reserved", "F109 - Reserved", "F110 - Reserved", "F111 - Reserved", "F112 - Battery Communication Fail", "F113 - Battery End of Life", "F114 - Fail safe", "F115 - Reserved", "F116 - Reserved", "F117 - Reserved", "F118 - Reserved", "F119 - Reserved", "F120 - Reserved", "F121 - Reserved", "F122 - Reserved", "F123 - Reserved", "F124 - Reserved", "F125 - Reserved", "F126 - Reserved", "F127 - Reserved", "F128 - Reserved", "E01 - AC Freq High", "E02 - AC Freq Low", "E03 - Island", "E04 - Island", "E05 - Island", "E06 - Phase Jump", "E07 - Grid Quality", "E08 - AC phase abnormal", "E09 - No Grid", "E10 - AC Volt Low", "E11 - AC Volt High", "E12 - AC Volt High", "E13 - AC Volt High", "E14 - AC Volt High", "E15 - AC Volt Low", "E16 - AC Volt High", "E17 - AC Volt High", "E18 - AC Volt High", "E19 - Reserved", "E20 - AC Volt Low", "E21 - AC Volt High", "E22 - AC Volt High", "E23 - AC Volt High", "E24 - Reserved", "E25 - EPO", "E26 - AC Freq High", "E27 - AC Freq Low", "E28 - AC Volt Low", "E29 - DC Voltage High", "E30 - DC Voltage High", "E31 - DC Voltage High", "E32 - Reversed", "E33 - Reserved", "E34 - Insulation Fault", "E35 - OVGR", "E36 - Remote OFF", "E37 - Reserved","E38 - Reserved", "E39 - Reserved", "E40 - Reserved", "E41 - Reserved", "E42 - Reserved", "E43 - Reserved", "E44 - Reserved", "E45 - Reserved", "E46 - Reserved", "E47 - Reserved", "E48 - Reserved", "E49 - Reserved", "E50 - Reserved", "E51 - Reserved", "E52 - Reserved", "E53 - Reserved", "E54 - Reserved", "E55 - Reserved", "E56 - Reserved", "E57 - Reserved", "E58 - Reserved", "E59 - Reserved", "E60 - Reserved", "E61 - Reserved", "E62 - Reserved", "E63 - Reserved", "E64 - Reserved", "E65 - Reserved", "E66 - Reserved", "E67 - Reserved", "E68 - Reserved", "E69 - Reserved","E70 - Reserved", "E71 - Reserved", "E72 - Reserved", "E73 - Reserved", "E74 - Reserved", "E75 - Reserved", "E76 - Reserved", "E77 - Reserved", "E78 - Reserved", "E79 - Reserved", "E80 - Reserved", "W01 - DC  Voltage Low", "W02 - DC  Voltage Low", "W03 - Reserved", "W04 - PID RLY Fault", "W05 - PID Current High", "W06 - Reserved", "W07 - Derating", "W08 - String Fault", "W09 - Inner Fan Fail", "W10 - Door Opened", "W11 - Fan Fail", "W12 - Reserved", "W13 - Reserved", "W14 - EPO Button", "W15 - SPD", "W16 - Reserved", "W17 - DC SPD Fault", "W18 - AC SPD Fault", "W19 - Aux Power Fault", "W20 - SA Night Mode Shut Down", "W21 - Reserved", "W22 - String COMM Fault", "W23 - String Current Low", "W24 - External Fault 1", "W25 - External Fault 2", "W26 - Battery Alarm", "W27 - Battery Derating", "W28 - Reserved", "W29 - Reserved", "W30 - Reserved", "W31 - DC SW Fault 1", "W32 - DC SW Fault 2" };
@@ -294,7 +294,7 @@ namespace Modbusbutton3
                         // Reserved", because int.ToString() keeps the minus sign.
                         bufferstr = "F" + eventid.ToString() + " - Reserved";
                     }
-                    else if (eventid >= 1 && eventid <= 228)
+                    else if (eventid >= 1 && eventid <= 240)
                     {
                         // The index is eventid minus 1, and all five tables share this layout:
                         // F01..F128 sit at indexes 0..127 (ids 1..128), E01..E80 at 128..207 (ids
@@ -305,9 +305,9 @@ namespace Modbusbutton3
                     }
                     else
                     {
-                        // Ids above 228 never read a table. The text is built from the raw id, not
-                        // from a W number: 229 gives "W229 - Reserved" and 300 gives "W300 -
-                        // Reserved". The bound of 228 stops at slot 227, which is W20, so id 228
+                        // Ids above 240 never read a table. The text is built from the raw id, not
+                        // from a W number: 241 gives "W241 - Reserved" and 300 gives "W300 -
+                        // Reserved". The bound of 240 stops at slot 239, which is W32, so id 240
                         // is the last id that returns table text.
                         bufferstr = "W" + eventid.ToString() + " - Reserved";
                     }
@@ -320,7 +320,7 @@ namespace Modbusbutton3
                     {
                         bufferstr = "F" + eventid.ToString() + " - Reserved";
                     }
-                    else if (eventid >= 1 && eventid <= 228)
+                    else if (eventid >= 1 && eventid <= 240)
                     {
                         // This uses the same eventid - 1 index as the English table, so CH_NAME
                         // must keep the same slot order.
@@ -339,7 +339,7 @@ namespace Modbusbutton3
                     {
                         bufferstr = "F" + eventid.ToString() + " - Reserved";
                     }
-                    else if (eventid >= 1 && eventid <= 228)
+                    else if (eventid >= 1 && eventid <= 240)
                     {
                         // This uses the same eventid - 1 index, so DE_NAME must keep the English
                         // slot order.
@@ -358,7 +358,7 @@ namespace Modbusbutton3
                     {
                         bufferstr = "F" + eventid.ToString() + " - Reserved";
                     }
-                    else if (eventid >= 1 && eventid <= 228)
+                    else if (eventid >= 1 && eventid <= 240)
                     {
                         // This uses the same eventid - 1 index, so FR_NAME must keep the English
                         // slot order.
@@ -379,13 +379,13 @@ namespace Modbusbutton3
                         // Id 0 gives "F0 - 予約済み", and negative ids keep their minus sign.
                         bufferstr = "F" + eventid.ToString() + " - 予約済み";
                     }
-                    else if (eventid >= 1 && eventid <= 228)
+                    else if (eventid >= 1 && eventid <= 240)
                     {
                         bufferstr = JA_NAME[(eventid - 1)];
                     }
                     else
                     {
-                        // Ids above 228 give "W<id> - 予約済み" with the raw id, e.g. "W229 - 予約済み".
+                        // Ids above 240 give "W<id> - 予約済み" with the raw id, e.g. "W241 - 予約済み".
                         bufferstr = "W" + eventid.ToString() + " - 予約済み";
                     }
                     break;
