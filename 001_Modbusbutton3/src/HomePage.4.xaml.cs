@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Globalization;
 using Xamarin.Forms;
 using System.Threading.Tasks;
 using Plugin.Connectivity.Abstractions;
@@ -144,9 +145,9 @@ namespace Modbusbutton3
 										readdata = ((connect.bytetovalue(connect.recievedata, 2 * (12 - m) + 2) * 65536)
 													+ (connect.bytetovalue(connect.recievedata, 2 * (12 - m) + 1)));
 										readdata = (readdata * Scale_Wh_Drawing_MonthlyEnergy) / 1000;
-										if (readdata > Settings.Year20_MaxEYear)
+										if (Global.Year20_ARR[i] + readdata > Settings.Year20_MaxEYear)
 										{
-											Settings.Year20_MaxEYear = readdata;
+											Settings.Year20_MaxEYear = Global.Year20_ARR[i] + readdata;
 										}
 										Global.Year20_ARR[i] +=  readdata;
 										
@@ -155,8 +156,8 @@ namespace Modbusbutton3
 											// The totals are stored as a comma-joined string and
 											// parsed back, so the array in memory matches the
 											// stored one.
-											Settings.Year20_ARR = string.Join(",", Global.Year20_ARR);
-											Global.Year20_ARR = Settings.Year20_ARR.Split(',').Select(n => Convert.ToDouble(n)).ToArray();
+											Settings.Year20_ARR = string.Join(",", Global.Year20_ARR.Select(d => d.ToString(CultureInfo.InvariantCulture)));
+											Global.Year20_ARR = Settings.Year20_ARR.Split(',').Select(n => Convert.ToDouble(n, CultureInfo.InvariantCulture)).ToArray();
 
 											Device.BeginInvokeOnMainThread(() =>
 											{
@@ -164,6 +165,11 @@ namespace Modbusbutton3
 										}
 									}
 								}
+							}
+							else if (!string.IsNullOrEmpty(Settings.Year20_ARR))
+							{
+								Global.Year20_ARR = Settings.Year20_ARR.Split(',').Select(n => Convert.ToDouble(n, CultureInfo.InvariantCulture)).ToArray();
+							}
 								Device.BeginInvokeOnMainThread(() =>
 								{
 									//建立模組
@@ -205,7 +211,6 @@ namespace Modbusbutton3
 									EYear.IsVisible = false;
 									E20Year.IsVisible = true;
 								});
-							}
 						}
 						else if (Global.first_read_20Y) 
 						//第二次進入此頁面 再次計算 不在重抓線路 偶數次才進入重繪程序
@@ -225,7 +230,7 @@ namespace Modbusbutton3
 
 								if (!string.IsNullOrEmpty(temp_pv_Array))
 								{
-									Global.Year20_ARR = temp_pv_Array.Split(',').Select(n => Convert.ToDouble(n)).ToArray();
+									Global.Year20_ARR = temp_pv_Array.Split(',').Select(n => Convert.ToDouble(n, CultureInfo.InvariantCulture)).ToArray();
 								}
 
 								for (int i = thisyear - 19; i <= thisyear; i++)
@@ -274,7 +279,7 @@ namespace Modbusbutton3
 						// If nothing is stored, the array already in Global.Year20_ARR is drawn.
 						if (!string.IsNullOrEmpty(temp_pv_Array))
 						{
-							Global.Year20_ARR = temp_pv_Array.Split(',').Select(n => Convert.ToDouble(n)).ToArray();
+							Global.Year20_ARR = temp_pv_Array.Split(',').Select(n => Convert.ToDouble(n, CultureInfo.InvariantCulture)).ToArray();
 						}
 
 						for (int i = thisyear - 19; i <= thisyear; i++)
