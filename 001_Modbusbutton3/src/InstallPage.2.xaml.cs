@@ -120,6 +120,12 @@ namespace Modbusbutton3
                 DateTime lastDate = firstDate.AddMonths(1).AddDays(-1);
                 // The year index is year - 2015; a phone year outside 2015 to 2055 leaves the
                 // picker unselected.
+                timeyearpicker.Items.Clear();
+                timemonthpicker.Items.Clear();
+                timedaypicker.Items.Clear();
+                timehourpicker.Items.Clear();
+                timeminutepicker.Items.Clear();
+                timesecondpicker.Items.Clear();
                 for (int i = 2015; i <= 2055; i++)
                 {
                     timeyearpicker.Items.Add(i.ToString());
@@ -176,6 +182,7 @@ namespace Modbusbutton3
                 }
                 connect.RecieveAndCheck( 1, 3, 0xA130, 1);
                 connect.RecieveAndCheck( 1, 3, 0x62FA, 1);
+                CountryPicker.Items.Clear();
                 // recievedata[4] is the low byte of the first register, after the address,
                 // function and byte count bytes of the Modbus response.
                 if (connect.recievedata[4] == 0x10)
@@ -454,6 +461,8 @@ namespace Modbusbutton3
                 {
                     // This branch is decided by a fresh read of 0xA110, not by
                     // Is_Supported_Logic_ID from OnAppearing.
+                    try
+                    {
                     connect.RecieveAndCheck( 1, 3, 0xA110, 1);
                     if (connect.bytetovalue(connect.recievedata, 1) > 0) //新邏輯
                     {
@@ -483,6 +492,12 @@ namespace Modbusbutton3
                             connect.RecieveAndCheck( 1, 6, 0xEC80, intwrite);
                             Global.run_test_Installer_SET();
                         }
+                    }
+                    }
+                    catch
+                    {
+                        DisplayAlert("", lang.Lang_Display[15], "ok");
+                        Global.Refresh.Text = "OFFLINE";
                     }
                 }
             }
