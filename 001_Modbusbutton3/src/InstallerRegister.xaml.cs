@@ -384,6 +384,7 @@ namespace Modbusbutton3
                     throw ex5;
                 }
 
+                num_checker = ASCII.ASC(reg_pw.Text);
                 for (int i = 0; i < num_checker.Length; i++)
                 {
                     if (ASCII.IsValidCharAndSymbol(num_checker[i]) == false)
