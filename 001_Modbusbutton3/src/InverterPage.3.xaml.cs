@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 
 using Xamarin.Forms;
 
@@ -48,6 +49,7 @@ namespace Modbusbutton3
                     {
                         throw ex3;
                     }
+                    cloud_ip = ASCII.ASC(URL);
                     for (int i = 0; i < cloud_ip.Length; i++)
                     {
                         if (!ASCII.IsValidPw(cloud_ip[i]))
@@ -78,6 +80,7 @@ namespace Modbusbutton3
                         cloudurl.TextColor = Color.Red;
                         throw ex3;
                     }
+                    cloud_ip = ASCII.ASC(cloudurl.Text);
                     for (int i = 0; i < cloud_ip.Length; i++)
                     {
                         if (!ASCII.IsValidPw(cloud_ip[i]))
@@ -271,7 +274,7 @@ namespace Modbusbutton3
                 latitude.TextColor = Color.Black;
                 try
                 {
-                    double la = Math.Round(Convert.ToDouble(latitude.Text), 6);
+                    double la = Math.Round(Convert.ToDouble(latitude.Text, CultureInfo.InvariantCulture), 6);
                     if ( (la<-90.0)||(la>90.0) )
                     {
                         throw ex6;
@@ -301,7 +304,7 @@ namespace Modbusbutton3
                 longitude.TextColor = Color.Black;
                 try
                 {
-                    double lo = Math.Round(Convert.ToDouble(longitude.Text), 6);
+                    double lo = Math.Round(Convert.ToDouble(longitude.Text, CultureInfo.InvariantCulture), 6);
                     if ( (lo<-180.0)||(lo>180.0) )
                     {
                         throw ex6;
@@ -631,8 +634,8 @@ namespace Modbusbutton3
                 var position      = await locator.GetPositionAsync(10000);
                 // "N6" gives six decimals, the same precision that Btnwrite_Clicked rounds to
                 // before sending.
-                latitude.Text     = position.Latitude.ToString("N6");
-                longitude.Text    = position.Longitude.ToString("N6");
+                latitude.Text     = position.Latitude.ToString("N6", CultureInfo.InvariantCulture);
+                longitude.Text    = position.Longitude.ToString("N6", CultureInfo.InvariantCulture);
                 await DisplayAlert("", Lang_Display[9], "OK");
             }
             catch
