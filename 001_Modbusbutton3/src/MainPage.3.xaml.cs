@@ -383,8 +383,8 @@ namespace Modbusbutton3
                     Global.inv_country = "";
 
                     // This loop repeats, reconnecting each time, until at least one non-NUL
-                    // character has been read. It has no other exit.
-                    while (Global.inv_country.Length == 0)
+                    // character has been read, or until a read fails or the country is empty.
+                    while (Global.inv_country.Length == 0 && SetCountry == true)
                     {
                         //Connect
                         Global.TCPManager = new Modbus();
@@ -453,6 +453,11 @@ namespace Modbusbutton3
                             // Inv_Commisssion_Info empty for other callers.
                             Global.inv_country = Global.Inv_Commisssion_Info[0].country;
                             Global.Inv_Commisssion_Info.Clear(); //Clear Country_Info;
+                        }
+                        if (Global.inv_country.Length == 0 && SetCountry == true)
+                        {
+                            await DisplayAlert("Error", "Error getting country, did you mean to set the country?", "Restart");
+                            SetCountry = false;
                         }
 
                     }
