@@ -38,6 +38,11 @@ namespace Modbusbutton3
                         {
                             await DisplayAlert(lang.Lang_Display[3], lang.Lang_Display[14], lang.Lang_Display[2]);
                         }
+                        else
+                        {
+                            Global.Main_Entry = num;
+                            await PopupNavigation.PushAsync(new PopupView(), true);
+                        }
                         closeitem();
                     }
                 }
