@@ -26,8 +26,10 @@ namespace Modbusbutton3
                 List<int> Country_Mask = new List<int>();
                 Modbus Rs485 = new Modbus();
                 Rs485.RecieveAndCheck(1, 3, 25338, 1);
+                if (!Rs485.FormatCheck) throw new Exception("Bad reply format for register 25338");
                 intmodel_type = Rs485.bytetovalue(Rs485.recievedata, 1); //25338
                 Rs485.RecieveAndCheck(1, 4, 40963, 1);
+                if (!Rs485.FormatCheck) throw new Exception("Bad reply format for register 40963");
                 intfw_ver = Rs485.bytetovalue(Rs485.recievedata, 1); //40963
                 // Reads 33 registers one at a time. A failed or badly formatted read stores 0, so
                 // the list always has 33 entries and entry i belongs to register 41269 + i.
@@ -52,6 +54,7 @@ namespace Modbusbutton3
                     }
                 }
                 Rs485.RecieveAndCheck(1, 3, 44032, 8); //44032
+                if (!Rs485.FormatCheck) throw new Exception("Bad reply format for register 44032");
                 // Eight registers give 16 bytes, indexes 3 to 18. Zero bytes are skipped and do
                 // not end the name.
                 for (int i = 3; i <= 18; i++)
@@ -63,10 +66,12 @@ namespace Modbusbutton3
                 }
                 strmac = "";
                 Rs485.RecieveAndCheck(1, 3, 60441, 3); //60441
+                if (!Rs485.FormatCheck) throw new Exception("Bad reply format for register 60441");
                 // Six bytes become uppercase hex with no separators; bytes 00 1A give "001A".
                 strmac = strmac + Rs485.recievedata[3].ToString("X2") + Rs485.recievedata[4].ToString("X2") + Rs485.recievedata[5].ToString("X2") + Rs485.recievedata[6].ToString("X2") + Rs485.recievedata[7].ToString("X2") + Rs485.recievedata[8].ToString("X2");
 
                 Rs485.RecieveAndCheck(1, 4, 1136, 8); //1136
+                if (!Rs485.FormatCheck) throw new Exception("Bad reply format for register 1136");
                 // The first zero byte ends the text, and bytes equal to 165 are dropped.
                 for (int i = 3; i <= 18; i++)
                 {
