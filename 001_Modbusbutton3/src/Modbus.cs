@@ -90,7 +90,7 @@ namespace Modbusbutton3
 
         public short TCP_bytetovalue_int16(byte[] bytes, int want)
         {
-            if (bytes.Length > want * 2 + 2)
+            if (bytes.Length > want * 2 + 8)
             {
                 // The cast to short makes values above 32767 negative. For example, FF 38 gives
                 // 65336, which becomes -200.
@@ -172,7 +172,7 @@ namespace Modbusbutton3
 
         public int TCP_bytetovalue(byte[] bytes, int want)
         {
-            if (bytes.Length > want * 2 + 2)
+            if (bytes.Length > want * 2 + 8)
             {
                 // Skips the 9-byte TCP header and byte count. The value is high byte first, so
                 // want = 1 reads bytes 9 and 10.
@@ -187,7 +187,7 @@ namespace Modbusbutton3
         }
         public ulong TCP_bytetovalue_int32(byte[] bytes, int want)
         {
-            if (bytes.Length > want * 2 + 2)
+            if (bytes.Length > want * 2 + 8)
             {
                 return (ulong)(bytes[want * 2 + 7] * 256 + bytes[want * 2 + 8]);
             }
