@@ -23,7 +23,10 @@ namespace Modbusbutton3
                     connect.RecieveAndCheck(1, 6, 44040, System.Convert.ToUInt16(ID_Val.SelectedIndex + 1));
 
                     if (!connect.FormatCheck)
+                    {
                         ID_Val.TextColor = Color.Red;
+                        return;
+                    }
 
 
                     devicetime = System.DateTime.Now;
@@ -85,7 +88,10 @@ namespace Modbusbutton3
                         // The same table value is written and kept in Global.countrystate.
                         connect.RecieveAndCheck(1, 6, 797, Global.record_country_index [CountryPicker.SelectedIndex]);
                         if (!connect.FormatCheck)
+                        {
                             CountryPicker.TextColor = Color.Red;
+                            return;
+                        }
 
                         Global.countrystate = Global.record_country_index [CountryPicker.SelectedIndex];
                         Global.record_index = CountryPicker.SelectedIndex;
@@ -95,7 +101,10 @@ namespace Modbusbutton3
                     connect.RecieveAndCheck(1, 6, 48163, System.Convert.ToUInt16(ID_Val.SelectedIndex + 1));
 
                     if (!connect.FormatCheck)
+                    {
                         ID_Val.TextColor = Color.Red;
+                        return;
+                    }
 
 
                     devicetime = System.DateTime.Now;
