@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Net.Http;
 using ModernHttpClient;
 using Newtonsoft.Json;
@@ -84,14 +85,14 @@ namespace Modbusbutton3
 					} 
 
 					try {
-						latitude.Text = Math.Round(Convert.ToDouble(latitude.Text), 6).ToString("0.000000");
+						latitude.Text = Math.Round(Convert.ToDouble(latitude.Text, CultureInfo.InvariantCulture), 6).ToString("0.000000", CultureInfo.InvariantCulture);
 					} catch {
 						latitude.TextColor = Color.Red;
 						throw ex10;
 					}
 
 					try {
-						longitude.Text = Math.Round(Convert.ToDouble(longitude.Text), 6).ToString("0.000000");
+						longitude.Text = Math.Round(Convert.ToDouble(longitude.Text, CultureInfo.InvariantCulture), 6).ToString("0.000000", CultureInfo.InvariantCulture);
 					} catch {
 						longitude.TextColor = Color.Red;
 						throw ex10;
@@ -127,6 +128,7 @@ namespace Modbusbutton3
 					throw ex3;
 				}
 
+				password_char = ASCII.ASC (reg_pw.Text);
 				for (int o = 0; o < password_char.Length; o++) {
 
 					if (!ASCII.IsValidCharAndSymbol (password_char [o])) {
