@@ -32,6 +32,9 @@ namespace Modbusbutton3
         /// </summary>
         public static string Is_Running_Text = "";
 
+        private int Running_Text_Loop_Id = 0;
+        private bool Running_Text_Stopped = false;
+
         public Running_UI()
         {
             InitializeComponent();
@@ -141,13 +144,15 @@ namespace Modbusbutton3
         }
 
         /// <summary>
-        /// Loops without end, copying Is_Running_Text into the label every 500 ms, so status
+        /// Loops while the popup is shown, copying Is_Running_Text into the label every 500 ms, so status
         /// changes show up within half a second.
         /// </summary>
         public async void Check_Running_Text()
         {
+            int loop_id = Running_Text_Loop_Id;
+
             // For iOS to show auto-wait status ( passively wait for a while)
-            while (true)
+            while (loop_id == Running_Text_Loop_Id)
             {
                 Label_Status.Text = Is_Running_Text; 
 
@@ -169,6 +174,25 @@ namespace Modbusbutton3
         protected override bool OnBackButtonPressed()
         {
             return true;
+        }
+
+        protected override void OnAppearing()
+        {
+            base.OnAppearing();
+
+            if (Running_Text_Stopped)
+            {
+                Running_Text_Stopped = false;
+                Check_Running_Text();
+            }
+        }
+
+        protected override void OnDisappearing()
+        {
+            base.OnDisappearing();
+
+            Running_Text_Loop_Id++;
+            Running_Text_Stopped = true;
         }
 
         async void TapExit(object sender, EventArgs args)
