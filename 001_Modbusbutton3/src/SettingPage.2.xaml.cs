@@ -134,8 +134,8 @@ namespace Modbusbutton3
                 //(電圧上限切時)
                 TextVal = Convert.ToDouble(U_High_Off_T_Val.Text);
                 // Trip times go in hundredths, so 0.2 becomes 20, and digits past two decimals are
-                // dropped.
-                con.RecieveAndCheck(1, 6, DecToHexAddr(SET_address.Off_U_Time_UL), (ushort)(TextVal * 100));
+                // rounded.
+                con.RecieveAndCheck(1, 6, DecToHexAddr(SET_address.Off_U_Time_UL), (ushort)Math.Round(TextVal * 100));
                 if (!con.FormatCheck)
                     U_High_Off_T_Val.TextColor = Color.Red;
                 else { U_High_Off_T_Val.TextColor = Color.Black; }
@@ -162,7 +162,7 @@ namespace Modbusbutton3
 
                 //(電圧上制限切時)
                 TextVal = Convert.ToDouble(U_High_Off_Slow_T_Val.Text);
-                con.RecieveAndCheck(1, 6, DecToHexAddr(SET_address.Off_Sup_U_Time_UL), (ushort)(TextVal * 100));
+                con.RecieveAndCheck(1, 6, DecToHexAddr(SET_address.Off_Sup_U_Time_UL), (ushort)Math.Round(TextVal * 100));
                 if (!con.FormatCheck)
                     U_High_Off_Slow_T_Val.TextColor = Color.Red;
                 else
@@ -191,7 +191,7 @@ namespace Modbusbutton3
 
                 //(電圧上制限切時2)
                 TextVal = Convert.ToDouble(U_High_Off_Slow_T_2_Val.Text);
-                con.RecieveAndCheck(1, 6, DecToHexAddr(SET_address.Off_Sup_U_Time_UL2), (ushort)(TextVal * 100));
+                con.RecieveAndCheck(1, 6, DecToHexAddr(SET_address.Off_Sup_U_Time_UL2), (ushort)Math.Round(TextVal * 100));
                 if (!con.FormatCheck)
                     U_High_Off_Slow_T_2_Val.TextColor = Color.Red;
                 else
@@ -218,7 +218,7 @@ namespace Modbusbutton3
 
                 //(電圧下制限切時)
                 TextVal = Convert.ToDouble(U_Low_Off_T_Val.Text);
-                con.RecieveAndCheck(1, 6, DecToHexAddr(SET_address.Off_U_Time_LL), (ushort)(TextVal * 100));
+                con.RecieveAndCheck(1, 6, DecToHexAddr(SET_address.Off_U_Time_LL), (ushort)Math.Round(TextVal * 100));
                 if (!con.FormatCheck)
                     U_Low_Off_T_Val.TextColor = Color.Red;
                 else
@@ -247,7 +247,7 @@ namespace Modbusbutton3
 
                 //(電圧下制限切時)
                 TextVal = Convert.ToDouble(U_Low_Off_Slow_T_Val.Text);
-                con.RecieveAndCheck(1, 6, DecToHexAddr(SET_address.Off_Sup_U_Time_LL), (ushort)(TextVal * 100));
+                con.RecieveAndCheck(1, 6, DecToHexAddr(SET_address.Off_Sup_U_Time_LL), (ushort)Math.Round(TextVal * 100));
                 if (!con.FormatCheck)
                     U_Low_Off_Slow_T_Val.TextColor = Color.Red;
                 else
@@ -307,8 +307,8 @@ namespace Modbusbutton3
                 //(周波数上限切)
                 double TextVal = Convert.ToDouble(F_High_Off_Val.Text);
                 // Frequencies go in hundredths, so 50.2 becomes 5020. Digits past two decimals are
-                // dropped by the cast.
-                con.RecieveAndCheck(1, 6, DecToHexAddr(SET_address.Off_F_Limit_UL), (ushort)(TextVal * 100));
+                // rounded.
+                con.RecieveAndCheck(1, 6, DecToHexAddr(SET_address.Off_F_Limit_UL), (ushort)Math.Round(TextVal * 100));
                 if (!con.FormatCheck)
                     F_High_Off_Val.TextColor = Color.Red;
                 else
@@ -317,7 +317,7 @@ namespace Modbusbutton3
 
                 //(周波数上限切時)
                 TextVal = Convert.ToDouble(F_High_Off_T_Val.Text);
-                con.RecieveAndCheck(1, 6, DecToHexAddr(SET_address.Off_F_Time_UL), (ushort)(TextVal * 100));
+                con.RecieveAndCheck(1, 6, DecToHexAddr(SET_address.Off_F_Time_UL), (ushort)Math.Round(TextVal * 100));
                 if (!con.FormatCheck)
                     F_High_Off_T_Val.TextColor = Color.Red;
                 else
@@ -326,7 +326,7 @@ namespace Modbusbutton3
 
                 //(周波数上限入)
                 TextVal = Convert.ToDouble(F_High_On_Val.Text);
-                con.RecieveAndCheck(1, 6, DecToHexAddr(SET_address.On_F_Limit_UL), (ushort)(TextVal * 100));
+                con.RecieveAndCheck(1, 6, DecToHexAddr(SET_address.On_F_Limit_UL), (ushort)Math.Round(TextVal * 100));
                 if (!con.FormatCheck)
                     F_High_On_Val.TextColor = Color.Red;
                 else
@@ -335,7 +335,7 @@ namespace Modbusbutton3
 
                 //(周波数上制限切UL)
                 TextVal = Convert.ToDouble(F_High_Off_Slow_Val.Text);
-                con.RecieveAndCheck(1, 6, DecToHexAddr(SET_address.Off_Sup_F_Limit_UL), (ushort)(TextVal * 100));
+                con.RecieveAndCheck(1, 6, DecToHexAddr(SET_address.Off_Sup_F_Limit_UL), (ushort)Math.Round(TextVal * 100));
                 if (!con.FormatCheck)
                     F_High_Off_Slow_Val.TextColor = Color.Red;
                 else
@@ -344,7 +344,7 @@ namespace Modbusbutton3
 
                 //(周波数上制限切時UL)
                 TextVal = Convert.ToDouble(F_High_Off_Slow_T_Val.Text);
-                con.RecieveAndCheck(1, 6, DecToHexAddr(SET_address.Off_Sup_F_Time_UL), (ushort)(TextVal * 100));
+                con.RecieveAndCheck(1, 6, DecToHexAddr(SET_address.Off_Sup_F_Time_UL), (ushort)Math.Round(TextVal * 100));
                 if (!con.FormatCheck)
                     F_High_Off_Slow_T_Val.TextColor = Color.Red;
                 else
@@ -353,7 +353,7 @@ namespace Modbusbutton3
 
                 //(周波数上制入UL)
                 TextVal = Convert.ToDouble(F_High_On_Slow_Val.Text);
-                con.RecieveAndCheck(1, 6, DecToHexAddr(SET_address.On_Sup_F_Limit_UL), (ushort)(TextVal * 100));
+                con.RecieveAndCheck(1, 6, DecToHexAddr(SET_address.On_Sup_F_Limit_UL), (ushort)Math.Round(TextVal * 100));
                 if (!con.FormatCheck)
                     F_High_On_Slow_Val.TextColor = Color.Red;
                 else
@@ -362,7 +362,7 @@ namespace Modbusbutton3
 
                 //(周波数下制限切LL)
                 TextVal = Convert.ToDouble(F_Low_Off_Val.Text);
-                con.RecieveAndCheck(1, 6, DecToHexAddr(SET_address.Off_F_Limit_LL), (ushort)(TextVal * 100));
+                con.RecieveAndCheck(1, 6, DecToHexAddr(SET_address.Off_F_Limit_LL), (ushort)Math.Round(TextVal * 100));
                 if (!con.FormatCheck)
                     F_Low_Off_Val.TextColor = Color.Red;
                 else
@@ -371,7 +371,7 @@ namespace Modbusbutton3
 
                 //(周波数下限切時)
                 TextVal = Convert.ToDouble(F_Low_Off_T_Val.Text);
-                con.RecieveAndCheck(1, 6, DecToHexAddr(SET_address.Off_F_Time_LL), (ushort)(TextVal * 100));
+                con.RecieveAndCheck(1, 6, DecToHexAddr(SET_address.Off_F_Time_LL), (ushort)Math.Round(TextVal * 100));
                 if (!con.FormatCheck)
                     F_Low_Off_T_Val.TextColor = Color.Red;
                 else
@@ -380,7 +380,7 @@ namespace Modbusbutton3
 
                 //(周波数下入)
                 TextVal = Convert.ToDouble(F_Low_On_Val.Text);
-                con.RecieveAndCheck(1, 6, DecToHexAddr(SET_address.On_F_Limit_LL), (ushort)(TextVal * 100));
+                con.RecieveAndCheck(1, 6, DecToHexAddr(SET_address.On_F_Limit_LL), (ushort)Math.Round(TextVal * 100));
                 if (!con.FormatCheck)
                     F_Low_On_Val.TextColor = Color.Red;
                 else
@@ -389,7 +389,7 @@ namespace Modbusbutton3
 
                 //(周波数下制限切LL)
                 TextVal = Convert.ToDouble(F_Low_Off_Slow_Val.Text);
-                con.RecieveAndCheck(1, 6, DecToHexAddr(SET_address.Off_Sup_F_Limit_LL), (ushort)(TextVal * 100));
+                con.RecieveAndCheck(1, 6, DecToHexAddr(SET_address.Off_Sup_F_Limit_LL), (ushort)Math.Round(TextVal * 100));
                 if (!con.FormatCheck)
                     F_Low_Off_Slow_Val.TextColor = Color.Red;
                 else
@@ -398,7 +398,7 @@ namespace Modbusbutton3
 
                 //(周波数下制限切時LL)
                 TextVal = Convert.ToDouble(F_Low_Off_Slow_T_Val.Text);
-                con.RecieveAndCheck(1, 6, DecToHexAddr(SET_address.Off_Sup_F_Time_LL), (ushort)(TextVal * 100));
+                con.RecieveAndCheck(1, 6, DecToHexAddr(SET_address.Off_Sup_F_Time_LL), (ushort)Math.Round(TextVal * 100));
                 if (!con.FormatCheck)
                     F_Low_Off_Slow_T_Val.TextColor = Color.Red;
                 else
@@ -407,7 +407,7 @@ namespace Modbusbutton3
 
                 //(周波数下制入LL)
                 TextVal = Convert.ToDouble(F_Low_On_Slow_Val.Text);
-                con.RecieveAndCheck(1, 6, DecToHexAddr(SET_address.On_Sup_F_Limit_LL), (ushort)(TextVal * 100));
+                con.RecieveAndCheck(1, 6, DecToHexAddr(SET_address.On_Sup_F_Limit_LL), (ushort)Math.Round(TextVal * 100));
                 if (!con.FormatCheck)
                     F_Low_On_Slow_Val.TextColor = Color.Red;
                 else
@@ -419,7 +419,7 @@ namespace Modbusbutton3
 
                 //周波数上制限切UL   
                 TextVal = Convert.ToDouble(F_High_Off_Slow_Val.Text);
-                con.RecieveAndCheck(1, 6, DecToHexAddr(SET_address.Off_Sup_F_Limit_UL), (ushort)(TextVal * 100));
+                con.RecieveAndCheck(1, 6, DecToHexAddr(SET_address.Off_Sup_F_Limit_UL), (ushort)Math.Round(TextVal * 100));
                 if (!con.FormatCheck)
                     F_High_Off_Slow_Val.TextColor = Color.Red;
                 else
@@ -428,7 +428,7 @@ namespace Modbusbutton3
 
                 //周波数上制入UL
                 TextVal = Convert.ToDouble(F_High_On_Slow_Val.Text);
-                con.RecieveAndCheck(1, 6, DecToHexAddr(SET_address.On_Sup_F_Limit_UL), (ushort)(TextVal * 100));
+                con.RecieveAndCheck(1, 6, DecToHexAddr(SET_address.On_Sup_F_Limit_UL), (ushort)Math.Round(TextVal * 100));
                 if (!con.FormatCheck)
                     F_High_On_Slow_Val.TextColor = Color.Red;
                 else
@@ -438,7 +438,7 @@ namespace Modbusbutton3
 
                 //周波数下制限切LL
                 TextVal = Convert.ToDouble(F_Low_Off_Slow_Val.Text);
-                con.RecieveAndCheck(1, 6, DecToHexAddr(SET_address.Off_Sup_F_Limit_LL), (ushort)(TextVal * 100));
+                con.RecieveAndCheck(1, 6, DecToHexAddr(SET_address.Off_Sup_F_Limit_LL), (ushort)Math.Round(TextVal * 100));
                 if (!con.FormatCheck)
                     F_Low_Off_Slow_Val.TextColor = Color.Red;
                 else
@@ -447,7 +447,7 @@ namespace Modbusbutton3
 
                 //周波数下制入LL
                 TextVal = Convert.ToDouble(F_Low_On_Slow_Val.Text);
-                con.RecieveAndCheck(1, 6, DecToHexAddr(SET_address.On_Sup_F_Limit_LL), (ushort)(TextVal * 100));
+                con.RecieveAndCheck(1, 6, DecToHexAddr(SET_address.On_Sup_F_Limit_LL), (ushort)Math.Round(TextVal * 100));
                 if (!con.FormatCheck)
                     F_Low_On_Slow_Val.TextColor = Color.Red;
                 else
@@ -524,7 +524,7 @@ namespace Modbusbutton3
                 TextVal = Convert.ToDouble(F_Start_Val.Text);
                 // F_Start_Val goes to the F_StopLimit_PF register in hundredths, like the other
                 // frequencies.
-                con.RecieveAndCheck(1, 6, DecToHexAddr(SET_address.F_StopLimit_PF), (ushort)(TextVal * 100));
+                con.RecieveAndCheck(1, 6, DecToHexAddr(SET_address.F_StopLimit_PF), (ushort)Math.Round(TextVal * 100));
                 if (!con.FormatCheck)
                     F_Start_Val.TextColor = Color.Red;
                 else
@@ -546,7 +546,7 @@ namespace Modbusbutton3
                 TextVal = Convert.ToDouble(F_High_Off_Val2.Text);
                 // This is the same register the frequency handler writes from F_High_Off_Val, so
                 // whichever button runs last decides the stored limit.
-                con.RecieveAndCheck(1, 6, DecToHexAddr(SET_address.Off_F_Limit_UL), (ushort)(TextVal * 100));
+                con.RecieveAndCheck(1, 6, DecToHexAddr(SET_address.Off_F_Limit_UL), (ushort)Math.Round(TextVal * 100));
                 if (!con.FormatCheck)
                     F_High_Off_Val2.TextColor = Color.Red;
                 else
