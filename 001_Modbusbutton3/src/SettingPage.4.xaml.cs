@@ -322,7 +322,7 @@ namespace Modbusbutton3
                 Q_U_Delay_Time_Val.Text = ((bytetovalue(con.recievedata, 22)) / (100.0)).ToString();
 
                 con.RecieveAndCheck(1, 3, DecToHexAddr(48816), 1);
-                int kFactor = bytetovalue(con.recievedata, 1);
+                int kFactor = (short)bytetovalue(con.recievedata, 1);
                 if (kFactor >= 0)
                 {
                     Q_U_K_Factor_picker.SelectedIndex = 1;
@@ -332,7 +332,7 @@ namespace Modbusbutton3
                 else
                 {
                     Q_U_K_Factor_picker.SelectedIndex = 0;
-                    Q_U_K_Factor_Val.Text = (Math.Abs(bytetovalue(con.recievedata, 1))).ToString();
+                    Q_U_K_Factor_Val.Text = (Math.Abs(kFactor)).ToString();
                 }
 
                 ////////CosP(U) - Relative Settings
@@ -461,14 +461,14 @@ namespace Modbusbutton3
             {
                 U_High_Off_T_Single_JP_Val.Items.Add(x.ToString());
             }
-            // Index n stands for 60.5 + 0.1n, built by repeated floating-point addition.
-            for (double x = 60.5; x <= 62; x += 0.1)
+            // Index n stands for 60.5 + 0.1n, built from whole tenths.
+            for (int x = 605; x <= 620; x++)
             {
-                F_High_Off_Single_JP_Val.Items.Add(x.ToString());
+                F_High_Off_Single_JP_Val.Items.Add((x / 10.0).ToString());
             }
-            for (double x = 57; x <= 59.5; x += 0.1)
+            for (int x = 570; x <= 595; x++)
             {
-                F_Low_Off_Single_JP_Val.Items.Add(x.ToString());
+                F_Low_Off_Single_JP_Val.Items.Add((x / 10.0).ToString());
             }
             for (double x = 0.5; x <= 2; x += 0.5)
             {
@@ -490,7 +490,7 @@ namespace Modbusbutton3
                 RP_MODE_picker.Items.Clear();
                 con.RecieveAndCheck(1, 3, 0xBE80, 1);
 
-                RP_MODE_picker.Items.Add(Lang_Output[54]);
+                Mode_Picker_Content.Add(Lang_Output[54]);
                 if ((bytetovalue(con.recievedata, 1) & 0x0100) == 0)
                 {
                     Mode_Picker_Content.Add(Lang_Output[57]);
