@@ -353,12 +353,12 @@ namespace Modbusbutton3
             "U AC Hoch - Trennen (V):",//4
             "Zeit für 'U AC Hoch - Trennen' (sec):",//5
             "U AC Hoch - Verbinden (V):",//6
-            "U AC Hoch - Verbinden - verzögert (V):",//7
+            "U AC Hoch - Trennen - verzögert (V):",//7
             "Zeit für 'U AC Hoch - Trennen - verzögert' (sec):",//8
-            "U AC Hoch - Trennen - verzögert (V):",//9
-            "U AC Tief - Trennen - verzögert 2  (V):",//10
-            "Zeit für 'U AC Tief - Trennen - verzögert 2' (sec):",//11
-            "U AC Tief - Verbinden - verzögert 2 (V):",//12
+            "U AC Hoch - Verbinden - verzögert (V):",//9
+            "U AC Hoch - Trennen - verzögert 2  (V):",//10
+            "Zeit für 'U AC Hoch - Trennen - verzögert 2' (sec):",//11
+            "U AC Hoch - Verbinden - verzögert 2 (V):",//12
             "U AC Tief - Trennen (V):",//13
             "Zeit für 'U AC Tief - Trennen' (sec)",//14
             "U AC Tief - Verbinden (V):",//15
@@ -468,7 +468,7 @@ namespace Modbusbutton3
             "Regelung der Wirkleistung über die Netzspannung (Unterfrequenz) :",//119
             "U AC Tief - Trennen - verzögert 2 (V) :",//120
             "Zeit für 'U AC Tief - Trennen - verzögert 2' (S) :",//121
-            "F AC Tief - Verbinden - verzögert (V) :",//122
+            "U AC Tief - Verbinden - verzögert 2 (V) :",//122
             "K-Faktor (%):",//123
             "Fault Ride Through (FRT)",
             "[HVRT MODUS]",//125
@@ -614,9 +614,9 @@ namespace Modbusbutton3
             "Fréquence de recouvrement (Hz):",//117
             "Temps de redémarage (S):",//118
             "Contrôle de la puissance active via la tension du réseau (sous-fréquence) :",//119
-            "U AC Haut de déconnexion 2 retardée (V) :",//120
-            "U AC Haut de déconnexion 2 retardée / Temps (S) :",//121
-            "F AC Bas de connexion retardée (V) :",//122
+            "U AC Bas de déconnexion 2 retardée (V) :",//120
+            "U AC Bas de déconnexion 2 retardée / Temps (S) :",//121
+            "U AC Bas de connexion 2 retardée (V) :",//122
             "Facteur K (%):",//123
             "Fault Ride Through (FRT)",
             "[HVRT MODE]",//125
