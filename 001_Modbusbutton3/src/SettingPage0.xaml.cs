@@ -56,8 +56,8 @@ namespace Modbusbutton3
 
         public string[] Lang_DE = {"AC-SPANNUNGSSCHUTZ","AC-FREQUENZSCHUTZ","WIRKLEISTUNGSREGELUNG","BLINDLEISTUNGSKONTROLLE",
                                   "U AC Hoch - Trennen (V):","Zeit für 'U AC Hoch - Trennen' (sec):","U AC Hoch - Verbinden (V):",
-                                   "U AC Hoch - Verbinden - verzögert (V):","Zeit für 'U AC Hoch - Trennen - verzögert' (sec):","U AC Hoch - Trennen - verzögert (V):",
-                                   "U AC Tief - Trennen - verzögert 2  (V):","Zeit für 'U AC Tief - Trennen - verzögert 2' (sec):","U AC Tief - Verbinden - verzögert 2 (V):",
+                                   "U AC Hoch - Trennen - verzögert (V):","Zeit für 'U AC Hoch - Trennen - verzögert' (sec):","U AC Hoch - Verbinden - verzögert (V):",
+                                   "U AC Hoch - Trennen - verzögert 2  (V):","Zeit für 'U AC Hoch - Trennen - verzögert 2' (sec):","U AC Hoch - Verbinden - verzögert 2 (V):",
                                    "U AC Tief - Trennen (V):","Zeit für 'U AC Tief - Trennen' (sec)","U AC Tief - Verbinden (V):","U AC Tief - Trennen - verzögert  (V):","Zeit für 'U AC Tief - Trennen - verzögert' (sec):","U AC Tief - Verbinden - verzögert (V):",
                                    "F AC Hoch - Trennen (Hz):", "Zeit für 'F AC Hoch - Trennen' (sec):"  , "F AC Hoch - Verbinden (Hz):",  "F AC Hoch - Trennen - verzögert (Hz):" , "Zeit für 'F AC Hoch - Trennen - verzögert' (sec):" , "F AC Hoch - Verbinden - verzögert (Hz):",
                                    "F AC Tief - Trennen (Hz):",  "Zeit für 'F AC Tief - Trennen' (sec):"  , "F AC Tief - Verbinden (Hz):",  "F AC Tief - Trennen - verzögert (Hz):" , "Zeit für 'F AC Tief - Trennen - verzögert' (sec):" , "F AC Tief - Verbinden - verzögert (Hz):",
