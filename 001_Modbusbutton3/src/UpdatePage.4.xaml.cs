@@ -70,6 +70,8 @@ namespace Modbusbutton3
 							{
 								Exceptshow1.Text = Lang_Display[19];
 							});
+							Task.Run(() =>
+							{
 							Task.Delay(3000).Wait();
 							try{
 								// The stages run in a fixed order: close the bank, then mark the
@@ -86,7 +88,7 @@ namespace Modbusbutton3
 												Exceptshow3.Text = Lang_Display[21];
 											});
 											Task.Delay(5000).Wait();
-											Status.Text = Lang_Display[8];
+											Device.BeginInvokeOnMainThread(() => { Status.Text = Lang_Display[8]; });
 											// Device processing runs on a worker task, so its UI
 											// changes go through BeginInvokeOnMainThread. Every
 											// outcome clears Global.updating and re-enables the
@@ -127,26 +129,39 @@ namespace Modbusbutton3
 											);
 										}
 										else{
-											Exceptshow3.Text = Lang_Display[24];
-											Current_Inv.Text = Lang_Display[4]; Upgrade_Result = 2; Status.Text = ""; Global.updating = false;
+											Device.BeginInvokeOnMainThread(() =>
+											{
+												Exceptshow3.Text = Lang_Display[24];
+												Current_Inv.Text = Lang_Display[4]; Upgrade_Result = 2; Status.Text = ""; Global.updating = false;
+											});
 										}
 									}
 									catch (Exception ex){
-										Exceptshow3.Text = ex.ToString();
-										Current_Inv.Text = Lang_Display[4]; Upgrade_Result = 2; Status.Text = ""; Global.updating = false;
+										Device.BeginInvokeOnMainThread(() =>
+										{
+											Exceptshow3.Text = ex.ToString();
+											Current_Inv.Text = Lang_Display[4]; Upgrade_Result = 2; Status.Text = ""; Global.updating = false;
+										});
 									}
 								}
 								else{
-									Upgrade_Result = 2; Current_Inv.Text = Lang_Display[4];
-									Exceptshow2.Text = Lang_Display[25];
-									Status.Text = "";
-									Global.updating = false;
+									Device.BeginInvokeOnMainThread(() =>
+									{
+										Upgrade_Result = 2; Current_Inv.Text = Lang_Display[4];
+										Exceptshow2.Text = Lang_Display[25];
+										Status.Text = "";
+										Global.updating = false;
+									});
 								}
 							}
 							catch (Exception ex){
-								Exceptshow2.Text = ex.ToString();
-								Current_Inv.Text = Lang_Display[4]; Upgrade_Result = 2; Status.Text = ""; Global.updating = false;
+								Device.BeginInvokeOnMainThread(() =>
+								{
+									Exceptshow2.Text = ex.ToString();
+									Current_Inv.Text = Lang_Display[4]; Upgrade_Result = 2; Status.Text = ""; Global.updating = false;
+								});
 							}
+							});
 						}
 						else{
 							Current_Inv.Text = Lang_Display[4]; 
@@ -283,7 +298,7 @@ namespace Modbusbutton3
 						ModbusData = DependencyService.Get<InterfaceFunction>().SocketConnectCommend(hostip, port, TxData);
 					}
 					catch (Exception ex){
-						Status.Text = ex.ToString();
+						Device.BeginInvokeOnMainThread(() => { Status.Text = ex.ToString(); });
 					}
 					// A reply is accepted when byte 2 echoes the unit id and byte 5 echoes the
 					// function code.
@@ -312,7 +327,7 @@ namespace Modbusbutton3
 						ModbusData = DependencyService.Get<InterfaceFunction>().SocketConnectCommend(hostip, port, TxData);
 					}
 					catch (Exception ex){
-						Status.Text = ex.ToString();
+						Device.BeginInvokeOnMainThread(() => { Status.Text = ex.ToString(); });
 					}
 					if (ModbusData[0] == 0xff && ModbusData[1] == 0xff && ModbusData[2] == thisid + 1 && ModbusData[4] == 0x01 && ModbusData[5] == 0x06){
 						return 0;
@@ -337,7 +352,7 @@ namespace Modbusbutton3
 						ModbusData = DependencyService.Get<InterfaceFunction>().SocketConnectCommend(hostip, port, TxData);
 					}
 					catch (Exception ex){
-						Status.Text = ex.ToString();
+						Device.BeginInvokeOnMainThread(() => { Status.Text = ex.ToString(); });
 					}
 					if (ModbusData[0] == 0xff && ModbusData[1] == 0xff && ModbusData[2] == thisid+1 && ModbusData[4] == 0x02 && ModbusData[5] == 0x11){
 						return 0;
@@ -395,7 +410,7 @@ namespace Modbusbutton3
 						if (ModbusData == null){
 							tries++;
 						}
-						if (ModbusData[0] == 0xff && ModbusData[1] == 0xff && ModbusData[4] == 0x01 && ModbusData[5] == 0x90 && ModbusData[2] == thisid+1){
+						else if (ModbusData[0] == 0xff && ModbusData[1] == 0xff && ModbusData[4] == 0x01 && ModbusData[5] == 0x90 && ModbusData[2] == thisid+1){
 							// Byte 6 of the reply is the device's processing percentage.
 							InterProcessRate = ModbusData[6];
 							Device.BeginInvokeOnMainThread(()=>{
