@@ -424,16 +424,18 @@ namespace Modbusbutton3
             // DataMultiNo is the record length divided by the address step between the first two
             // records that touch or overlap. Example: 16-byte records stepping 8 addresses give 16
             // / 8 = 2 bytes per address.
-            for (int i = 0; i < total_addr; i++)
+            for (int i = 0; i < total_addr - 1; i++)
             {
                 tempdata = ListHex[i + 1].addr - ListHex[i].addr;
-                if (tempdata <= ListHex[i].dataLen)
+                if (tempdata > 0 && tempdata <= ListHex[i].dataLen)
                 {
                     tempdata2 = ListHex[i].dataLen;
                     DataMultiNo = tempdata2 / tempdata;
                     break;
                 }
             }
+            if (DataMultiNo == 0)
+                return 1;
 
             // Buffer length is the address span plus one block plus one, times DataMultiNo, times
             // 5. Example: start 0, stop 0x3FF, limit 32, multi 2 gives (1023 + 33) * 2 * 5 =
@@ -505,14 +507,14 @@ namespace Modbusbutton3
                 sortHex[i].EraseBlock = false;
                 int ii = 0;
                 // The check reads across the following blocks. With erase size 128 and limit 32 it
-                // spans four blocks. EraseBlock is set once ii reaches Block_Erase_size - 1 bytes
+                // spans four blocks. EraseBlock is set once ii reaches Block_Erase_size bytes
                 // of 0xFF.
                 for (int j = 0; j < Block_Erase_size; j++)
                 {
                     if (sortHex[i + j / LimitProgSize].data[j % LimitProgSize] != 0xFF)
                         break;
                     ii++;
-                    if (ii == Block_Erase_size - 1) sortHex[i].EraseBlock = true;
+                    if (ii == Block_Erase_size) sortHex[i].EraseBlock = true;
                 }
             }
 
