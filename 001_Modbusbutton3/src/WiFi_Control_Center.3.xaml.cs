@@ -262,12 +262,15 @@ namespace Modbusbutton3
                         R_Index--;
 
                         StackLayout Stack_Router_SSID = Stack_Router_SSID_Section.FindByName<StackLayout>("Stack_Router_SSID_" + (R_Index).ToString());
-                        Stack_Router_SSID.IsVisible = true;
+                        if (R_Index > 0)
+                        {
+                            Stack_Router_SSID.IsVisible = true;
+                        }
 
                         // The dotted separator and the Lang_Output[23] notice go on the last real
                         // router row, so they sit between the true routers and the repeated
                         // entries.
-                        if ((DC1_Index > 1) || (Inv_Index > 1))
+                        if (((DC1_Index > 1) || (Inv_Index > 1)) && (R_Index > 0))
                         {
                             Label Seperate_Dotted_Line = Stack_Router_SSID.FindByName<Label>("Seperate_Dotted_Line_" + (R_Index).ToString());
                             Seperate_Dotted_Line.IsVisible = true;
