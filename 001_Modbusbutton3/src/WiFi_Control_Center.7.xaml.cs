@@ -285,6 +285,10 @@ namespace Modbusbutton3
                                     {
                                         await Navigation.PushPopupAsync(new WiFi_Password_Input());
                                     }
+                                    else if (WiFi_Control_Center.Update_Password == "NoPassword")
+                                    {
+                                        await Navigation.PushPopupAsync(new WiFi_Password_Input());
+                                    }
                                     else
                                     {
                                         // For an open network no popup is shown. Setting
