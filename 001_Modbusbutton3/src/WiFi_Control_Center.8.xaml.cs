@@ -63,6 +63,8 @@ namespace Modbusbutton3
                                 await Navigation.PushPopupAsync(new WiFi_Password_Input());
                             else if ((Target_Router_Capability.Contains("WPA")) | (Target_Router_Capability.Contains("wpa")))
                                 await Navigation.PushPopupAsync(new WiFi_Password_Input());
+                            else
+                                Check_SSID = true;
                         }
                     }
                     await Task.Delay(TimeSpan.FromSeconds(1));
