@@ -128,8 +128,8 @@ namespace Modbusbutton3
 			
 
 			bool Re_Scan = false;
-			// Same wait-on-Check_SSID loop as Connect_To_DC1, but with no exit other than a
-			// successful connection.
+			// Same wait-on-Check_SSID loop as Connect_To_DC1, ending with false when the
+			// "XXX_Try_Another_XXX" password value is set.
 			do
 			{
 				if (Check_SSID)
@@ -146,6 +146,9 @@ namespace Modbusbutton3
 					}
 
 				}
+
+				//Check: The password is incorret
+				if (Update_Password == "XXX_Try_Another_XXX") return false;
 
 				await Task.Delay(TimeSpan.FromSeconds(1.0));	//Delay 1 second
 
