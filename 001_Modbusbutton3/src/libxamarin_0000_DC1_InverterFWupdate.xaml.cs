@@ -437,7 +437,7 @@ namespace Modbusbutton3
 					}
 					sortAddr++;
 
-					if (sortAddr == EraseSize - 1)
+					if (sortAddr == EraseSize)
 					{
 						sortHex[i].EraseBlock = true;
 					}
