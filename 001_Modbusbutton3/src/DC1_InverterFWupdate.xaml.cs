@@ -354,8 +354,8 @@ namespace Modbusbutton3
                     {
                         ((Xamarin.Forms.VisualElement)this.FindByName("Download_invfw")).IsEnabled = true;    //Download button status
                         // The ID comes from the ID_val label of the same row, and the ushort cast
-                        // keeps its low 16 bits. A non-numeric label throws, and the empty catch
-                        // ends the handler with no message.
+                        // keeps its low 16 bits. A non-numeric label throws, and the catch ends
+                        // the handler.
                         id = (ushort)int.Parse(Xamarin.Forms.NameScopeExtensions.FindByName<Xamarin.Forms.Label>(this, invid + i.ToString()).Text);
 
                         // Function 3 reads one holding register. Registers 10123 to 10127 feed
@@ -443,7 +443,7 @@ namespace Modbusbutton3
             }
             catch
             {
-                
+                Version_Read_Failed();
             }
         }
 
