@@ -16,10 +16,10 @@ namespace Modbusbutton3
         /// </summary>
         private void checkbox2_chenged(object sender, EventArgs e)
         {
-            // Every failure lands in the empty catch at the end. That covers a missing named
+            // Every failure lands in the catch at the end. That covers a missing named
             // control (null), an id label that is not an integer, and any exception from the
-            // Modbus object. The handler then stops silently and keeps whatever rows and button
-            // state it had already set.
+            // Modbus object. The handler then hides the rows, turns download off and tells the
+            // user.
             try
             {
                 Modbus _Imodbus;
@@ -158,7 +158,7 @@ namespace Modbusbutton3
                     Download_invfw.IsEnabled = false;
                 }
             }
-            catch { }
+            catch { Version_Read_Failed(); }
         }
 
         /// <summary>
@@ -199,7 +199,7 @@ namespace Modbusbutton3
                         Download_invfw.IsEnabled = true;
 
                         // Unchecked cast, as in checkbox2_chenged: 70000 becomes 4464. Non-numeric
-                        // text throws into the empty catch.
+                        // text throws into the catch.
                         id = (ushort)int.Parse(StackStart.FindByName<Label>(invid + i.ToString()).Text);
 
                         _Imodbus.RecieveAndCheckd(id, 3, 10123, 1);
@@ -280,7 +280,7 @@ namespace Modbusbutton3
                     Download_invfw.IsEnabled = false;
                 }
             }
-            catch { }
+            catch { Version_Read_Failed(); }
         }
 
         /// <summary>
@@ -399,7 +399,7 @@ namespace Modbusbutton3
                     Download_invfw.IsEnabled = false;
                 }
             }
-            catch { }
+            catch { Version_Read_Failed(); }
         }
 
         /// <summary>
@@ -518,7 +518,7 @@ namespace Modbusbutton3
                     Download_invfw.IsEnabled = false;
                 }
             }
-            catch { }
+            catch { Version_Read_Failed(); }
         }
 
         /// <summary>
@@ -637,7 +637,7 @@ namespace Modbusbutton3
                     Download_invfw.IsEnabled = false;
                 }
             }
-            catch { }
+            catch { Version_Read_Failed(); }
         }
 
         /// <summary>
@@ -756,7 +756,7 @@ namespace Modbusbutton3
                     Download_invfw.IsEnabled = false;
                 }
             }
-            catch { }
+            catch { Version_Read_Failed(); }
         }
 
         /// <summary>
@@ -875,7 +875,7 @@ namespace Modbusbutton3
                     Download_invfw.IsEnabled = false;
                 }
             }
-            catch { }
+            catch { Version_Read_Failed(); }
         }
     }
 }
