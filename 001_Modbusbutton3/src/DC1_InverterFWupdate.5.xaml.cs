@@ -22,7 +22,7 @@ namespace Modbusbutton3
             {
                 // Covers indexes 1 to countcheck - 1. Each name built from checkbox and i in that
                 // range must exist under StackStart; otherwise the null result throws and the
-                // empty catch ends the handler with no message.
+                // catch ends the handler.
                 for (int i = 1; i < countcheck; i++)
                 {
                     // Only a tick clears the others. Since at most one box was ticked before, an
@@ -165,7 +165,7 @@ namespace Modbusbutton3
             }
             catch
             {
-
+                Version_Read_Failed();
             }
 
         }
@@ -299,7 +299,7 @@ namespace Modbusbutton3
             }
             catch
             {
-
+                Version_Read_Failed();
             }
 
         }
@@ -428,7 +428,7 @@ namespace Modbusbutton3
             }
             catch
             {
-
+                Version_Read_Failed();
             }
 
         }
@@ -557,7 +557,7 @@ namespace Modbusbutton3
             }
             catch
             {
-
+                Version_Read_Failed();
             }
         }
         /// <summary>
@@ -684,7 +684,7 @@ namespace Modbusbutton3
             }
             catch
             {
-
+                Version_Read_Failed();
             }
         }
         /// <summary>
@@ -716,7 +716,7 @@ namespace Modbusbutton3
                     if (StackStart.FindByName<CheckBox>(checkbox + i).IsChecked == true)
                     {
                         Download_invfw.IsEnabled = true;
-                        // A non-numeric label throws FormatException, which the catch swallows.
+                        // A non-numeric label throws FormatException into the catch.
                         id = (UInt16)int.Parse(StackStart.FindByName<Label>(invid + i).Text);
 
                         //펌웨어 버전 읽기 COMM
@@ -811,7 +811,7 @@ namespace Modbusbutton3
             }
             catch
             {
-
+                Version_Read_Failed();
             }
         }
         /// <summary>
@@ -938,7 +938,7 @@ namespace Modbusbutton3
             }
             catch
             {
-
+                Version_Read_Failed();
             }
         }
     }
