@@ -196,6 +196,23 @@ namespace Modbusbutton3.Tests
         }
 
         [Fact]
+        public void AnInverterWithoutConnectionShowsNoneOfThePreviousInvertersValues()
+        {
+            using (var phone = Start(3, out var collector))
+            {
+                collector.Inverters[2].Connected = false;
+                Thread.Sleep(2500);
+                phone.Send("menu");
+                phone.Send("tap info.png");
+                phone.WaitFor("RED_Val Label: 01.03", 20);
+                phone.Send("pick ID_Picker 3");
+                phone.WaitFor("Serial_Number_Val Label: ---");
+                var screen = phone.WaitFor("CS_Val Label: --.--", 10);
+                Assert.Contains("RED_Val Label: --.--", screen);
+            }
+        }
+
+        [Fact]
         public void PlantTypeIsSetOnceAndTheTermsLeadToRegistration()
         {
             using (var phone = Start(1, out var collector))
