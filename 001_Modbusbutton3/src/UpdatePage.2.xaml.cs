@@ -237,7 +237,7 @@ namespace Modbusbutton3
                     // The board's checksum is in bytes 7 and 8, low byte first, so 0x34 then 0x12
                     // gives 0x1234.
                     CRC_CS = (ModbusData[7] + (ModbusData[8] << 8));
-                    Exceptshow6.Text = Lang_Display[30] + x.ToString();
+                    Device.BeginInvokeOnMainThread(() => { Exceptshow6.Text = Lang_Display[30] + x.ToString(); });
 
                     if (myHexInfo.CRCSUM20 == CRC_CS)
                     {
