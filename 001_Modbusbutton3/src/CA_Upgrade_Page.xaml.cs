@@ -698,7 +698,7 @@ namespace Modbusbutton3
 				if (ModbusData[0] == 0xFF && ModbusData[1] == 0xFF && ModbusData[2] == thisid + 1 && ModbusData[4] == 4 && ModbusData[5] == 0x13)
 				{
 					int k = ModbusData[7] + ModbusData[8] * GetHex;
-					Exceptshow6.Text = Lang_Display[30] + j;
+					Device.BeginInvokeOnMainThread(() => { Exceptshow6.Text = Lang_Display[30] + j; });
 
 					if (myHexInfo.CRCSUM20 == k)
 					{
