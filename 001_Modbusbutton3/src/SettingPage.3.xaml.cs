@@ -461,7 +461,7 @@ namespace Modbusbutton3
                 if (string.Compare(RP_MODE_picker.SelectedItem.ToString(), string.Empty) != 0 && string.Compare(RP_MODE_picker.SelectedItem.ToString(), Lang_Output[54]) != 0)
                 {
                     Vout_Dou = Convert.ToDouble(DelayTime_Val.Text);
-                    con.RecieveAndCheck(1, 6, DecToHexAddr(33633), (UInt16)(Vout_Dou * 100));
+                    con.RecieveAndCheck(1, 6, DecToHexAddr(33633), (UInt16)Math.Round(Vout_Dou * 100));
                     if (con.FormatCheck == false)
                     {
                         DelayTime_Val.TextColor = Color.Red;
