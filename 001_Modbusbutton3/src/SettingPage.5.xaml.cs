@@ -386,7 +386,7 @@ namespace Modbusbutton3
 
 				double Temp_Ans = Convert.ToDouble(ReconnectionTime_Val.Text);
 				// Time is sent in hundredths: 1.5 becomes 150.
-				con.RecieveAndCheck(1, 6, DecToHexAddr(48154), (ushort)(Temp_Ans*100)); 
+				con.RecieveAndCheck(1, 6, DecToHexAddr(48154), (ushort)Math.Round(Temp_Ans*100)); 
 				if (con.FormatCheck == false) ReconnectionTime_Val.TextColor = Color.Red;
 				else ReconnectionTime_Val.TextColor = Color.Black; 
 
@@ -442,12 +442,12 @@ namespace Modbusbutton3
 				Temp = Convert.ToDouble(HV_T1_Val.Text);
 				// Times are sent in hundredths as well, while the two voltages above are sent
 				// unscaled.
-				con.RecieveAndCheck(1, 6, DecToHexAddr(48908), (ushort)(Temp*100));
+				con.RecieveAndCheck(1, 6, DecToHexAddr(48908), (ushort)Math.Round(Temp*100));
 				if (con.FormatCheck == false) HV_T1_Val.TextColor = Color.Red;
 				else HV_T1_Val.TextColor = Color.Black;
 
 				Temp = Convert.ToDouble(HV_T2_Val.Text);
-				con.RecieveAndCheck(1, 6, DecToHexAddr(48909), (ushort)(Temp*100));
+				con.RecieveAndCheck(1, 6, DecToHexAddr(48909), (ushort)Math.Round(Temp*100));
 				if (con.FormatCheck == false) HV_T2_Val.TextColor = Color.Red;
 				else HV_T2_Val.TextColor = Color.Black;
 
