@@ -95,6 +95,21 @@ namespace Modbusbutton3.Tests
         }
 
         [Fact]
+        public void TwoDecimalTripTimesAreWrittenExactly()
+        {
+            using (var phone = Started(out var inverter))
+            {
+                Open(phone, "Grid Setting", "RP_MODE_picker Picker: [Disabled]");
+                phone.Send("type U_High_Off_T_Val 1.15");
+                phone.Send("type U_High_Off_Slow_T_2_Val 0.29");
+                phone.Send("tap uacset");
+                Answer(phone, "Set process done", "OK");
+                Assert.Equal(115, inverter.Registers[33553]);
+                Assert.Equal(29, inverter.Registers[33565]);
+            }
+        }
+
+        [Fact]
         public void InstallSetsCountryIdAndClock()
         {
             using (var phone = Started(out var inverter))
