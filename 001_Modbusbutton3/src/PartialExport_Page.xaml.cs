@@ -117,7 +117,7 @@ namespace Modbusbutton3
                 {
                     try
                     {
-                        Check_Inverter_Connection();
+                        await Check_Inverter_Connection();
                         await Read_Partial_Export_Info();
                         await Read_Internal_Meter_Mode();
                         await Read_Total_Power();
@@ -305,7 +305,7 @@ namespace Modbusbutton3
         {
             try
             {
-                Check_Inverter_Connection();
+                await Check_Inverter_Connection();
                 // Only the space character is rejected. An empty or non-numeric entry passes this
                 // check, and the conversion below then throws, which ends in the "Saving failed"
                 // alert.
@@ -371,7 +371,7 @@ namespace Modbusbutton3
                 throw new Exception("Data transmission error");
         }
 
-        public async void Check_Inverter_Connection()
+        public async Task Check_Inverter_Connection()
         {
             while (await test_inverter() != 0)
             {
