@@ -211,6 +211,30 @@ namespace Modbusbutton3.Tests
         }
 
         [Fact]
+        public void DrmSetWhileTheLinkIsLostIsWrittenAfterTheReconnect()
+        {
+            using (var phone = Started(out var inverter))
+            {
+                for (int i = 0; i < 300 && Global.Inv_Model_Name == ""; i++)
+                    Thread.Sleep(100);
+                Open(phone, "Other", "DRM Status: ---");
+                StandIn.Phone.MobileData = false;
+                StandIn.Phone.Leave();
+                phone.Send("pick Choose_DC1_DRM0_ONOFF 0");
+                phone.Send("tap Btn_mode_set");
+                Answer(phone, "direct you to the page for Inverter connection", "ok");
+                phone.WaitFor("Label_Inv_SSID_1 Label: " + inverter.Network.Ssid, 60);
+                phone.Send("check CheckBox_Inv_SSID_1");
+                phone.Send("tap Button_Next");
+                phone.WaitFor("Please enter the password from:" + inverter.Network.Ssid, 90);
+                phone.Send("type Entry_Password " + inverter.Network.Password);
+                phone.Send("tap Button_Next");
+                Answer(phone, "Changes saved", "ok");
+                Assert.Equal(0x8010, inverter.Registers[48159]);
+            }
+        }
+
+        [Fact]
         public void InitialSettingWritesIdGridCodeClockAndRegistration()
         {
             using (var phone = Launched(1, out var inverter))
