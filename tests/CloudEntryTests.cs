@@ -80,7 +80,7 @@ namespace Modbusbutton3.Tests
                 phone.Send("tap Btn_save");
 
                 var screen = phone.WaitFor("== WebviewPage", 20);
-                Assert.Contains("Browser WebView: https://solarportal.example/includes/app_login.php?email=" + Owner + "&password=" + OwnerPassword + "&lang=en-us", screen);
+                Assert.Contains("Browser WebView: https://solarportal.example/includes/app_login.php?email=" + Uri.EscapeDataString(Owner) + "&password=" + OwnerPassword + "&lang=en-us", screen);
                 Assert.Equal(Owner, Settings.Cloud_Email);
                 Assert.Equal(OwnerPassword, Settings.Cloud_Pw);
                 Assert.Equal(1, Global.IsLogged);

@@ -119,9 +119,9 @@ namespace  Modbusbutton3
                     Global.nowpage = 12;
 
                     if (Global.LanguageSet == 4) {
-                        Global.Web_URL = WebURL.URL + "includes/app_login.php?email=" + Settings.Cloud_Email + "&password=" + Settings.Cloud_Pw + "&lang=ja-jp"; 
+                        Global.Web_URL = WebURL.URL + "includes/app_login.php?email=" + Uri.EscapeDataString(Settings.Cloud_Email ?? "") + "&password=" + Uri.EscapeDataString(Settings.Cloud_Pw ?? "") + "&lang=ja-jp"; 
 					} else {
-                        Global.Web_URL = WebURL.URL + "includes/app_login.php?email=" + Settings.Cloud_Email + "&password=" + Settings.Cloud_Pw + "&lang=en-us";
+                        Global.Web_URL = WebURL.URL + "includes/app_login.php?email=" + Uri.EscapeDataString(Settings.Cloud_Email ?? "") + "&password=" + Uri.EscapeDataString(Settings.Cloud_Pw ?? "") + "&lang=en-us";
 					}
 
                     Global.Main_Entry = 0;
