@@ -263,8 +263,8 @@ namespace Modbusbutton3
                     list_model.RetList = new List<DrawModel>();
 
 
-                    // Blocks the current thread for one second before the next request.
-                    Task.Delay(1000).Wait();
+                    // Waits one second before the next request.
+                    await Task.Delay(1000);
 
 
                     Energy_Info e_data = await PostRequest_Energy_Info("daily", thisyear.ToString(), thismonth.ToString(), today.ToString());
@@ -384,7 +384,7 @@ namespace Modbusbutton3
                     EMonth.Model = pmodel_month;
                     EMonth.WidthRequest = ScreenWidth - 5;
                     
-                    Task.Delay(1000).Wait();
+                    await Task.Delay(1000);
 
                     Energy_Info ey_data = await PostRequest_Energy_Info("year", thisyear.ToString(), "0", "0");
 
