@@ -133,7 +133,7 @@ namespace Modbusbutton3
                     drawData.RetList = new List<DrawModel>();
 
                     //計算天發電量
-                    Task.Delay(1000).Wait(); //delay for a little time
+                    await Task.Delay(1000); //delay for a little time
                     E_data = await PostRequest_Energy_Info("daily", thisyear.ToString(), thismonth.ToString(), today.ToString(), id_list);
                     Test_Day_Draw_Data();
 
@@ -217,7 +217,7 @@ namespace Modbusbutton3
 
                         EDay.WidthRequest = (ScreenWidth - 5);
                     }
-                    Task.Delay(1000).Wait(); //delay for a little time
+                    await Task.Delay(1000); //delay for a little time
                     //計算月發電量
                     Energy_Info emm = await PostRequest_Energy_Info("month", thisyear.ToString(), thismonth.ToString(), "0", id_list);
                     // startMonth and endMonth are the first and last day of the current month.
