@@ -24,11 +24,12 @@ namespace Modbusbutton3
             if (TimeSelectPicker.SelectedIndex == 0)
             {
                 DayPicker.Items.Clear();
-                // The day list is rebuilt from the month index. Index 1 gets 28 entries, indices
-                // 0, 2, 4, 6, 7, 9 and 11 get 31, and the rest get 30.
+                // The day list is rebuilt from the month index. Index 1 gets 28 entries, or 29 in a
+                // leap year, indices 0, 2, 4, 6, 7, 9 and 11 get 31, and the rest get 30.
                 if (MonthPicker.SelectedIndex == 1)
                 {
-                    for (int i = 1; i < 29; i++)
+                    int feb_days = YearPicker.SelectedIndex != -1 && DateTime.IsLeapYear(int.Parse(YearPicker.Items[YearPicker.SelectedIndex])) ? 29 : 28;
+                    for (int i = 1; i <= feb_days; i++)
                     {
                         DayPicker.Items.Add("" + i);
                     }
