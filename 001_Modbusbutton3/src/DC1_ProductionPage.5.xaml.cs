@@ -29,10 +29,11 @@ namespace Modbusbutton3
             {
                 DayPicker.Items.Clear();
 
-                // Month index 1 always gets 28 days, whatever the year.
-                if (MonthPicker.SelectedIndex == 1) // 2月 =28
+                // Month index 1 gets 28 days, or 29 in a leap year.
+                if (MonthPicker.SelectedIndex == 1) // 2月 =28/29
                 {
-                    for (int i = 1; i < 29; i++)
+                    int feb_days = YearPicker.SelectedIndex != -1 && DateTime.IsLeapYear(int.Parse(YearPicker.Items[YearPicker.SelectedIndex])) ? 29 : 28;
+                    for (int i = 1; i <= feb_days; i++)
                     {
                         DayPicker.Items.Add(i.ToString());
 
