@@ -177,6 +177,24 @@ namespace Modbusbutton3.Tests
         }
 
         [Fact]
+        public void HomeWithoutMeterListsFebruary29OfALeapYear()
+        {
+            using (var phone = Start(2, out var collector))
+            {
+                collector.Clock = System.DateTime.Today.AddHours(13);
+                Thread.Sleep(2500);
+                phone.Send("menu");
+                phone.Send("tap home.png");
+                phone.WaitFor("powertotalvalue Label: 1", 20);
+                for (int i = 0; i < 200 && phone.Screen.Contains("LOADING"); i++)
+                    Thread.Sleep(100);
+                phone.Send("pick YearPicker 0");   // 2024: the records start in March 2024
+                phone.Send("pick MonthPicker 1");
+                phone.WaitFor("| 28 | 29\n");
+            }
+        }
+
+        [Fact]
         public void InverterInformationShowsTheChosenInverter()
         {
             using (var phone = Start(3, out var collector))
