@@ -137,7 +137,7 @@ namespace Modbusbutton3
                                 // Each poll waits three seconds first, and the loop gives up once
                                 // time passes 10, so one inverter can take about 33 seconds plus
                                 // request time before the user is told it timed out.
-                                Task.Delay(3000).Wait();
+                                await Task.Delay(3000);
                                 try
                                 {
                                     set_status_data = await PostRequest_Grid_Set_Status();
