@@ -166,6 +166,23 @@ namespace Modbusbutton3.Tests
         }
 
         [Fact]
+        public void RetrofitPasswordSetAfterResetAsksForItsLength()
+        {
+            // A new collector still on its default Wi-Fi password: retrofit asks for a new one first.
+            using (var phone = Start(d => { d.Inverters.Clear(); d.WifiPassword = "MITEDEX"; }))
+            {
+                Connection(phone);
+                phone.Send("check CheckBox_RetroFit");
+                phone.WaitFor("RetroFit_mode", 10);
+                phone.Send("tap On");
+                phone.WaitFor("pwset_DC1", 10);
+                phone.Send("tap pwreset_DC1");
+                phone.Send("tap pwset_DC1");
+                phone.WaitFor("Length of new password must between 8 and 16", 10);
+            }
+        }
+
+        [Fact]
         public void AMissingRs485InverterIsReplacedByTheNewOne()
         {
             using (var phone = Start(d => d.Inverters.First(i => i.Id == 2).Connected = false))
