@@ -27,6 +27,8 @@ namespace Modbusbutton3.Tests
             Assert.Equal("E09 - No Grid", InLanguage(0, 137));
             Assert.Equal("W07 - Derating", InLanguage(0, 215));
             Assert.Equal("W20 - SA Night Mode Shut Down", InLanguage(0, 228));
+            Assert.Equal("W22 - String COMM Fault", InLanguage(0, 230));
+            Assert.Equal("W32 - DC SW Fault 2", InLanguage(4, 240));
         }
 
         [Fact]
