@@ -89,6 +89,27 @@ namespace Modbusbutton3.Tests
         }
 
         [Fact]
+        public void TryingAnotherNetworkEndsTheJoinOfTheInverter()
+        {
+            using (var phone = new Phone(devices: true))
+            {
+                StandIn.Phone.MobileData = false;
+                phone.Show(() => new ContentPage { Title = "Opener", Content = new Label { Text = "opener" } });
+                phone.WaitFor("Opener");
+                bool? joined = null;
+                StandIn.UiThread.Post(async () =>
+                {
+                    WiFi_Control_Center.Target_Inv_SSID = Inverter;
+                    joined = await new WiFi_Control_Center().Connect_To_Inv();
+                });
+                phone.WaitFor("Please enter the password from:" + Inverter, 120);
+                phone.Send("tap Button_Cancel");
+                WaitUntil(() => joined != null, 10);
+                Assert.False(joined);
+            }
+        }
+
+        [Fact]
         public void SortsTheNetworksItHearsAndCancelTellsTheOpener()
         {
             using (var phone = new Phone())
