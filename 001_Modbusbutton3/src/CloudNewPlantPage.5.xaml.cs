@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Threading.Tasks;
 using System.Net.Http;
 using Xamarin.Forms;
@@ -546,6 +547,7 @@ namespace Modbusbutton3
             }
             catch
             {
+                Global.RequestNetwork_Is_Working = false;
             }
             return false;
         }
@@ -623,10 +625,9 @@ namespace Modbusbutton3
                 {
                     var position = await locator.GetPositionAsync(timeoutMilliseconds: 10000);// Just wait some times, 10000 is 10 seconds
 
-                    // "N6" gives six decimals with the current culture's separators: 25.03297
-                    // becomes "25.032970", and some cultures use a comma.
-                    latitude.Text = position.Latitude.ToString("N6");
-                    longitude.Text = position.Longitude.ToString("N6");
+                    // "N6" gives six decimals: 25.03297 becomes "25.032970".
+                    latitude.Text = position.Latitude.ToString("N6", CultureInfo.InvariantCulture);
+                    longitude.Text = position.Longitude.ToString("N6", CultureInfo.InvariantCulture);
                     Settings.Log_Plant_Name += "Location2-";
                     if (Is_Press_By_Manual)
                     {
