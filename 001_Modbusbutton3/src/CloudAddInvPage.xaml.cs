@@ -658,6 +658,7 @@ namespace Modbusbutton3
             catch (Exception)
             {
                 // Any exception here, including a failed read of 797, shows the network alert.
+                Global.RequestNetwork_Is_Working = false;
                 await DisplayAlert("", Lang_Display[1], "ok");//Please check your internet
             }
             loading.IsRunning = false;
@@ -1484,6 +1485,7 @@ namespace Modbusbutton3
             }
             catch
             {
+                Global.RequestNetwork_Is_Working = false;
             }
             return false;
         }
