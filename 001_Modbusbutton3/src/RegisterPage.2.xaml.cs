@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Net.Http;
 using System.Net.Http.Headers;
 using System.Threading.Tasks;
@@ -106,8 +107,8 @@ namespace Modbusbutton3
                     if (position != null && position.Accuracy < 500)
                     {
                         await PopupNavigation.PopAsync();
-                        latitude.Text = position.Latitude.ToString();
-                        longitude.Text = position.Longitude.ToString();
+                        latitude.Text = position.Latitude.ToString(CultureInfo.InvariantCulture);
+                        longitude.Text = position.Longitude.ToString(CultureInfo.InvariantCulture);
                     }
                     else
                     {
