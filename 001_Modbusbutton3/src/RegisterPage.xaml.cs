@@ -2,6 +2,7 @@ using Plugin.Geolocator;
 using Plugin.Settings;
 using Rg.Plugins.Popup.Extensions;
 using System;
+using System.Globalization;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.Linq;
@@ -382,11 +383,10 @@ namespace Modbusbutton3
                     try
                     {
                         // Rounds to six decimals and always prints six, so "23.1234567" becomes
-                        // "23.123457" and "5" becomes "5.000000". Parsing and printing both use
-                        // the current culture. Text that does not parse, including an empty
+                        // "23.123457" and "5" becomes "5.000000". Text that does not parse, including an empty
                         // string, throws and turns the entry red with the latitude message, while
                         // a null Text converts to 0. The range is not checked here.
-                        latitude.Text = Math.Round(Convert.ToDouble(latitude.Text), 6).ToString("0.000000");
+                        latitude.Text = Math.Round(Convert.ToDouble(latitude.Text, CultureInfo.InvariantCulture), 6).ToString("0.000000", CultureInfo.InvariantCulture);
                     }
                     catch
                     {
@@ -400,7 +400,7 @@ namespace Modbusbutton3
                 {
                     try
                     {
-                        longitude.Text = Math.Round(Convert.ToDouble(longitude.Text), 6).ToString("0.000000");
+                        longitude.Text = Math.Round(Convert.ToDouble(longitude.Text, CultureInfo.InvariantCulture), 6).ToString("0.000000", CultureInfo.InvariantCulture);
                     }
                     catch
                     {
