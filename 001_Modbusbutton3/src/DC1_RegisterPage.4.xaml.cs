@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Linq;
 using System.Threading.Tasks;
 
@@ -36,9 +37,8 @@ namespace Modbusbutton3
             try
             {
                 // Normalizes to six decimals, e.g. "25.0330" becomes "25.033000" and "1.23456789"
-                // becomes "1.234568". Parsing uses the current culture, and empty or non-numeric
-                // text throws, which leads to the alert.
-                latitude.Text = Math.Round(Convert.ToDouble(latitude.Text), 6).ToString("0.000000");
+                // becomes "1.234568". Empty or non-numeric text throws, which leads to the alert.
+                latitude.Text = Math.Round(Convert.ToDouble(latitude.Text, CultureInfo.InvariantCulture), 6).ToString("0.000000", CultureInfo.InvariantCulture);
             }
             catch
             {
@@ -52,7 +52,7 @@ namespace Modbusbutton3
             try
             {
                 // Same six-decimal rule as latitude, e.g. "121.5" becomes "121.500000".
-                longitude.Text = Math.Round(Convert.ToDouble(longitude.Text), 6).ToString("0.000000");
+                longitude.Text = Math.Round(Convert.ToDouble(longitude.Text, CultureInfo.InvariantCulture), 6).ToString("0.000000", CultureInfo.InvariantCulture);
             }
             catch
             {
