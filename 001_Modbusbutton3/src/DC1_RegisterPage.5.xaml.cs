@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Collections.Generic;
 using System.Threading.Tasks;
 using Xamarin.Forms;
@@ -347,7 +348,7 @@ namespace Modbusbutton3
 
                             try
                             {
-                                latitude.Text = Math.Round(Convert.ToDouble(latitude.Text), 6).ToString("0.000000");
+                                latitude.Text = Math.Round(Convert.ToDouble(latitude.Text, CultureInfo.InvariantCulture), 6).ToString("0.000000", CultureInfo.InvariantCulture);
                             }
                             catch
                             {
@@ -364,7 +365,7 @@ namespace Modbusbutton3
 
                             try
                             {
-                                longitude.Text = Math.Round(Convert.ToDouble(longitude.Text), 6).ToString("0.000000");
+                                longitude.Text = Math.Round(Convert.ToDouble(longitude.Text, CultureInfo.InvariantCulture), 6).ToString("0.000000", CultureInfo.InvariantCulture);
                             }
                             catch
                             {
