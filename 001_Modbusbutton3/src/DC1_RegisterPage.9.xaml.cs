@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Linq;
 using Xamarin.Forms;
 using System.Threading.Tasks;
@@ -576,10 +577,8 @@ namespace Modbusbutton3
 				// hidden on both paths.
 				Position position = await CrossGeolocator.Current.GetPositionAsync(10000);
 
-				// "N6" follows the current culture, so the decimal separator may be a comma and
-				// not a dot.
-				latitude.Text = position.Latitude.ToString("N6");
-				longitude.Text = position.Longitude.ToString("N6");
+				latitude.Text = position.Latitude.ToString("N6", CultureInfo.InvariantCulture);
+				longitude.Text = position.Longitude.ToString("N6", CultureInfo.InvariantCulture);
 				if (Is_Press_By_Manual)
 				{
 					await DisplayAlert("", Lang_Display[34], "OK");
