@@ -1,6 +1,7 @@
 using Rg.Plugins.Popup.Extensions;
 using Rg.Plugins.Popup.Pages;
 using System;
+using System.Globalization;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using System.Threading.Tasks;
@@ -109,7 +110,7 @@ namespace Modbusbutton3
                     try
                     {
                         // Six decimals, e.g. "22.5" becomes "22.500000".
-                        this.latitude.Text = (System.Math.Round(Convert.ToDouble(this.latitude.Text), 6)).ToString("0.000000");
+                        this.latitude.Text = (System.Math.Round(Convert.ToDouble(this.latitude.Text, CultureInfo.InvariantCulture), 6)).ToString("0.000000", CultureInfo.InvariantCulture);
 
                     }
                     catch
@@ -123,7 +124,7 @@ namespace Modbusbutton3
                 {
                     try
                     {
-                        this.longitude.Text = (System.Math.Round(Convert.ToDouble(this.longitude.Text), 6)).ToString("0.000000");
+                        this.longitude.Text = (System.Math.Round(Convert.ToDouble(this.longitude.Text, CultureInfo.InvariantCulture), 6)).ToString("0.000000", CultureInfo.InvariantCulture);
                     }
                     catch
                     {
