@@ -4,6 +4,7 @@ using Plugin.Geolocator;
 using Plugin.Settings;
 using Plugin.Settings.Abstractions;
 using System;
+using System.Globalization;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using System.Threading.Tasks;
@@ -518,15 +519,13 @@ namespace Modbusbutton3
                 // Waits at most 10 seconds. If the locator throws, the catch shows the location
                 // failure message and both boxes keep their text.
                 var position = await locator.GetPositionAsync(timeoutMilliseconds: 10000);
-                // double.ToString() uses the current culture, so on a German or French device the
-                // separator may be a comma, e.g. 48,1 instead of 48.1.
-                Global.cloud_latitude= position.Latitude.ToString();
-                Global.cloud_longitude= position.Longitude.ToString();
+                Global.cloud_latitude= position.Latitude.ToString(CultureInfo.InvariantCulture);
+                Global.cloud_longitude= position.Longitude.ToString(CultureInfo.InvariantCulture);
 
                 // Filling the boxes matters even after Global is set, because the timer copies
                 // these boxes back into Global every second.
-                latitude.Text = position.Latitude.ToString();
-                longitude.Text = position.Longitude.ToString();
+                latitude.Text = position.Latitude.ToString(CultureInfo.InvariantCulture);
+                longitude.Text = position.Longitude.ToString(CultureInfo.InvariantCulture);
 
                 await DisplayAlert(Lang_Display[5], Lang_Display[9], "OK");
             }
