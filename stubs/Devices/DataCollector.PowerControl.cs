@@ -1,7 +1,7 @@
 // Data collector commands sent by the power control and diagnostics part (P9; notes G section 1):
 // DRM0, zero and partial export, the dry contact, fail-safe, Modbus through the collector, the
 // third-party forwarding mode, output suppression (the PCS page's GET commands at the root), the
-// I-V curve and the inverters' dark-current registers (10244-10251) relayed by the collector.
+// I-V curve and the inverters' dark-current registers (10244-10252) relayed by the collector.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -160,7 +160,7 @@ namespace Devices
         // ---- Dark current of each inverter: 10244 command (bit 0 enable, bit 1 power, bit 15 on),
         // 10245 state (0 off, 1 enabled, 3 enabled and powered on), 10246 string mode, 10247
         // current / scale, 10248 power-on delay in s; 10249-10250 today's energy (Wh, low word
-        // first), 10251 the runtime's high word ----
+        // first), 10251-10252 the run time (s, low word first; kept at 0) ----
         sealed class DarkCurrentState
         {
             public readonly RegisterStore Registers = new RegisterStore();

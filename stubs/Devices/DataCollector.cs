@@ -251,7 +251,7 @@ namespace Devices
         /// <summary>An inverter's registers as the collector relays them (notes D "slave = inverter id").</summary>
         ushort InverterRegister(Inverter inverter, int address)
         {
-            if (address >= 10244 && address <= 10251) return DarkCurrent(inverter, address);
+            if (address >= 10244 && address <= 10252) return DarkCurrent(inverter, address);
             int power = Power(inverter);
             long today = (long)Energy(inverter, Clock.Date, Clock), total = 9_000_000 + today;
             var text = new RegisterStore();
