@@ -285,5 +285,38 @@ namespace Modbusbutton3.Tests
                 Assert.Equal("GMT+1", dc.TimeZone);
             }
         }
+
+        [Fact]
+        public void StartAgainAfterARestoreRestoresNothing()
+        {
+            using (var phone = Start())
+            {
+                Menu(phone, "Maintenance", "tabs: [Inverter FW Upgrade]");
+                phone.Send("tap DC1_BackupRestore");
+                phone.WaitFor("== DC1_BackupRestore", 20);
+                phone.Send("tap Backup");
+                phone.WaitFor("Backup completed", 20);
+                phone.Send("answer OK");
+                phone.Send("tap Restore");
+                phone.WaitFor("-- action sheet \"Select the File\"", 20);
+                int date = phone.Devices.DataCollector.Backups.Keys.Single();
+                var shown = $"{date / 1000000:D4}-{date / 10000 % 100:D2}-{date / 100 % 100:D2} {date % 100:D2}";
+                phone.Send("answer " + shown);
+                phone.WaitFor("Restore_File Label: " + shown, 10);
+                phone.Send("tap START");
+                phone.WaitFor("Restore started", 20);
+                phone.Send("answer OK");
+                phone.WaitFor("Restore completed", 90);
+                phone.Send("answer OK");
+                phone.WaitFor("Restore_File Label: ---", 10);
+                for (int i = 0; i < 5 && phone.Screen.Contains("-- alert"); i++)   // the steps' alerts, not awaited
+                    phone.Send("answer OK");
+
+                // No backup is picked now: START sends nothing and shows no restore running.
+                phone.Send("tap START");
+                Thread.Sleep(1000);
+                Assert.DoesNotContain("LOADING", phone.Screen);
+            }
+        }
     }
 }
