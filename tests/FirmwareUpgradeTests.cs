@@ -10,7 +10,7 @@ namespace Modbusbutton3.Tests
     /// to a stand-in inverter's Wi-Fi: the model and type lists and the hex file from the download
     /// server, the inverters' Wi-Fi scan, the upgrade through the socket protocol.
     /// The Wi-Fi module upgrade (J23, CA_Upgrade_Page) is reached from the login page's "add inverter":
-    /// no entry of the inverter's main menu opens it (MainPage.5's btnC1_Clicked is wired to nothing);
+    /// no entry of the inverter's main menu opens it (MainPage.ShowPages's btnC1_Clicked is wired to nothing);
     /// CloudAddInvPage and CloudNewPlantPage open it when the inverter's COMM version (0xA003) is below
     /// its model's bound.
     /// </summary>

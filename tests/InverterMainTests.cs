@@ -219,7 +219,7 @@ namespace Modbusbutton3.Tests
                         return true;
                     });
                 phone.WaitFor("-- popup PopupView", 20);
-                Global.Main_Entry = 5;   // set by hand: only MainPage.5's Show*Page, which nothing calls, set 5-8; the start leaves 1, under which any code logs in as viewer
+                Global.Main_Entry = 5;   // set by hand: only MainPage.ShowPages's Show*Page, which nothing calls, set 5-8; the start leaves 1, under which any code logs in as viewer
                 phone.Send("type ins_pw 1234");
                 phone.Send("tap login");
                 phone.WaitFor("permission_status Label");

@@ -1,4 +1,4 @@
-// Members moved here unchanged from CA_Upgrade_Page.xaml.cs, .2, .3 and .10; this file stays out of
+// Members moved here unchanged from CA_Upgrade_Page.xaml.cs, .Start, .Connection and .SelectImage; this file stays out of
 // the build. They belong to another page of the same name: the v3 upgrade (UDP 5001+MID, frames
 // 10 02 / 06 01 / 05 02 A2, MassErase, MassBlankCheck, AbbreviateService), the list-driven
 // multi-upgrade (SNUpgradeList, displays, Page1, Settings_page, CA_login_check,

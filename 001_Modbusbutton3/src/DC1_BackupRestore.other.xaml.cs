@@ -5,7 +5,7 @@ namespace Modbusbutton3
     public partial class DC1_BackupRestore
     {
 
-        // From DC1_BackupRestore.4.xaml.cs: another device's replies (a robot's log message, an MQTT code and status) and copies of the requests; the DC1's are in DC1_BackupRestore.2.xaml.cs
+        // From DC1_BackupRestore.Backup.xaml.cs: another device's replies (a robot's log message, an MQTT code and status) and copies of the requests; the DC1's are in DC1_BackupRestore.Constructor.xaml.cs
         public class response //機器人通訊以及檔案播送 status response
         {
             //0=成功,1=錯誤,2=有其他軟體正連線到機器人

@@ -14,7 +14,7 @@ namespace Modbusbutton3
 	public partial class DC1_Change_Inverter
 	{
 
-        // From DC1_Change_Inverter.4.xaml.cs: another device's members (a CommonAPI on port 5278 of the gateway's IP, App_Protocol_Tool, Global.api, Task_Buffer, EncodeUtils), defined nowhere in this app; its callers use the DC1 requests of .5 and .6
+        // From DC1_Change_Inverter.Constructor.xaml.cs: another device's members (a CommonAPI on port 5278 of the gateway's IP, App_Protocol_Tool, Global.api, Task_Buffer, EncodeUtils), defined nowhere in this app; its callers use the DC1 requests of .Requests and .Change
 		/// <summary>
 		/// JSON body for the gateway's CommonAPI on port 5278; a null id is serialised as null.
 		/// </summary>
@@ -231,7 +231,7 @@ namespace Modbusbutton3
 			}
 		}
 
-        // From DC1_Change_Inverter.5.xaml.cs: a copy of app_connection_request (built from .2) and get_Search_Inverter, a copy of get_Search_New_Inverter
+        // From DC1_Change_Inverter.Requests.xaml.cs: a copy of app_connection_request (built from .UI) and get_Search_Inverter, a copy of get_Search_New_Inverter
         public class app_connection_request
         {
             /// <summary>
@@ -290,7 +290,7 @@ namespace Modbusbutton3
             }
         }
 
-        // From DC1_Change_Inverter.6.xaml.cs: Search_New_Inverter_RS485, a copy of get_Search_New_Inverter_RS485 (.5)
+        // From DC1_Change_Inverter.Change.xaml.cs: Search_New_Inverter_RS485, a copy of get_Search_New_Inverter_RS485 (.Requests)
         /// <summary>
         /// Asks the device at URL for inverters found on the RS485 bus, passing mode as the request
         /// field. A non-success status or any thrown exception returns the fallback result, so

@@ -8,7 +8,7 @@ namespace Modbusbutton3
 	public partial class DC1_Connection_InverterPage
 	{
 
-        // From DC1_Connection_InverterPage.3.xaml.cs: copies of the classes built from DC1_Connection_InverterPage.2.cs, .14 and DC1_InverterPage.xaml.cs
+        // From DC1_Connection_InverterPage.Messages.xaml.cs: copies of the classes built from DC1_Connection_InverterPage.Requests.cs, .RetrofitMode and DC1_Connection_InverterPage.TimeInfo.xaml.cs
         public class retrofit_connection_request
         {
             public string url { set; get; }
@@ -79,7 +79,7 @@ namespace Modbusbutton3
             public int complete { set; get; }
         }
 
-        // From DC1_InverterPage.xaml.cs: a copy of Time_Info_Set, built from DC1_Connection_InverterPage.3.xaml.cs (its url defaults to time_setting_set)
+        // From DC1_Connection_InverterPage.TimeInfo.xaml.cs: a copy of Time_Info_Set, built from DC1_Connection_InverterPage.Messages.xaml.cs (its url defaults to time_setting_set)
         public class Time_Info_Set
         {
           public string url { get; set; }
@@ -90,7 +90,7 @@ namespace Modbusbutton3
           public int time_period { get; set; }
         }
 
-        // From DC1_Connection_InverterPage.10.xaml.cs: array forms of the classes built from .2.cs and .3 (the code uses their List members: Count, Contains, RemoveAt)
+        // From DC1_Connection_InverterPage.SetRS485.xaml.cs: array forms of the classes built from .Requests.cs and .Messages (the code uses their List members: Count, Contains, RemoveAt)
         public class Connection_Info_RS485_Set_Resp
         {
             public byte[] res { get; set; }
@@ -122,7 +122,7 @@ namespace Modbusbutton3
             public int[] rssi { get; set; }
         }
 
-        // From DC1_Connection_InverterPage.9.xaml.cs: a copy of app_connection_request_autoid, built from .3
+        // From DC1_Connection_InverterPage.Search485.xaml.cs: a copy of app_connection_request_autoid, built from .Messages
 		private class app_connection_request_autoid
 		{
 			public string url { set; get; }

@@ -18,7 +18,7 @@ namespace Modbusbutton3
     public partial class DC1_CountrySetPage
     {
 
-        // From DC1_CountrySetPage.xaml.cs: another product's page of this name (a REST service at URL_GET: get_ui_config, get_all_countries, grid_get, grid_set, req, set_ip, get_inv_fw_version, /commission/system/standby/change; the cloud's register; dc1.local; GridConfigurationPage), and its copies of members built from .5, .6 and .7
+        // From DC1_CountrySetPage.xaml.cs: another product's page of this name (a REST service at URL_GET: get_ui_config, get_all_countries, grid_get, grid_set, req, set_ip, get_inv_fw_version, /commission/system/standby/change; the cloud's register; dc1.local; GridConfigurationPage), and its copies of members built from .GridGet, .GridSet and .GridSetStatus
         async public Task<bool> Support_New_Grid()
         {
             string url;
@@ -812,14 +812,14 @@ namespace Modbusbutton3
                 return new Tuple<int, string, int, int>(id, "Unknown", Inv_DSP_Main_Version, Inv_DSP_Sub_Version); //verion different will show "unknown"
         }
 
-        // From DC1_CountrySetPage.2.xaml.cs: a second constructor (the one in DC1_CountrySetPage.xaml.cs also sets the language)
+        // From DC1_CountrySetPage.View.xaml.cs: a second constructor (the one in DC1_CountrySetPage.xaml.cs also sets the language)
         public DC1_CountrySetPage()
         {
             // Every control field is null until this runs, so no field may be touched before it.
             InitializeComponent();
         }
 
-        // From DC1_CountrySetPage.4.xaml.cs: another product's model request (https with Basic authorization to Global.WiFi_Setting_3_0_url_my, Modbus_Set_Page); the DC1's is app_connection (.5)
+        // From DC1_CountrySetPage.InstallSetting.xaml.cs: another product's model request (https with Basic authorization to Global.WiFi_Setting_3_0_url_my, Modbus_Set_Page); the DC1's is app_connection (.GridGet)
         public  async Task<string> PostRequest_GridSet_Get_Model()
         {
             string Get_url;

@@ -10,7 +10,7 @@ namespace Modbusbutton3
     // Members of another page named DC1_Dark_Current_Page (a logger reached at Global.IP_Address /
     // Port_Num over form posts, Global.link_Status/link_Format, Pass_Current, Current_Page; all
     // defined nowhere), and the second constructor, moved unchanged out of DC1_Dark_Current_Page.xaml.cs
-    // and .2. Kept out of the build.
+    // and .View. Kept out of the build.
     public partial class DC1_Dark_Current_Page : ContentPage
     {
         protected override async void OnAppearing()

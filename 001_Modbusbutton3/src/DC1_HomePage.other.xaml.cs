@@ -501,7 +501,7 @@ namespace Modbusbutton3
         }
         // from DC1_HomePage.xaml.cs (lines 75-75)
         static bool Is_OnAppearing = false;
-        // from DC1_HomePage.9.xaml.cs (lines 72-82)
+        // from DC1_HomePage.Links.xaml.cs (lines 72-82)
         /// <summary>
         /// Request body posted as JSON to Global.DC1_IP. The property names become the JSON keys.
         /// </summary>
@@ -513,7 +513,7 @@ namespace Modbusbutton3
             public string d { get; set; }
             public string id { get; set; }
         }
-        // from DC1_HomePage.8.xaml.cs (lines 566-581)
+        // from DC1_HomePage.DatePickers.xaml.cs (lines 566-581)
 
         /// <summary>
         /// There are no JsonProperty attributes, so Newtonsoft writes these property names as
@@ -530,7 +530,7 @@ namespace Modbusbutton3
             public string Day { get; set; }
         }
 
-        // from DC1_HomePage.8.xaml.cs (lines 19-99)
+        // from DC1_HomePage.DatePickers.xaml.cs (lines 19-99)
         private async Task<Energy_Info> PostRequest_Energy_Info(
             string request,
             string y,
@@ -612,7 +612,7 @@ namespace Modbusbutton3
             }
             return RetEnergy;
         }
-        // from DC1_HomePage.7.xaml.cs (lines 203-441)
+        // from DC1_HomePage.Download.xaml.cs (lines 203-441)
         /// <summary>
         /// Handles a picker change by loading the selected period's energy data and redrawing both
         /// charts. The overlay is shown first, so every early return below hides it again.
@@ -852,12 +852,12 @@ namespace Modbusbutton3
                 System.Diagnostics.Debug.WriteLine("Reading Data Error");
             }
       }
-        // from DC1_HomePage.6.xaml.cs (lines 12-15)
+        // from DC1_HomePage.TimePickers.xaml.cs (lines 12-15)
 		public DC1_HomePage ()
 		{
 			InitializeComponent ();
 		}
-        // from DC1_HomePage.3.xaml.cs (lines 86-227)
+        // from DC1_HomePage.Requests.xaml.cs (lines 86-227)
 		async void UpdateLanguage(DC1_MainPage sender, string arg)
 		{
 			if (language == null)
@@ -1000,7 +1000,7 @@ namespace Modbusbutton3
 			overlay_text = this.FindByName<Label>("overlay_text");
 			loading = this.FindByName<ActivityIndicator>("loading");
 		}
-        // from DC1_HomePage.2.xaml.cs (lines 32-59)
+        // from DC1_HomePage.DailyEnergy.xaml.cs (lines 32-59)
         public async Task<int> test_internet()
         {
 

@@ -712,7 +712,7 @@ namespace Modbusbutton3
                 return null;
             }
         }
-        // from DC1_Home_Without_Meter.4.xaml.cs (lines 125-223)
+        // from DC1_Home_Without_Meter.Draw.xaml.cs (lines 125-223)
 		/// <summary>
 		/// Keep these visibility rules in step with RefreshEnergy, which sets the same layout for
 		/// each index.

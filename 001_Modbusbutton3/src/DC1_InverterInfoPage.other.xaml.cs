@@ -15,7 +15,7 @@ namespace Modbusbutton3
 {
     public partial class DC1_InverterInfoPage
     {
-        // from DC1_InverterInfo_Page.xaml.cs (lines 631-731)
+        // from DC1_InverterInfoPage.Constructor.xaml.cs (lines 631-731)
 		/// <summary>
 		/// Shape of the grid-lock reply: a code, a status text and a list of getGrid_data items.
 		/// </summary>
@@ -117,7 +117,7 @@ namespace Modbusbutton3
 			}
 
 		}
-        // from DC1_InverterInfo_Page.xaml.cs (lines 592-629)
+        // from DC1_InverterInfoPage.Constructor.xaml.cs (lines 592-629)
 		public async Task<int> test_inverter()
 		{
 			return 0;
@@ -156,7 +156,7 @@ namespace Modbusbutton3
 			}
 			Indicator.IsVisible = false;
 		}
-        // from DC1_InverterInfo_Page.xaml.cs (lines 412-576)
+        // from DC1_InverterInfoPage.Constructor.xaml.cs (lines 412-576)
 		protected override async void OnAppearing()
 		{
 			Indicator.IsVisible = false;
@@ -322,7 +322,7 @@ namespace Modbusbutton3
 				Indicator.IsVisible = false;
 			}
 		}		
-        // from DC1_InverterInfo_Page.xaml.cs (lines 113-355)
+        // from DC1_InverterInfoPage.Constructor.xaml.cs (lines 113-355)
 		public async Task<String> Inverter_State_MSG(int Inverter_State)
 		{
 			return null;
@@ -566,17 +566,17 @@ namespace Modbusbutton3
 			load_ID.IsVisible = false;
 
 		}
-        // from DC1_InverterInfo_Page.xaml.cs (lines 64-64)
+        // from DC1_InverterInfoPage.Constructor.xaml.cs (lines 64-64)
         double energy_fac = 10;
-        // from DC1_InverterInfo_Page.xaml.cs (lines 60-60)
+        // from DC1_InverterInfoPage.Constructor.xaml.cs (lines 60-60)
         double voltage_fac = 1;
-        // from DC1_InverterInfo_Page.xaml.cs (lines 36-40)
+        // from DC1_InverterInfoPage.Constructor.xaml.cs (lines 36-40)
 		public struct Grid_Lock_Info
 		{
 			public String unlock, prev_state;
 		}
 		Grid_Lock_Info no_res_Grid = new Grid_Lock_Info();
-        // from DC1_InverterInfo_Page.xaml.cs (lines 17-33)
+        // from DC1_InverterInfoPage.Constructor.xaml.cs (lines 17-33)
 		public struct Connection_Info_Wifi_Set_Resp
 		{
 			public String DeviceStatus, AutoSearch, Channel, ModeType, SSID, IPType, address, subnetmask, gateway, Dns, CurrentState, SignaStrength;

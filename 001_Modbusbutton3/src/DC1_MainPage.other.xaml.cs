@@ -15,7 +15,7 @@ namespace Modbusbutton3
 {
     public partial class DC1_MainPage
     {
-        // from HL1010C_Main.xaml.cs (lines 262-548)
+        // from DC1_MainPage.View.xaml.cs (lines 262-548)
 		#region Menubar
 		/// <summary>
 		/// Shared pattern for the icon entries: paint the chosen button Blue and the rest Navy,
@@ -303,12 +303,12 @@ namespace Modbusbutton3
         }
 
 		#endregion
-        // from HL1010C_Main.xaml.cs (lines 62-65)
+        // from DC1_MainPage.View.xaml.cs (lines 62-65)
 		public DC1_MainPage()
 		{
 			InitializeComponent();
 		}
-        // from DC1_MainPage.3.xaml.cs (lines 38-191)
+        // from DC1_MainPage.Detail.xaml.cs (lines 38-191)
         public async Task<int> Check_Internet_Timeout()
         {
             const int timeoutInSeconds = 5;
@@ -582,7 +582,7 @@ namespace Modbusbutton3
             settingcount = 0;
         }
 
-        // from DC1_MainPage.5.xaml.cs (lines 722-769)
+        // from DC1_MainPage.Buttons.xaml.cs (lines 722-769)
         async void button_about_Clicked(System.Object sender, System.EventArgs e)
 		{
 			try

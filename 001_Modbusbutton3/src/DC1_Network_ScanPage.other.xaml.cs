@@ -1,4 +1,4 @@
-// Members moved here unchanged from DC1_Network_ScanPage.xaml.cs and DC1_Network_ScanPage.2.xaml.cs;
+// Members moved here unchanged from DC1_Network_ScanPage.xaml.cs and DC1_Network_ScanPage.Checks.xaml.cs;
 // this file stays out of the build. They belong to another page of the same name: the old flow
 // that talks to the collector in form frames (_conn_set_=1 apnam=/appwd=, "scan_request") and reads
 // reply fields RES_Info.Mode/ERR/print, RES_list_str.router_count/ERR and RES_list_str_2.RES that

@@ -6,7 +6,7 @@ using Newtonsoft.Json;
 
 namespace Modbusbutton3
 {
-    // Second forms of DC1_PowerControl members, moved unchanged out of DC1_PowerControl.xaml.cs and .3:
+    // Second forms of DC1_PowerControl members, moved unchanged out of DC1_PowerControl.xaml.cs and .DateTime:
     // the settings and time replies as another firmware names them, and the clock read as a JSON
     // post to the full address (time_setting_get), which the page's URL (host and port, used by
     // its GET/POST helpers) cannot carry. Kept out of the build.

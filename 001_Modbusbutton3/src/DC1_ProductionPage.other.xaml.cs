@@ -7,8 +7,8 @@ namespace Modbusbutton3
 {
     // Repeats of the page's JSON classes (RS485_Info, WiFi_Info, Energy_Info, File_Info,
     // app_home_req) in other forms, moved unchanged out of DC1_ProductionPage.xaml.cs (the first
-    // three and the first File_Info) and DC1_ProductionPage.6.xaml.cs (app_home_req without its url,
-    // and the second File_Info); the page builds the forms in DC1_ProductionPage.3.xaml.cs, whose
+    // three and the first File_Info) and DC1_ProductionPage.Download.xaml.cs (app_home_req without its url,
+    // and the second File_Info); the page builds the forms in DC1_ProductionPage.Messages.xaml.cs, whose
     // members the code reads (.id, .check_con, .energy, .Status) and whose request carries its url.
     // Kept out of the build.
     public partial class DC1_ProductionPage : ContentPage

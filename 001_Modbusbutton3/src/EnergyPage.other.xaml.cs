@@ -2,7 +2,7 @@ using Xamarin.Forms;
 
 namespace Modbusbutton3
 {
-    // Members of ModbusPage.xaml.cs (a piece of EnergyPage) that repeat EnergyPage.xaml.cs, moved here
+    // Members of EnergyPage.View.xaml.cs (a piece of EnergyPage) that repeat EnergyPage.xaml.cs, moved here
     // unchanged; EnergyPage.xaml.cs holds the constructor and TapHomePage that are built. This file
     // stays out of the build (see the csproj and README).
     public partial class EnergyPage : ContentPage

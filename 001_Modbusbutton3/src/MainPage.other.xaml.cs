@@ -8,8 +8,8 @@ namespace Modbusbutton3
     // this file stays out of the build (see the csproj and README).
     public partial class MainPage : MasterDetailPage
     {
-        // From MainPage.4.xaml.cs: constructor and menu handlers of another main page (GlobalValue,
-        // ControlPage, WifiCheckPage, WebPage, Preferences); MainPage.xaml.cs and .2/.3 hold this app's.
+        // From MainPage.View.xaml.cs: constructor and menu handlers of another main page (GlobalValue,
+        // ControlPage, WifiCheckPage, WebPage, Preferences); MainPage.xaml.cs and .Language/.Buttons hold this app's.
 		public MainPage()
 		{
 			InitializeComponent();
@@ -269,8 +269,8 @@ namespace Modbusbutton3
 			((NavigationPage)Detail).PushAsync(page);
 		}
 
-        // From MainPage.3.xaml.cs: a TCP client of another app (TCPManager.EndPoint/Port/Connect/
-        // SendDataMsg1) at a fixed address, called only from the pieces left out (.6, .7).
+        // From MainPage.Buttons.xaml.cs: a TCP client of another app (TCPManager.EndPoint/Port/Connect/
+        // SendDataMsg1) at a fixed address, called only from the pieces left out (.OtherMenu, .OtherConstructor).
         public async Task<int> test_inverter()
         {
             try
@@ -341,8 +341,8 @@ namespace Modbusbutton3
 
         }
 
-        // From MainPage.3.xaml.cs: reads Inv_Info.reg/hex_regs/reg_value, which this app's Inv_Info
-        // lacks; MainPage.9.xaml.cs holds this app's Fetch_Commissoin_Info.
+        // From MainPage.Buttons.xaml.cs: reads Inv_Info.reg/hex_regs/reg_value, which this app's Inv_Info
+        // lacks; MainPage.CommissionInfo.xaml.cs holds this app's Fetch_Commissoin_Info.
         /// <summary>
         /// This method contains no await, so it runs to the end synchronously. An exception thrown
         /// inside it is stored in the returned task and is rethrown only where that task is

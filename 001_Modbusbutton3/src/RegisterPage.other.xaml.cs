@@ -295,7 +295,7 @@ namespace Modbusbutton3
             }
         }
 
-        // ---- moved from RegisterPage.2.xaml.cs, lines 141-328 ----
+        // ---- moved from RegisterPage.Pickers.xaml.cs, lines 141-328 ----
         public async void Btn_create_accountClicked(object sender, System.EventArgs e)
         {
             await Task.Delay(10);
@@ -484,7 +484,7 @@ namespace Modbusbutton3
 
             }
         }
-        // ---- moved from RegisterPage.4.xaml.cs, lines 25-50 ----
+        // ---- moved from RegisterPage.Register.xaml.cs, lines 25-50 ----
 		bool btn_isRunning = false;
 		public int timeout = 200;
 		public int timeNowTest = 0;
@@ -511,7 +511,7 @@ namespace Modbusbutton3
             load_cloud_setting();
 
 		}
-        // ---- moved from RegisterPage.4.xaml.cs, lines 286-435 ----
+        // ---- moved from RegisterPage.Register.xaml.cs, lines 286-435 ----
 
 
 		async void OnButtonClicked2(object sender, EventArgs args)

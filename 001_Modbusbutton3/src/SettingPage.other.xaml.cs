@@ -1,7 +1,7 @@
 // Members of SettingPage that stay out of the build (listed in Modbusbutton3.csproj and README.md):
 // OnAppearing of another app (Global.Language as a name, Append_Language, CheckAndRunOperation);
 // ReadAll, of another app (Setting_Type, Country_Select, Global_Class, BT_Check exist nowhere), whose
-// job Read_Single_Phase_Model does; and repeats of Show_UI and test_inverter (SettingPage.7 holds the
+// job Read_Single_Phase_Model does; and repeats of Show_UI and test_inverter (SettingPage.Appearing holds the
 // fuller ones; Get_Model_Name serves only this Show_UI).
 using System;
 using System.Diagnostics;

@@ -1,10 +1,10 @@
-// Members moved here unchanged from UpdatePage.2.xaml.cs and UpdatePage.xaml.cs; this file stays out
+// Members moved here unchanged from UpdatePage.Burning.xaml.cs and UpdatePage.xaml.cs; this file stays out
 // of the build. They belong to another page of the same name: the v2 upgrade procedure (frames
 // 10 10 02 / 19 00 / 12 + ModelName / 13 + bank, HexInfo fields ModelName, ModelNameHackPage,
 // BankSelect, myBuf20 and PackLen20 that exist nowhere), the fixed-hotspot Wi-Fi checks that read
 // Lang_Display as another table (index 26 used as an SSID, "ZalbeRa_L"), Resources, Page_Popup,
 // Page_Popup2 and SelectResultDefine (defined nowhere), the copies of members built from
-// UpdatePage.5/.6, and an OnAppearing that needs a cloud client, a UDP/TCP socket service and a
+// UpdatePage.WiFiScan/.ConnectSSID, and an OnAppearing that needs a cloud client, a UDP/TCP socket service and a
 // model_cut setting defined nowhere.
 using System;
 using Xamarin.Forms;

@@ -854,7 +854,7 @@ namespace Modbusbutton3
                 return true;
         }
 
-        // ---- moved from WiFi_Control_Center.2.xaml.cs ----
+        // ---- moved from WiFi_Control_Center.SSIDHistory.xaml.cs ----
         /// <summary>
         /// Polls on a pool thread until the connected SSID equals Settings.ConnectHistoryWiFi. A
         /// match sets Check_SSID_Status to 10 and returns true. Running out of polls returns false.
@@ -896,7 +896,7 @@ namespace Modbusbutton3
 
         }
 
-        // ---- moved from WiFi_Control_Center.2.xaml.cs ----
+        // ---- moved from WiFi_Control_Center.SSIDHistory.xaml.cs ----
         /// <summary>
         /// SkipResume is raised while this method runs and lowered before each normal return.
         /// </summary>
@@ -970,7 +970,7 @@ namespace Modbusbutton3
             }
         }
 
-        // ---- moved from WiFi_Control_Center.2.xaml.cs ----
+        // ---- moved from WiFi_Control_Center.SSIDHistory.xaml.cs ----
         /// <summary>
         /// Reads a result flag set elsewhere, then resets it to false. Each test result is
         /// therefore used once, and a later call fails unless the flag is set again. Progress is
@@ -1168,7 +1168,7 @@ namespace Modbusbutton3
             return true;
         }
 
-        // ---- moved from WiFi_Control_Center.3.xaml.cs ----
+        // ---- moved from WiFi_Control_Center.InverterConnection.xaml.cs ----
         /// <summary>
         /// Which box must be ticked depends on the mode. With the Wi-Fi connection-type section
         /// visible it is Check_Inverter, otherwise it is Check_RS_AutoProcess. The method returns
@@ -1286,7 +1286,7 @@ namespace Modbusbutton3
             await Navigation.PopPopupAsync();
         }
 
-        // ---- moved from WiFi_Control_Center.3.xaml.cs ----
+        // ---- moved from WiFi_Control_Center.InverterConnection.xaml.cs ----
         public async Task<int> Check_Checked_Inv_num()
         {
             int Salve_Num = 0;
@@ -1313,7 +1313,7 @@ namespace Modbusbutton3
             return Salve_Num;
         }
 
-        // ---- moved from WiFi_Control_Center.3.xaml.cs ----
+        // ---- moved from WiFi_Control_Center.InverterConnection.xaml.cs ----
         public async Task<List<string>> Get_Nearby_SSID()
         {
             List<string> A = new List<string>();
@@ -1331,12 +1331,12 @@ namespace Modbusbutton3
             return A;
         }
 
-        // ---- moved from WiFi_Control_Center.6.xaml.cs ----
+        // ---- moved from WiFi_Control_Center.ConnectExisting.xaml.cs ----
 		async Task<bool> Refresh_SSID()
 		{
 			return true;
 		}
-        // ---- moved from WiFi_Control_Center.2.xaml.cs (the fuller copy is in .9) ----
+        // ---- moved from WiFi_Control_Center.SSIDHistory.xaml.cs (the fuller copy is in .Router) ----
         public static async Task Set_WiFI_Enable(bool enabled)
         {
             await Task.Run(() =>
