@@ -7,9 +7,9 @@ namespace Modbusbutton3
 	public partial class DC1_InverterInfoPage : ContentPage
 	{
 // -------------------------------------------------------
-// DC1_InverterInfo_Page_Vaksiniert
+// DC1_InverterInfo_Page_Read
 // -------------------------------------------------------
-		public async void DC1_InverterInfo_Page_Vaksiniert()
+		public async void DC1_InverterInfo_Page_Read()
 		{
 			// Everything below runs inside one try, so any failed read or conversion ends the
 			// refresh at that point. Labels already written keep their new text and the rest keep
