@@ -6,7 +6,7 @@ using Xunit;
 namespace Modbusbutton3.Tests
 {
     /// <summary>
-    /// The cloud entry (part P1) from the program's start on the stand-in phone: the login, the
+    /// The cloud entry from the program's start on the stand-in phone: the login, the
     /// portal, switching to the app, the sign-ups, the new plant, adding an inverter and the
     /// inverter's cloud form, against the device and portal stand-ins.
     /// </summary>

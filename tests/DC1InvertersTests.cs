@@ -6,7 +6,7 @@ using Xunit;
 namespace Modbusbutton3.Tests
 {
     /// <summary>
-    /// The data collector's inverters (issue 10): connecting them over RS485 and Wi-Fi, retrofit and
+    /// The data collector's inverters: connecting them over RS485 and Wi-Fi, retrofit and
     /// the time sync, their country, replacing one, the collector's clock and its backup, each from
     /// the app's start on the stand-in phone in the collector's Wi-Fi, against the device stand-ins.
     /// </summary>

@@ -7,7 +7,7 @@ namespace Modbusbutton3.Tests
 {
     /// <summary>
     /// The data collector's main menu, home pages, inverter information, plant type and declaration
-    /// (jobs J24 to J27), from the app's start on the stand-in phone, which is on the collector's Wi-Fi.
+    /// from the app's start on the stand-in phone, which is on the collector's Wi-Fi.
     /// </summary>
     public class DC1MainTests
     {

@@ -10,7 +10,7 @@ using Xunit;
 namespace Modbusbutton3.Tests
 {
     /// <summary>
-    /// The data collector's firmware, production and log pages (P8) on the stand-in phone, joined to
+    /// The data collector's firmware, production and log pages on the stand-in phone, joined to
     /// the collector's Wi-Fi, from the app's start through the DC1 menu.
     /// </summary>
     public class DataCollectorMaintenanceTests

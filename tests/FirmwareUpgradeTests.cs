@@ -6,10 +6,10 @@ using Xunit;
 namespace Modbusbutton3.Tests
 {
     /// <summary>
-    /// The inverter firmware update (P4, UpdatePage) from the app's start on the stand-in phone, joined
+    /// The inverter firmware update (UpdatePage) from the app's start on the stand-in phone, joined
     /// to a stand-in inverter's Wi-Fi: the model and type lists and the hex file from the download
     /// server, the inverters' Wi-Fi scan, the upgrade through the socket protocol.
-    /// The Wi-Fi module upgrade (J23, CA_Upgrade_Page) is reached from the login page's "add inverter":
+    /// The Wi-Fi module upgrade (CA_Upgrade_Page) is reached from the login page's "add inverter":
     /// no entry of the inverter's main menu opens it (MainPage.ShowPages's btnC1_Clicked is wired to nothing);
     /// CloudAddInvPage and CloudNewPlantPage open it when the inverter's COMM version (0xA003) is below
     /// its model's bound.

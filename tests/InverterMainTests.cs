@@ -9,7 +9,7 @@ using Xunit;
 namespace Modbusbutton3.Tests
 {
     /// <summary>
-    /// The inverter's main menu and its live-data pages (part P2), from the app's start on the
+    /// The inverter's main menu and its live-data pages, from the app's start on the
     /// stand-in phone in an inverter's Wi-Fi (the meter page: in the data collector's).
     /// </summary>
     public class InverterMainTests

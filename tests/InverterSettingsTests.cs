@@ -6,7 +6,7 @@ using Xunit;
 namespace Modbusbutton3.Tests
 {
     /// <summary>
-    /// The inverter settings pages (P3) from the app's start on the stand-in phone, joined to a stand-in
+    /// The inverter settings pages from the app's start on the stand-in phone, joined to a stand-in
     /// inverter's Wi-Fi: grid protection, install, cloud registration, DRM / partial export / dry contact,
     /// initial setting.
     /// </summary>

@@ -4,7 +4,7 @@ using Xunit;
 namespace Modbusbutton3.Tests
 {
     /// <summary>
-    /// The data collector's network section (P7): from the start, with the phone on the collector's
+    /// The data collector's network section: from the start, with the phone on the collector's
     /// Wi-Fi, the cloud login, the portal's switch to the app and the menu's Network.
     /// </summary>
     public class NetworkTests

@@ -7,7 +7,7 @@ using Xunit;
 namespace Modbusbutton3.Tests
 {
     /// <summary>
-    /// The data collector's power control and diagnostics (part P9), from the app's start on the
+    /// The data collector's power control and diagnostics, from the app's start on the
     /// stand-in phone in the data collector's Wi-Fi: the DRM0 tabs (DRM0, partial export), the
     /// menu's Other tabs (PCS, dry contact, phase interlock, dark current, I-V curve) and the
     /// maintenance tabs (forwarding mode, Modbus TCP).

@@ -8,7 +8,7 @@ using Xunit;
 
 namespace Modbusbutton3.Tests
 {
-    /// <summary>The Wi-Fi control centre (J4) opened as the pages open it, against the stand-ins' air.</summary>
+    /// <summary>The Wi-Fi control centre opened as the pages open it, against the stand-ins' air.</summary>
     public class WiFiControlCenterTests
     {
         const string Inverter = "Delta-H5A2229000001A1";

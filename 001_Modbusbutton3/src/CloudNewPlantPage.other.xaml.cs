@@ -1,6 +1,6 @@
 // Kept out of the build: members of CloudNewPlantPage that belong to another app of the same name
 // (a cloud API through ConstParameters, Tools.Myhttp, EnvVariables, Modbus.SECTION65C and a plant
-// editor); this app's own versions of the same steps are built (notes C section 4).
+// editor); this app's own versions of the same steps are built.
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;

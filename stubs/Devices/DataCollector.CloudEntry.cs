@@ -1,4 +1,4 @@
-// Data collector commands sent by the cloud entry and Wi-Fi part (P1; notes C 0.1, WiFi_Control_Center
+// Data collector commands sent by the cloud entry and Wi-Fi part (WiFi_Control_Center
 // Get_RS485_Info) and shared by the later parts: the lists of the collector's inverters.
 using System.Collections.Generic;
 using System.Linq;

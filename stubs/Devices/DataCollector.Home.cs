@@ -1,4 +1,4 @@
-// Data collector commands sent by the data collector's main and home part (P5; notes D): energy
+// Data collector commands sent by the data collector's main and home part: energy
 // series by day, month, year and 20 years, the time range of the records, the grid-lock list, the
 // export to the collector's USB stick and the meter flag. EnergySeries is also used by the
 // production page (DataCollector.Maintenance.cs).

@@ -1,5 +1,5 @@
 // Data collector commands sent by the part that connects inverters to it, sets their country and
-// the clock (P6; notes E): RS485 search and auto id, Wi-Fi search (the inverter networks in the
+// the clock: RS485 search and auto id, Wi-Fi search (the inverter networks in the
 // air), writing the lists, the Wi-Fi inverters coming back, grid settings per inverter, time,
 // retrofit monitoring, replacing an inverter and the backup and restore of the collector's settings.
 using System;

@@ -1,4 +1,4 @@
-// Data collector commands sent by the firmware, production and log part (P8; notes G section 1):
+// Data collector commands sent by the firmware, production and log part:
 // production series and their USB export, the event and connection logs, the inverters' firmware
 // versions, an inverter firmware update through the collector (upload, set, run, progress) and the
 // collector's own firmware update (from the upload or its USB stick).

@@ -1,5 +1,5 @@
-// Data collector commands sent by the network and registration part (P7; notes F 0.1), and by the
-// inverter-connection part for the same facts (P6: dc1_user_reg, CheckCloudInfo, the passwords):
+// Data collector commands sent by the network and registration part, and by the
+// inverter-connection part for the same facts (dc1_user_reg, CheckCloudInfo, the passwords):
 // the cloud account stored in the collector, its router connection and the portal it then
 // reaches, its network settings, the serial number, and the Wi-Fi passwords of the collector and
 // of its Wi-Fi inverters (changing one changes that network's password in the air).

@@ -1,4 +1,4 @@
-// Data collector commands sent by the power control and diagnostics part (P9; notes G section 1):
+// Data collector commands sent by the power control and diagnostics part:
 // DRM0, zero and partial export, the dry contact, fail-safe, Modbus through the collector, the
 // third-party forwarding mode, output suppression (the PCS page's GET commands at the root), the
 // I-V curve and the inverters' dark-current registers (10244-10252) relayed by the collector.

@@ -12,8 +12,8 @@
 // return the answer: an object sent as JSON, a string sent as text, or an HttpResponse. The
 // commands are found by their attribute when the collector starts, so no shared file is edited;
 // a (url, request) pair may be declared once only. [Command("url")] answers every request of that
-// url that no [Command("url", "request")] takes. Files: CloudEntry (P1), Home (P5), Inverters (P6),
-// Network (P7), Maintenance (P8), PowerControl (P9).
+// url that no [Command("url", "request")] takes. Files: CloudEntry, Home, Inverters,
+// Network, Maintenance, PowerControl.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -248,7 +248,7 @@ namespace Devices
             return (ushort)(word == 0 ? raw : raw >> 16);   // low word first, as the app reads a pair
         }
 
-        /// <summary>An inverter's registers as the collector relays them (notes D "slave = inverter id").</summary>
+        /// <summary>An inverter's registers as the collector relays them (slave = inverter id).</summary>
         ushort InverterRegister(Inverter inverter, int address)
         {
             if (address >= 10244 && address <= 10252) return DarkCurrent(inverter, address);

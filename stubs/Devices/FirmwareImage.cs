@@ -1,5 +1,5 @@
 // Stand-in firmware images: Intel HEX text as the app's parser reads it (UpdatePage
-// ProcessHexFileAsync, GetStopPatLine, GetHexInfo; notes B "Image info block"). Each image holds
+// ProcessHexFileAsync, GetStopPatLine, GetHexInfo). Each image holds
 // program data, a run of erased (FF) bytes the app skips, and the info block: the start marker,
 // 27 bytes of info (checksum, fill value, delay, program and erase size, stop and start address,
 // baud rate, software and hardware version, processor, product id, meta) and the end marker.

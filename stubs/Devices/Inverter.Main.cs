@@ -1,4 +1,4 @@
-// Stand-in registers of the inverter's main pages (P2: home, energy, monitor, history): the inverter's
+// Stand-in registers of the inverter's main pages (home, energy, monitor, history): the inverter's
 // date (1033-1035), today's energy at the head of the energy block (53248/53249), the household load
 // (45248/45249), the power-up time (55808/55809), the production behind the charts (808 -> 2176: the
 // 65 quarter hours from 04:00 of the day that many days back; 809 -> 2048: daily totals from the day

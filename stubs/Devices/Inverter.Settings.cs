@@ -1,4 +1,4 @@
-// Stand-in registers of the inverter settings pages (P3): the new country-logic flag 0xA110 follows the
+// Stand-in registers of the inverter settings pages: the new country-logic flag 0xA110 follows the
 // logic country list flag (0xA130); the reconnection time in effect (33587) follows the one set (48154);
 // the country is one of the inverter's countries, read and written as its code (797) or its grid number
 // in the new country logic (48161): a value it does not offer leaves it without a country (0 in both).

@@ -10,7 +10,7 @@
 // Inverter.<Part>.cs, as `partial class Inverter` methods marked [Registers(first, count)]:
 // `ushort M(int address)` answers reads of the range, `void M(int address, ushort value)` takes
 // writes to it (the value is stored as well). They are found by their attribute, so no shared file
-// is edited. Files: Main (P2), Settings (P3).
+// is edited. Files: Main, Settings.
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;

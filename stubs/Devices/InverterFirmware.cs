@@ -1,6 +1,6 @@
 // Stand-in for the inverter's firmware upgrade socket (TCP 5001) and its board scan (TCP 8899).
 // Upgrade frames: [unit, 0, FF, FF, N, command, payload..., CRC16 low, high]; answers:
-// [FF, FF, unit, 0, N, code, data..., CRC16 low, high]. Commands (notes B section 0, "v1"):
+// [FF, FF, unit, 0, N, code, data..., CRC16 low, high]. Commands ("v1"):
 // 00 product id, 05/06 boot requests (their marker bytes), 11 processor select (1 COMM, 2 DSP), 12 bank select
 // (start address echoed), 90 progress poll, 20 data block (address echoed as A0), 13 bank close
 // (answers the CRC16 chain of the blocks received, in address order), 14 burn done. After a burn

@@ -1,5 +1,5 @@
 // Stand-in for the cloud portal (solarportal.example and the other portal hosts the app names):
-// the php calls of the app (notes C 0.1, F 0.2) answered from the portal's own accounts, plants,
+// the php calls of the app answered from the portal's own accounts, plants,
 // inverter ids and data-collector registrations. Forms come form-urlencoded (or in the query);
 // the answers are the number codes, texts and JSON the app parses.
 using System;
