@@ -15,4 +15,4 @@ until grep -q '^export ' "$env_file"; do
 done
 sleep 1
 eval "$(grep '^export ' "$env_file")"
-dotnet run --project 002_Modbusbutton3Droid
+dotnet run --project Modbusbutton3.Droid
