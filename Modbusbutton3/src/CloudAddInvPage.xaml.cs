@@ -941,12 +941,12 @@ namespace Modbusbutton3
                 // register 48163 is not written.
                 if (string.Compare(Inv_FW, "02.12") == 0 || string.Compare(Inv_FW, "02.13") == 0)
                 {
-                    TimeSpan gdh1 = DateTime.Now - Current_GMT;
+                    TimeSpan ts = DateTime.Now - Current_GMT;
                     // The seconds count is split into two 16-bit words, high word first.
                     // 1,700,000,000 s gives 1,700,000,000 / 65536 = 25939 in 784 (the cast drops
                     // the fraction) and 1,700,000,000 % 65536 = 61696 in 785.
-                    Firmware_read.RecieveAndCheck(1, 6, 784, (ushort)(gdh1.TotalSeconds / 65536));
-                    Firmware_read.RecieveAndCheck(1, 6, 785, (ushort)(gdh1.TotalSeconds % 65536));
+                    Firmware_read.RecieveAndCheck(1, 6, 784, (ushort)(ts.TotalSeconds / 65536));
+                    Firmware_read.RecieveAndCheck(1, 6, 785, (ushort)(ts.TotalSeconds % 65536));
                     // Wait() blocks this thread for 500 ms between the time write and the read of
                     // 784 and 785.
                     Task.Delay(500).Wait();
@@ -965,9 +965,9 @@ namespace Modbusbutton3
                 }
                 else
                 {
-                    TimeSpan gdh1 = DateTime.Now - Current_GMT;
-                    Firmware_read.RecieveAndCheck(1, 6, 784, (ushort)(gdh1.TotalSeconds / 65536));
-                    Firmware_read.RecieveAndCheck(1, 6, 785, (ushort)(gdh1.TotalSeconds % 65536));
+                    TimeSpan ts = DateTime.Now - Current_GMT;
+                    Firmware_read.RecieveAndCheck(1, 6, 784, (ushort)(ts.TotalSeconds / 65536));
+                    Firmware_read.RecieveAndCheck(1, 6, 785, (ushort)(ts.TotalSeconds % 65536));
                     Task.Delay(500).Wait();
                     Firmware_read.RecieveAndCheck(1, 3, 784, 2);  //讀取中斷
                     // The picked ID is a picker string from 1 to 30, such as "7", and is written
