@@ -73,8 +73,8 @@ namespace Modbusbutton3
                         bool result = await Connect_To_DC1();
                         if (!result)
                         {
-                            Notice_Internet_Communication notice_nffe = new Notice_Internet_Communication(Connection.DC1, 1);
-                            notice_nffe.Init();
+                            Notice_Internet_Communication notice = new Notice_Internet_Communication(Connection.DC1, 1);
+                            notice.Init();
                             await Navigation.PopPopupAsync();
                             Device_received.ClearData_Data_Collector();
                             Device_received.Clean_System_Information();
@@ -83,7 +83,7 @@ namespace Modbusbutton3
                             FunctionTable.Clear_Main_Device_Information();
                             Device_received.Clean_Net_Status_Information();
                             Client.webSocket.Event_Disconnect();
-                            await PopupNavigation.PushAsync(notice_nffe);
+                            await PopupNavigation.PushAsync(notice);
                         }
                     }
                     break;
@@ -99,9 +99,9 @@ namespace Modbusbutton3
                         Preparing_Wifi_Timer.Stop();
                         await Refresh_SSID();
                         await Navigation.PopPopupAsync();
-                        Notice_Internet_Communication notice_nffe = new Notice_Internet_Communication(Connection.Network, 2);
-                        notice_nffe.Init();
-                        await PopupNavigation.PushAsync(notice_nffe);
+                        Notice_Internet_Communication notice = new Notice_Internet_Communication(Connection.Network, 2);
+                        notice.Init();
+                        await PopupNavigation.PushAsync(notice);
                     }
                     break;
                 case WiFi_Scan_Target.Inv_Const:
@@ -336,9 +336,9 @@ namespace Modbusbutton3
                 if (Switch_Checking_Status < 0)
                     return false;
                 PopupNavigation.RemovePageAsync(new Notice_Internet_Connection_Cancel());
-                Notice_Internet_Communication notice_nffe = new Notice_Internet_Communication(Connection.DC1, 1);
-                notice_nffe.Init();
-                await PopupNavigation.PushAsync(notice_nffe);
+                Notice_Internet_Communication notice = new Notice_Internet_Communication(Connection.DC1, 1);
+                notice.Init();
+                await PopupNavigation.PushAsync(notice);
                 return false;
             }
 
@@ -362,9 +362,9 @@ namespace Modbusbutton3
                                 if (Switch_Checking_Status < 0)
                                     return false;
                                 PopupNavigation.RemovePageAsync(new Notice_Internet_Connection_Cancel());
-                                Notice_Internet_Communication notice_nffe = new Notice_Internet_Communication(Connection.DC1, 1);
-                                notice_nffe.Init();
-                                await PopupNavigation.PushAsync(notice_nffe);
+                                Notice_Internet_Communication notice = new Notice_Internet_Communication(Connection.DC1, 1);
+                                notice.Init();
+                                await PopupNavigation.PushAsync(notice);
                                 return false;
                             }
                         }
@@ -394,9 +394,9 @@ namespace Modbusbutton3
                                 if (Switch_Checking_Status < 0)
                                     return false;
                                 PopupNavigation.RemovePageAsync(new Notice_Internet_Connection_Cancel());
-                                Notice_Internet_Communication notice_nffe = new Notice_Internet_Communication(Connection.DC1, 1);
-                                notice_nffe.Init();
-                                await PopupNavigation.PushAsync(notice_nffe);
+                                Notice_Internet_Communication notice = new Notice_Internet_Communication(Connection.DC1, 1);
+                                notice.Init();
+                                await PopupNavigation.PushAsync(notice);
                                 return false;
                             }
                         }
@@ -431,9 +431,9 @@ namespace Modbusbutton3
                 if (Switch_Checking_Status < 0)
                     return false;
                 PopupNavigation.RemovePageAsync(new Notice_Internet_Connection_Cancel());
-                Notice_Internet_Communication notice_nffe = new Notice_Internet_Communication(Connection.Inverter, 1);
-                notice_nffe.Init();
-                await PopupNavigation.PushAsync(notice_nffe);
+                Notice_Internet_Communication notice = new Notice_Internet_Communication(Connection.Inverter, 1);
+                notice.Init();
+                await PopupNavigation.PushAsync(notice);
                 return false;
             }
 
@@ -461,9 +461,9 @@ namespace Modbusbutton3
                                 if (Switch_Checking_Status < 0)
                                     return false;
                                 PopupNavigation.RemovePageAsync(new Notice_Internet_Connection_Cancel());
-                                Notice_Internet_Communication notice_nffe = new Notice_Internet_Communication(Connection.DC1, 1);
-                                notice_nffe.Init();
-                                await PopupNavigation.PushAsync(notice_nffe);
+                                Notice_Internet_Communication notice = new Notice_Internet_Communication(Connection.DC1, 1);
+                                notice.Init();
+                                await PopupNavigation.PushAsync(notice);
                                 return false;
                             }
                         }
@@ -487,9 +487,9 @@ namespace Modbusbutton3
                                 if (Switch_Checking_Status < 0)
                                     return false;
                                 PopupNavigation.RemovePageAsync(new Notice_Internet_Connection_Cancel());
-                                Notice_Internet_Communication notice_nffe = new Notice_Internet_Communication(Connection.DC1, 1);
-                                notice_nffe.Init();
-                                await PopupNavigation.PushAsync(notice_nffe);
+                                Notice_Internet_Communication notice = new Notice_Internet_Communication(Connection.DC1, 1);
+                                notice.Init();
+                                await PopupNavigation.PushAsync(notice);
                                 return false;
                             }
                         }
