@@ -913,7 +913,7 @@ namespace Modbusbutton3
         int BurningDataTCPTx(int thisid, int addr1, int addr2, byte[] buf, int len, ref byte[] ModbusData)
         {
 
-            byte[] Data = new byte[512];
+            byte[] Data = new byte[HexByte];
             Data[0] = (byte)(thisid + 1);
             Data[1] = 0x00;
             Data[2] = 0xff;
@@ -1988,7 +1988,7 @@ namespace Modbusbutton3
                     {
                         int updatecounter = 0;
 
-                        for (int i = 0; i < 15; i++)
+                        for (int i = 0; i < UpGradeRetry; i++)
                         {
                             if (await InteralProcTCP(0, 2, 33) == 0)
                             {

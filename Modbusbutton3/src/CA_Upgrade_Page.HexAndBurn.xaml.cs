@@ -534,7 +534,7 @@ namespace Modbusbutton3
                     int ret = 0;
                     byte[] h00 = new byte[GetHex];
                     //正常情况下都能一遍过
-                    for (int trytimes = 0; trytimes < 15; trytimes++)
+                    for (int trytimes = 0; trytimes < UpGradeRetry; trytimes++)
                     {
                         loading.IsRunning = true;
                         // Up to 15 sends, 1 s apart. The 15th failure abandons the upgrade and
@@ -545,7 +545,7 @@ namespace Modbusbutton3
                             break;
                         }
                         Task.Delay(1000).Wait();
-                        if (trytimes == 14)
+                        if (trytimes == UpGradeRetry - 1)
                         {
                             //文件不匹配。
                             Settings.Log_CA = Settings.Log_CA + DateTime.Now.ToString() + "9 ||" + Update.Text + "\n";
