@@ -805,7 +805,7 @@ namespace Modbusbutton3
                 }
                 else
                 {
-                    return "no response".ToString();
+                    return "no response";
                 }
             }
             catch (Exception ex)

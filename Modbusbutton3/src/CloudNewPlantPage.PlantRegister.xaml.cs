@@ -123,7 +123,7 @@ namespace Modbusbutton3
                     Settings.Log_Plant_Name += "12[IsSuccessStatusCode=False]-";
 
                     // A non-success status returns this text with no alert shown.
-                    sRetVal = "no response".ToString();
+                    sRetVal = "no response";
                 }
             }
             catch (Exception)

@@ -381,7 +381,7 @@ namespace Modbusbutton3
                         byte[] latitude_array = new byte[10];
                         // Adding an inverter sends "0" plus a NUL pad in place of a GPS
                         // coordinate, which is one register word.
-                        latitude_array = ASCII.ASC("0".ToString() + Convert.ToChar(0));
+                        latitude_array = ASCII.ASC("0" + Convert.ToChar(0));
 
                         mod.RecieveAndCheck(1, 6, 60566, 14);
 
@@ -417,7 +417,7 @@ namespace Modbusbutton3
                         }
 
                         byte[] longitude_array = new byte[10];
-                        longitude_array = ASCII.ASC("0".ToString() + Convert.ToChar(0));
+                        longitude_array = ASCII.ASC("0" + Convert.ToChar(0));
 
                         mod.RecieveAndCheck(1, 6, 60566, 13);
 

@@ -213,7 +213,7 @@ namespace Modbusbutton3
                 if (!string.IsNullOrEmpty(origin_email))
                 {
                     string checksign = "@";
-                    int checknumber = origin_email.IndexOf(checksign.ToString(), 0);
+                    int checknumber = origin_email.IndexOf(checksign, 0);
                     string endpart = origin_email.Substring(checknumber);
                     string firstpart = "";
 

@@ -108,7 +108,7 @@ namespace Modbusbutton3
                         }
                     }
                     else
-                        return "no response".ToString();
+                        return "no response";
                 }
 
             }
@@ -152,7 +152,7 @@ namespace Modbusbutton3
                         responseCode = await response.Content.ReadAsStringAsync();
                     }
                     else
-                        return "no response".ToString();
+                        return "no response";
                 }
 
             }

@@ -92,7 +92,7 @@ namespace Modbusbutton3
 				if (response.IsSuccessStatusCode)
 				{
 					var responseString = await response.Content.ReadAsStringAsync();
-					result = responseString.ToString();
+					result = responseString;
 					// The body must be a decimal number from 0 to 255. Anything else throws and
 					// ends in the catch below, which returns "99". Codes with no case below show
 					// no alert.

@@ -122,7 +122,7 @@ namespace Modbusbutton3
 				}
 				else
 				{
-					returnStr = "no response".ToString();
+					returnStr = "no response";
 				}
 
 			}
