@@ -230,7 +230,7 @@ namespace Modbusbutton3
 		{
 			try
 			{
-				int Temp = Convert.ToInt32(DryContact1_picker.SelectedIndex);
+				int Temp = DryContact1_picker.SelectedIndex;
 				con.RecieveAndCheck(1, 6, DecToHexAddr(48173), (ushort)Temp);
 				if (con.FormatCheck == false)
 				{
@@ -365,7 +365,7 @@ namespace Modbusbutton3
 		{
 			try
 			{
-				int Temp = Convert.ToInt32(Grid_tie_Standalone_Mode_picker.SelectedIndex);
+				int Temp = Grid_tie_Standalone_Mode_picker.SelectedIndex;
 				con.RecieveAndCheck(1, 6, DecToHexAddr(25409), (ushort)Temp);
 				if (con.FormatCheck == false) Grid_tie_Standalone_Mode_picker.TextColor = Color.Red;
 				else Grid_tie_Standalone_Mode_picker.TextColor = Color.Black;
