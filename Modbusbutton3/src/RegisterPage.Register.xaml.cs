@@ -110,8 +110,7 @@ namespace Modbusbutton3
 					} 
 
 					if (reg_email.Text.Length % 2 == 1) {
-						var efg = reg_email.Text + Convert.ToChar (0);
-						ASCII.ASC (efg);
+						ASCII.ASC (reg_email.Text + Convert.ToChar (0));
 					} else {
 						ASCII.ASC (reg_email.Text);
 					}
