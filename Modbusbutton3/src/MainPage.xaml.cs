@@ -771,8 +771,7 @@ namespace Modbusbutton3
                                                 if (check_repeat_sn == 0)
                                                 {
                                                     Settings.InstallerSNcount++;
-                                                    string temp_sn = "Settings.InstallerSNcount";
-                                                    Debug_Display(temp_sn, Settings.InstallerSNcount.ToString(), "ok");
+                                                    Debug_Display("Settings.InstallerSNcount", Settings.InstallerSNcount.ToString(), "ok");
 
                                                     check_repeat_sn = 0;
                                                     Global.Installer_SET = 0;
@@ -841,8 +840,7 @@ namespace Modbusbutton3
                                             // Split calls above rely on that format.
                                             Settings.InstallerSN_Array = Settings.InstallerSN_Array + Global.Local_SN + ",";
 
-                                            string temp_sn = "Settings.InstallerSNcount";
-                                            Debug_Display(temp_sn, Settings.InstallerSNcount.ToString(), "ok");
+                                            Debug_Display("Settings.InstallerSNcount", Settings.InstallerSNcount.ToString(), "ok");
                                             check_repeat_sn = 0;
                                             Global.Installer_SET = 0;
                                         }
