@@ -148,10 +148,10 @@ namespace Modbusbutton3
         {
             try
             {
-                Modbus Budflest = new Modbus();
-                Budflest.RecieveAndCheckd(1, 3, 101, 1);     //功能代码3位读取保持寄存器
+                Modbus modbus = new Modbus();
+                modbus.RecieveAndCheckd(1, 3, 101, 1);     //功能代码3位读取保持寄存器
                 // The converted value is not kept; this call matters only for whether it throws.
-                Budflest.bytetovalue(Budflest.recievedata, 1);
+                modbus.bytetovalue(modbus.recievedata, 1);
                 return 0;
             }
             catch
