@@ -530,8 +530,7 @@ namespace Modbusbutton3
 
 
                             // The inverter number is always "1".
-                            Object object_ra = (Object)"1";
-                            Global.cloud_inv_number = object_ra.ToString();
+                            Global.cloud_inv_number = "1";
                             Settings.Remember_Password = "";
 
                             if (Need_First_Installation)
