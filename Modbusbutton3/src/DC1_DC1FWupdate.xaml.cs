@@ -185,7 +185,7 @@ namespace Modbusbutton3
 
         public async Task<int> test_inverter()
         {
-            int ReadAddress = Decimal.ToInt32(101);
+            int ReadAddress = 101;
             int modbus_id = 1;
 
             try
@@ -401,13 +401,13 @@ namespace Modbusbutton3
                 OnAppearing_count++;
 
                 Modbus modbus = new Modbus();
-                int ReadAddress = Decimal.ToInt32(130);
+                int ReadAddress = 130;
 
                 modbus.RecieveAndCheckd(1, 0x03, (ushort)ReadAddress, 1);
                 string Ver = modbus.recievedata[9].ToString("00") + "." + modbus.recievedata[10].ToString("00");
                 DC1_FW_Version.Text = Ver;
 
-                ReadAddress = Decimal.ToInt32(120);
+                ReadAddress = 120;
                 modbus.RecieveAndCheckd(1, 0x03, (ushort)ReadAddress, 10);
 
                 string str_SN = "";

@@ -359,7 +359,7 @@ namespace Modbusbutton3
 			//Disable changeing password function for DC1SE. 20171103
 			Modbus a = new Modbus();
 			a.RecieveAndCheckd(1, 3, 101, 1);
-			if (a.recievedata[10] == (byte)10)
+			if (a.recievedata[10] == 10)
 			{
 				newpw_DC1.IsEnabled = false;
 				confirmpw_DC1.IsEnabled = false;

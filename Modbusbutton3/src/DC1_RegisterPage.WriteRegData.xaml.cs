@@ -261,7 +261,7 @@ namespace Modbusbutton3
 					
 
 					md.RecieveAndCheck(1, 6, 60566, 16);
-					md.RecieveAndCheck(1, 6, 60567, Convert.ToByte("1"));
+					md.RecieveAndCheck(1, 6, 60567, 1);
 					md.RecieveAndCheck(1, 3, 25338, 1);
 					if (md.bytetovalue(md.recievedata, 1) != 4352)
 					{
