@@ -61,8 +61,7 @@ namespace Modbusbutton3
                     }
 
                     count_total_sn = 0;
-                    response rs_auto_id = await app_response("rs485_auto_id", AutoID_picker.Items[AutoID_picker.SelectedIndex], Global.DC1_IP);
-                    response recv = rs_auto_id;
+                    response recv = await app_response("rs485_auto_id", AutoID_picker.Items[AutoID_picker.SelectedIndex], Global.DC1_IP);
 
                     // Not awaited, so polling starts while the alert is still shown.
                     DisplayAlert("", Lang_Display[28], "ok");

@@ -137,9 +137,8 @@ namespace Modbusbutton3
 						throw new Exception(response.IsSuccessStatusCode.ToString());
 					}
 				}
-				var DC1_byteArray = await httpClient.GetStreamAsync(url);
+				Stream stream = await httpClient.GetStreamAsync(url);
 				var assembly = typeof(UpdatePage).GetTypeInfo().Assembly;
-				Stream stream = DC1_byteArray;
 				using (var reader = new StreamReader(stream))
 				{
 					string line;
@@ -189,9 +188,7 @@ namespace Modbusbutton3
 					throw new Exception(response.IsSuccessStatusCode.ToString());
 				}
 
-				Stream DC1_byteArray = await client.GetStreamAsync(HexFileUrl);
-
-				httpResponseFile = DC1_byteArray;
+				httpResponseFile = await client.GetStreamAsync(HexFileUrl);
 
 				Save_File = new MemoryStream();
 				httpResponseFile.CopyTo(Save_File);

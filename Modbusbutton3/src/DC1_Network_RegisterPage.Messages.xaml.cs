@@ -130,8 +130,7 @@ namespace Modbusbutton3
                 // A new client for each request with a 15 s limit; a timeout throws and lands in
                 // the catch below.
                 var httpClient = new HttpClient() { Timeout = TimeSpan.FromSeconds(15) };
-                var response = await httpClient.PostAsync(Global.DC1_IP, httpContent);
-                HttpResponseMessage result = response;
+                HttpResponseMessage result = await httpClient.PostAsync(Global.DC1_IP, httpContent);
                 CheckCloudInfo_RES res;
                 if (result.IsSuccessStatusCode)
                 {
@@ -148,8 +147,7 @@ namespace Modbusbutton3
             }
             catch (Exception)
             {
-                CheckCloudInfo_RES res = no_CheckCloudInfo_RES;
-                return res;
+                return no_CheckCloudInfo_RES;
             }
         }
         //===========================================================================
@@ -164,8 +162,7 @@ namespace Modbusbutton3
                 httpContent = new StringContent(json, Encoding.UTF8, "application/json");
 
                 var httpClient = new HttpClient() { Timeout = TimeSpan.FromSeconds(15) };
-                var response = await httpClient.PostAsync(Global.DC1_IP, httpContent);
-                HttpResponseMessage result = response;
+                HttpResponseMessage result = await httpClient.PostAsync(Global.DC1_IP, httpContent);
                 register_req res = new register_req();
                 if (result.IsSuccessStatusCode)
                 {
