@@ -52,10 +52,10 @@ namespace Modbusbutton3
                 // the reset runs for every index, leaving all rows hidden and download disabled.
                 for (int i = 1; i < countcheck; i++)
                 {
-                    CheckBox chiller;
+                    CheckBox ch;
 
-                    chiller = StackStart.FindByName<CheckBox>(checkbox + i.ToString());
-                    if (chiller.IsChecked)
+                    ch = StackStart.FindByName<CheckBox>(checkbox + i.ToString());
+                    if (ch.IsChecked)
                     {
                         // Enabled before any bus read, so a failing read leaves the button enabled
                         // for the selected inverter.
@@ -191,10 +191,10 @@ namespace Modbusbutton3
 
                 for (int i = 1; i < countcheck; i++)
                 {
-                    CheckBox chiller;
+                    CheckBox ch;
 
-                    chiller = StackStart.FindByName<CheckBox>(checkbox + i.ToString());
-                    if (chiller.IsChecked)
+                    ch = StackStart.FindByName<CheckBox>(checkbox + i.ToString());
+                    if (ch.IsChecked)
                     {
                         Download_invfw.IsEnabled = true;
 
@@ -312,10 +312,10 @@ namespace Modbusbutton3
 
                 for (int i = 1; i < countcheck; i++)
                 {
-                    CheckBox chiller;
+                    CheckBox ch;
 
-                    chiller = StackStart.FindByName<CheckBox>(checkbox + i.ToString());
-                    if (chiller.IsChecked)
+                    ch = StackStart.FindByName<CheckBox>(checkbox + i.ToString());
+                    if (ch.IsChecked)
                     {
                         Download_invfw.IsEnabled = true;
 
@@ -431,10 +431,10 @@ namespace Modbusbutton3
 
                 for (int i = 1; i < countcheck; i++)
                 {
-                    CheckBox chiller;
+                    CheckBox ch;
 
-                    chiller = StackStart.FindByName<CheckBox>(checkbox + i.ToString());
-                    if (chiller.IsChecked)
+                    ch = StackStart.FindByName<CheckBox>(checkbox + i.ToString());
+                    if (ch.IsChecked)
                     {
                         Download_invfw.IsEnabled = true;
 
@@ -550,10 +550,10 @@ namespace Modbusbutton3
 
                 for (int i = 1; i < countcheck; i++)
                 {
-                    CheckBox chiller;
+                    CheckBox ch;
 
-                    chiller = StackStart.FindByName<CheckBox>(checkbox + i.ToString());
-                    if (chiller.IsChecked)
+                    ch = StackStart.FindByName<CheckBox>(checkbox + i.ToString());
+                    if (ch.IsChecked)
                     {
                         Download_invfw.IsEnabled = true;
 
@@ -669,10 +669,10 @@ namespace Modbusbutton3
 
                 for (int i = 1; i < countcheck; i++)
                 {
-                    CheckBox chiller;
+                    CheckBox ch;
 
-                    chiller = StackStart.FindByName<CheckBox>(checkbox + i.ToString());
-                    if (chiller.IsChecked)
+                    ch = StackStart.FindByName<CheckBox>(checkbox + i.ToString());
+                    if (ch.IsChecked)
                     {
                         Download_invfw.IsEnabled = true;
 
@@ -788,10 +788,10 @@ namespace Modbusbutton3
 
                 for (int i = 1; i < countcheck; i++)
                 {
-                    CheckBox chiller;
+                    CheckBox ch;
 
-                    chiller = StackStart.FindByName<CheckBox>(checkbox + i.ToString());
-                    if (chiller.IsChecked)
+                    ch = StackStart.FindByName<CheckBox>(checkbox + i.ToString());
+                    if (ch.IsChecked)
                     {
                         Download_invfw.IsEnabled = true;
 
