@@ -185,9 +185,7 @@ namespace Modbusbutton3
                 // 9 and 11 get 31, and all others get 30.
                 if (MonthPicker.SelectedIndex == 1)
                 {
-                    int feb_days = 28;
-                    if (YearPicker.SelectedIndex != -1 && int.TryParse(YearPicker.SelectedItem.ToString(), out int feb_year) && DateTime.IsLeapYear(feb_year))
-                        feb_days = 29;
+                    int feb_days = YearPicker.SelectedIndex != -1 && DateTime.IsLeapYear(int.Parse(YearPicker.Items[YearPicker.SelectedIndex])) ? 29 : 28;
                     for (int i = 1; i <= feb_days; i++)
                     {
                         DayPicker.Items.Add(i.ToString());
