@@ -605,6 +605,10 @@ namespace Modbusbutton3
                 {
                     await DisplayAlert(lang.Lang_Display[6], lang.Lang_Display[31], "OK");
                 }
+                else if (ex == this.ex6)
+                {
+                    await DisplayAlert(lang.Lang_Display[10], Lang_Display[12], "OK");
+                }
                 else
                 {
                     // Any other exception, including parse errors and connection failures, closes
