@@ -108,6 +108,22 @@ namespace Modbusbutton3.Tests
             }
         }
 
+        [Fact]
+        public void ConnectionEntryWarnsAndStaysClosedWhileAnUpdateRuns()
+        {
+            using (var phone = Start(1, out var collector))
+            {
+                Thread.Sleep(2500);   // a menu entry waits while the last one is busy
+                Global.updating = true;   // set by hand, as an upgrade does
+                // The connection button's handler, wired to no view: called by hand.
+                StandIn.UiThread.Post(() => typeof(DC1_MainPage).GetMethod("button_connection_Clicked", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+                    .Invoke(Application.Current.MainPage, new object[] { null, System.EventArgs.Empty }));
+                phone.WaitFor("-- alert \"Blocked\": Loading/Updating", 20);
+                Thread.Sleep(1500);
+                Assert.DoesNotContain("== DC1_Connection_InverterPage", phone.Screen);
+            }
+        }
+
         /// <summary>Waits until the page's chart (a PlotView field) has a model.</summary>
         static void WaitForChart(Page page, string chart)
         {
