@@ -183,7 +183,6 @@ namespace Modbusbutton3
                             ChangeDetail(new DC1_Connection_InverterPage());
                         }
                         Global.fired = true;
-                        ChangeDetail(new DC1_Connection_InverterPage());
                         closeitem();
                     }
                 }
