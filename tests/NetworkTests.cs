@@ -131,6 +131,37 @@ namespace Modbusbutton3.Tests
         }
 
         [Fact]
+        public void ScreenAnswersWhileTheScanWaitsForTheFirstRouter()
+        {
+            using (var phone = OpenNetwork(c =>
+            {
+                c.Email = "owner@solarportal.example";
+                c.CloudPassword = "Owner1234";
+                c.PlantName = "Rooftop";
+                c.Country = "Germany";
+                c.RegistrationTimeZone = "GMT+1";
+            }))
+            {
+                var air = phone.Devices.Air;
+                var unnamed = new Devices.WifiNetwork { Ssid = "", Level = -30 };   // heard first, no name yet
+                lock (air.Networks) air.Networks.Add(unnamed);
+                phone.Send("tap INTERNET CONNECTION");
+
+                var slowest = System.TimeSpan.Zero;
+                for (var end = System.DateTime.UtcNow.AddSeconds(8); System.DateTime.UtcNow < end; )
+                {
+                    var watch = System.Diagnostics.Stopwatch.StartNew();
+                    _ = phone.Screen;
+                    if (watch.Elapsed > slowest) slowest = watch.Elapsed;
+                    System.Threading.Thread.Sleep(100);
+                }
+                lock (air.Networks) air.Networks.Remove(unnamed);
+                phone.WaitFor("HomeRouter  -40dBm", 30);
+                Assert.True(slowest < System.TimeSpan.FromSeconds(1), "the screen took " + slowest);
+            }
+        }
+
+        [Fact]
         public void StaticEthernetSettingsAreSavedAndReadBack()
         {
             using (var phone = OpenNetwork())

@@ -128,7 +128,7 @@ namespace Modbusbutton3
                 while (list_str_2.ssid[0] == "" && use_AU_Timeout_count < 5)
                 {
                     use_AU_Timeout_count += 1;
-                    Task.Delay(3000).Wait();
+                    await Task.Delay(3000);
                     list_str_2 = await NetWork_Scan_2("scan", Global.DC1_IP);
 
                     Settings.Log_AU = Settings.Log_AU + "9 + list_str_2.ssid[0]" + list_str_2.ssid[0] + "||-";
@@ -339,7 +339,7 @@ namespace Modbusbutton3
                     Settings.Log_AU = Settings.Log_AU + "14-";
 
                     use_AU_Timeout_count += 1;
-                    Task.Delay(3000).Wait();
+                    await Task.Delay(3000);
                     list_str = await NetWork_Scan("scan", Global.DC1_IP);
 
                     Settings.Log_AU = Settings.Log_AU + "15+list_str.ssid[0]" + list_str.ssid[0] + "||-";
