@@ -518,7 +518,11 @@ namespace Modbusbutton3
 			}
 			catch
 			{
-				TapConnect(sender, args);
+				loading2.IsRunning = false;
+				loading2.IsVisible = false;
+				loading2_text.IsVisible = false;
+				if (await DisplayAlert(Lang_Display[9], Lang_Display[10] + (string)ansPicker.SelectedItem + "?", Lang_Display[11], Lang_Display[12]))
+					TapConnect(sender, args);
 			}
 		}
 		public async Task<int> test_inverter()
