@@ -314,7 +314,7 @@ namespace Modbusbutton3
             const int timeoutInSeconds = 5;
             int _timeoutMs = timeoutInSeconds * 1000;
             int RefreshTimer = 3;
-            int getstatusok = 0;
+            int getstatusok = -1;
 
             var task = Check_Internet();
 
@@ -338,7 +338,7 @@ namespace Modbusbutton3
             }
 
             // The result is awaited only when the check finished before the limit; after a timeout
-            // getstatusok stays 0.
+            // getstatusok stays -1, the failure code of Check_Internet.
             if (counter < 10)
             {
                 var sendok_Result = await task;
