@@ -358,9 +358,9 @@ namespace Modbusbutton3
             {
                 if (model_stack_list[i].IsVisible == true)
                 {
-                    // Requires a picked country, because SelectedItem stays null until one is
-                    // chosen.
-                    string picker_selected_item = Country_picker_list[i].SelectedItem.ToString();
+                    // SelectedItem stays null until a country is chosen; that gives an empty text,
+                    // which the alert below reports.
+                    string picker_selected_item = Convert.ToString(Country_picker_list[i].SelectedItem);
 
                     if (picker_selected_item.Length != 0)
                     {
