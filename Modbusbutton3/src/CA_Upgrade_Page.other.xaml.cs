@@ -499,7 +499,7 @@ namespace Modbusbutton3
 			currentProcessorID = 2;
 
 
-			Device.BeginInvokeOnMainThread(() =>
+			Device.BeginInvokeOnMainThread(async () =>
 			{
 				pModelName.IsEnabled = false;
 				pMachineType.IsEnabled = false;
@@ -508,7 +508,7 @@ namespace Modbusbutton3
 				Iprocess.Value = 1;
 				fileName = (string)pUpgradeFile.SelectedItem;
 				int i = 0;
-				i = ProcessHex().Result;
+				i = await Task.Run(() => ProcessHex());
 				if (i == 1)
 					Update.Text = "Exit Fail1......";
 				if (i == 3)
@@ -1408,13 +1408,13 @@ namespace Modbusbutton3
 			if (SNUpgradeList[display_count].UpgradeProgressStatus == "Done" || SNUpgradeList[display_count].UpgradeProgressStatus == "Skip")
 
 			{
-				Device.BeginInvokeOnMainThread(() =>
+				Device.BeginInvokeOnMainThread(async () =>
 				{
 
 					Iprocess.Value = 0;
 					fileName = (string)pUpgradeFile.SelectedItem;
 					int i = 0;
-					i = ProcessHex().Result;
+					i = await Task.Run(() => ProcessHex());
 					if (i == 1)
 						Update.Text = Lang_Display[38];
 					if (i == 3)
@@ -1437,7 +1437,7 @@ namespace Modbusbutton3
 				currentModeID = 1;
 				currentProcessorID = 2;
 
-				Device.BeginInvokeOnMainThread(() =>
+				Device.BeginInvokeOnMainThread(async () =>
 				{
 
 
@@ -1446,7 +1446,7 @@ namespace Modbusbutton3
 					Iprocess.Value = 1;
 					fileName = (string)pUpgradeFile.SelectedItem;
 					int i = 0;
-					i = ProcessHex().Result;
+					i = await Task.Run(() => ProcessHex());
 					if (i == 1)
 						Update.Text = Lang_Display[29];
 					if (i == 3)
