@@ -33,6 +33,16 @@ namespace Modbusbutton3.Tests
             return phone;
         }
 
+        /// <summary>Registers the collector to the owner's plant "Rooftop" in Germany.</summary>
+        static void RegisterOwner(Devices.DataCollector c)
+        {
+            c.Email = "owner@solarportal.example";
+            c.CloudPassword = "Owner1234";
+            c.PlantName = "Rooftop";
+            c.Country = "Germany";
+            c.RegistrationTimeZone = "GMT+1";
+        }
+
         static void Tab(Phone phone, string title, string loaded)
         {
             phone.Send("tap " + title);
@@ -82,11 +92,7 @@ namespace Modbusbutton3.Tests
             using (var phone = OpenNetwork())
             {
                 var collector = phone.Devices.DataCollector;
-                collector.Email = "owner@solarportal.example";
-                collector.CloudPassword = "Owner1234";
-                collector.PlantName = "Rooftop";
-                collector.Country = "Germany";
-                collector.RegistrationTimeZone = "GMT+1";
+                RegisterOwner(collector);
 
                 Tab(phone, "INTERNET CONNECTION", "HomeRouter  -40dBm");
                 Assert.Contains("Office-5G  -79dBm", phone.Screen);
@@ -133,14 +139,7 @@ namespace Modbusbutton3.Tests
         [Fact]
         public void ScreenAnswersWhileTheScanWaitsForTheFirstRouter()
         {
-            using (var phone = OpenNetwork(c =>
-            {
-                c.Email = "owner@solarportal.example";
-                c.CloudPassword = "Owner1234";
-                c.PlantName = "Rooftop";
-                c.Country = "Germany";
-                c.RegistrationTimeZone = "GMT+1";
-            }))
+            using (var phone = OpenNetwork(RegisterOwner))
             {
                 var air = phone.Devices.Air;
                 var unnamed = new Devices.WifiNetwork { Ssid = "", Level = -30 };   // heard first, no name yet
