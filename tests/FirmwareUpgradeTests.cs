@@ -57,7 +57,7 @@ namespace Modbusbutton3.Tests
             using (var phone = InverterSettingsTests.Started(out var inverter))
             {
                 HexLoaded(phone, "H5A_222", "COMM");
-                Assert.Contains("FV Label: 02.30", phone.Screen);
+                phone.WaitFor("FV Label: 02.30", 60);   // the page shows the server's OK before it reads the file
                 var image = Devices.FirmwareImage.Build("H5A_222", 1, 2, 30);
                 int checksum = Devices.ModbusServer.Crc16(image, 0, Devices.FirmwareImage.InfoAt - Devices.FirmwareImage.Start);
                 Assert.Contains("Exceptshow5 Label: CheckSum : 0x" + checksum.ToString("X4"), phone.Screen);
