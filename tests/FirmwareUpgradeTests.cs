@@ -25,7 +25,7 @@ namespace Modbusbutton3.Tests
             phone.Send("pick Type_picker " + type);
             phone.WaitFor("loadhex", 30);
             phone.Send("tap loadhex");
-            phone.WaitFor("Exceptshow6 Label: OK", 60);
+            phone.WaitFor("updateinv", 120);   // shown once the file is read, checked and sorted
         }
 
         /// <summary>Runs the upgrade of the checked rows: the phone has no mobile data to turn off, and an
@@ -57,7 +57,7 @@ namespace Modbusbutton3.Tests
             using (var phone = InverterSettingsTests.Started(out var inverter))
             {
                 HexLoaded(phone, "H5A_222", "COMM");
-                phone.WaitFor("FV Label: 02.30", 60);   // the page shows the server's OK before it reads the file
+                Assert.Contains("FV Label: 02.30", phone.Screen);
                 var image = Devices.FirmwareImage.Build("H5A_222", 1, 2, 30);
                 int checksum = Devices.ModbusServer.Crc16(image, 0, Devices.FirmwareImage.InfoAt - Devices.FirmwareImage.Start);
                 Assert.Contains("Exceptshow5 Label: CheckSum : 0x" + checksum.ToString("X4"), phone.Screen);
