@@ -239,6 +239,7 @@ namespace Modbusbutton3
 									if (Global.actionCheck >= 200) {
 										Global.actionCheck = 0;
 									}				
+									Check_Cloud_Status = await PostRequest_Check_Cloud_Statues (Global.Http_String + "://" + Global.cloud_url + "/lorsara/" + "/api/Register","Mobi_Confirm");
 								}
 							} else {
 								// Collectors without Mobi_Confirm_V2 support get status 2. That
@@ -262,6 +263,7 @@ namespace Modbusbutton3
 											if (Global.actionCheck >= 200) {
 												Global.actionCheck = 0;
 											}				
+											Check_Cloud_Status = await PostRequest_Check_Cloud_Statues (Global.Http_String + "://" + Global.cloud_url + "/lorsara/" + "/api/Register","Mobi_2Cloud");
 										}
 										//Add loop to do while 2 while send back wrong response
 										switch (Check_Cloud_Status.Cloud_Status) {
@@ -312,6 +314,7 @@ namespace Modbusbutton3
 														if (Global.actionCheck >= 200) {
 															Global.actionCheck = 0;
 														}
+														Check_Cloud_Status = await PostRequest_Check_Cloud_Statues (Global.Http_String + "://" + Global.cloud_url + "/lorsara/" + "/api/Register","Mobi_2Cloud");
 													}
 													//Add loop to do while 2 while send back wrong response
 													switch (Check_Cloud_Status.Cloud_Status) {
