@@ -15,7 +15,7 @@ namespace Modbusbutton3
 	{
 		/// <summary>
 		/// Firmware update entry. It warns while updating or with no country set, opens the page
-		/// directly for models 2 and 3, and otherwise asks for a login through the popup.
+		/// directly for models 2 and 3 or a logbypoint login, and otherwise asks for a login through the popup.
 		/// </summary>
 		async void button_FWupdate_Clicked(System.Object sender, System.EventArgs e)
         {
@@ -68,6 +68,10 @@ namespace Modbusbutton3
                                     // for the popup path.
                                     Navigation.PushPopupAsync(new DC1_PopupView());
                                     Global.Main_Entry = 3;
+                                }
+                                else
+                                {
+                                    ChangeDetail(new DC1_FWupdateTabbedPage());
                                 }
                                 // Runs on every path inside the gate, after an alert as well as
                                 // after a page change.
@@ -134,6 +138,10 @@ namespace Modbusbutton3
                                 {
                                     Navigation.PushPopupAsync(new DC1_PopupView());
                                     Global.Main_Entry = 3;
+                                }
+                                else
+                                {
+                                    ChangeDetail(new DC1_FWupdateTabbedPage());
                                 }
                                 closeitem();
                             }                                
