@@ -338,6 +338,10 @@ namespace Modbusbutton3
                             Navigation.PushPopupAsync(new DC1_PopupView());
                             Global.Main_Entry = 3; // record from where the user are entering this plain
                         }
+                        else
+                        {
+                            ChangeDetail(new DC1_FWupdateTabbedPage());
+                        }
                         closeitem();
                     }
                 }
