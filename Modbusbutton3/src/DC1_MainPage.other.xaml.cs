@@ -71,7 +71,7 @@ namespace Modbusbutton3
 			myMasterPage.btnChatting.BackgroundColor = Color.Navy;
 			
 
-			Device.BeginInvokeOnMainThread(() => Detail = new NavigationPage(new DG1_EnergyView()));
+			Device.BeginInvokeOnMainThread(() => Detail = new NavigationPage(new DC1_HistoryTabbedPage()));
 		}
 
 		/// <summary>
