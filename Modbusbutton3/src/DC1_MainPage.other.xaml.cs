@@ -378,13 +378,14 @@ namespace Modbusbutton3
 
                     Debug.WriteLine("Calling PostRequest_Get_UpdateStatus.......: ");
 
+                    var last_timer = Settings.General_UpdateWeatherService_timer; // the request below stamps it anew
                     var response = await PostRequest_Get_UpdateStatus();
                     string status = response.ToString();
                     Debug.WriteLine("PostRequest_Get_UpdateStatus : RC: " + status);
 
                     // The timer setting is written with DateTime.ToString and read back with
                     // Convert.ToDateTime, both in the current culture.
-                    if (DateTime.Now - Convert.ToDateTime(Settings.General_UpdateWeatherService_timer) > TimeSpan.FromSeconds(60))
+                    if (DateTime.Now - Convert.ToDateTime(last_timer) > TimeSpan.FromSeconds(60))
                     {
                         var response5 = await PostRequest_Get_Datalogging();
                         string status5 = response5.ToString();
