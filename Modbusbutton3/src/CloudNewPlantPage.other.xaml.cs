@@ -540,6 +540,7 @@ end:
                                 if (connect.SECTION65C.fw_version == Convert.ToUInt32(Should_be_upgrade_version))
                                     break;
                             }
+                            await Task.Delay(10);
                         }
                     }
                 }
