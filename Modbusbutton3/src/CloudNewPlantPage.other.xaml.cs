@@ -64,6 +64,7 @@ namespace Modbusbutton3
                 {
                     check_invr_counter = test_inverter(); 
                     loading_text.Text = Lang_Display[34]; //Please connect your mobile device to the inverter
+                    await Task.Delay(1000);
                 }
             
 
