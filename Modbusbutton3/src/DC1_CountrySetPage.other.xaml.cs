@@ -465,7 +465,7 @@ namespace Modbusbutton3
 				// Reset on skip, so a later load that keeps the index for a failed ID starts from
 				// 0 instead of an earlier choice.
 				all_country_index = 0;
-                if(grid_set_status_res_no_data.action == 0)
+                if(grid_set_status.action == 0)
                 {                  
                     await Navigation.PushPopupAsync(new Setting_Updating_Popup(8));
                     var w = await grid_settings_check_complete();
@@ -599,9 +599,9 @@ namespace Modbusbutton3
                 request.Content = new StringContent(req_json, Encoding.UTF8, "application/json"); // CONTENT-TYPE header  
                 using (HttpResponseMessage message = await client.SendAsync(request))
                 {
-                    // On HTTP failure, returns the shared default, whose action is 0.
+                    // On HTTP failure, returns a failed status (action -1).
                     if (!message.IsSuccessStatusCode)
-                        return grid_set_status_res_no_data;
+                        return new grid_set_status_res() { action = -1 };
 
                     var input = await message.Content.ReadAsStringAsync();
                     res_data = input;
