@@ -394,7 +394,7 @@ namespace Modbusbutton3
 
 				}
 
-				Start_Upgrade();
+				await Start_Upgrade();
 
 				Device.BeginInvokeOnMainThread(() =>
 				{
@@ -489,7 +489,7 @@ namespace Modbusbutton3
 
 		}
 
-		public async void Start_Upgrade()
+		public async Task Start_Upgrade()
 		{
 
 			GetModelInfo();
@@ -499,7 +499,7 @@ namespace Modbusbutton3
 			currentProcessorID = 2;
 
 
-			Device.BeginInvokeOnMainThread(async () =>
+			await Device.InvokeOnMainThreadAsync(async () =>
 			{
 				pModelName.IsEnabled = false;
 				pMachineType.IsEnabled = false;
