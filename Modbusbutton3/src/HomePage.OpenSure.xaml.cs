@@ -432,6 +432,8 @@ namespace Modbusbutton3
                             // before 2112.
                             connect2.RecieveAndCheck(1, 6, 808, 0);//先调入画首页day曲线的数据
                             connect2.RecieveAndCheck(1, 4, 2176, 65);//65个数值
+                            HomeEDayArea.RetList.Clear();
+                            HomeEDayModel = new PlotModel();
 
                             for (int i = 0; i <= 64; i++)
                             {
