@@ -554,6 +554,7 @@ namespace Modbusbutton3
 					}
 				catch (Exception)
 					{
+					IsBusy = false;
 					return;
 					}
 				// This line is reached only when no exception occurred.
