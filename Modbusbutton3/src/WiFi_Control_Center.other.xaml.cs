@@ -50,14 +50,18 @@ namespace Modbusbutton3
             int RS485_Selected = Settings.Get_WiFi_Control_RS485_Selected;
             if(Scan_Target != WiFi_Scan_Target.Camera)
             {
-                // On Android 6 with RS485 Master or B and location off, the secure location
-                // setting is written with "+gps"; Android 6 returns Wi-Fi scan results only while
+                // On Android 6 with RS485 Master or B and location off, the phone's location
+                // settings open for the user to turn location on (an app may not write the secure
+                // setting), and Next is pressed again; Android 6 returns Wi-Fi scan results only while
                 // location is on. StartsWith("6") matches releases such as "6.0" and "6.0.1". The
                 // camera target skips this.
                 if ((RS485_Selected == (int)RS485_Type.Master || RS485_Selected == (int)RS485_Type.B) && (Android.OS.Build.VERSION.Release.StartsWith("6") && await XLabs.Forms.Services.ServiceContainer.Resolve<ILocationServiceWrap>().IsGeolocationLocationEnabled() == false))
                 {
                     XLabs.Platform.Services.IDeviceService mDevice = XLabs.Ioc.Resolver.Resolve<XLabs.Platform.Services.IDeviceService>();
-                    Android.Provider.Settings.Secure.PutString(mDevice.ApplicationContext.ContentResolver, Android.Provider.Settings.Secure.LocationProvidersAllowed, "+gps");
+                    Android.Content.Intent intent = new Android.Content.Intent(Android.Provider.Settings.ActionLocationSourceSettings);
+                    intent.AddFlags(Android.Content.ActivityFlags.NewTask);
+                    mDevice.ApplicationContext.StartActivity(intent);
+                    return;
                 }
             }
 
