@@ -110,11 +110,11 @@ namespace Modbusbutton3
             if (!Is_OnAppearing)
             {
                 Global.nowpage = (int)Mypage.partialexport;
-                Is_OnAppearing = true;
                 // No inverter reads start while a cloud switch or a device selection is in
                 // progress.
                 if ((!Global.Switching_To_Cloud) && (!WiFi_Control_Center.Is_Selecting_Device))
                 {
+                    Is_OnAppearing = true;
                     try
                     {
                         await Check_Inverter_Connection();
