@@ -144,15 +144,16 @@ namespace Modbusbutton3
                         }
 
 
-                        // Only the letter and digit counts are enforced below, requiring at least
-                        // one of each. "abcdefgh" fails the digit check, and "12345678" fails the
-                        // letter check.
+                        // A space or control character is refused (a non-ASCII one reads as '?'),
+                        // and the letter and digit counts below require at least one of each.
+                        // "abcdefgh" fails the digit check, and "12345678" fails the letter check.
                         int digit_count = 0, alphabet_count = 0, symbol_count = 0;
                         List<Int32> chk_alpha_list = new List<Int32>();  //可以放在class里，風格比較緊湊，讓用者知道哪些符號可用
                         chk_alpha_list.Add(Convert.ToInt32('@'));
                         chk_alpha_list.Add(Convert.ToInt32('.'));
 
 
+                        mydata_PW_8_16 = ASCII.ASC(reg_pw.Text);
                         for (int i = 0; i < mydata_PW_8_16.Length; i++)
                         {
                             if (ASCII.IsValidCharAndSymbol((Byte)mydata_PW_8_16[i]) == false)
