@@ -218,6 +218,13 @@ namespace Modbusbutton3.Tests
                 Answer(phone, "The connection types are different.");
                 phone.WaitFor("(x) OFF");
                 Assert.Equal(0, collector.Registers[134]);
+
+                // The collector goes away (the PCS tab's status poll asks to connect): a setting is reported failed.
+                Tab(phone, "PCS", "psmode_picker Picker: 0 | 1 | 2 | [3]");
+                phone.Devices.Stop();
+                Answer(phone, "モバイル機器をデータコレクタに接続してください。", "ok");
+                phone.Send("tap set_button");
+                Answer(phone, "設定失敗", "ok");
             }
         }
 

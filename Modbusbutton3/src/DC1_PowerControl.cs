@@ -25,14 +25,14 @@ namespace Modbusbutton3
         private async void Set_Button_Pressed(object sender, EventArgs e)
         {
             // Any exception from the request, the JSON parsing or the alerts is caught below and
-            // ignored, so the user sees no message in that case.
+            // shown as a failed setting.
             try{
                 // Mode 0 needs no other input and sends only PSmode.
                 if(psmode_picker.SelectedIndex== 0){
                     var response = await Http_Get_Request("PowerSuppress?PSmode="+ psmode_picker.SelectedIndex.ToString());
 
                     // An empty response deserializes to null. Reading ACTION then throws, and the
-                    // catch below ends the handler without an alert.
+                    // catch below shows the failure alert.
                     SFresult_RES result = JsonConvert.DeserializeObject<SFresult_RES>(response);
 
                     // Only ACTION == 1 counts as success. Any other value shows the failure alert.
@@ -214,7 +214,7 @@ namespace Modbusbutton3
             }
             catch
             {
-                //do nothing
+                await DisplayAlert("", "設定失敗", "ok");
             }
 
         }
