@@ -187,8 +187,15 @@ namespace Modbusbutton3.Tests
                 Answer(phone, "Changes saved", "ok");
                 Assert.Equal(0x8010, inverter.Registers[48159]);
 
+                // Opened first while a device is being selected, the page skips its reads; it reads on the next appearance.
+                WiFi_Control_Center.Is_Selecting_Device = true;
                 phone.Send("tap Partial/zero export");
-                phone.WaitFor("inv_nowpowertotal_Val Label: ", 30);
+                phone.WaitFor("== PartialExport_Page");
+                WiFi_Control_Center.Is_Selecting_Device = false;
+                phone.Send("tap DRM");
+                phone.WaitFor("== DRM_Page");
+                phone.Send("tap Partial/zero export");
+                phone.WaitFor("Entry_SignCapacity Entry: 5000", 30);
                 phone.Send("pick Choose_DC1_partial_export_ONOFF 0");
                 phone.Send("pick Picker_Rate 60");
                 phone.Send("type Entry_SignCapacity 3000");

@@ -356,6 +356,13 @@ namespace Modbusbutton3.Tests
                 phone.Send("tap Btn_RegPost");
                 phone.WaitFor("Password must contain at least one digit.", 20);
                 Assert.DoesNotContain(phone.Devices.Portal.Accounts, a => a.Email == "newowner@solarportal.example");
+
+                // A space is no valid character.
+                phone.Send("answer OK");
+                phone.Send("type reg_pw Sunny 2024");
+                phone.Send("type reg_pw2 Sunny 2024");
+                phone.Send("tap Btn_RegPost");
+                phone.WaitFor("Invalid password", 20);
             }
         }
     }
