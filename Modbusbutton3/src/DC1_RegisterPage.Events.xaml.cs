@@ -115,7 +115,7 @@ namespace Modbusbutton3
                         }
 
 
-                        Byte[] mydata_PW_8_16 = new Byte[16];
+                        Byte[] mydata_PW_8_16;
 
                         reg_pw.TextColor = Color.Black;
                         // The password must be 8 to 16 characters inclusive. A null Text makes the
