@@ -26,6 +26,8 @@ namespace Modbusbutton3.Tests
         static Phone OpenNetwork(System.Action<Devices.DataCollector> setup = null)
         {
             var phone = Start(setup);
+            for (int i = 0; i < 100 && Global.buttonbusy != 0; i++)   // a menu entry does nothing while the last one is busy
+                System.Threading.Thread.Sleep(100);
             phone.Send("menu");
             phone.Send("tap setting.png");
             phone.Send("tap Network");
