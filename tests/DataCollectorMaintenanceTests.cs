@@ -217,8 +217,10 @@ namespace Modbusbutton3.Tests
                 // The same-model update: inverters 1 and 2, not the M10A_120.
                 Assert.Contains("M10A_120", phone.Screen);
                 phone.Send("tap Button_Multi_Upgrade");
-                var screen = phone.WaitFor("update_status2 Label: ID:2 Success", 60);
-                Assert.Contains("update_status1 Label: ID:1 Success", screen);
+                phone.WaitFor("update_status2 Label: ID:2 Success", 60);
+                // Each poll of a row advances both; row 1 is polled once more after row 2 is done.
+                var screen = phone.WaitFor("update_status1 Label: ID:1 Success", 10);
+                Assert.Contains("update_status2 Label: ID:2 Success", screen);
                 Assert.DoesNotContain("Failed", screen);
             }
         }
