@@ -535,6 +535,7 @@ namespace Modbusbutton3
                 if (connect.Final_Transform() == 1)
                 {
                     await DisplayAlert(lang.Lang_Display[0], lang.Lang_Display[20], lang.Lang_Display[2]);
+                    Global.updating = false;
                     Global.waiting = false;
                     return;
                 }
