@@ -180,7 +180,7 @@ namespace Modbusbutton3
 
                         }
 
-                        this.model_write_result_list.Add(result_list);
+                        this.model_write_result_list.Add(new List<int>(result_list));
 
                         // Exactly one entry is added per id before the next id is sent, so
                         // position i here matches model_id_list[index_index][i].
