@@ -654,7 +654,7 @@ namespace Modbusbutton3
             {
                 Debug.WriteLine("DC1 host.AsddressList.Length = " + host.AddressList.Length);
                 // Takes the first resolved address; an empty AddressList throws.
-                Global.DC1_IP = host.AddressList[0].ToString();
+                Global.DC1_IP = "http://" + host.AddressList[0].ToString() + ":81";
 
 
                 string set_IP = "192.168.4.10";
@@ -701,7 +701,7 @@ namespace Modbusbutton3
             host = Dns.GetHostEntry("dc1.local");
             if (host != null)
             {
-                Global.DC1_IP = host.AddressList[0].ToString();
+                Global.DC1_IP = "http://" + host.AddressList[0].ToString() + ":81";
                 Debug.WriteLine("DC1 Connected!!");
                 Toast.MakeText(Android.App.Application.Context, "DC1 Connected!", ToastLength.Short).Show();
 
