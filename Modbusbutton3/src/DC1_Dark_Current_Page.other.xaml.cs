@@ -99,7 +99,9 @@ namespace Modbusbutton3
                 byte ID = Convert.ToByte(Picker_ID.SelectedItem);
                 // The picker index is written as the mode code, so the order of items in
                 // Picker_String_Select decides which value goes to the device. With no selection
-                // the index is -1, which Convert.ToUInt32 rejects with an OverflowException.
+                // (index -1) nothing is written.
+                if (Picker_String_Select.SelectedIndex < 0)
+                    return;
                 uint Mode = Convert.ToUInt32(Picker_String_Select.SelectedIndex);
                 // The selected minutes text, e.g. "30", becomes 30; a null selection converts to
                 // 0.
