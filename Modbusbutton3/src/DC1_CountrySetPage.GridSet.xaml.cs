@@ -160,7 +160,8 @@ namespace Modbusbutton3
                                 }
                                 catch (System.Exception)
                                 {
-
+                                    // A failed poll is one more poll without an answer.
+                                    set_status_data = this.grid_set_status_res_no_data;
                                 }
                                 time++;
                                 // A timeout on any inverter leaves the whole run at once, skipping
