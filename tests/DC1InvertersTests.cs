@@ -318,5 +318,37 @@ namespace Modbusbutton3.Tests
                 Assert.DoesNotContain("LOADING", phone.Screen);
             }
         }
+
+        [Fact]
+        public void AWifiInverterIsReplacedWhileTheScreenStillAnswers()
+        {
+            // A listed Wi-Fi inverter that is gone; the new one is the network of H5A2229000001A1.
+            using (var phone = Start(d => d.Inverters.Add(new Devices.DataCollector.Inverter { Id = 4, Serial = "H5A2229000777A7", Link = "Wifi", Listed = true })))
+            {
+                var dc = phone.Devices.DataCollector;
+                Menu(phone, "Maintenance", "tabs: [Inverter FW Upgrade]");
+                phone.Send("tap Change Inverter");
+                phone.WaitFor("CheckBox_WiFi", 20);
+                phone.Send("check CheckBox_WiFi");
+                phone.Send("tap Btn_Search");
+                Found(phone, "Label_New_Inv_SN_1 Label: Delta-H5A2229000001A1");
+                phone.Send("check CheckBox_Cur_Inv_1");
+                phone.Send("check CheckBox_New_Inv_1");
+                phone.Send("type Entry_New_Inv_PW_1 Sun5000pw");
+                phone.Send("tap Btn_Change");
+
+                // The page polls the change's state once a second; the screen answers meanwhile.
+                var slowest = TimeSpan.Zero;
+                for (var end = DateTime.UtcNow.AddSeconds(4); DateTime.UtcNow < end; Thread.Sleep(100))
+                {
+                    var watch = System.Diagnostics.Stopwatch.StartNew();
+                    _ = phone.Screen;
+                    if (watch.Elapsed > slowest) slowest = watch.Elapsed;
+                }
+                phone.WaitFor("The inverter was replaced", 60);
+                Assert.True(slowest < TimeSpan.FromMilliseconds(500), "the screen took " + slowest);
+                Assert.Contains(dc.Inverters, i => i.Serial == "H5A2229000001A1" && i.Id == 4 && i.Link == "Wifi" && i.Listed);
+            }
+        }
     }
 }

@@ -195,9 +195,8 @@ namespace Modbusbutton3
 							while (change_Inverter_Status.res == 2)
 							{
 								counter++;
-								// .Wait() holds the calling thread for the second instead of
-								// yielding.
-								Task.Delay(1000).Wait();
+								// The second's wait yields the UI thread, as the RS485 loop's does.
+								await Task.Delay(1000);
 								DateTime change_inverter_current_time = DateTime.Now;
 								//每 30s重新跳轉一次
 								int try_Success = 0;
