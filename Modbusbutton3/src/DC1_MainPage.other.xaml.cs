@@ -155,7 +155,7 @@ namespace Modbusbutton3
 			myMasterPage.btnChatting.BackgroundColor = Color.Navy;
 			
 
-			Device.BeginInvokeOnMainThread(() => Detail = new NavigationPage(new DG1_EnergyView()));
+			Device.BeginInvokeOnMainThread(() => Detail = new NavigationPage(new DC1_InverterInfoPage()));
 		}
 
 		void OnbtnEnergy_Clicked(object sender, EventArgs args)//Menubar의 Energy Button Click Event 
