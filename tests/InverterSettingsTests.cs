@@ -1,4 +1,5 @@
 using System;
+using System.Text.RegularExpressions;
 using System.Threading;
 using Xamarin.Forms;
 using Xunit;
@@ -290,6 +291,23 @@ namespace Modbusbutton3.Tests
                 var screen = phone.WaitFor("Country_picker Picker: ", 30);
                 Assert.Contains("[UL]", screen);
                 Assert.Contains("GridCode_picker Picker: [" + Global.all_country_table[174] + "] | ", screen);
+            }
+        }
+
+        [Fact]
+        public void CloudFormReadsASixteenCharacterPasswordWhole()
+        {
+            using (var phone = Started(out var inverter))
+            {
+                Open(phone, "Network", "== CloudPage");
+                const string password = "Sun5000pwSun5000";   // 16 characters: the field's 8 registers full
+                inverter.Write(1, Devices.Inverter.CLOUD_SELECT, 7);
+                for (int i = 0; i < 8; i++)
+                    inverter.Write(1, Devices.Inverter.CLOUD_DATA + i, (ushort)(password[2 * i] << 8 | password[2 * i + 1]));
+                phone.Send("tap read_inv");
+                Answer(phone, "Please wait several seconds", "ok");
+                var screen = phone.WaitFor("Read/Set inverter data success", 30);
+                Assert.Matches(new Regex("password Entry: " + password + "$", RegexOptions.Multiline), screen);
             }
         }
     }

@@ -280,7 +280,7 @@ namespace Modbusbutton3
                     password.Text = "";
                     connect.RecieveAndCheck(1, 6, 0xEC96, 0x7);
                     connect.RecieveAndCheck(1, 3, 0xEC97, 0x8);
-                    for (int i = 3; i < 20; i++)
+                    for (int i = 3; i < 19; i++)
                     {
                         if (connect.recievedata[i] == 0) break;
                         password.Text += ASCII.Chr(connect.recievedata[i]).ToString();
@@ -289,7 +289,7 @@ namespace Modbusbutton3
                     plantname.Text = "";
                     connect.RecieveAndCheck(1, 6, 0xEC96, 0x8);
                     connect.RecieveAndCheck(1, 3, 0xEC97, 0x8);
-                    for (int i = 3; i < 20; i++)
+                    for (int i = 3; i < 19; i++)
                     {
                         if (connect.recievedata[i] == 0) break;
                         plantname.Text += ASCII.Chr(connect.recievedata[i]).ToString();
@@ -311,7 +311,7 @@ namespace Modbusbutton3
                     tariff.Text = "";
                     connect.RecieveAndCheck(1, 6, 0xEC96, 0x9);
                     connect.RecieveAndCheck(1, 3, 0xEC97, 0x8);
-                    for (int i = 3; i < 20; i++)
+                    for (int i = 3; i < 19; i++)
                     {
                         if (connect.recievedata[i] == 0) break;
                         tariff.Text += ASCII.Chr(connect.recievedata[i]).ToString();
@@ -325,7 +325,7 @@ namespace Modbusbutton3
                     latitude.Text = "";
                     connect.RecieveAndCheck(1, 6, 0xEC96, 0xE);
                     connect.RecieveAndCheck(1, 3, 0xEC97, 0x8);
-                    for (int i = 3; i < 20; i++)
+                    for (int i = 3; i < 19; i++)
                     {
                         if (connect.recievedata[i] == 0) break;
                         latitude.Text += ASCII.Chr(connect.recievedata[i]).ToString();
@@ -334,7 +334,7 @@ namespace Modbusbutton3
                     longitude.Text = "";
                     connect.RecieveAndCheck(1, 6, 0xEC96, 0xd);
                     connect.RecieveAndCheck(1, 3, 0xEC97, 0x8);
-                    for (int i = 3; i < 20; i++)
+                    for (int i = 3; i < 19; i++)
                     {
                         if (connect.recievedata[i] == 0) break;
                         longitude.Text += ASCII.Chr(connect.recievedata[i]).ToString();

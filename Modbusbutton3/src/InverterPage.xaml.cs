@@ -335,7 +335,7 @@ namespace Modbusbutton3
                     password.Text = "";
                     connect.RecieveAndCheck(1, 6, 60566, 7);
                     connect.RecieveAndCheck(1, 3, 60567, 8); // password
-                    for (int i = 3; i < 20; i++)
+                    for (int i = 3; i < 19; i++)
                     {
                         if (connect.recievedata[i] == 0)
                             break;
@@ -345,7 +345,7 @@ namespace Modbusbutton3
                     plantname.Text = "";
                     connect.RecieveAndCheck(1, 6, 60566, 8);
                     connect.RecieveAndCheck(1, 3, 60567, 8); // plantname
-                    for (int i = 3; i < 20; i++)
+                    for (int i = 3; i < 19; i++)
                     {
                         if (connect.recievedata[i] == 0)
                             break;
@@ -368,7 +368,7 @@ namespace Modbusbutton3
                     tariff.Text = "";
                     connect.RecieveAndCheck(1, 6, 60566, 9);
                     connect.RecieveAndCheck(1, 3, 60567, 8); // Feed In Tariff
-                    for (int i = 3; i < 20; i++)
+                    for (int i = 3; i < 19; i++)
                     {
                         if (connect.recievedata[i] == 0)
                             break;
@@ -382,7 +382,7 @@ namespace Modbusbutton3
                     latitude.Text = "";
                     connect.RecieveAndCheck(1, 6, 60566, 14);
                     connect.RecieveAndCheck(1, 3, 60567, 8); // latitude
-                    for (int i = 3; i < 20; i++)
+                    for (int i = 3; i < 19; i++)
                     {
                         if (connect.recievedata[i] == 0)
                             break;
@@ -392,7 +392,7 @@ namespace Modbusbutton3
                     longitude.Text = "";
                     connect.RecieveAndCheck(1, 6, 60566, 13);
                     connect.RecieveAndCheck(1, 3, 60567, 8); // longitude
-                    for (int i = 3; i < 20; i++)
+                    for (int i = 3; i < 19; i++)
                     {
                         if (connect.recievedata[i] == 0)
                             break;
