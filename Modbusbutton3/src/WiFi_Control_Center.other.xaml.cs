@@ -729,27 +729,24 @@ namespace Modbusbutton3
             {
                 InputType = InputType.Text,
                 Message = "please input the PW:",
-                OnAction = async name =>
-                {
-                    if (name.Ok)
-                    {
-                        if (string.IsNullOrWhiteSpace(name.Text))
-                        {
-                            if (Global.LanguageSet == 1)
-                                Result = "密碼為空!";
-                            else
-                                Result = "PW is empty!";
-                        }
-                        else
-                        {
-                            Result = name.Text;
-                        }
-                    }
-                    else
-                        Result = null;
-                }
             };
-            await UserDialogs.Instance.PromptAsync(promptConfig);
+            var name = await UserDialogs.Instance.PromptAsync(promptConfig);
+            if (name.Ok)
+            {
+                if (string.IsNullOrWhiteSpace(name.Text))
+                {
+                    if (Global.LanguageSet == 1)
+                        Result = "密碼為空!";
+                    else
+                        Result = "PW is empty!";
+                }
+                else
+                {
+                    Result = name.Text;
+                }
+            }
+            else
+                Result = null;
             return Result;
         }
 
