@@ -269,9 +269,9 @@ namespace Modbusbutton3
 						{
 						AppSettings.PV44 = (AppSettings.PV3);
 						}
-					// The test reads PV33, PV22 and PV44 whatever the mode, so a value above 30.0
-					// in any of them resets the current mode's generation value and PV44 to 0.
-					if (AppSettings.PV33 < 0 || AppSettings.PV22 < 0 || AppSettings.PV44 < 0 || AppSettings.PV33 > 30.0 || AppSettings.PV22 > 30.0 || AppSettings.PV44 > 30.0)
+					// The test reads PV33, PV22 and PV44 whatever the mode, so a value above 30000.0
+					// (30 kW) in any of them resets the current mode's generation value and PV44 to 0.
+					if (AppSettings.PV33 < 0 || AppSettings.PV22 < 0 || AppSettings.PV44 < 0 || AppSettings.PV33 > 30000.0 || AppSettings.PV22 > 30000.0 || AppSettings.PV44 > 30000.0)
 						{
 						if (AppSettings.mode2 == true) //Mode2
 							{
