@@ -367,5 +367,19 @@ namespace Modbusbutton3.Tests
                 phone.WaitFor("Invalid password", 20);
             }
         }
+
+        [Fact]
+        public void ScanThatHearsOnlyAnUnnamedRouterFirstStopsTheSpinner()
+        {
+            using (var phone = OpenNetwork(RegisterOwner))
+            {
+                var air = phone.Devices.Air;
+                lock (air.Networks) air.Networks.Add(new Devices.WifiNetwork { Ssid = "", Level = -30 });   // first on every retry
+                phone.Send("tap INTERNET CONNECTION");
+                phone.WaitFor("Scan failed", 60);
+                phone.Send("answer ok");
+                Assert.DoesNotContain("Wi-Fi searching is ongoing by DC1", phone.Screen);
+            }
+        }
     }
 }

@@ -87,8 +87,8 @@ namespace Modbusbutton3
             Settings.Log_AU = Settings.Log_AU + "5-";
             
 
-            // The loading indicator is shown only after the link is confirmed. Both the normal end
-            // and the catch block hide it again.
+            // The loading indicator is shown only after the link is confirmed. The normal end, both
+            // timeout returns and the catch block hide it again.
             loading.IsRunning = true; loading.IsVisible = true; loading_text.IsVisible = true;
             loading_text.Text = Lang_Output[7];
 
@@ -140,6 +140,7 @@ namespace Modbusbutton3
                 // guard so the button can be pressed again. The device list is left as it was.
                 if (use_AU_Timeout_count == 5)
                 {
+                    loading.IsRunning = false; loading.IsVisible = false; loading_text.IsVisible = false;
                     DisplayAlert("", Lang_Display[9], "ok");
 
                     Is_Tapped_Scan = false;
@@ -351,6 +352,7 @@ namespace Modbusbutton3
                 // newer path.
                 if (use_AU_Timeout_count == 5)
                 {
+                    loading.IsRunning = false; loading.IsVisible = false; loading_text.IsVisible = false;
                     DisplayAlert("", Lang_Display[9], "ok");
 
                     Is_Tapped_Scan = false;
