@@ -276,8 +276,8 @@ namespace Modbusbutton3
 											case 103:
 											case 9://Unfinished 9
 											case 10://FD_ZERO() failed 10
-												Reg_Status = Register_Result [Check_Cloud_Status.Cloud_Status];
-												Status_NG(Register_Result [Check_Cloud_Status.Cloud_Status]);
+												Reg_Status = Check_Cloud_Status.Cloud_Status < Register_Result.Length ? Register_Result [Check_Cloud_Status.Cloud_Status] : Lang_Output[13];
+												Status_NG(Reg_Status);
 												Check_Cloud_Status = new Cloud_Register_Status();
 												break;
 											default:
