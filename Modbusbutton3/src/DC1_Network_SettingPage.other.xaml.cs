@@ -327,7 +327,7 @@ namespace Modbusbutton3
 														case 103:
 														case 9://Unfinished 9
 														case 10://FD_ZERO() failed 10
-															Status_NG (Lang_Output[32]);
+															Status_NG (Lang_Output[13]);
 															Check_Cloud_Status = new Cloud_Register_Status ();
 															break;
 														default:
