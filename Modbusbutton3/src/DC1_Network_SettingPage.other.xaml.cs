@@ -342,7 +342,7 @@ namespace Modbusbutton3
 											}
 											break;
 										default:
-											await DisplayAlert (Lang_Output[3], Lang_Output[15], "OK");
+											await DisplayAlert (Lang_Output[3], Lang_Output[13], "OK");
 											//Raise action from loop.
 											Global.Register_check_action++;
 											await Check_Registration_From_DC1 ();
