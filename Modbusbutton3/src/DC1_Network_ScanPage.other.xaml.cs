@@ -465,7 +465,7 @@ namespace Modbusbutton3
 							await Task.Delay(3000);
 							res = await PostRequest_Connect(URL, (string)ansPicker.SelectedItem, connectpw.Text);
 							if (res == null)
-								break;
+								continue;
 							else if (res.Mode == 2)
 								break;
 						}
