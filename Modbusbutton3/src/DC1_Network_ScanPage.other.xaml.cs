@@ -490,7 +490,8 @@ namespace Modbusbutton3
 					{
 						String result;
 						int ERR_IDX = res.ERR;
-						result = Error_Code_Router[ERR_IDX];
+						if ((ERR_IDX >= 0) & (ERR_IDX < Error_Code_Router.Length))
+							result = Error_Code_Router[ERR_IDX];
 						if (Is_Use_Cloud == false)
 						{
 							result = "WI-FI Setting Success.";
