@@ -52,6 +52,17 @@ namespace Modbusbutton3.Tests
             return phone.Devices.DataCollector;
         }
 
+        /// <summary>Opens Change Inverter and searches the link's new inverters until the text shows.</summary>
+        static void SearchNewInverters(Phone phone, string link, string found)
+        {
+            Menu(phone, "Maintenance", "tabs: [Inverter FW Upgrade]");
+            phone.Send("tap Change Inverter");
+            phone.WaitFor("CheckBox_" + link, 20);
+            phone.Send("check CheckBox_" + link);
+            phone.Send("tap Btn_Search");
+            Found(phone, found);
+        }
+
         /// <summary>Waits for the text, then for the popup of the running search over the page to close.</summary>
         static void Found(Phone phone, string text)
         {
@@ -188,12 +199,7 @@ namespace Modbusbutton3.Tests
             using (var phone = Start(d => d.Inverters.First(i => i.Id == 2).Connected = false))
             {
                 var dc = phone.Devices.DataCollector;
-                Menu(phone, "Maintenance", "tabs: [Inverter FW Upgrade]");
-                phone.Send("tap Change Inverter");
-                phone.WaitFor("CheckBox_rs485", 20);
-                phone.Send("check CheckBox_rs485");
-                phone.Send("tap Btn_Search");
-                Found(phone, "Label_New_Inv_SN_1 Label: H5A2229000199B4");
+                SearchNewInverters(phone, "rs485", "Label_New_Inv_SN_1 Label: H5A2229000199B4");
                 phone.Send("check CheckBox_Cur_Inv_2");
                 // One current and one new inverter are needed.
                 phone.Send("tap Btn_Change");
@@ -326,25 +332,14 @@ namespace Modbusbutton3.Tests
             using (var phone = Start(d => d.Inverters.Add(new Devices.DataCollector.Inverter { Id = 4, Serial = "H5A2229000777A7", Link = "Wifi", Listed = true })))
             {
                 var dc = phone.Devices.DataCollector;
-                Menu(phone, "Maintenance", "tabs: [Inverter FW Upgrade]");
-                phone.Send("tap Change Inverter");
-                phone.WaitFor("CheckBox_WiFi", 20);
-                phone.Send("check CheckBox_WiFi");
-                phone.Send("tap Btn_Search");
-                Found(phone, "Label_New_Inv_SN_1 Label: Delta-H5A2229000001A1");
+                SearchNewInverters(phone, "WiFi", "Label_New_Inv_SN_1 Label: Delta-H5A2229000001A1");
                 phone.Send("check CheckBox_Cur_Inv_1");
                 phone.Send("check CheckBox_New_Inv_1");
                 phone.Send("type Entry_New_Inv_PW_1 Sun5000pw");
                 phone.Send("tap Btn_Change");
 
                 // The page polls the change's state once a second; the screen answers meanwhile.
-                var slowest = TimeSpan.Zero;
-                for (var end = DateTime.UtcNow.AddSeconds(4); DateTime.UtcNow < end; Thread.Sleep(100))
-                {
-                    var watch = System.Diagnostics.Stopwatch.StartNew();
-                    _ = phone.Screen;
-                    if (watch.Elapsed > slowest) slowest = watch.Elapsed;
-                }
+                var slowest = phone.SlowestAnswer(4);
                 phone.WaitFor("The inverter was replaced", 60);
                 Assert.True(slowest < TimeSpan.FromMilliseconds(500), "the screen took " + slowest);
                 Assert.Contains(dc.Inverters, i => i.Serial == "H5A2229000001A1" && i.Id == 4 && i.Link == "Wifi" && i.Listed);

@@ -148,14 +148,7 @@ namespace Modbusbutton3.Tests
                 lock (air.Networks) air.Networks.Add(unnamed);
                 phone.Send("tap INTERNET CONNECTION");
 
-                var slowest = System.TimeSpan.Zero;
-                for (var end = System.DateTime.UtcNow.AddSeconds(8); System.DateTime.UtcNow < end; )
-                {
-                    var watch = System.Diagnostics.Stopwatch.StartNew();
-                    _ = phone.Screen;
-                    if (watch.Elapsed > slowest) slowest = watch.Elapsed;
-                    System.Threading.Thread.Sleep(100);
-                }
+                var slowest = phone.SlowestAnswer(8);
                 lock (air.Networks) air.Networks.Remove(unnamed);
                 phone.WaitFor("HomeRouter  -40dBm", 30);
                 Assert.True(slowest < System.TimeSpan.FromSeconds(1), "the screen took " + slowest);

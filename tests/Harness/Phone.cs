@@ -189,6 +189,20 @@ namespace Modbusbutton3.Tests
             }
         }
 
+        /// <summary>Reads the screen every 100 ms for the time and returns the longest read; the
+        /// screen is read on the UI thread, so a UI thread held up shows here.</summary>
+        public TimeSpan SlowestAnswer(int seconds)
+        {
+            var slowest = TimeSpan.Zero;
+            for (var end = DateTime.UtcNow.AddSeconds(seconds); DateTime.UtcNow < end; Thread.Sleep(100))
+            {
+                var watch = System.Diagnostics.Stopwatch.StartNew();
+                _ = Screen;
+                if (watch.Elapsed > slowest) slowest = watch.Elapsed;
+            }
+            return slowest;
+        }
+
         public void Dispose()
         {
             StandIn.UiThread.Quit();
