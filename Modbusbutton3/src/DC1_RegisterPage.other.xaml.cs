@@ -707,9 +707,8 @@ namespace Modbusbutton3
 		}
 
 		/// <summary>
-		/// Returns false only from the explicit failure branches. When CrossGeolocator.IsSupported
-		/// is false, or an exception reaches the outer catch, control still reaches the final
-		/// return true.
+		/// Returns false from the explicit failure branches and from the outer catch. When
+		/// CrossGeolocator.IsSupported is false, control still reaches the final return true.
 		/// </summary>
 		async Task<bool> Check_Location_Info()
 		{
@@ -832,6 +831,7 @@ namespace Modbusbutton3
 
 				await Navigation.RemovePopupPageAsync(myPopUp);
 				await DisplayAlert(AppResources.alert_title, AppResources.location_alert, AppResources.ok);
+				return false;
 			}
 			return true;
 		}
