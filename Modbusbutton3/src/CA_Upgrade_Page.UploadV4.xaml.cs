@@ -406,13 +406,10 @@ namespace Modbusbutton3
                         firmware(download, Upgradeint);
                         break;
                     }
-                    // On the last block, firmware() runs again and the block length is added to
-                    // Upgradeint a second time. Upgradeint can then exceed uploadlength, which is
-                    // why the percentage is clamped to 100.
+                    // After the last block, which the branch above has sent and counted, the
+                    // percentage is shown and the loop ends.
                     if (possize >= readsizeall)
                     {
-                        firmware(download, Upgradeint);
-                        Upgradeint = Upgradeint + download.Length;
                         Upgradeprecent = (decimal)Upgradeint / (Global.uploadlength + 0.1m);
                         md.UpGradeProgress(2, 10);
                         Upgradeprecent = Upgradeprecent * 100;
