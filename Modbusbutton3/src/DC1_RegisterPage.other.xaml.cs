@@ -175,9 +175,9 @@ namespace Modbusbutton3
 					// A missing selection throws NullReferenceException, which the outer catch
 					// reports as the Check_Server alert.
 					if (WantToCloudPicker.SelectedIndex == 1)
-						result = await LoginPostRequest(address, gender_string, username.Text, reg_pw.Text, reg_email.Text, reg_pw.Text, "yes", plant_name.Text, PlantTypePicker.SelectedItem.ToString(), country_picker.SelectedItem.ToString(), latitude.Text, longitude.Text);
+						result = await LoginPostRequest(address, gender_string, username.Text, family_name.Text, reg_email.Text, reg_pw.Text, "yes", plant_name.Text, PlantTypePicker.SelectedItem.ToString(), country_picker.SelectedItem.ToString(), latitude.Text, longitude.Text);
 					else
-						result = await Reg_PostRequest_NoCloud(address, gender_string, username.Text, reg_pw.Text, reg_email.Text, reg_pw.Text, "no");
+						result = await Reg_PostRequest_NoCloud(address, gender_string, username.Text, family_name.Text, reg_email.Text, reg_pw.Text, "no");
 				}
 				else
 				{
