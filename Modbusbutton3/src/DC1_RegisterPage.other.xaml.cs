@@ -373,10 +373,10 @@ namespace Modbusbutton3
 								latitude.Text = res.Latitude.ToString();
 								longitude.Text = res.Longitude.ToString();
 
-								// The accepted range is latitude 0.000001 to 90.000001 and
+								// The accepted range is latitude -90.000001 to 90.000001 and
 								// longitude -180.000001 to 180.000001. The entries were already
 								// filled above, so a rejected fix stays visible in them.
-								if (res.Latitude < 0.000001 || res.Latitude > 90.000001 || res.Longitude < -180.000001 || res.Longitude > 180.000001)
+								if (res.Latitude < -90.000001 || res.Latitude > 90.000001 || res.Longitude < -180.000001 || res.Longitude > 180.000001)
 								{
 									await DisplayAlert(AppResources.Alert_Location_title, AppResources.Alert_Location_message_invalid, AppResources.ok);
 									LocationRadioGroup.SelectedIndex = 0;
@@ -768,7 +768,7 @@ namespace Modbusbutton3
 									longitude.Text = res.Longitude.ToString();
 								}
 
-								if (res.Latitude < 0.000001 || res.Latitude > 90.000001 || res.Longitude < -180.000001 || res.Longitude > 180.000001)
+								if (res.Latitude < -90.000001 || res.Latitude > 90.000001 || res.Longitude < -180.000001 || res.Longitude > 180.000001)
 								{
 									await DisplayAlert(AppResources.Alert_Location_title, AppResources.Alert_Location_message_invalid, AppResources.ok);
 									LocationRadioGroup.SelectedIndex = 0;
