@@ -9,6 +9,7 @@
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
+using System.Globalization;
 using System.Net.Http;
 using System.Threading;
 using System.Threading.Tasks;
@@ -367,11 +368,10 @@ namespace Modbusbutton3
 								// any alert, so alerts are not covered by it.
 								await Navigation.RemovePopupPageAsync(myPopUp);
 
-								// double.ToString uses the current culture, so 37.5 can become
-								// "37,5" on some devices. This text is later posted unchanged as
-								// lat/lon.
-								latitude.Text = res.Latitude.ToString();
-								longitude.Text = res.Longitude.ToString();
+								// Written with a dot whatever the phone's culture, as this text is
+								// later posted unchanged as lat/lon.
+								latitude.Text = res.Latitude.ToString(CultureInfo.InvariantCulture);
+								longitude.Text = res.Longitude.ToString(CultureInfo.InvariantCulture);
 
 								// The accepted range is latitude -90.000001 to 90.000001 and
 								// longitude -180.000001 to 180.000001. The entries were already
@@ -764,8 +764,8 @@ namespace Modbusbutton3
 								// 0 = Auto , 1 = Manual
 								if (LocationRadioGroup.SelectedIndex == 0)//Auto
 								{
-									latitude.Text = res.Latitude.ToString();
-									longitude.Text = res.Longitude.ToString();
+									latitude.Text = res.Latitude.ToString(CultureInfo.InvariantCulture);
+									longitude.Text = res.Longitude.ToString(CultureInfo.InvariantCulture);
 								}
 
 								if (res.Latitude < -90.000001 || res.Latitude > 90.000001 || res.Longitude < -180.000001 || res.Longitude > 180.000001)
