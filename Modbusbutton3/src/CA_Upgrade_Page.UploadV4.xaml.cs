@@ -350,10 +350,10 @@ namespace Modbusbutton3
                 int readsizeall = Global.uploadlength;
                 int possize = 0;
                 int readsize = 512;
+                Upgradeint = 0;
 
                 // Blocks are at most 512 bytes and the last one takes the remainder. Example: 1300
-                // bytes go as 512, 512 and 276. Upgradeint is not reset in this method, so the
-                // count starts from the field's current value.
+                // bytes go as 512, 512 and 276. Each upload counts from zero.
                 do
                 {
                     if ((readsizeall - possize) > 512)
@@ -399,8 +399,8 @@ namespace Modbusbutton3
                     }
                     md.UpGradeProgress(2, 10);
                     // An abort resends the current block through firmware() and leaves the loop.
-                    // When the count started at zero it stays below uploadlength, so the failure
-                    // branch below runs.
+                    // The count, started at zero, stays below uploadlength, so the failure branch
+                    // below runs.
                     if (Global.fileAbort == true)
                     {
                         firmware(download, Upgradeint);
