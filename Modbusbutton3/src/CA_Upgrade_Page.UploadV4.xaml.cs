@@ -442,6 +442,7 @@ namespace Modbusbutton3
                             Update.Text = Lang_Display[2];
                             Update.TextColor = Color.Red;
                             loading.IsRunning = false;
+                            Global.updating = false;
                         });
                     }
                 }
@@ -453,6 +454,7 @@ namespace Modbusbutton3
                         Update.Text = Lang_Display[2];
                         Update.TextColor = Color.Red;
                         loading.IsRunning = false;
+                        Global.updating = false;
                     });
                 }
             }
@@ -469,6 +471,7 @@ namespace Modbusbutton3
                 {
 
                 }
+                Global.updating = false;
                 // The message shows the localized failure text followed by the full exception
                 // text.
                 do_thing_ex(Lang_Display[19] + "\n" + ex.ToString(), false);
