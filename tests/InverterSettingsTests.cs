@@ -301,9 +301,11 @@ namespace Modbusbutton3.Tests
             {
                 Open(phone, "Network", "== CloudPage");
                 const string password = "Sun5000pwSun5000";   // 16 characters: the field's 8 registers full
+                var text = new Devices.RegisterStore();
+                text.SetText(0, password, 8);
                 inverter.Write(1, Devices.Inverter.CLOUD_SELECT, 7);
                 for (int i = 0; i < 8; i++)
-                    inverter.Write(1, Devices.Inverter.CLOUD_DATA + i, (ushort)(password[2 * i] << 8 | password[2 * i + 1]));
+                    inverter.Write(1, Devices.Inverter.CLOUD_DATA + i, text[i]);
                 phone.Send("tap read_inv");
                 Answer(phone, "Please wait several seconds", "ok");
                 var screen = phone.WaitFor("Read/Set inverter data success", 30);
